@@ -1,0 +1,23 @@
+using UnityEngine;
+
+public class CubeBehaviour : MonoBehaviour,ICubeBehaviour
+{
+    Renderer[] allRenderer;
+
+    // Use this for initialization
+    void Start()
+    {
+        // Includes inactive children so that renderers enabled later also get the sorting order.
+        allRenderer = GetComponentsInChildren<Renderer>(true);
+        GetComponent<ConfigurableObject>().cubeBehaviour = this;
+    }
+
+    public virtual void SetRendererSortingLayer(int stLayerId)
+    {
+        foreach (var item in allRenderer)
+        {
+            // This sets sortingOrder, not the sorting layer, despite the parameter name.
+            item.sortingOrder = stLayerId;
+        }
+    }
+}

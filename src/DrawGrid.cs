@@ -1,0 +1,98 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class DrawGrid : MonoBehaviour
+{
+    public int w;
+    public int h;
+
+    public float interval;
+    public float lineW;
+    public Material mater;
+
+    private Mesh drawMesh;
+    GameObject lastObj;
+    List<Vector3> poss=new List<Vector3>();
+
+    public Vector3 worldPos;
+
+	void Awake () {
+	    
+	}
+
+	[ContextMenu("asdasd")]
+    public void TestInit()
+    {
+        Init(w,h);
+    }
+    /// <summary> 创建网格层 </summary>
+	public void Init(int w,int h)
+	{
+	    this.w = w;
+	    this.h = h;
+
+        #region 绘制水平线
+        // Destroy is deferred to the end of the frame, so the old object still exists while the
+        // new one is built.
+        if (lastObj != null)
+	    {
+	        GameObject.Destroy(lastObj);
+	    }
+
+	    List<Vector3> lll=new List<Vector3>();
+	    List<int> trianglesL=new List<int>();
+	    int idL = 0;
+	    // Uses <= so a grid of h cells gets h+1 lines, closing the top edge.
+	    for (int j = 0; j <=h; j++)
+	    {
+	        // Two triangles per line, extending lineW below y; the line length uses w rather than
+	        // w*interval, so it spans the whole grid only when interval is 1.
+	        Vector3[] ttt =
+
+	        {
+                new Vector3(0, j * interval, 0)+worldPos,  new Vector3(w, j * interval, 0) + worldPos,   new Vector3(w, j * interval - lineW, 0) + worldPos ,
+	            new Vector3(0, j * interval, 0)+worldPos,  new Vector3(w, j * interval-lineW, 0) + worldPos,   new Vector3(0, j * interval - lineW, 0) + worldPos 
+	        };
+	        lll.AddRange(ttt);
+	        // Vertices are never shared, so each index equals its vertex's position in lll.
+	        trianglesL.Add(idL++);
+	        trianglesL.Add (idL++);
+	        trianglesL.Add (idL++);
+	        trianglesL.Add (idL++);
+	        trianglesL.Add (idL++);
+            trianglesL.Add(idL++);
+	    }
+
+	    #endregion
+        #region 绘制垂直线
+
+        for (int j = 0; j <= w; j++)
+        {
+            Vector3[] ttt =
+            {
+                new Vector3(j * interval, 0, 0)+worldPos,  new Vector3(j * interval, h, 0) + worldPos,   new Vector3(j * interval - lineW, h, 0) + worldPos ,
+                new Vector3(j * interval, 0, 0)+worldPos,  new Vector3(j * interval-lineW, h, 0) + worldPos,   new Vector3(j * interval - lineW, 0, 0) + worldPos 
+            };
+            lll.AddRange(ttt);
+            trianglesL.Add(idL++);
+            trianglesL.Add(idL++);
+            trianglesL.Add(idL++);
+            trianglesL.Add(idL++);
+            trianglesL.Add(idL++);
+            trianglesL.Add(idL++);
+        }
+
+	    #endregion
+
+        GameObject obj = new GameObject("ll");
+	    lastObj = obj;
+        obj.transform.SetParent(transform);
+	    MeshFilter mf = obj.AddComponent<MeshFilter>();
+	    MeshRenderer mr = obj.AddComponent<MeshRenderer>();
+	    Mesh me = new Mesh();
+	    me.vertices = lll.ToArray();
+	    me.triangles = trianglesL.ToArray();
+	    mf.mesh = me;
+	    mr.material = mater;
+	}
+}

@@ -1,0 +1,190 @@
+using UnityEngine;
+using GirlLGame;
+
+/// <summary>
+/// Tap on a block to delete it; dragging a block moves it like the brush and select modes.
+/// </summary>
+public class EraserMode:EditorLevelMode
+{
+    bool isDown = false;
+    bool isTuDong;
+    Vector3 startVer3;
+    PartObj partObj;
+	public override void Enter ()
+	{
+        partObj = null;
+    }
+	
+	
+	
+	public override void UpdateMode ()
+	{
+        // Any multi-touch frame is ignored, and unlike BrushMode no drag state is reset.
+        if (Input.touchCount >= 2)
+        {
+            return;
+        }
+
+        if (Input.GetMouseButtonDown(0) && !TouchOnUI())
+        {
+            isDown = true;
+
+            isTuDong = false;
+            startVer3 = Input.mousePosition;
+
+            Vector2 downPos = GetMouseForWorldPos();
+
+            PartObj tem = CustomEditorLevelManager.instance.partCtl.GetPartObj(downPos);
+
+            if (tem != null)
+            {
+                partObj = tem;
+
+                CustomEditorLevelManager.instance.followCamera.isStart = false;
+
+            }
+            else
+            {
+                isDown = true;
+            }
+
+
+            if (tem != null)
+            {
+
+                tem.ShowTop();
+            }
+
+           
+        }
+
+
+        if (Input.GetMouseButtonUp(0))
+        {
+            if(partObj!=null)
+            { 
+                partObj.RecoverTop();
+            }
+
+            if (!isTuDong)
+            {
+                Vector2 inputPos = GetMouseForWorldPos();
+
+                PartObj tem = CustomEditorLevelManager.instance.partCtl.GetPartObj(inputPos);
+
+                //最下方的那一排不能删
+                if (tem != null&&tem.partGUID>2)
+                {
+                    CustomEditorLevelManager.instance.undoManager.RegisterDelectPart(tem);
+
+                    
+                    
+                }
+            }
+            else
+            {
+                MouseUp();
+            }
+
+        }
+
+        if (Input.GetMouseButton(0))
+        {
+
+            if (!isTuDong && Vector3.Distance(startVer3, Input.mousePosition) > 2)
+            {
+                isTuDong = true;
+
+            }
+
+            if (isTuDong && partObj != null)
+            {
+
+                Vector3 mousePos = CustomEditorLevelManager.instance.wordCame.ScreenToWorldPoint(Input.mousePosition);
+
+                Vector2 pos = new Vector2(mousePos.x, mousePos.y);
+
+                partObj.MoveRanderPart(pos);
+            }
+        }
+    }
+    public void MouseUp()
+    {
+        CustomEditorLevelManager.instance.followCamera.isStart = true;
+
+        isDown = false;
+
+        if (partObj != null)
+        {
+            if (!isTuDong)
+            {
+                partObj.MoveRanderPart(partObj.pos);
+                partObj.OnClickPart();
+                partObj = null;
+            }
+            else
+            {
+
+
+
+                Vector2 inputPos = GetMouseForWorldPos();
+
+                Vector2 originalPos = partObj.pos;//原位置
+
+                PartObj otherPartObj = CustomEditorLevelManager.instance.partCtl.GetPartObj(inputPos);
+
+                if (otherPartObj != null && otherPartObj != partObj && !otherPartObj.excludePartGUID.Contains(partObj.partGUID))
+                {
+                    inputPos = originalPos;
+                }
+                else
+                {
+                    partObj.MoveRanderPart(inputPos);
+                    partObj.CalculatePositions();
+
+                    if (CustomEditorLevelManager.instance.partCtl.IsExistPart(partObj) || !IsBeyond(inputPos))
+                    {
+
+                        inputPos = originalPos;
+                    }
+                    else {
+
+                        partObj.InstanceModel();
+
+                        CustomEditorLevelManager.instance.partCtl.AlterAroundPart(originalPos);
+                        CustomEditorLevelManager.instance.partCtl.AlterAroundPart(inputPos);
+
+                        CustomEditorLevelManager.instance.undoManager.RegisterMovePart(partObj, originalPos);
+
+                        CustomEditorLevelManager.instance.cusLevelInfo.isSave = false;
+   
+                    }
+
+                }
+
+
+
+                
+                
+
+                partObj.MoveRanderPart(inputPos);
+                partObj.MoveUndo();
+
+				
+				
+                partObj = null;
+
+            }
+
+        }
+
+    }
+
+    bool IsBeyond(Vector2 pos)
+    {
+
+        return CustomEditorLevelManager.instance.wide > pos.x && pos.x >= 0 && CustomEditorLevelManager.instance.high > pos.y && pos.y >= 0;
+
+    }
+   
+}

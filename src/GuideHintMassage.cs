@@ -1,0 +1,41 @@
+using UnityEngine;
+
+public class GuideHintMassage : GuideHintMassageBasic
+{
+    public UIPanel uipanel;
+
+    int minLabelW = 26;
+    int minSpriteW = 130;
+    int minSpriteH = 135;
+
+    [ContextMenu("test12123")]
+    public void TestDuoHang()
+    {
+        ShowMassge("你好呀&BlockNormal&X2撒旦，我好呀&icon_star_01&啊是大");
+    }
+
+
+    public override void ShowMassge(string id)
+    {
+        base.ShowMassge(id);
+
+        int currW = massgeLabel.width;
+
+        // The background grows by as much as the label passes minLabelW, never below 130 by 135.
+        // For example, a 126-wide label gives 230, and each line after the first adds 24 height.
+        int spriteW = currW - minLabelW + minSpriteW;
+        spriteW = spriteW < minSpriteW ? minSpriteW : spriteW;
+
+        int line = this.line;
+        int spriteH = (line - 1) * 24 + minSpriteH;
+        spriteH = spriteH < minSpriteH ? minSpriteH : spriteH;
+
+        bg.height = spriteH;
+        bg.width = spriteW;
+
+        float x = uipanel.finalClipRegion.x;
+
+        // Only the clip width follows the background; the centre and height stay as they are.
+        uipanel.baseClipRegion = new Vector4(x, uipanel.finalClipRegion.y, spriteW, uipanel.finalClipRegion.w);
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using Utility;
+using GlobalConfig;
+
+
+/// <summary>
+/// Holds no behaviour.
+/// </summary>
+public class PNGuideLevel : MonoBehaviour {
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+using Utility;
+
+public class PathingAss : Singleton<PathingAss> {
+
+	/// <summary>
+	/// Finds the grid cell under the player in the current gravity direction. The cast throws if
+	/// that cell holds a non-Cube object.
+	/// </summary>
+	public Cube GetStandingCube() {
+		Vector3 normalizePos = LevelLifeTime.Instance.levelCtrl.characterControl.NormalizingPlayerPos;
+
+		Vector2 curPos = LevelLifeTime.Instance.levelCtrl.gravityConvter.CurGravityState.GetBelowGridPos(normalizePos);
+
+		ConfigurableObject c = LevelLifeTime.Instance.levelCtrl.gridInfo.GetGridInfo(curPos);
+		return (Cube)c;
+	}
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Singleton with no members.
+/// </summary>
+public class WXPayManager : Utility.Singleton<WXPayManager>
+{
+    
+}
