@@ -1,5 +1,4 @@
 using UnityEngine;
-using GirlLGame;
 
 /// <summary>
 /// Mode with empty enter, update and leave hooks.

@@ -1,6 +1,6 @@
 using UnityEngine;
 using Utility;
-using GlobalConfig;
+using static GlobalConfig;
 using Excel2Json;
 /// <summary>
 /// The drag source for placing a new block. Dragging clones the current block into the level, and

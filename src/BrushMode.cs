@@ -1,5 +1,4 @@
 using UnityEngine;
-using GirlLGame;
 
 /// <summary>
 /// Tap on empty cell places a block with the selected brush; press on an existing block then drag

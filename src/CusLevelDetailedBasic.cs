@@ -114,7 +114,7 @@ public class CusLevelDetailedBasic : MonoBehaviour
 				else {
 					// Offline deletion is queued as a sync behaviour and the widget is removed at
 					// once. Online deletion removes it only on resultCode 1.
-					SyncDataManager.Instance.SendBehavior(SyncData.BehaviorType.DelLevel, new List<object>() {levelInfo.levelGUID});
+					SyncDataManager.Instance.SendBehavior(SyncData.BehaviorType.DeleteCusLevel, new List<object>() {levelInfo.levelGUID});
 					DeleteWidget();
 				}
 			}

@@ -84,7 +84,7 @@ public class CusLocalLevelDetailed : CusLevelDetailedBasic
         }
         else
         {
-            SyncDataManager.Instance.SendBehavior(SyncData.BehaviorType.ChangeName, new System.Collections.Generic.List<object>() { levelInfo.levelGUID, uiInput.value });
+            SyncDataManager.Instance.SendBehavior(SyncData.BehaviorType.AlaterLevelName, new System.Collections.Generic.List<object>() { levelInfo.levelGUID, uiInput.value });
             AlaterLevelName(uiInput.value);
             EventManager.Instance.DispatchEvent(EventID.CusLevelInfoAlter, new object[] { levelInfo });
         }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using cn.sharesdk.unity3d;
 /// <summary>
 /// Base for editor tool modes; the manager calls Enter, UpdateMode each frame, and Leave.
 /// </summary>

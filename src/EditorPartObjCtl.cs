@@ -1,13 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
-using cn.sharesdk.unity3d;
 using System;
 using Excel2Json;
 using Utility;
-using TapDB;
-using Logic;
-using Girl.UI;
-using HighlightingSystem;
 
 /// <summary>
 /// Owns every placed block in the editor, the per-skin model name maps and the shared prefab pool

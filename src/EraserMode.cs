@@ -1,5 +1,4 @@
 using UnityEngine;
-using GirlLGame;
 
 /// <summary>
 /// Tap on a block to delete it; dragging a block moves it like the brush and select modes.

@@ -123,5 +123,7 @@ public enum EventID
 
 	ApplicationPause,
 
-	PlayerCharacterAlater
+	PlayerCharacterAlater,
+
+	OnGetSocks
 }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using GirlLGame;
 
 /// <summary>
 /// Hides the background and turns off the world camera while active; Leave restores both.

@@ -447,13 +447,13 @@ public class LevelCtrl : IController, IUpdater
                 // continues with a null response.
                 Singleton<NetworkSendManager>.Instance.SendStoryLevelClearing(Singleton<LevelMgr>.Instance.curLevel.ID, UsedCubeNum, isPrefect, SeverCallBack, p =>
                 {
-                    Singleton<SyncDataManager>.Instance.SendBehavior(SyncData.BehaviorType.Level_Story_EndLevel, new List<object>() { Singleton<LevelMgr>.Instance.curLevel.ID, isPrefect, UsedCubeNum });
+                    Singleton<SyncDataManager>.Instance.SendBehavior(SyncData.BehaviorType.ClearingLevel, new List<object>() { Singleton<LevelMgr>.Instance.curLevel.ID, isPrefect, UsedCubeNum });
                     SeverCallBack(null);
                 });
             }
             else
             {
-                Singleton<SyncDataManager>.Instance.SendBehavior(SyncData.BehaviorType.Level_Story_EndLevel, new List<object>() { Singleton<LevelMgr>.Instance.curLevel.ID, isPrefect, UsedCubeNum });
+                Singleton<SyncDataManager>.Instance.SendBehavior(SyncData.BehaviorType.ClearingLevel, new List<object>() { Singleton<LevelMgr>.Instance.curLevel.ID, isPrefect, UsedCubeNum });
                 SeverCallBack(null);
             }
         

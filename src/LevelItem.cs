@@ -1,6 +1,5 @@
 using UnityEngine;
 using TweenType = GlobalConfig.TweenType;
-using ULevel = Proto.ULevel;
 using Utility;
 
 /// <summary>

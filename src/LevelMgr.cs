@@ -39,7 +39,7 @@ public class LevelMgr : Singleton<LevelMgr> {
 
         curUlevel = Singleton<RTDataManager>.Instance.UD_Level[levelid];
         curLevelName = Singleton<RTDataManager>.Instance.GetLanguageTxtById(curLevel.levelDescription);
-        Singleton<SyncDataManager>.Instance.SendBehavior(SyncData.BehaviorType.StartLevel, new List<object> { levelid });
+        Singleton<SyncDataManager>.Instance.SendBehavior(SyncData.BehaviorType.EnterLevel, new List<object> { levelid });
         SingletonMonoBehaviour<ChangeSceneController>.Instance.SwitchScene(BaseScene.SceneId.Level);
         Singleton<EventManager>.Instance.DispatchEvent(EventID.EnterScene);
     }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Utility;
 using System;
-using AssemblyCSharp;
 using Proto;
 using System.Text;
 using System.Collections.Generic;
@@ -62,7 +61,7 @@ public class MenuPanel : MonoBehaviour
                             }
                             // On any other failure the editor stays open so the player's work is
                             // not lost.
-                            if (response.resultCode == (int)ResponseType.Successed)
+                            if (response.resultCode == (int)ResultCode.Succeed)
                             {
                                 CustomEditorLevelManager.instance.cusLevelInfo.levelGUID = ((ESaveLevelResponse)response).levelGUID;
                                 TuiChuEditor();
@@ -105,7 +104,7 @@ public class MenuPanel : MonoBehaviour
             byte[] binary = System.Text.Encoding.UTF8.GetBytes(json);
             binary = Singleton<ZipTool>.Instance.GZipData(binary, 7);
             json = System.Convert.ToBase64String(binary);
-            Singleton<SyncDataManager>.Instance.SendBehavior(SyncData.BehaviorType.ESaveLevel, new System.Collections.Generic.List<object>() {
+            Singleton<SyncDataManager>.Instance.SendBehavior(SyncData.BehaviorType.SaveLeve, new System.Collections.Generic.List<object>() {
                 saveInfo.levelGUID,
                 json,
                 saveInfo.levelName,
@@ -196,7 +195,7 @@ public class MenuPanel : MonoBehaviour
     {
         SendSaveLevel(response =>
         {
-            if (response != null && response.resultCode == (int)ResponseType.Successed)
+            if (response != null && response.resultCode == (int)ResultCode.Succeed)
             {
                 CustomEditorLevelManager.instance.cusLevelInfo.levelGUID = ((ESaveLevelResponse)response).levelGUID;
                 if (callBack != null)
@@ -242,7 +241,7 @@ public class MenuPanel : MonoBehaviour
                 {
                     // The server GUID replaces the local one before SaveLeve writes files under
                     // it.
-                    if (response.resultCode == (int)ResponseType.Successed)
+                    if (response.resultCode == (int)ResultCode.Succeed)
                     {
                         CustomEditorLevelManager.instance.cusLevelInfo.levelGUID = ((ESaveLevelResponse)response).levelGUID;
                         CustomEditorLevelManager.instance.cusLevelInfo.levelData = levelSaveInfo.levelData;

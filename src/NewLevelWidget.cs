@@ -1,10 +1,8 @@
 using UnityEngine;
-using UnityTimer;
 using DG.Tweening;
 using Excel2Json;
 using Utility;
-using Wrapper;
-using GlobalConfig;
+using static GlobalConfig;
 
 /// <summary>
 /// 新关卡打开组件
@@ -30,7 +28,7 @@ public class NewLevelWidget : MonoBehaviour
             {
                 Singleton<NetworkSendManager>.Instance.SendEPullLevelJson(info.levelID, protoResponse => {
                     // On failure nothing happens and the click is ignored.
-                    if (protoResponse.resultCode == (int)Proto.ResponseType.Successed)
+                    if (protoResponse.resultCode == (int)Proto.ResultCode.Succeed)
                     {
                         Proto.EPullLevelJsonResponse response = (Proto.EPullLevelJsonResponse)protoResponse;
 

@@ -1,6 +1,6 @@
 using UnityEngine;
 using Utility;
-using GlobalConfig;
+using static GlobalConfig;
 using Excel2Json;
 
 public class PNComplete : MonoBehaviour, IUIState 

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using Excel2Json;
-using GlobalConfig;
+using static GlobalConfig;
 using Utility;
 using DG.Tweening;
 public class PNLevel : MonoBehaviour, IUIState

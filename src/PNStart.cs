@@ -83,7 +83,7 @@ public class PNStart : MonoBehaviour, IUIState
 		}
 		else {
 		// Offline, the claim is queued for later sync and treated as an immediate success.
-		SyncDataManager.Instance.SendBehavior(SyncData.BehaviorType.GETARRIVEDREWARD, new System.Collections.Generic.List<object>()
+		SyncDataManager.Instance.SendBehavior(SyncData.BehaviorType.GetLevelAward, new System.Collections.Generic.List<object>()
 		{
 		LevelMgr.Instance.curLevel.ID
 		});

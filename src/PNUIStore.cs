@@ -73,7 +73,7 @@ public class PNUIStore : UIPanelDecorator
     {
         AudioManager.Instance.PlayAudion(AudionClipName.Click_7.ToString());
         // With the Chinese language setting, the stamina highlight is moved 15 units left.
-        if (GameSaveManager.Instance.localSettingData.languageSet == LanguageSet.China)
+        if (GameSaveManager.Instance.localSettingData.languageSet == LanguageSetting.Chinese)
         {
             SetBgAnim(btnStamina.localPosition + Vector3.left * 15);
         }

@@ -56,7 +56,7 @@ public class PlayerNameInputPanel : UIPanelDecorator {
         if (Singleton<PlayerMgr>.Instance.isInternet)
         {
             Singleton<NetworkSendManager>.Instance.SendAlterPlayerName(playerName, (proto) => {
-                if (proto.resultCode == (int)ResultCode.Success)
+                if (proto.resultCode == (int)ResultCode.Succeed)
                 {
                     Singleton<PlayerMgr>.Instance.playerName = playerName;
                     ClosePanel();
@@ -72,7 +72,7 @@ public class PlayerNameInputPanel : UIPanelDecorator {
         {
             Singleton<PlayerMgr>.Instance.playerName = playerName;
             ClosePanel();
-            Singleton<SyncDataManager>.Instance.SendBehavior(BehaviorType.ModifyPlayerName, new List<object>() { playerName });
+            Singleton<SyncDataManager>.Instance.SendBehavior(BehaviorType.AlterName, new List<object>() { playerName });
             if (callBack != null)
                 callBack(playerName);
         }

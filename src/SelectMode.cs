@@ -1,5 +1,4 @@
 using UnityEngine;
-using GirlLGame;
 
 /// <summary>
 /// Drag blocks to new cells or tap to click them; never places or deletes.

@@ -1,9 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Coin = Proto.Coin;
-using RechargeInfo = Proto.RechargeInfo;
-using UPlayer = Proto.UPlayer;
-using ULevel = Proto.ULevel;
 using Utility;
 
 /// <summary>

@@ -84,7 +84,7 @@ public class UDPMain :UIPanelDecorator {
         if (Singleton<PlayerMgr>.Instance.isInternet)
         {
             Singleton<NetworkSendManager>.Instance.SendMySpace((ProtoResponseBasic respon) => {
-                if (respon.resultCode == (int)ResultCode.Success)
+                if (respon.resultCode == (int)ResultCode.Succeed)
                 {
                     Singleton<CusLevelMgr>.Instance.InitLevel((EMySpaceResponse)respon);
 					// Input stays blocked while the scene switches, so a second tap cannot start
@@ -212,7 +212,7 @@ public class UDPMain :UIPanelDecorator {
                 Debug.Log(json);
                 Singleton<NetworkSendManager>.Instance.SendLogin(json, (ProtoResponseBasic response) => {
                     Debug.Log((ResultCode)response.resultCode);
-                    if (response.resultCode == (int)ResultCode.Success)
+                    if (response.resultCode == (int)ResultCode.Succeed)
                     {
                         Singleton<PlayerMgr>.Instance.playerGUID = lastPlayerGUID;
                         Singleton<PlayerMgr>.Instance.isInternet = true;

@@ -231,7 +231,7 @@ public class UIMainSettting : MonoBehaviour {
         playerCodeCountdown.countdownDesc.text = Singleton<RTDataManager>.Instance.GetLanguageTxtById(3001024);
         UICamera.ignoreAllEvents = true;
         Singleton<NetworkSendManager>.Instance.SendGetPlayerCode(resposne => {
-            if (resposne.resultCode == (int)ResultCode.Success)
+            if (resposne.resultCode == (int)ResultCode.Succeed)
             {
                 PlayerCodeResponse playerCodeResponse = (PlayerCodeResponse)resposne;
                 progressUIHandler.playerCodeValue.text = playerCodeResponse.playerCode.ToString();
@@ -244,7 +244,7 @@ public class UIMainSettting : MonoBehaviour {
                     progressUIHandler.OpenPlayerCodeUI();
                 }
             }
-            else if (resposne.resultCode == (int)ResultCode.ERROR_SERVER_BUSY)
+            else if (resposne.errorCode == (int)ErrorCode.ServerBusy)
             {
                 Debug.LogWarning("ServerBusy");
                 BubblingHintPanel.ShowBubbilingHint(Singleton<RTDataManager>.Instance.GetLanguageTxtById(1007142));

@@ -1,6 +1,5 @@
 using Excel2Json;
 using UnityEngine;
-using Wrapper;
 using Proto;
 
 /// <summary>

@@ -1,6 +1,4 @@
 using System;
-using User;
-using Utility;
 
 namespace Proto
 {

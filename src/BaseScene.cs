@@ -1,0 +1,59 @@
+using Utility;
+
+/// <summary>
+/// A scene of the game. Its id is the scene's name; firstPanel is the panel it shows first, kept
+/// when switching into the scene and opened once it has loaded.
+/// </summary>
+public class BaseScene
+{
+    public enum SceneId
+    {
+        /// <summary> 主界面 </summary>
+        Main,
+        /// <summary> 故事和引导关卡 </summary>
+        Level,
+        /// <summary> 创意工坊 </summary>
+        rlevel,
+    }
+
+    static readonly BaseScene[] scenes =
+    {
+        new BaseScene(SceneId.Main, "PN_Main"),
+        new BaseScene(SceneId.Level, null),
+        new BaseScene(SceneId.rlevel, "EditorLevelPanel"),
+    };
+
+    public readonly SceneId sceneId;
+    public readonly string firstPanel;
+
+    BaseScene(SceneId sceneId, string firstPanel)
+    {
+        this.sceneId = sceneId;
+        this.firstPanel = firstPanel;
+    }
+
+    public static BaseScene GetScene(SceneId sceneId)
+    {
+        return scenes[(int)sceneId];
+    }
+
+    /// <summary>
+    /// Shows the first panel of the loaded scene. The level scene's HUD (UPDLevel) is opened by
+    /// the level itself.
+    /// </summary>
+    public void Enter()
+    {
+        switch (sceneId)
+        {
+            case SceneId.Main:
+                UDPMain.PanelSwitch(true);
+                break;
+            case SceneId.rlevel:
+                EditorLevelPanel.OpenEditorLevelPanel(panel =>
+                {
+                    CustomEditorLevelManager.instance.StartEL(panel);
+                });
+                break;
+        }
+    }
+}

@@ -1,0 +1,149 @@
+// Stand-in of the Unity engine: GameObject, a named node holding components.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public sealed class GameObject : Object
+    {
+        internal readonly List<Component> m_components = new List<Component>();
+        internal Transform m_transform;
+        internal bool m_activeSelf = true;
+        internal bool m_inScene;
+        internal bool m_keep;
+        int m_layer;
+        string m_tag = "Untagged";
+
+        public GameObject() : this("New Game Object") { }
+        public GameObject(string name) : this(name, true) { }
+        public GameObject(string name, params Type[] components) : this(name, true)
+        {
+            foreach (Type t in components) AddComponent(t);
+        }
+        internal GameObject(string name, bool inScene)
+        {
+            this.name = name;
+            m_inScene = inScene;
+            m_transform = new Transform();
+            m_transform.m_gameObject = this;
+            m_components.Add(m_transform);
+            if (inScene) Engine.Register(this);
+        }
+
+        public Transform transform { get { return m_transform; } }
+        public GameObject gameObject { get { return this; } }
+        public int layer { get { return m_layer; } set { m_layer = value; } }
+        public string tag { get { return m_tag; } set { m_tag = value; } }
+        public bool CompareTag(string t) { return m_tag == t; }
+        public bool activeSelf { get { return m_activeSelf; } }
+        public bool activeInHierarchy
+        {
+            get
+            {
+                if (!m_inScene || m_destroyed || !m_activeSelf) return false;
+                Transform p = m_transform.m_parent;
+                return p == null || p.m_gameObject.activeInHierarchy;
+            }
+        }
+        public bool isStatic { get; set; }
+        public UnityEngine.SceneManagement.Scene scene { get { return UnityEngine.SceneManagement.SceneManager.GetActiveScene(); } }
+
+        public void SetActive(bool value)
+        {
+            if (m_activeSelf == value) return;
+            bool was = activeInHierarchy;
+            m_activeSelf = value;
+            bool now = activeInHierarchy;
+            if (was != now) Engine.ActivationChanged(this, now);
+        }
+
+        public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+        public Component AddComponent(Type type)
+        {
+            Component c = (Component)Activator.CreateInstance(type, true);
+            c.m_gameObject = this;
+            m_components.Add(c);
+            if (activeInHierarchy) Engine.Awaken(c);
+            return c;
+        }
+
+        public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
+        public Component GetComponent(Type type)
+        {
+            foreach (Component c in m_components) if (type.IsInstanceOfType(c) && !IsNull(c)) return c;
+            return null;
+        }
+        public Component GetComponent(string type)
+        {
+            foreach (Component c in m_components) if (c.GetType().Name == type && !IsNull(c)) return c;
+            return null;
+        }
+        public T[] GetComponents<T>() { List<T> l = new List<T>(); GetComponents(l); return l.ToArray(); }
+        public void GetComponents<T>(List<T> results)
+        {
+            results.Clear();
+            foreach (Component c in m_components) if (c is T && !IsNull(c)) results.Add((T)(object)c);
+        }
+        public Component[] GetComponents(Type type)
+        {
+            List<Component> l = new List<Component>();
+            foreach (Component c in m_components) if (type.IsInstanceOfType(c) && !IsNull(c)) l.Add(c);
+            return l.ToArray();
+        }
+        public T GetComponentInChildren<T>() { return m_transform.InChildren<T>(false); }
+        public T GetComponentInChildren<T>(bool includeInactive) { return m_transform.InChildren<T>(includeInactive); }
+        public Component GetComponentInChildren(Type t) { return m_transform.InChildren(t, false); }
+        public Component GetComponentInChildren(Type t, bool includeInactive) { return m_transform.InChildren(t, includeInactive); }
+        public T[] GetComponentsInChildren<T>() { return m_transform.AllInChildren<T>(false); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_transform.AllInChildren<T>(includeInactive); }
+        public void GetComponentsInChildren<T>(bool includeInactive, List<T> result) { m_transform.AllInChildren<T>(includeInactive, result); }
+        public T GetComponentInParent<T>() { return m_transform.InParent<T>(); }
+        public T[] GetComponentsInParent<T>() { return m_transform.AllInParent<T>(false); }
+        public T[] GetComponentsInParent<T>(bool includeInactive) { return m_transform.AllInParent<T>(includeInactive); }
+
+        public void SendMessage(string methodName) { Messages.Send(this, methodName, null, false, SendMessageOptions.RequireReceiver); }
+        public void SendMessage(string methodName, object value) { Messages.Send(this, methodName, value, true, SendMessageOptions.RequireReceiver); }
+        public void SendMessage(string methodName, SendMessageOptions options) { Messages.Send(this, methodName, null, false, options); }
+        public void SendMessage(string methodName, object value, SendMessageOptions options) { Messages.Send(this, methodName, value, true, options); }
+        public void BroadcastMessage(string methodName) { Messages.Broadcast(this, methodName, null, false, SendMessageOptions.RequireReceiver); }
+        public void BroadcastMessage(string methodName, object parameter) { Messages.Broadcast(this, methodName, parameter, true, SendMessageOptions.RequireReceiver); }
+        public void BroadcastMessage(string methodName, SendMessageOptions options) { Messages.Broadcast(this, methodName, null, false, options); }
+        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { Messages.Broadcast(this, methodName, parameter, true, options); }
+        public void SendMessageUpwards(string methodName) { for (Transform t = m_transform; t != null; t = t.m_parent) Messages.Send(t.m_gameObject, methodName, null, false, SendMessageOptions.DontRequireReceiver); }
+        public void SendMessageUpwards(string methodName, object value) { for (Transform t = m_transform; t != null; t = t.m_parent) Messages.Send(t.m_gameObject, methodName, value, true, SendMessageOptions.DontRequireReceiver); }
+
+        public static GameObject Find(string name)
+        {
+            if (name.Contains("/"))
+            {
+                string path = name.TrimStart('/');
+                int i = path.IndexOf('/');
+                string first = path.Substring(0, i);
+                foreach (GameObject go in Engine.SceneObjects())
+                    if (go.m_transform.m_parent == null && go.name == first && go.activeInHierarchy)
+                    {
+                        Transform t = go.m_transform.Find(path.Substring(i + 1));
+                        if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+                    }
+                return null;
+            }
+            foreach (GameObject go in Engine.SceneObjects())
+                if (go.name == name && go.activeInHierarchy) return go;
+            return null;
+        }
+        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
+        public static GameObject FindGameObjectWithTag(string tag)
+        {
+            GameObject[] all = FindGameObjectsWithTag(tag);
+            return all.Length > 0 ? all[0] : null;
+        }
+        public static GameObject[] FindGameObjectsWithTag(string tag)
+        {
+            List<GameObject> l = new List<GameObject>();
+            foreach (GameObject go in Engine.SceneObjects()) if (go.m_tag == tag && go.activeInHierarchy) l.Add(go);
+            return l.ToArray();
+        }
+    }
+
+    public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
+}

@@ -1,0 +1,58 @@
+// Stand-in of the Unity engine: Input. No pointer exists; keys are pressed by EngineLoop.PressKey.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
+
+    public struct Touch
+    {
+        public int fingerId { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 deltaPosition { get; set; }
+        public TouchPhase phase { get; set; }
+        public int tapCount { get; set; }
+    }
+
+    public static class Input
+    {
+        internal static readonly HashSet<KeyCode> s_next = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> s_held = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> s_prev = new HashSet<KeyCode>();
+
+        internal static void BeginFrame()
+        {
+            s_prev.Clear();
+            s_prev.UnionWith(s_held);
+            s_held.Clear();
+            s_held.UnionWith(s_next);
+            s_next.Clear();
+        }
+        internal static void Reset() { s_next.Clear(); s_held.Clear(); s_prev.Clear(); }
+
+        public static bool GetKey(KeyCode key) { return s_held.Contains(key); }
+        public static bool GetKeyDown(KeyCode key) { return s_held.Contains(key) && !s_prev.Contains(key); }
+        public static bool GetKeyUp(KeyCode key) { return !s_held.Contains(key) && s_prev.Contains(key); }
+        public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
+        public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
+        public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
+        public static Vector3 mousePosition { get { return Vector3.zero; } }
+        public static int touchCount { get { return 0; } }
+        public static bool multiTouchEnabled { get; set; }
+        public static Touch GetTouch(int index) { return new Touch(); }
+        public static bool anyKey { get { return s_held.Count > 0; } }
+        public static bool anyKeyDown { get { foreach (KeyCode k in s_held) if (!s_prev.Contains(k)) return true; return false; } }
+    }
+
+    public enum KeyCode
+    {
+        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
+        Alpha0 = 48, Alpha1 = 49, Alpha2 = 50, Alpha3 = 51, Alpha4 = 52, Alpha5 = 53, Alpha6 = 54, Alpha7 = 55, Alpha8 = 56, Alpha9 = 57,
+        A = 97, B = 98, C = 99, D = 100, E = 101, F = 102, G = 103, H = 104, I = 105, J = 106, K = 107, L = 108, M = 109,
+        N = 110, O = 111, P = 112, Q = 113, R = 114, S = 115, T = 116, U = 117, V = 118, W = 119, X = 120, Y = 121, Z = 122,
+        Delete = 127, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
+        F1 = 282, F2 = 283, F3 = 284, F4 = 285, F5 = 286, F6 = 287, F7 = 288, F8 = 289, F9 = 290, F10 = 291, F11 = 292, F12 = 293,
+        RightShift = 303, LeftShift = 304, RightControl = 305, LeftControl = 306, RightAlt = 307, LeftAlt = 308,
+        Mouse0 = 323, Mouse1 = 324, Mouse2 = 325
+    }
+}

@@ -1,0 +1,27 @@
+// Stand-in of the Unity engine: LayerMask. Unity's built-in layers keep their numbers; the project's own layer
+// names (kept by the editor, not in the code) get the free user layers from 8 up, in the order they are first asked.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public struct LayerMask
+    {
+        static readonly List<string> s_names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "" };
+        int m_Mask;
+
+        public int value { get { return m_Mask; } set { m_Mask = value; } }
+        public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
+        public static implicit operator LayerMask(int intVal) { return new LayerMask { m_Mask = intVal }; }
+
+        public static int NameToLayer(string layerName)
+        {
+            if (string.IsNullOrEmpty(layerName)) return -1;
+            int i = s_names.IndexOf(layerName);
+            if (i >= 0) return i;
+            if (s_names.Count >= 32) return -1;
+            s_names.Add(layerName);
+            return s_names.Count - 1;
+        }
+        public static string LayerToName(int layer) { return layer >= 0 && layer < s_names.Count ? s_names[layer] : ""; }
+    }
+}

@@ -1,0 +1,91 @@
+// Stand-in of the Unity engine: UnityEngine.Object, the base of everything the engine holds.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Object
+    {
+        static int s_nextId = 1;
+        internal bool m_destroyed;
+        internal float m_destroyAt = -1f;
+        readonly int m_id = s_nextId++;
+        string m_name = "";
+
+        public virtual string name { get { return m_name; } set { m_name = value; } }
+        public HideFlags hideFlags { get; set; }
+
+        public int GetInstanceID() { return m_id; }
+
+        internal static bool IsNull(Object o) { return (object)o == null || o.m_destroyed; }
+
+        public static bool operator ==(Object a, Object b)
+        {
+            bool an = IsNull(a), bn = IsNull(b);
+            if (an || bn) return an && bn;
+            return ReferenceEquals(a, b);
+        }
+        public static bool operator !=(Object a, Object b) { return !(a == b); }
+        public static implicit operator bool(Object o) { return !IsNull(o); }
+        public override bool Equals(object other) { return other is Object ? this == (Object)other : (other == null && IsNull(this)); }
+        public override int GetHashCode() { return m_id; }
+        public override string ToString() { return m_name + " (" + GetType().FullName + ")"; }
+
+        public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, null, false, null, null); }
+        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Cloner.Clone(original, parent, false, null, null); }
+        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Cloner.Clone(original, parent, worldPositionStays, null, null); }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Cloner.Clone(original, null, true, position, rotation); }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Cloner.Clone(original, parent, true, position, rotation); }
+        public static Object Instantiate(Object original) { return Cloner.Clone(original, null, false, null, null); }
+        public static Object Instantiate(Object original, Transform parent) { return Cloner.Clone(original, parent, false, null, null); }
+        public static Object Instantiate(Object original, Transform parent, bool worldPositionStays) { return Cloner.Clone(original, parent, worldPositionStays, null, null); }
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Clone(original, null, true, position, rotation); }
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) { return Cloner.Clone(original, parent, true, position, rotation); }
+
+        public static void Destroy(Object obj) { Destroy(obj, 0f); }
+        public static void Destroy(Object obj, float t)
+        {
+            if (IsNull(obj)) return;
+            float at = Time.time + t;
+            if (obj.m_destroyAt < 0f || at < obj.m_destroyAt) obj.m_destroyAt = at;
+            Engine.QueueDestroy(obj);
+        }
+        public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Engine.DestroyNow(obj); }
+        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { DestroyImmediate(obj); }
+
+        public static void DontDestroyOnLoad(Object target)
+        {
+            GameObject go = target as GameObject;
+            if ((object)go == null && target is Component) go = ((Component)target).gameObject;
+            if ((object)go != null) go.transform.root.gameObject.m_keep = true;
+        }
+
+        public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
+        public static Object FindObjectOfType(Type type)
+        {
+            Object[] all = FindObjectsOfType(type);
+            return all.Length > 0 ? all[0] : null;
+        }
+        public static T[] FindObjectsOfType<T>() where T : Object
+        {
+            Object[] all = FindObjectsOfType(typeof(T));
+            T[] res = new T[all.Length];
+            for (int i = 0; i < all.Length; i++) res[i] = (T)all[i];
+            return res;
+        }
+        public static Object[] FindObjectsOfType(Type type)
+        {
+            List<Object> res = new List<Object>();
+            foreach (GameObject go in Engine.SceneObjects())
+            {
+                if (!go.activeInHierarchy) continue;
+                if (type.IsAssignableFrom(typeof(GameObject))) { res.Add(go); continue; }
+                foreach (Component c in go.m_components)
+                    if (type.IsInstanceOfType(c) && !IsNull(c) && (!(c is Behaviour) || ((Behaviour)c).enabled)) res.Add(c);
+            }
+            return res.ToArray();
+        }
+    }
+
+    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
+}

@@ -1,0 +1,220 @@
+extern alias ServerStandIn;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using Proto;
+using SyncData;
+using UnityEngine;
+using Utility;
+using Xunit;
+using GameServer = ServerStandIn::GameServerStandIn.GameServer;
+
+namespace Game.Tests
+{
+    /// <summary>The game against the server stand-in, started in-process on a free loopback port.</summary>
+    public class NetworkTests : GameTestBase
+    {
+        readonly GameServer server;
+        readonly string serverFolder;
+
+        public NetworkTests()
+        {
+            GameSaveManager.Instance.Dispose();
+            Singleton<RTDataManager>.Instance.Dispose();
+            Singleton<PlayerMgr>.Instance.Dispose();
+            Singleton<CusLevelMgr>.Instance.Dispose();
+            Singleton<GameConfigManager>.Instance.Dispose();
+            Singleton<NetworkSendManager>.Instance.Dispose();
+
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            // The shipped data, with a GameConfig.text that points at this server.
+            string shipped = Application.streamingAssetsPath;
+            string streaming = Path.Combine(dataDir, "StreamingAssets");
+            foreach (string file in Directory.GetFiles(shipped, "*", SearchOption.AllDirectories))
+            {
+                string copy = Path.Combine(streaming, Path.GetRelativePath(shipped, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                File.Copy(file, copy);
+            }
+            File.WriteAllText(Path.Combine(streaming, "GameConfig.text"),
+                "isOnline=true\nlogicServer=http://127.0.0.1:" + port + "\nassetServer=http://127.0.0.1:" + port + "\n");
+            Application.streamingAssetsPath = streaming;
+            serverFolder = Path.Combine(dataDir, "server");
+            Directory.CreateDirectory(serverFolder);
+            server = GameServer.Start(port, serverFolder, Path.Combine(shipped, "config"));
+        }
+
+        public override void Dispose()
+        {
+            server.Stop();
+            base.Dispose();
+        }
+
+        static void Until(Func<bool> done)
+        {
+            for (int i = 0; i < 3000 && !done(); i++)
+            {
+                EngineLoop.Frame();
+            }
+            Assert.True(done());
+        }
+
+        /// <summary>One request; the response handed to its callback.</summary>
+        static ProtoResponseBasic Send(Action<Action<ProtoResponseBasic>> send)
+        {
+            ProtoResponseBasic response = null;
+            send(r => response = r);
+            Until(() => response != null);
+            return response;
+        }
+
+        /// <summary>The start as the host runs it, up to the welcome screen of the main menu.</summary>
+        static UDPMain StartGame()
+        {
+            new GameObject("GameMgr").AddComponent<GameMgr>();
+            UDPMain main = null;
+            Until(() => (main = UIManager.Instance.GetPanelDecorator<UDPMain>()) != null);
+            return main;
+        }
+
+        /// <summary>Local progress of a player past the guide levels, on this device.</summary>
+        static void SaveLocalProgress(string playerGUID, int gold)
+        {
+            GameSaveManager.Instance.localSettingData.playerGUID = playerGUID;
+            Singleton<RTDataManager>.Instance.InitData();
+            GameSaveManager.Instance.gameData.guideIndex = 4;
+            Singleton<PlayerMgr>.Instance.GoldMgr.SetGold(gold);
+            ULevel level = new ULevel();
+            level.id = 2;
+            level.curTrophy = GlobalConfig.TrophyType.Pass;
+            Singleton<RTDataManager>.Instance.UD_Level[2] = level;
+            GameSaveManager.Instance.SaveGameData();
+        }
+
+        /// <summary>The tap on the welcome screen: the login, or the offline start.</summary>
+        static void Tap2Continue(UDPMain main)
+        {
+            main.Tap2Continue();
+            Until(() => GameMgr.Instance.isLogin);
+        }
+
+        static CusLevelSaveInfo NewLevel(string name)
+        {
+            CusLevelSaveInfo level = new CusLevelSaveInfo();
+            level.levelGUID = "[Local]" + name;
+            level.levelName = name;
+            level.levelData = ScriptableObject.CreateInstance<LevelData>();
+            level.levelData.GoldNum = 4;
+            level.SerializeLeveLevelData();
+            return level;
+        }
+
+        [Fact]
+        public void LoginReplacesLocalProgressWithTheServers()
+        {
+            UDPMain main = StartGame();
+            // What this player did on another device: level 1 done perfectly, a name.
+            Singleton<PlayerMgr>.Instance.playerGUID = "player-1";
+            Send(done => NetworkSendManager.Instance.SendStoryLevelClearing(1, 3, true, done, error => { }));
+            Send(done => NetworkSendManager.Instance.SendAlterPlayerName("Server", done));
+            SaveLocalProgress("player-1", 999);
+
+            Tap2Continue(main);
+
+            Assert.True(Singleton<PlayerMgr>.Instance.isInternet);
+            Assert.Equal("player-1", Singleton<PlayerMgr>.Instance.playerGUID);
+            Assert.Equal("Server", Singleton<PlayerMgr>.Instance.playerName);
+            // Level 1's normal reward (10) and first perfect reward (20), not the local 999.
+            Assert.Equal(30, Singleton<PlayerMgr>.Instance.GoldMgr.GetGoldCount());
+            Assert.Equal(new[] { 1 }, Singleton<RTDataManager>.Instance.UD_Level.Keys.ToArray());
+            Assert.Equal(GlobalConfig.TrophyType.Prefect, Singleton<RTDataManager>.Instance.UD_Level[1].curTrophy);
+        }
+
+        [Fact]
+        public void SavedLevelIsListedInMySpace()
+        {
+            Singleton<PlayerMgr>.Instance.playerGUID = "maker";
+            Singleton<PlayerMgr>.Instance.isInternet = true;
+            ESaveLevelResponse saved = (ESaveLevelResponse)Send(done => NetworkSendManager.Instance.SendSaveLevel(NewLevel("Tower"), done));
+            Assert.False(saved.levelGUID.StartsWith("[Local]"));
+
+            new GameObject("PN_Main").AddComponent<UDPMain>().LoadCusLevel();
+            Until(() => Singleton<CusLevelMgr>.Instance.allMySpaceLevelSaveInfo != null);
+
+            CusLevelSaveInfo listed = Singleton<CusLevelMgr>.Instance.allMySpaceLevelSaveInfo.levelInfos.Single();
+            Assert.Equal(saved.levelGUID, listed.levelGUID);
+            Assert.Equal("Tower", listed.levelName);
+            Assert.Equal(4, listed.levelData.GoldNum);
+        }
+
+        [Fact]
+        public void LikeCountsOnce()
+        {
+            Singleton<PlayerMgr>.Instance.playerGUID = "maker";
+            CusLevelSaveInfo level = NewLevel("Bridge");
+            level.levelGUID = ((ESaveLevelResponse)Send(done => NetworkSendManager.Instance.SendSaveLevel(level, done))).levelGUID;
+            Send(done => NetworkSendManager.Instance.SendIssueLevel(level, done));
+
+            Singleton<PlayerMgr>.Instance.playerGUID = "fan";
+            Assert.Equal(1, Send(done => NetworkSendManager.Instance.SendLevelPraise(level.levelGUID, done)).resultCode);
+            Assert.Equal(2, Send(done => NetworkSendManager.Instance.SendLevelPraise(level.levelGUID, done)).resultCode);
+
+            EInternetLevelResponse found = (EInternetLevelResponse)Send(done => NetworkSendManager.Instance.SendInternetLevel(done,
+                CusLevelSaveInfo.LevelTag.All, GlobalConfig.LevelType.Null, FindSpaceLevelPanel.LevelCusData.Like, string.Empty, 0));
+            Assert.Equal(1, found.levelData.Single().likeCount);
+        }
+
+        [Fact]
+        public void OfflineActionIsSentWithTheNextLogin()
+        {
+            UDPMain main = StartGame();
+            SaveLocalProgress("player-2", 0);
+            Singleton<SyncDataManager>.Instance.SendBehavior(BehaviorType.AlterName, new List<object> { "Offline" });
+
+            Tap2Continue(main);
+
+            Assert.Equal("Offline", Singleton<PlayerMgr>.Instance.playerName);
+            Assert.Empty(Singleton<SyncDataManager>.Instance.LoadSyncData().syncBehavior);
+        }
+
+        [Fact]
+        public void StartTakesAssetUpdateFromTheAssetServer()
+        {
+            string updates = Path.Combine(serverFolder, "UpdateAsset", "Bundles");
+            Directory.CreateDirectory(updates);
+            File.WriteAllText(Path.Combine(updates, "UpdateList.txt"), "UpdateList\n1=first\n2=setting.zip\n");
+            using (ZipArchive zip = ZipFile.Open(Path.Combine(updates, "setting.zip"), ZipArchiveMode.Create))
+            using (StreamWriter writer = new StreamWriter(zip.CreateEntry("setting/Extra.txt").Open()))
+            {
+                writer.Write("updated");
+            }
+
+            StartGame();
+
+            Assert.Equal("updated", File.ReadAllText(Path.Combine(dataDir, "BundlAsset", "setting", "Extra.txt")));
+            Assert.Equal("issueVerion=2", File.ReadAllText(Path.Combine(dataDir, "VersionConfig.text")));
+        }
+
+        [Fact]
+        public void ServerDownStartsOffline()
+        {
+            server.Stop();
+            UDPMain main = StartGame();
+            SaveLocalProgress("player-3", 50);
+
+            Tap2Continue(main);
+
+            Assert.False(Singleton<PlayerMgr>.Instance.isInternet);
+            Assert.False(Singleton<GameConfigManager>.Instance.isOnline);
+            Assert.Equal(50, Singleton<PlayerMgr>.Instance.GoldMgr.GetGoldCount());
+            Assert.Equal(0, UIManager.Instance.netWorkAwaitObj.count);
+        }
+    }
+}
