@@ -22,11 +22,11 @@ public class CusOtherLevelWidget : CusLevelWidgetBasic
         dianZhan.text = data.linkCount.ToString();
         playerName.text = data.playerName;
 
-        EditorSpaceLevelType type = otherLevelPanel.editorLevelPanel.editorMainInter.spaceState;
+        EditorMainInterfacePanel.SpaceState type = otherLevelPanel.editorLevelPanel.editorMainInter.spaceState;
 
-        // The clear icon shows only on the pass-level tab; NoPass hides it, Issue and Pass each
+        // The clear icon shows only in My Space (played and collected levels); NoPass hides it, Issue and Pass each
         // set their own star sprite.
-        if (type == EditorSpaceLevelType.PassLevel)
+        if (type == EditorMainInterfacePanel.SpaceState.MySpace)
         {
             passIcon.gameObject.SetActive(true);
 

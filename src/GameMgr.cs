@@ -5,7 +5,6 @@ using Facebook.Unity;
 using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using Utility;
 using Debug = UnityEngine.Debug;
 

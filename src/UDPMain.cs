@@ -376,7 +376,7 @@ public class UDPMain :UIPanelDecorator {
     }
         
 
-    private void ActiveMainScene() {
+    public void ActiveMainScene() {
         // The rating counters restart each time the main menu is activated.
         Singleton<RatingEliciting>.Instance.totalPerfectPassCount = 0;
         Singleton<RatingEliciting>.Instance.stage1PassCount = 0;

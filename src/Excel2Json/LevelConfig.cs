@@ -21,5 +21,7 @@ namespace Excel2Json
         public int[] normalRewardAmount;
         public int[] perfectRewardType;
         public int[] perfectRewardAmount;
+        public int[] adRewardType;
+        public int[] adRewardAmount;
     }
 }

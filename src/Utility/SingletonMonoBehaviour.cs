@@ -11,6 +11,15 @@ namespace Utility
     {
         private static T instance;
 
+        /// <summary>
+        /// Whether the instance is alive, asked without making one (for instance while objects are
+        /// destroyed at a scene change).
+        /// </summary>
+        public static bool isInit
+        {
+            get { return instance != null; }
+        }
+
         public static T Instance
         {
             get

@@ -65,7 +65,7 @@ namespace Utility
         /// <summary>
         /// Opens the panel: an open or hidden one is shown again at once, otherwise its prefab
         /// loads (the returned task) and the panel is made. callBack gets the panel after its
-        /// OnOpen. isKeep keeps it across scene switches.
+        /// OnOpen; its Init runs before its first frame. isKeep keeps it across scene switches.
         /// </summary>
         public LoadResourceTask OpenPanelFromBundle(string panelName, PanelOpenType openType, bool isKeep = false, Action<UIPanelDecorator> callBack = null)
         {
@@ -198,7 +198,6 @@ namespace Utility
             panel.isKeep = isKeep;
             panels.Add(panel);
             SetLayer(panel, openType);
-            panel.InitPanel();
             ShowPanel(panel, openType);
             return panel;
         }
@@ -278,7 +277,6 @@ namespace Utility
         void DestroyPanel(UIPanelDecorator panel)
         {
             panels.Remove(panel);
-            panel.DestructPanel();
             Destroy(panel.gameObject);
         }
 
@@ -308,16 +306,9 @@ namespace Utility
                 {
                     panels.Remove(panel);
                 }
-                else if (panel.destroyTime >= 0)
+                else if (panel.destroyTime >= 0 && Time.unscaledTime >= panel.destroyTime)
                 {
-                    if (Time.unscaledTime >= panel.destroyTime)
-                    {
-                        DestroyPanel(panel);
-                    }
-                }
-                else if (panel.gameObject.activeInHierarchy)
-                {
-                    panel.UpdatePanel();
+                    DestroyPanel(panel);
                 }
             }
         }

@@ -81,7 +81,11 @@ namespace Utility
 
         public static void SetGameObjctLayer(string layerName, GameObject go, bool includeChildren = false)
         {
-            int layer = LayerMask.NameToLayer(layerName);
+            SetGameObjctLayer(LayerMask.NameToLayer(layerName), go, includeChildren);
+        }
+
+        public static void SetGameObjctLayer(int layer, GameObject go, bool includeChildren = false)
+        {
             go.layer = layer;
             if (includeChildren)
             {

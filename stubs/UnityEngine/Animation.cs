@@ -10,9 +10,6 @@ namespace UnityEngine
         internal float m_length, m_normalizedTime;
         public float length { get { return m_length; } }
         public float normalizedTime { get { return m_normalizedTime; } }
-        public int shortNameHash { get { return m_hash; } }
-        public int fullPathHash { get { return m_hash; } }
-        public bool IsName(string name) { return Animator.StringToHash(name) == m_hash; }
     }
 
     public class Animator : Behaviour
@@ -76,10 +73,6 @@ namespace UnityEngine
         {
             float t = timeEnd == timeStart ? 0f : (valueEnd - valueStart) / (timeEnd - timeStart);
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, t), new Keyframe(timeEnd, valueEnd, t, 0f));
-        }
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
         }
 
         public float Evaluate(float time)

@@ -6,7 +6,6 @@ namespace UnityEngine
 {
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
     public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
-    public enum SystemLanguage { ChineseSimplified = 40, ChineseTraditional = 41, Chinese = 6, English = 10, Japanese = 22, Korean = 23, Unknown = 43 }
 
     public static class Application
     {
@@ -17,19 +16,13 @@ namespace UnityEngine
         public static string streamingAssetsPath { get { return s_streaming; } set { s_streaming = value; } }
         public static string persistentDataPath { get { return s_persistent; } set { s_persistent = value; PlayerPrefs.Drop(); } }
         public static string dataPath { get { return s_data; } set { s_data = value; } }
-        public static string temporaryCachePath { get { return Path.Combine(s_persistent, "Cache"); } }
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
         public static bool isEditor { get { return false; } }
-        public static bool isMobilePlatform { get { return false; } }
         public static bool isPlaying { get { return true; } }
         public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
-        public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
         public static int targetFrameRate { get; set; }
-        public static bool runInBackground { get; set; }
         public static string version { get { return "1.0"; } }
         public static string identifier { get { return "com.game"; } }
-        public static string productName { get { return "Game"; } }
-        public static string companyName { get { return "Company"; } }
 
         /// <summary>Stand-in: the last URL asked to open (nothing is opened).</summary>
         public static string lastOpenedURL;

@@ -38,13 +38,6 @@ namespace UnityEngine
             return b;
         }
 
-        public static AssetBundleCreateRequest LoadFromFileAsync(string path)
-        {
-            AssetBundleCreateRequest r = new AssetBundleCreateRequest();
-            r.assetBundle = LoadFromFile(path);
-            r.Finish();
-            return r;
-        }
 
         public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
         public T LoadAsset<T>(string name) where T : Object { return LoadAsset(name, typeof(T)) as T; }
@@ -71,12 +64,6 @@ namespace UnityEngine
         }
 
         public bool Contains(string name) { return m_folder != null && FindFile(name) != null; }
-        public string[] GetAllAssetNames()
-        {
-            List<string> l = new List<string>();
-            if (m_folder != null) foreach (string f in Directory.GetFiles(m_folder)) l.Add(Path.GetFileName(f).ToLowerInvariant());
-            return l.ToArray();
-        }
 
         public void Unload(bool unloadAllLoadedObjects)
         {
@@ -107,7 +94,6 @@ namespace UnityEngine
     {
         internal Object m_asset;
         public Object asset { get { return m_asset; } }
-        public Object[] allAssets { get { return m_asset == null ? new Object[0] : new[] { m_asset }; } }
     }
 
     public class AssetBundleCreateRequest : AsyncOperation

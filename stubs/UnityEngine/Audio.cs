@@ -10,7 +10,6 @@ namespace UnityEngine
         public float length { get { return 1f; } }
         public AudioDataLoadState loadState { get { return m_state; } }
         public bool LoadAudioData() { m_state = AudioDataLoadState.Loaded; return true; }
-        public bool UnloadAudioData() { m_state = AudioDataLoadState.Unloaded; return true; }
     }
 
     public class AudioSource : Behaviour
@@ -22,15 +21,11 @@ namespace UnityEngine
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
         public bool playOnAwake { get; set; } = true;
-        public bool mute { get; set; }
         public float volume { get { return m_volume; } set { m_volume = Mathf.Clamp01(value); } }
-        public float pitch { get; set; } = 1f;
         public bool isPlaying { get { return m_playing && clip != null && (loop || Time.time < m_startedAt + clip.length); } }
 
         public void Play() { m_playing = true; m_startedAt = Time.time; }
         public void Stop() { m_playing = false; }
         public void Pause() { m_playing = false; }
-        public void PlayOneShot(AudioClip c) { }
-        public void PlayOneShot(AudioClip c, float volumeScale) { }
     }
 }

@@ -1,11 +1,8 @@
 // Stand-in of the Unity engine: Camera, which renders nothing but maps screen and world points.
 // A new camera is orthographic here (the game's cameras are); Screen gives the screen size.
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
-
     public class Camera : Behaviour
     {
         float m_orthographicSize = 5f;
@@ -13,17 +10,11 @@ namespace UnityEngine
 
         public bool orthographic { get; set; } = true;
         public float orthographicSize { get { return m_orthographicSize; } set { m_orthographicSize = value; } }
-        public float fieldOfView { get { return m_fieldOfView; } set { m_fieldOfView = value; } }
         public float nearClipPlane { get; set; } = 0.3f;
         public float farClipPlane { get; set; } = 1000f;
-        public float depth { get; set; }
-        public int cullingMask { get; set; } = -1;
-        public Color backgroundColor { get; set; }
-        public CameraClearFlags clearFlags { get; set; }
         public RenderTexture targetTexture { get; set; }
         public int pixelWidth { get { return targetTexture != null ? targetTexture.width : Screen.width; } }
         public int pixelHeight { get { return targetTexture != null ? targetTexture.height : Screen.height; } }
-        public float aspect { get { return (float)pixelWidth / pixelHeight; } }
 
         /// <summary>The first enabled camera tagged MainCamera on an active object.</summary>
         public static Camera main
@@ -39,18 +30,6 @@ namespace UnityEngine
                 return null;
             }
         }
-        public static Camera current { get { return main; } }
-        public static Camera[] allCameras
-        {
-            get
-            {
-                List<Camera> l = new List<Camera>();
-                foreach (GameObject go in Engine.SceneObjects())
-                    if (go.activeInHierarchy) foreach (Camera c in go.GetComponents<Camera>()) if (c.enabled) l.Add(c);
-                return l.ToArray();
-            }
-        }
-
         public void Render() { }
 
         // Half the view's height in world units at distance d.
@@ -72,10 +51,6 @@ namespace UnityEngine
             if (hh == 0f) hh = 1e-6f;
             return new Vector3(pixelWidth * 0.5f + l.x / hh * pixelHeight * 0.5f, pixelHeight * 0.5f + l.y / hh * pixelHeight * 0.5f, l.z);
         }
-        public Vector3 ScreenToViewportPoint(Vector3 p) { return new Vector3(p.x / pixelWidth, p.y / pixelHeight, p.z); }
-        public Vector3 ViewportToScreenPoint(Vector3 p) { return new Vector3(p.x * pixelWidth, p.y * pixelHeight, p.z); }
-        public Vector3 ViewportToWorldPoint(Vector3 p) { return ScreenToWorldPoint(ViewportToScreenPoint(p)); }
-        public Vector3 WorldToViewportPoint(Vector3 w) { return ScreenToViewportPoint(WorldToScreenPoint(w)); }
         public Ray ScreenPointToRay(Vector3 p)
         {
             if (orthographic) return new Ray(ScreenToWorldPoint(new Vector3(p.x, p.y, nearClipPlane)), transform.forward);

@@ -24,10 +24,15 @@ namespace UnityEngine
             if ((object)srcRoot == null && original is Component) srcRoot = ((Component)original).gameObject;
             if ((object)srcRoot == null)
             {
-                Object copy = (Object)Activator.CreateInstance(original.GetType(), true);
-                Dictionary<object, object> m = new Dictionary<object, object>(new RefEq());
-                m[original] = copy;
-                CopyFields(original, copy, m);
+                Object copy;
+                if (original is Material) copy = new Material((Material)original);
+                else
+                {
+                    copy = (Object)Activator.CreateInstance(original.GetType(), true);
+                    Dictionary<object, object> m = new Dictionary<object, object>(new RefEq());
+                    m[original] = copy;
+                    CopyFields(original, copy, m);
+                }
                 copy.name = original.name + "(Clone)";
                 if (copy is ScriptableObject)
                 {

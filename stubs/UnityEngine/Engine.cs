@@ -97,12 +97,9 @@ namespace UnityEngine
 
         internal static void ProcessDestroyQueue()
         {
-            foreach (Object o in s_destroyQueue.ToArray())
-            {
-                if (!Time.Reached(o.m_destroyAt)) continue;
-                s_destroyQueue.Remove(o);
-                if (!o.m_destroyed) DestroyNow(o);
-            }
+            Object[] queued = s_destroyQueue.ToArray();
+            s_destroyQueue.Clear();
+            foreach (Object o in queued) if (!o.m_destroyed) DestroyNow(o);
         }
 
         internal static void DestroyNow(Object o)

@@ -11,6 +11,7 @@ namespace UnityEngine
             Input.BeginFrame();
             UnityEngine.SceneManagement.SceneManager.RunPendingLoads();
             Engine.RunStarts();
+            Input.SendMouseMessages();
             Physics2D.Step();
             Engine.RunMessage("Update");
             Coroutines.Step(false);
@@ -42,7 +43,10 @@ namespace UnityEngine
             Application.quitRequested = false;
         }
 
-        /// <summary>The key is down (and held) for the next frame.</summary>
+        /// <summary>The key is down (and held) for the next frame; KeyCode.Mouse0 is the left mouse button.</summary>
         public static void PressKey(KeyCode k) { Input.s_next.Add(k); }
+
+        /// <summary>Puts the pointer (Input.mousePosition) at a screen point, in pixels from the lower left (Screen is 720x1280).</summary>
+        public static void SetPointer(Vector2 screenPosition) { Input.s_pointer = screenPosition; }
     }
 }

@@ -14,12 +14,7 @@ namespace UnityEngine
         int m_layer;
         string m_tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, true) { }
-        public GameObject(string name, params Type[] components) : this(name, true)
-        {
-            foreach (Type t in components) AddComponent(t);
-        }
         internal GameObject(string name, bool inScene)
         {
             this.name = name;
@@ -73,44 +68,21 @@ namespace UnityEngine
             foreach (Component c in m_components) if (type.IsInstanceOfType(c) && !IsNull(c)) return c;
             return null;
         }
-        public Component GetComponent(string type)
+        public T[] GetComponents<T>()
         {
-            foreach (Component c in m_components) if (c.GetType().Name == type && !IsNull(c)) return c;
-            return null;
-        }
-        public T[] GetComponents<T>() { List<T> l = new List<T>(); GetComponents(l); return l.ToArray(); }
-        public void GetComponents<T>(List<T> results)
-        {
-            results.Clear();
-            foreach (Component c in m_components) if (c is T && !IsNull(c)) results.Add((T)(object)c);
-        }
-        public Component[] GetComponents(Type type)
-        {
-            List<Component> l = new List<Component>();
-            foreach (Component c in m_components) if (type.IsInstanceOfType(c) && !IsNull(c)) l.Add(c);
+            List<T> l = new List<T>();
+            foreach (Component c in m_components) if (c is T && !IsNull(c)) l.Add((T)(object)c);
             return l.ToArray();
         }
         public T GetComponentInChildren<T>() { return m_transform.InChildren<T>(false); }
-        public T GetComponentInChildren<T>(bool includeInactive) { return m_transform.InChildren<T>(includeInactive); }
-        public Component GetComponentInChildren(Type t) { return m_transform.InChildren(t, false); }
-        public Component GetComponentInChildren(Type t, bool includeInactive) { return m_transform.InChildren(t, includeInactive); }
         public T[] GetComponentsInChildren<T>() { return m_transform.AllInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_transform.AllInChildren<T>(includeInactive); }
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> result) { m_transform.AllInChildren<T>(includeInactive, result); }
         public T GetComponentInParent<T>() { return m_transform.InParent<T>(); }
-        public T[] GetComponentsInParent<T>() { return m_transform.AllInParent<T>(false); }
-        public T[] GetComponentsInParent<T>(bool includeInactive) { return m_transform.AllInParent<T>(includeInactive); }
 
         public void SendMessage(string methodName) { Messages.Send(this, methodName, null, false, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, object value) { Messages.Send(this, methodName, value, true, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, SendMessageOptions options) { Messages.Send(this, methodName, null, false, options); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { Messages.Send(this, methodName, value, true, options); }
-        public void BroadcastMessage(string methodName) { Messages.Broadcast(this, methodName, null, false, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, object parameter) { Messages.Broadcast(this, methodName, parameter, true, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { Messages.Broadcast(this, methodName, null, false, options); }
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { Messages.Broadcast(this, methodName, parameter, true, options); }
-        public void SendMessageUpwards(string methodName) { for (Transform t = m_transform; t != null; t = t.m_parent) Messages.Send(t.m_gameObject, methodName, null, false, SendMessageOptions.DontRequireReceiver); }
-        public void SendMessageUpwards(string methodName, object value) { for (Transform t = m_transform; t != null; t = t.m_parent) Messages.Send(t.m_gameObject, methodName, value, true, SendMessageOptions.DontRequireReceiver); }
+        public void BroadcastMessage(string methodName) { Messages.Broadcast(this, methodName, null, false); }
+        public void BroadcastMessage(string methodName, object parameter) { Messages.Broadcast(this, methodName, parameter, true); }
 
         public static GameObject Find(string name)
         {
@@ -130,18 +102,6 @@ namespace UnityEngine
             foreach (GameObject go in Engine.SceneObjects())
                 if (go.name == name && go.activeInHierarchy) return go;
             return null;
-        }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            GameObject[] all = FindGameObjectsWithTag(tag);
-            return all.Length > 0 ? all[0] : null;
-        }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> l = new List<GameObject>();
-            foreach (GameObject go in Engine.SceneObjects()) if (go.m_tag == tag && go.activeInHierarchy) l.Add(go);
-            return l.ToArray();
         }
     }
 

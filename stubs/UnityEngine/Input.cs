@@ -1,4 +1,5 @@
-// Stand-in of the Unity engine: Input. No pointer exists; keys are pressed by EngineLoop.PressKey.
+// Stand-in of the Unity engine: Input. Keys (and mouse buttons, KeyCode.Mouse0..2) are pressed by EngineLoop.PressKey,
+// the pointer is placed by EngineLoop.SetPointer; there are no touches.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -7,11 +8,9 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     public static class Input
@@ -28,7 +27,47 @@ namespace UnityEngine
             s_held.UnionWith(s_next);
             s_next.Clear();
         }
-        internal static void Reset() { s_next.Clear(); s_held.Clear(); s_prev.Clear(); }
+        internal static Vector3 s_pointer;
+        static GameObject s_mouseTarget;
+
+        internal static void Reset() { s_next.Clear(); s_held.Clear(); s_prev.Clear(); s_pointer = Vector3.zero; s_mouseTarget = null; }
+
+        /// <summary>OnMouseDown to the object under the pointer when the left button goes down, OnMouseUp to it when released.</summary>
+        internal static void SendMouseMessages()
+        {
+            if (GetMouseButtonDown(0))
+            {
+                s_mouseTarget = ObjectUnderPointer();
+                if (s_mouseTarget != null) Messages.Send(s_mouseTarget, "OnMouseDown", null, false, SendMessageOptions.DontRequireReceiver);
+            }
+            else if (GetMouseButtonUp(0) && s_mouseTarget != null)
+            {
+                GameObject t = s_mouseTarget;
+                s_mouseTarget = null;
+                if (t) Messages.Send(t, "OnMouseUp", null, false, SendMessageOptions.DontRequireReceiver);
+            }
+        }
+
+        // The nearest 2D collider under the pointer as the main camera sees it, else the first 3D collider the ray meets.
+        static GameObject ObjectUnderPointer()
+        {
+            Camera cam = Camera.main;
+            if (cam == null) return null;
+            Vector2 p = cam.ScreenToWorldPoint(new Vector3(s_pointer.x, s_pointer.y, 0f));
+            Collider2D best = null;
+            foreach (GameObject go in Engine.SceneObjects())
+            {
+                if (!go.activeInHierarchy) continue;
+                foreach (Component c in go.m_components)
+                {
+                    Collider2D col = c as Collider2D;
+                    if (col != null && col.enabled && col.Contains(p) && (best == null || go.transform.position.z < best.transform.position.z)) best = col;
+                }
+            }
+            if (best != null) return best.gameObject;
+            RaycastHit hit;
+            return Physics.Raycast(cam.ScreenPointToRay(s_pointer), out hit, cam.farClipPlane) ? hit.collider.gameObject : null;
+        }
 
         public static bool GetKey(KeyCode key) { return s_held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return s_held.Contains(key) && !s_prev.Contains(key); }
@@ -36,12 +75,9 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
-        public static Vector3 mousePosition { get { return Vector3.zero; } }
+        public static Vector3 mousePosition { get { return s_pointer; } }
         public static int touchCount { get { return 0; } }
-        public static bool multiTouchEnabled { get; set; }
         public static Touch GetTouch(int index) { return new Touch(); }
-        public static bool anyKey { get { return s_held.Count > 0; } }
-        public static bool anyKeyDown { get { foreach (KeyCode k in s_held) if (!s_prev.Contains(k)) return true; return false; } }
     }
 
     public enum KeyCode

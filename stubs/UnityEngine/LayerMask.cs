@@ -22,6 +22,5 @@ namespace UnityEngine
             s_names.Add(layerName);
             return s_names.Count - 1;
         }
-        public static string LayerToName(int layer) { return layer >= 0 && layer < s_names.Count ? s_names[layer] : ""; }
     }
 }

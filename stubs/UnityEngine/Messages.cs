@@ -65,11 +65,9 @@ namespace UnityEngine
             return any;
         }
 
-        internal static void Broadcast(GameObject go, string name, object arg, bool hasArg, SendMessageOptions options)
+        internal static void Broadcast(GameObject go, string name, object arg, bool hasArg)
         {
-            bool any = BroadcastTree(go, name, arg, hasArg);
-            if (!any && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("BroadcastMessage " + name + " has no receiver!");
+            if (!BroadcastTree(go, name, arg, hasArg)) Debug.LogError("BroadcastMessage " + name + " has no receiver!");
         }
 
         static bool BroadcastTree(GameObject go, string name, object arg, bool hasArg)

@@ -8,12 +8,10 @@ namespace UnityEngine
     {
         static int s_nextId = 1;
         internal bool m_destroyed;
-        internal float m_destroyAt = -1f;
         readonly int m_id = s_nextId++;
         string m_name = "";
 
         public virtual string name { get { return m_name; } set { m_name = value; } }
-        public HideFlags hideFlags { get; set; }
 
         public int GetInstanceID() { return m_id; }
 
@@ -32,26 +30,12 @@ namespace UnityEngine
         public override string ToString() { return m_name + " (" + GetType().FullName + ")"; }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, null, false, null, null); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Cloner.Clone(original, parent, false, null, null); }
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Cloner.Clone(original, parent, worldPositionStays, null, null); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Cloner.Clone(original, null, true, position, rotation); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Cloner.Clone(original, parent, true, position, rotation); }
-        public static Object Instantiate(Object original) { return Cloner.Clone(original, null, false, null, null); }
-        public static Object Instantiate(Object original, Transform parent) { return Cloner.Clone(original, parent, false, null, null); }
-        public static Object Instantiate(Object original, Transform parent, bool worldPositionStays) { return Cloner.Clone(original, parent, worldPositionStays, null, null); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Clone(original, null, true, position, rotation); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) { return Cloner.Clone(original, parent, true, position, rotation); }
 
-        public static void Destroy(Object obj) { Destroy(obj, 0f); }
-        public static void Destroy(Object obj, float t)
-        {
-            if (IsNull(obj)) return;
-            float at = Time.time + t;
-            if (obj.m_destroyAt < 0f || at < obj.m_destroyAt) obj.m_destroyAt = at;
-            Engine.QueueDestroy(obj);
-        }
+        /// <summary>Destroyed at the end of the frame, as in Unity.</summary>
+        public static void Destroy(Object obj) { if (!IsNull(obj)) Engine.QueueDestroy(obj); }
         public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Engine.DestroyNow(obj); }
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { DestroyImmediate(obj); }
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -60,12 +44,12 @@ namespace UnityEngine
             if ((object)go != null) go.transform.root.gameObject.m_keep = true;
         }
 
-        public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-        public static Object FindObjectOfType(Type type)
+        public static T FindObjectOfType<T>() where T : Object
         {
-            Object[] all = FindObjectsOfType(type);
-            return all.Length > 0 ? all[0] : null;
+            Object[] all = FindObjectsOfType(typeof(T));
+            return all.Length > 0 ? (T)all[0] : null;
         }
+        /// <summary>The components (or objects) of the type on active objects, across the scene and what is kept.</summary>
         public static T[] FindObjectsOfType<T>() where T : Object
         {
             Object[] all = FindObjectsOfType(typeof(T));
@@ -73,7 +57,7 @@ namespace UnityEngine
             for (int i = 0; i < all.Length; i++) res[i] = (T)all[i];
             return res;
         }
-        public static Object[] FindObjectsOfType(Type type)
+        static Object[] FindObjectsOfType(Type type)
         {
             List<Object> res = new List<Object>();
             foreach (GameObject go in Engine.SceneObjects())
@@ -81,11 +65,9 @@ namespace UnityEngine
                 if (!go.activeInHierarchy) continue;
                 if (type.IsAssignableFrom(typeof(GameObject))) { res.Add(go); continue; }
                 foreach (Component c in go.m_components)
-                    if (type.IsInstanceOfType(c) && !IsNull(c) && (!(c is Behaviour) || ((Behaviour)c).enabled)) res.Add(c);
+                    if (type.IsInstanceOfType(c) && !IsNull(c)) res.Add(c);
             }
             return res.ToArray();
         }
     }
-
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
 }

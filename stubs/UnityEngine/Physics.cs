@@ -7,10 +7,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
-        public Vector3 point { get; internal set; }
-        public Vector3 normal { get; internal set; }
-        public float distance { get; internal set; }
     }
 
     public static class Physics
@@ -30,26 +26,23 @@ namespace UnityEngine
                 {
                     BoxCollider box = c as BoxCollider;
                     float d;
-                    Vector3 n;
-                    if (box == null || box.m_destroyed || !box.enabled || !Hit(box, ray, best, out d, out n)) continue;
+                    if (box == null || box.m_destroyed || !box.enabled || !Hit(box, ray, best, out d)) continue;
                     best = d;
                     any = true;
-                    hitInfo = new RaycastHit { collider = box, point = ray.GetPoint(d), normal = n, distance = d };
+                    hitInfo = new RaycastHit { collider = box };
                 }
             }
             return any;
         }
 
         // Slab test in the box's own space; d is the distance along the ray to where it enters the box.
-        static bool Hit(BoxCollider box, Ray ray, float maxDistance, out float d, out Vector3 normal)
+        static bool Hit(BoxCollider box, Ray ray, float maxDistance, out float d)
         {
             d = 0f;
-            normal = Vector3.zero;
             Transform t = box.transform;
             Vector3 a = t.InverseTransformPoint(ray.origin), b = t.InverseTransformPoint(ray.GetPoint(maxDistance));
             Vector3 min = box.center - box.size * 0.5f, max = box.center + box.size * 0.5f;
             float t0 = 0f, t1 = 1f;
-            Vector3 n = Vector3.zero;
             for (int axis = 0; axis < 3; axis++)
             {
                 float s = a[axis], dir = b[axis] - a[axis];
@@ -59,15 +52,12 @@ namespace UnityEngine
                     continue;
                 }
                 float u0 = (min[axis] - s) / dir, u1 = (max[axis] - s) / dir;
-                Vector3 nn = Vector3.zero;
-                nn[axis] = -1f;
-                if (u0 > u1) { float x = u0; u0 = u1; u1 = x; nn = -nn; }
-                if (u0 > t0) { t0 = u0; n = nn; }
+                if (u0 > u1) { float x = u0; u0 = u1; u1 = x; }
+                if (u0 > t0) t0 = u0;
                 if (u1 < t1) t1 = u1;
                 if (t0 > t1) return false;
             }
             d = t0 * maxDistance;
-            normal = t.TransformDirection(n).normalized;
             return true;
         }
     }

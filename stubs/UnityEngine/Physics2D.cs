@@ -10,8 +10,8 @@ namespace UnityEngine
         public bool isTrigger { get; set; }
         public Vector2 offset { get; set; }
 
-        /// <summary>Entry fraction t (0..1) of the segment a-b into this shape, with the world normal there; false if missed.</summary>
-        internal virtual bool Cast(Vector2 a, Vector2 b, out float t, out Vector2 normal) { t = 0f; normal = Vector2.zero; return false; }
+        /// <summary>Entry fraction t (0..1) of the segment a-b into this shape; false if missed.</summary>
+        internal virtual bool Cast(Vector2 a, Vector2 b, out float t) { t = 0f; return false; }
         internal virtual bool Contains(Vector2 p) { return false; }
         internal virtual void WorldBox(out Vector2 min, out Vector2 max) { min = max = (Vector2)transform.position; }
 
@@ -29,14 +29,12 @@ namespace UnityEngine
             return Mathf.Abs(l.x - offset.x) <= m_size.x / 2f && Mathf.Abs(l.y - offset.y) <= m_size.y / 2f;
         }
 
-        internal override bool Cast(Vector2 a, Vector2 b, out float t, out Vector2 normal)
+        internal override bool Cast(Vector2 a, Vector2 b, out float t)
         {
             t = 0f;
-            normal = Vector2.zero;
             Vector3 la = transform.InverseTransformPoint(a), lb = transform.InverseTransformPoint(b);
             Vector2 min = offset - m_size / 2f, max = offset + m_size / 2f;
             float t0 = 0f, t1 = 1f;
-            Vector2 n = Vector2.zero;
             for (int axis = 0; axis < 2; axis++)
             {
                 float s = la[axis], d = lb[axis] - la[axis];
@@ -46,14 +44,12 @@ namespace UnityEngine
                     continue;
                 }
                 float u0 = (min[axis] - s) / d, u1 = (max[axis] - s) / d;
-                Vector2 nn = axis == 0 ? new Vector2(-1f, 0f) : new Vector2(0f, -1f);
-                if (u0 > u1) { float x = u0; u0 = u1; u1 = x; nn = -nn; }
-                if (u0 > t0) { t0 = u0; n = nn; }
+                if (u0 > u1) { float x = u0; u0 = u1; u1 = x; }
+                if (u0 > t0) t0 = u0;
                 if (u1 < t1) t1 = u1;
                 if (t0 > t1) return false;
             }
             t = t0;
-            normal = n == Vector2.zero ? Vector2.zero : ((Vector2)transform.TransformDirection(n)).normalized;
             return true;
         }
 
@@ -81,10 +77,9 @@ namespace UnityEngine
 
         internal override bool Contains(Vector2 p) { return (p - Center).sqrMagnitude <= WorldRadius * WorldRadius; }
 
-        internal override bool Cast(Vector2 a, Vector2 b, out float t, out Vector2 normal)
+        internal override bool Cast(Vector2 a, Vector2 b, out float t)
         {
             t = 0f;
-            normal = Vector2.zero;
             Vector2 c = Center, d = b - a, f = a - c;
             float r = WorldRadius;
             if (f.sqrMagnitude <= r * r) return true;
@@ -94,7 +89,6 @@ namespace UnityEngine
             float u = (-B - Mathf.Sqrt(disc)) / (2f * A);
             if (u < 0f || u > 1f) return false;
             t = u;
-            normal = (a + d * u - c).normalized;
             return true;
         }
 
@@ -111,18 +105,14 @@ namespace UnityEngine
         internal Collider2D m_collider;
         public Collider2D collider { get { return m_collider; } }
         public Transform transform { get { return m_collider != null ? m_collider.transform : null; } }
-        public Vector2 point { get; internal set; }
-        public Vector2 normal { get; internal set; }
-        public float distance { get; internal set; }
-        public float fraction { get; internal set; }
+        internal float m_fraction;
         public static implicit operator bool(RaycastHit2D hit) { return hit.m_collider != null; }
     }
 
     public class Collision2D
     {
-        internal Collider2D m_collider, m_otherCollider;
+        internal Collider2D m_collider;
         public Collider2D collider { get { return m_collider; } }
-        public Collider2D otherCollider { get { return m_otherCollider; } }
         public GameObject gameObject { get { return m_collider.gameObject; } }
         public Transform transform { get { return m_collider.transform; } }
     }
@@ -131,7 +121,6 @@ namespace UnityEngine
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
         public const int AllLayers = -1;
-        public static bool queriesStartInColliders { get; set; } = true;
         const float MaxDistance = 100000f;
 
         static List<Collider2D> ActiveColliders(int layerMask)
@@ -149,40 +138,27 @@ namespace UnityEngine
         static List<RaycastHit2D> Cast(Vector2 a, Vector2 b, int layerMask)
         {
             List<RaycastHit2D> hits = new List<RaycastHit2D>();
-            float len = (b - a).magnitude;
             foreach (Collider2D c in ActiveColliders(layerMask))
             {
                 float t;
-                Vector2 n;
-                if (!c.Cast(a, b, out t, out n)) continue;
-                if (t == 0f && !queriesStartInColliders && c.Contains(a)) continue;
-                hits.Add(new RaycastHit2D { m_collider = c, point = a + (b - a) * t, normal = n, distance = t * len, fraction = t });
+                if (c.Cast(a, b, out t)) hits.Add(new RaycastHit2D { m_collider = c, m_fraction = t });
             }
-            hits.Sort((x, y) => x.fraction.CompareTo(y.fraction));
+            hits.Sort((x, y) => x.m_fraction.CompareTo(y.m_fraction));
             return hits;
         }
 
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) { return Raycast(origin, direction, float.PositiveInfinity, DefaultRaycastLayers); }
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance) { return Raycast(origin, direction, distance, DefaultRaycastLayers); }
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
         {
-            List<RaycastHit2D> hits = RaycastAll(origin, direction, distance, layerMask);
+            List<RaycastHit2D> hits = Cast(origin, origin + direction.normalized * Mathf.Min(distance, MaxDistance), layerMask);
             return hits.Count > 0 ? hits[0] : new RaycastHit2D();
         }
-        static List<RaycastHit2D> RaycastAll(Vector2 origin, Vector2 direction, float distance, int layerMask)
-        {
-            float d = Mathf.Min(distance, MaxDistance);
-            List<RaycastHit2D> hits = Cast(origin, origin + direction.normalized * d, layerMask);
-            return hits;
-        }
-        public static RaycastHit2D Linecast(Vector2 start, Vector2 end) { return Linecast(start, end, DefaultRaycastLayers); }
         public static RaycastHit2D Linecast(Vector2 start, Vector2 end, int layerMask)
         {
             List<RaycastHit2D> hits = Cast(start, end, layerMask);
             return hits.Count > 0 ? hits[0] : new RaycastHit2D();
         }
-        public static RaycastHit2D[] LinecastAll(Vector2 start, Vector2 end) { return LinecastAll(start, end, DefaultRaycastLayers); }
-        public static RaycastHit2D[] LinecastAll(Vector2 start, Vector2 end, int layerMask) { return Cast(start, end, layerMask).ToArray(); }
+        public static RaycastHit2D[] LinecastAll(Vector2 start, Vector2 end) { return Cast(start, end, DefaultRaycastLayers).ToArray(); }
 
         // ---- contacts ----
         static readonly HashSet<long> s_touching = new HashSet<long>();
@@ -190,62 +166,62 @@ namespace UnityEngine
 
         internal static void Reset() { s_touching.Clear(); }
 
-        static bool Overlap(Collider2D a, Collider2D b)
+        static bool Overlap(Collider2D a, Vector2 amin, Vector2 amax, Collider2D b, Vector2 bmin, Vector2 bmax)
         {
-            CircleCollider2D ca = a as CircleCollider2D, cb = b as CircleCollider2D;
-            Vector2 amin, amax, bmin, bmax;
-            a.WorldBox(out amin, out amax);
-            b.WorldBox(out bmin, out bmax);
             if (amax.x - bmin.x <= Penetration || bmax.x - amin.x <= Penetration || amax.y - bmin.y <= Penetration || bmax.y - amin.y <= Penetration) return false;
-            if (ca == null && cb == null) return true;
-            if (ca != null && cb != null)
+            bool ca = a is CircleCollider2D, cb = b is CircleCollider2D;
+            if (!ca && !cb) return true;
+            if (ca && cb)
             {
                 Vector2 d = (amin + amax) / 2f - (bmin + bmax) / 2f;
                 float r = (amax.x - amin.x) / 2f + (bmax.x - bmin.x) / 2f - Penetration;
                 return d.sqrMagnitude < r * r;
             }
-            Vector2 cmin = ca != null ? amin : bmin, cmax = ca != null ? amax : bmax, omin = ca != null ? bmin : amin, omax = ca != null ? bmax : amax;
+            Vector2 cmin = ca ? amin : bmin, cmax = ca ? amax : bmax, omin = ca ? bmin : amin, omax = ca ? bmax : amax;
             Vector2 centre = (cmin + cmax) / 2f;
             float rad = (cmax.x - cmin.x) / 2f - Penetration;
             Vector2 nearest = new Vector2(Mathf.Clamp(centre.x, omin.x, omax.x), Mathf.Clamp(centre.y, omin.y, omax.y));
             return (nearest - centre).sqrMagnitude < rad * rad;
         }
 
-        /// <summary>Sends OnCollisionEnter2D / OnTriggerEnter2D to both objects of each pair that begins to overlap.</summary>
+        /// <summary>Where a collider whose object has a script with OnCollisionEnter2D or OnTriggerEnter2D begins to overlap
+        /// another collider, that object gets the message (the trigger one when either collider is a trigger).</summary>
         internal static void Step()
         {
             List<Collider2D> all = ActiveColliders(AllLayers);
+            int n = all.Count;
+            Vector2[] min = new Vector2[n], max = new Vector2[n];
+            for (int i = 0; i < n; i++) all[i].WorldBox(out min[i], out max[i]);
             HashSet<long> now = new HashSet<long>();
             List<Collider2D[]> began = new List<Collider2D[]>();
-            for (int i = 0; i < all.Count; i++)
-                for (int j = i + 1; j < all.Count; j++)
+            for (int i = 0; i < n; i++)
+            {
+                if (!Receives(all[i].gameObject)) continue;
+                for (int j = 0; j < n; j++)
                 {
-                    if (all[i].gameObject == all[j].gameObject || !Overlap(all[i], all[j])) continue;
-                    long key = Key(all[i], all[j]);
+                    if (all[i].gameObject == all[j].gameObject || !Overlap(all[i], min[i], max[i], all[j], min[j], max[j])) continue;
+                    long key = ((long)all[i].GetInstanceID() << 32) | (uint)all[j].GetInstanceID();
                     now.Add(key);
                     if (!s_touching.Contains(key)) began.Add(new[] { all[i], all[j] });
                 }
+            }
             s_touching.Clear();
             s_touching.UnionWith(now);
             foreach (Collider2D[] p in began)
             {
+                if (p[0].m_destroyed || p[1].m_destroyed) continue;
                 if (p[0].isTrigger || p[1].isTrigger)
-                {
                     Messages.Send(p[0].gameObject, "OnTriggerEnter2D", p[1], true, SendMessageOptions.DontRequireReceiver);
-                    Messages.Send(p[1].gameObject, "OnTriggerEnter2D", p[0], true, SendMessageOptions.DontRequireReceiver);
-                }
                 else
-                {
-                    Messages.Send(p[0].gameObject, "OnCollisionEnter2D", new Collision2D { m_collider = p[1], m_otherCollider = p[0] }, true, SendMessageOptions.DontRequireReceiver);
-                    Messages.Send(p[1].gameObject, "OnCollisionEnter2D", new Collision2D { m_collider = p[0], m_otherCollider = p[1] }, true, SendMessageOptions.DontRequireReceiver);
-                }
+                    Messages.Send(p[0].gameObject, "OnCollisionEnter2D", new Collision2D { m_collider = p[1] }, true, SendMessageOptions.DontRequireReceiver);
             }
         }
 
-        static long Key(Collider2D a, Collider2D b)
+        static bool Receives(GameObject go)
         {
-            int x = a.GetInstanceID(), y = b.GetInstanceID();
-            return x < y ? ((long)x << 32) | (uint)y : ((long)y << 32) | (uint)x;
+            foreach (Component c in go.m_components)
+                if (c is MonoBehaviour && (Messages.Has(c, "OnCollisionEnter2D") || Messages.Has(c, "OnTriggerEnter2D"))) return true;
+            return false;
         }
     }
 
@@ -254,7 +230,6 @@ namespace UnityEngine
     {
         bool m_enabled = true;
         public bool enabled { get { return m_enabled; } set { m_enabled = value; } }
-        public bool isTrigger { get; set; }
     }
 
     public class BoxCollider : Collider

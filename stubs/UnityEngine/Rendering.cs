@@ -11,8 +11,6 @@ namespace UnityEngine
         bool m_enabled = true;
 
         public bool enabled { get { return m_enabled; } set { m_enabled = value; } }
-        public bool isVisible { get { return m_enabled && gameObject.activeInHierarchy; } }
-        public Material sharedMaterial { get { return m_sharedMaterial; } set { m_sharedMaterial = value; m_ownMaterial = false; } }
         /// <summary>As in Unity, reading gives this renderer its own copy of the shared material.</summary>
         public Material material
         {
@@ -38,8 +36,6 @@ namespace UnityEngine
         Color m_color = Color.white;
         public Sprite sprite { get; set; }
         public Color color { get { return m_color; } set { m_color = value; } }
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
         public Vector2 size { get; set; }
     }
 
@@ -48,17 +44,13 @@ namespace UnityEngine
     public class MeshFilter : Component
     {
         public Mesh mesh { get; set; }
-        public Mesh sharedMesh { get { return mesh; } set { mesh = value; } }
     }
 
     public sealed class Mesh : Object
     {
         public Vector3[] vertices { get; set; }
         public int[] triangles { get; set; }
-        public Vector2[] uv { get; set; }
         public Color[] colors { get; set; }
-        public void RecalculateNormals() { }
-        public void RecalculateBounds() { }
         public void Clear() { vertices = new Vector3[0]; triangles = new int[0]; }
     }
 
@@ -88,12 +80,10 @@ namespace UnityEngine
         public void SetColor(string name, Color value) { m_props[name] = value; }
         public Color GetColor(string name) { object v; return m_props.TryGetValue(name, out v) && v is Color ? (Color)v : Color.clear; }
         public void SetVector(string name, Vector4 value) { m_props[name] = value; }
-        public Vector4 GetVector(string name) { object v; return m_props.TryGetValue(name, out v) && v is Vector4 ? (Vector4)v : Vector4.zero; }
         public void SetFloat(string name, float value) { m_props[name] = value; }
         public float GetFloat(string name) { object v; return m_props.TryGetValue(name, out v) && v is float ? (float)v : 0f; }
         public void SetTexture(string name, Texture value) { m_props[name] = value; }
         public Texture GetTexture(string name) { object v; return m_props.TryGetValue(name, out v) ? v as Texture : null; }
-        public bool HasProperty(string name) { return m_props.ContainsKey(name); }
     }
 
     public sealed class Sprite : Object
@@ -127,7 +117,6 @@ namespace UnityEngine
     public sealed class Font : Object
     {
         public Material material { get; set; }
-        public bool dynamic { get { return true; } }
     }
 
     public class TextMesh : Component
@@ -137,7 +126,6 @@ namespace UnityEngine
         public Font font { get; set; }
         public int fontSize { get; set; }
         public Color color { get { return m_color; } set { m_color = value; } }
-        public float characterSize { get; set; }
     }
 
     public static class GUILayout

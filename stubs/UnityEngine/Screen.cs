@@ -5,6 +5,5 @@ namespace UnityEngine
     {
         public static int width { get { return 720; } }
         public static int height { get { return 1280; } }
-        public static float dpi { get { return 320f; } }
     }
 }

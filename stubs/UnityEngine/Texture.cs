@@ -6,16 +6,12 @@ using System.IO.Compression;
 namespace UnityEngine
 {
     public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7 }
-    public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-    public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
 
     public class Texture : Object
     {
         internal int m_width, m_height;
         public virtual int width { get { return m_width; } set { m_width = value; } }
         public virtual int height { get { return m_height; } set { m_height = value; } }
-        public FilterMode filterMode { get; set; }
-        public TextureWrapMode wrapMode { get; set; }
     }
 
     public class Texture2D : Texture
@@ -34,16 +30,7 @@ namespace UnityEngine
         public TextureFormat format { get; private set; }
 
         public Color32[] GetPixels32() { return (Color32[])m_pixels.Clone(); }
-        public void SetPixels32(Color32[] colors) { Array.Copy(colors, m_pixels, Math.Min(colors.Length, m_pixels.Length)); }
-        public Color[] GetPixels()
-        {
-            Color[] r = new Color[m_pixels.Length];
-            for (int i = 0; i < r.Length; i++) r[i] = m_pixels[i];
-            return r;
-        }
         public void SetPixels(Color[] colors) { for (int i = 0; i < colors.Length && i < m_pixels.Length; i++) m_pixels[i] = colors[i]; }
-        public Color GetPixel(int x, int y) { return m_pixels[Mathf.Clamp(y, 0, m_height - 1) * m_width + Mathf.Clamp(x, 0, m_width - 1)]; }
-        public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < m_width && y < m_height) m_pixels[y * m_width + x] = color; }
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
         public bool Resize(int width, int height)
@@ -81,8 +68,6 @@ namespace UnityEngine
             Chunk(png, "IEND", new byte[0]);
             return png.ToArray();
         }
-        public byte[] EncodeToJPG() { return EncodeToPNG(); }
-        public byte[] EncodeToJPG(int quality) { return EncodeToPNG(); }
 
         /// <summary>Reads a PNG (8-bit RGB/RGBA/gray, unfiltered or filtered); other data leaves a blank 8x8 image and answers false.</summary>
         public bool LoadImage(byte[] data)

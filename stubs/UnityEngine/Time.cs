@@ -10,15 +10,11 @@ namespace UnityEngine
         static float s_timeScale = 1f;
 
         public static float time { get { return (float)s_time; } }
-        public static float timeSinceLevelLoad { get { return (float)s_time - s_levelLoadTime; } }
         internal static float s_levelLoadTime;
         public static float deltaTime { get { return s_deltaTime; } }
         public static float unscaledDeltaTime { get { return Step; } }
         public static float unscaledTime { get { return (float)s_unscaledTime; } }
         public static float realtimeSinceStartup { get { return (float)s_unscaledTime; } }
-        public static float fixedDeltaTime { get { return Step; } set { } }
-        public static float fixedTime { get { return (float)s_time; } }
-        public static float smoothDeltaTime { get { return s_deltaTime; } }
         public static int frameCount { get { return s_frameCount; } }
         public static float timeScale { get { return s_timeScale; } set { s_timeScale = value; } }
 

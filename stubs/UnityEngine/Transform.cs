@@ -54,9 +54,6 @@ namespace UnityEngine
         }
         public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-        public Vector3 TransformVector(Vector3 v) { return TransformPoint(v) - TransformPoint(Vector3.zero); }
-        public Vector3 InverseTransformVector(Vector3 v) { return InverseTransformPoint(v) - InverseTransformPoint(Vector3.zero); }
         static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
 
         public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
@@ -97,7 +94,6 @@ namespace UnityEngine
         public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
         public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
         public void LookAt(Vector3 worldPosition, Vector3 worldUp) { rotation = Quaternion.LookRotation(worldPosition - position, worldUp); }
-        public void SetPositionAndRotation(Vector3 p, Quaternion r) { position = p; rotation = r; }
 
         public Transform parent { get { return m_parent; } set { SetParent(value, true); } }
         public void SetParent(Transform p) { SetParent(p, true); }
@@ -129,8 +125,6 @@ namespace UnityEngine
         public Transform GetChild(int index) { return m_children[index]; }
         public IEnumerator GetEnumerator() { return new List<Transform>(m_children).GetEnumerator(); }
         public void DetachChildren() { foreach (Transform c in new List<Transform>(m_children)) c.SetParent(null, true); }
-        public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.m_parent) if (t == p) return true; return false; }
-        public int GetSiblingIndex() { return m_parent == null ? 0 : m_parent.m_children.IndexOf(this); }
         public void SetSiblingIndex(int index)
         {
             if (m_parent == null) return;
@@ -153,7 +147,6 @@ namespace UnityEngine
             }
             return t;
         }
-        public Transform FindChild(string n) { return Find(n); }
 
         internal void Collect<T>(List<T> into, bool includeInactive)
         {
@@ -168,23 +161,11 @@ namespace UnityEngine
             Collect(l, includeInactive);
             return l.Count > 0 ? l[0] : default(T);
         }
-        internal Component InChildren(Type type, bool includeInactive)
-        {
-            List<Component> l = new List<Component>();
-            Collect(l, includeInactive);
-            foreach (Component c in l) if (type.IsInstanceOfType(c)) return c;
-            return null;
-        }
         internal T[] AllInChildren<T>(bool includeInactive)
         {
             List<T> l = new List<T>();
             Collect(l, includeInactive);
             return l.ToArray();
-        }
-        internal void AllInChildren<T>(bool includeInactive, List<T> result)
-        {
-            result.Clear();
-            Collect(result, includeInactive);
         }
         internal T InParent<T>()
         {
@@ -194,16 +175,6 @@ namespace UnityEngine
                 foreach (Component c in t.m_gameObject.m_components) if (c is T && !IsNull(c)) return (T)(object)c;
             }
             return default(T);
-        }
-        internal T[] AllInParent<T>(bool includeInactive)
-        {
-            List<T> l = new List<T>();
-            for (Transform t = this; t != null; t = t.m_parent)
-            {
-                if (!includeInactive && !t.m_gameObject.activeInHierarchy && t.m_gameObject.m_inScene) continue;
-                foreach (Component c in t.m_gameObject.m_components) if (c is T && !IsNull(c)) l.Add((T)(object)c);
-            }
-            return l.ToArray();
         }
     }
 }

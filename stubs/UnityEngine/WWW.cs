@@ -33,7 +33,6 @@ namespace UnityEngine
                 return Encoding.UTF8.GetString(b, skip, b.Length - skip);
             }
         }
-        public Dictionary<string, string> responseHeaders { get { return m_result.headers; } }
         public Texture2D texture
         {
             get

@@ -60,9 +60,11 @@ namespace Game.Tests
 
             // Paused (a network wait), the key does nothing.
             AndroidReturnKeyCtrl.Instance.isPause = true;
+            EngineLoop.Frame();
             EngineLoop.PressKey(KeyCode.Escape);
             EngineLoop.Frame();
             Assert.True(lower.mask.activeSelf);
+            AndroidReturnKeyCtrl.Instance.isPause = false;
         }
 
         static ChooseChapter NewChapterFrame()

@@ -39,8 +39,6 @@ namespace GoogleMobileAds.Api
 
     public class Reward : EventArgs
     {
-        public string Type { get; set; }
-        public double Amount { get; set; }
     }
 
     /// <summary>The rewarded video: one for the app.</summary>
@@ -51,29 +49,24 @@ namespace GoogleMobileAds.Api
 
         public static RewardBasedVideoAd Instance { get { return s_instance; } }
 
-        public event EventHandler<EventArgs> OnAdLoaded;
+        /// <summary>Not raised: a video always loads.</summary>
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-        public event EventHandler<EventArgs> OnAdOpening;
-        public event EventHandler<EventArgs> OnAdStarted;
         public event EventHandler<Reward> OnAdRewarded;
         public event EventHandler<EventArgs> OnAdClosed;
 
         public void LoadAd(AdRequest request, string adUnitId)
         {
             mLoaded = true;
-            if (OnAdLoaded != null) OnAdLoaded(this, EventArgs.Empty);
         }
 
         public bool IsLoaded() { return mLoaded; }
 
-        /// <summary>Plays the loaded video, which ends at once: it opens, starts, rewards and closes.</summary>
+        /// <summary>Plays the loaded video, which ends at once: it rewards and closes.</summary>
         public void Show()
         {
             if (!mLoaded) return;
             mLoaded = false;
-            if (OnAdOpening != null) OnAdOpening(this, EventArgs.Empty);
-            if (OnAdStarted != null) OnAdStarted(this, EventArgs.Empty);
-            if (OnAdRewarded != null) OnAdRewarded(this, new Reward { Type = "reward", Amount = 1 });
+            if (OnAdRewarded != null) OnAdRewarded(this, new Reward());
             if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty);
         }
     }

@@ -28,8 +28,10 @@ public class UICamera : MonoBehaviour
     public static void Raycast(MouseOrTouch touch)
     {
         RaycastHit hit;
-        bool any = currentCamera != null && Physics.Raycast(currentCamera.ScreenPointToRay(touch.pos), out hit, float.MaxValue);
-        touch.current = any ? hit.collider.gameObject : null;
+        if (currentCamera != null && Physics.Raycast(currentCamera.ScreenPointToRay(touch.pos), out hit, float.MaxValue))
+            touch.current = hit.collider.gameObject;
+        else
+            touch.current = null;
     }
 }
 

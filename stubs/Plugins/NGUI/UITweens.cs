@@ -10,14 +10,12 @@ public abstract class UITweener : MonoBehaviour
     public enum Style { Once, Loop, PingPong }
 
     public Style style = Style.Once;
-    public float delay = 0f;
     public float duration = 1f;
     /// <summary>Lets code and UIPlayTween pick some of the tweens on an object.</summary>
     public int tweenGroup = 0;
     public List<EventDelegate> onFinished = new List<EventDelegate>();
 
     bool mStarted = false;
-    float mStartTime = 0f;
     float mDuration = 0f;
     float mAmountPerDelta = 1000f;
     float mFactor = 0f;
@@ -40,16 +38,9 @@ public abstract class UITweener : MonoBehaviour
 
     void Update()
     {
-        float delta = Time.unscaledDeltaTime;
-        float time = Time.unscaledTime;
-        if (!mStarted)
-        {
-            delta = 0f;
-            mStarted = true;
-            mStartTime = time + delay;
-        }
-        if (time < mStartTime) return;
-
+        // The first update after a (re)start only samples the start.
+        float delta = mStarted ? Time.unscaledDeltaTime : 0f;
+        mStarted = true;
         mFactor += (duration == 0f) ? 1f : amountPerDelta * delta;
         if (style == Style.Loop)
         {

@@ -72,8 +72,6 @@ namespace UnityEngine.Networking
         public bool isNetworkError { get { return m_result != null && m_result.networkError; } }
         public bool isHttpError { get { return m_result != null && !m_result.networkError && m_result.code >= 400; } }
         public bool isError { get { return isNetworkError; } }
-        public float downloadProgress { get { return isDone ? 1f : 0f; } }
-        public float uploadProgress { get { return isDone ? 1f : 0f; } }
 
         public static UnityWebRequest Get(string uri) { return new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null); }
         public static UnityWebRequest Post(string uri, string postData)
@@ -84,12 +82,6 @@ namespace UnityEngine.Networking
         }
 
         public void SetRequestHeader(string name, string value) { m_headers[name] = value; }
-        public string GetRequestHeader(string name) { string v; return m_headers.TryGetValue(name, out v) ? v : null; }
-        public string GetResponseHeader(string name)
-        {
-            string v;
-            return m_result != null && m_result.headers.TryGetValue(name.ToUpperInvariant(), out v) ? v : null;
-        }
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
@@ -108,7 +100,6 @@ namespace UnityEngine.Networking
             return op;
         }
         public AsyncOperation Send() { return SendWebRequest(); }
-        public void Abort() { }
         public void Dispose() { }
     }
 }

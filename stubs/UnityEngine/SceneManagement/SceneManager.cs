@@ -12,9 +12,6 @@ namespace UnityEngine.SceneManagement
         internal string m_name;
         internal int m_index;
         public string name { get { return m_name; } }
-        public int buildIndex { get { return m_index; } }
-        public bool isLoaded { get { return m_name != null; } }
-        public bool IsValid() { return m_name != null; }
         public static bool operator ==(Scene a, Scene b) { return a.m_name == b.m_name && a.m_index == b.m_index; }
         public static bool operator !=(Scene a, Scene b) { return !(a == b); }
         public override bool Equals(object o) { return o is Scene && this == (Scene)o; }
@@ -29,13 +26,10 @@ namespace UnityEngine.SceneManagement
         public static readonly List<string> buildScenes = new List<string>();
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-        public static event UnityAction<Scene> sceneUnloaded;
 
-        public static int sceneCount { get { return 1; } }
-        public static int sceneCountInBuildSettings { get { return buildScenes.Count; } }
         public static Scene GetActiveScene() { return s_active; }
 
-        internal static void Reset() { s_active = new Scene { m_name = "", m_index = 0 }; sceneLoaded = null; sceneUnloaded = null; s_pending.Clear(); }
+        internal static void Reset() { s_active = new Scene { m_name = "", m_index = 0 }; sceneLoaded = null; s_pending.Clear(); }
 
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
         public static void LoadScene(int sceneBuildIndex) { LoadScene(NameOf(sceneBuildIndex), LoadSceneMode.Single); }
@@ -48,14 +42,12 @@ namespace UnityEngine.SceneManagement
             AsyncOperation op = new AsyncOperation();
             s_pending.Add(() =>
             {
-                Scene old = s_active;
                 Scene scene = new Scene { m_name = sceneName, m_index = buildScenes.IndexOf(sceneName) };
                 if (mode == LoadSceneMode.Single)
                 {
                     Engine.DestroySceneObjects();
                     s_active = scene;
                     Time.s_levelLoadTime = Time.time;
-                    if (sceneUnloaded != null && old.m_name != "") sceneUnloaded(old);
                 }
                 if (sceneLoaded != null) sceneLoaded(scene, mode);
                 op.Finish();
