@@ -38,22 +38,15 @@ public class BaseScene
     }
 
     /// <summary>
-    /// Shows the first panel of the loaded scene. The level scene's HUD (UPDLevel) is opened by
-    /// the level itself.
+    /// Shows the first panel of the loaded scene (as UDPMain.PanelSwitch opens it). The editor
+    /// scene's panel comes with the scene's own objects, and the level scene's HUD (UPDLevel)
+    /// with the level.
     /// </summary>
     public void Enter()
     {
-        switch (sceneId)
+        if (sceneId == SceneId.Main)
         {
-            case SceneId.Main:
-                UDPMain.PanelSwitch(true);
-                break;
-            case SceneId.rlevel:
-                EditorLevelPanel.OpenEditorLevelPanel(panel =>
-                {
-                    CustomEditorLevelManager.instance.StartEL(panel);
-                });
-                break;
+            SingletonMonoBehaviour<UIManager>.Instance.OpenPanelFromBundle(firstPanel, PanelOpenType.StandAlone);
         }
     }
 }

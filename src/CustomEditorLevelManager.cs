@@ -65,7 +65,8 @@ public class CustomEditorLevelManager : MonoBehaviour {
        Pass,
        Challenge,
        Play,
-       EditorPass
+       EditorPass,
+       Edit
     }
     Dictionary<ModeType, EditorLevelMode> mode = new Dictionary<ModeType, EditorLevelMode>();
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Common;
 using Utility;
 
 public class FollowCamera : MonoBehaviour , IUpdater {

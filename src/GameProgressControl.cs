@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Facebook.MiniJSON;
 using Facebook.Unity;
 using Proto;
-using ShareEnum;
 using UnityEngine;
 using Utility;
 

@@ -41,7 +41,7 @@ public class Gate : ConfigurableObject
         // In the level editor's edit mode entering the gate never completes the level.
         if (LevelLifeTime.Instance.levelCtrl is EditorLevelCtrl)
         {
-            if (CustomEditorLevelManager.instance.runLevelType == RunLevelType.Edit)
+            if (CustomEditorLevelManager.instance.runLevelType == CustomEditorLevelManager.RunLevelType.Edit)
             {
                 return;
             }
@@ -117,7 +117,7 @@ public class Gate : ConfigurableObject
     {
         if (LevelLifeTime.Instance.levelCtrl is EditorLevelCtrl)
         {
-            if (CustomEditorLevelManager.instance.runLevelType == RunLevelType.Edit)
+            if (CustomEditorLevelManager.instance.runLevelType == CustomEditorLevelManager.RunLevelType.Edit)
             {
                 return;
             }

@@ -140,9 +140,12 @@ public class GlobalConfig
         Cube,
     }
 
-    public enum EditorLevelPackType
+    /// <summary>
+    /// 编辑器关卡包：官方关卡即普通类型的关卡（播放第一章的背景音乐）
+    /// </summary>
+    public static class EditorLevelPackType
     {
-        OfficialLevel,
+        public const LevelType OfficialLevel = LevelType.Normal;
     }
 
     /// <summary>

@@ -2,7 +2,6 @@ using System.Collections;
 using Utility;
 using DG.Tweening;
 using UnityEngine;
-using PostEffectMgr;
 
 /// <summary>
 /// Tutorial for the first level: waits for the first drag release, then points at the block counter

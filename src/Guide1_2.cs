@@ -3,7 +3,6 @@ using UnityEngine;
 using Utility;
 using DG.Tweening;
 using System.Collections.Generic;
-using PostEffectMgr;
 
 /// <summary>
 /// Hint tutorial: StartLogic does nothing, and the lesson runs only when StartHint is called.

@@ -3,7 +3,6 @@ using UnityEngine;
 using Utility;
 using DG.Tweening;
 using System.Collections.Generic;
-using PostEffectMgr;
 
 /// <summary>
 /// Hint tutorial that first shows blocks with object hints, then the remaining hint cubes, with one

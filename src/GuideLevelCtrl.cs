@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;
 using Utility;
-using ShareEnum;
 
 /// <summary>
 /// The tutorial level. Finishing it advances guideIndex and then opens the next tutorial step or

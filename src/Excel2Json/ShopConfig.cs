@@ -7,7 +7,8 @@ namespace Excel2Json
     {
         /// <summary> 商品名的语言ID </summary>
         public int text;
-        public string title;
+        /// <summary> 类别名的语言ID </summary>
+        public int title;
         public string icon;
         /// <summary> 角标图，"-1"为没有 </summary>
         public string tagIcon;

@@ -13,11 +13,11 @@ namespace Utility
     public class UIManager : SingletonMonoBehaviour<UIManager>
     {
         /// <summary> 预制名不是类名的界面 </summary>
-        static readonly Dictionary<Type, string> panelNames = new Dictionary<Type, string>
+        static readonly Dictionary<string, string> panelNames = new Dictionary<string, string>
         {
-            { typeof(UDPMain), "PN_Main" },
-            { typeof(UPDChoose), "PN_Choose" },
-            { typeof(SimpleShopPanel), "StorePanel" },
+            { "UDPMain", "PN_Main" },
+            { "UPDChoose", "PN_Choose" },
+            { "SimpleShopPanel", "StorePanel" },
         };
 
         public Camera rootNormalCamera;
@@ -136,7 +136,7 @@ namespace Utility
                 return null;
             }
             string panelName;
-            if (!panelNames.TryGetValue(typeof(T), out panelName))
+            if (!panelNames.TryGetValue(typeof(T).Name, out panelName))
             {
                 panelName = typeof(T).Name;
             }
@@ -314,11 +314,12 @@ namespace Utility
         }
 
         /// <summary>
-        /// The default UI: the panel that the Main scene shows first.
+        /// The default UI: the panel that the Main scene shows first (as UDPMain.PanelSwitch
+        /// opens it).
         /// </summary>
         public void InitDefUI(Action callBack)
         {
-            UDPMain.PanelSwitch(true, main =>
+            OpenPanelFromBundle(BaseScene.GetScene(BaseScene.SceneId.Main).firstPanel, PanelOpenType.StandAlone, false, main =>
             {
                 if (callBack != null)
                 {

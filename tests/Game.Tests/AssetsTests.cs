@@ -36,17 +36,17 @@ namespace Game.Tests
         public void AssetTasksLoadPrefabAndScriptableObject()
         {
             AssetsManagerFor5 manager = ReadyManager();
-            Object panel = null, setting = null;
+            Object fx = null, setting = null;
             bool done = false;
             LoadResourceTaskGroup group = manager.AddAssetsGroup(() => done = true);
-            group.AddTask(manager.AddAssetTask("HintPanel.prefab", (o, userData) => panel = o));
+            group.AddTask(manager.AddAssetTask("FX_Gold.prefab", (o, userData) => fx = o));
             group.AddTask(manager.AddAssetTask("LanguageSettimng.asset", (o, userData) => setting = o));
             group.StartUpdate();
             Assert.False(done);
             EngineLoop.Frame();
 
             Assert.True(done);
-            Assert.NotNull(((GameObject)panel).GetComponent<HintPanel>());
+            Assert.NotNull(((GameObject)fx).GetComponent<ParticleSystemClipper>());
             Assert.Equal("_EN", ((LanguageSettimngConfig)setting).GetSettingInfo(LanguageSetting.English).textureSuffix);
         }
 
@@ -55,9 +55,9 @@ namespace Game.Tests
         {
             AssetsManagerFor5 manager = ReadyManager();
             Object[] got = new Object[3];
-            manager.AddAssetTask("HintPanel.prefab", (o, userData) => got[0] = o);
-            manager.AddAssetTask("HintPanel.prefab", (o, userData) => got[1] = o);
-            manager.AddAssetTask("HintPanel.prefab", (o, userData) => got[2] = o).allowMultiPrefabInstances = true;
+            manager.AddAssetTask("FX_Gold.prefab", (o, userData) => got[0] = o);
+            manager.AddAssetTask("FX_Gold.prefab", (o, userData) => got[1] = o);
+            manager.AddAssetTask("FX_Gold.prefab", (o, userData) => got[2] = o).allowMultiPrefabInstances = true;
             EngineLoop.Frame();
 
             Assert.Same(got[0], got[1]);

@@ -49,6 +49,10 @@ namespace Game.Tests
             serverFolder = Path.Combine(dataDir, "server");
             Directory.CreateDirectory(serverFolder);
             server = GameServer.Start(port, serverFolder, Path.Combine(shipped, "config"));
+            Console.SetOut(new StreamWriter("/tmp/ntdebug.log", true) { AutoFlush = true }); //DEBUG
+            bool loaded = false;
+            Singleton<GameConfigManager>.Instance.LoadConfig(() => loaded = true);
+            Until(() => loaded);
         }
 
         public override void Dispose()
@@ -140,12 +144,13 @@ namespace Game.Tests
         [Fact]
         public void SavedLevelIsListedInMySpace()
         {
-            Singleton<PlayerMgr>.Instance.playerGUID = "maker";
-            Singleton<PlayerMgr>.Instance.isInternet = true;
+            UDPMain main = StartGame();
+            SaveLocalProgress("maker", 0);
+            Tap2Continue(main);
             ESaveLevelResponse saved = (ESaveLevelResponse)Send(done => NetworkSendManager.Instance.SendSaveLevel(NewLevel("Tower"), done));
             Assert.False(saved.levelGUID.StartsWith("[Local]"));
 
-            new GameObject("PN_Main").AddComponent<UDPMain>().LoadCusLevel();
+            main.LoadCusLevel();
             Until(() => Singleton<CusLevelMgr>.Instance.allMySpaceLevelSaveInfo != null);
 
             CusLevelSaveInfo listed = Singleton<CusLevelMgr>.Instance.allMySpaceLevelSaveInfo.levelInfos.Single();

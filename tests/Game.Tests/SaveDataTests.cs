@@ -1,3 +1,5 @@
+using System.Linq;
+using Excel2Json;
 using UnityEngine;
 using Utility;
 using Xunit;
@@ -71,6 +73,20 @@ namespace Game.Tests
             Assert.False(GameSaveManager.Instance.localSettingData.MusicOpen);
             Assert.Equal(120, PlayerMgr.Instance.GoldMgr.GetGoldCount());
             Assert.Equal(max - 1, PlayerMgr.Instance.StaminaMgr.Stamina);
+        }
+
+        [Fact]
+        public void BoughtItemsAreGrantedAndSaved()
+        {
+            Start();
+            RTDataManager rtd = Singleton<RTDataManager>.Instance;
+            ShopConfig hints = rtd.GD_StoreConfig.Values.First(c => c.type == 3);
+            rtd.StoreBuySomething(hints.ID);
+            rtd.StoreBuySomething(rtd.GD_StoreConfig.Values.First(c => c.type == 4).ID);
+
+            Restart();
+            Assert.Equal(hints.num, GameSaveManager.Instance.gameData.hintCount);
+            Assert.True(GameSaveManager.Instance.gameData.noAD);
         }
 
         [Fact]

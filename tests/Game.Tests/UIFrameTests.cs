@@ -38,7 +38,8 @@ namespace Game.Tests
         {
             LoadManifest();
             BubblingHintPanel.ShowBubbilingHint("Level {0} is locked", "3");
-            EngineLoop.Frames(3);
+            // The panel shows a queued hint once 0.2 s have passed.
+            EngineLoop.Seconds(0.3f);
             BubblingHintPanel panel = UIManager.Instance.GetPanelDecorator<BubblingHintPanel>();
             Assert.Equal("Level 3 is locked", panel.bullWidgets[0].massgeLabel.text);
             Assert.True(panel.bullWidgets[0].gameObject.activeInHierarchy);

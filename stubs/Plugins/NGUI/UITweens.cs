@@ -177,7 +177,7 @@ public class TweenPosition : UITweener
     }
 }
 
-/// <summary>Tweens the alpha of the widget or panel on the object (or below it).</summary>
+/// <summary>Tweens the alpha of the widget or panel on the object, else of its SpriteRenderer, else of a widget below it.</summary>
 public class TweenAlpha : UITweener
 {
     public float from = 1f;
@@ -185,9 +185,21 @@ public class TweenAlpha : UITweener
 
     protected override void OnUpdate(float factor, bool isFinished)
     {
+        float a = Mathf.Lerp(from, to, factor);
         UIRect rect = GetComponent<UIRect>();
-        if (rect == null) rect = GetComponentInChildren<UIRect>();
-        if (rect != null) rect.alpha = Mathf.Lerp(from, to, factor);
+        if (rect == null)
+        {
+            SpriteRenderer sr = GetComponent<SpriteRenderer>();
+            if (sr != null)
+            {
+                Color c = sr.color;
+                c.a = a;
+                sr.color = c;
+                return;
+            }
+            rect = GetComponentInChildren<UIRect>();
+        }
+        if (rect != null) rect.alpha = a;
     }
 }
 

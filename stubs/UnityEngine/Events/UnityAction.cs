@@ -1,7 +1,5 @@
-// Stand-in of the Unity engine: UnityAction delegates.
+// Stand-in of the Unity engine: UnityAction (the form that SceneManager.sceneLoaded takes).
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 }

@@ -1,0 +1,244 @@
+extern alias ServerStandIn;
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using Proto;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Utility;
+using Xunit;
+using GameServer = ServerStandIn::GameServerStandIn.GameServer;
+
+namespace Game.Tests
+{
+    /// <summary>The workshop (rlevel scene) on the engine stand-in, against the server stand-in started in-process.</summary>
+    public class EditorTests : GameTestBase
+    {
+        readonly GameServer server;
+        readonly string serverFolder;
+
+        public EditorTests()
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            string shipped = Application.streamingAssetsPath;
+            string streaming = Path.Combine(dataDir, "StreamingAssets");
+            foreach (string file in Directory.GetFiles(shipped, "*", SearchOption.AllDirectories))
+            {
+                string copy = Path.Combine(streaming, Path.GetRelativePath(shipped, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                File.Copy(file, copy);
+            }
+            File.WriteAllText(Path.Combine(streaming, "GameConfig.text"),
+                "isOnline=true\nlogicServer=http://127.0.0.1:" + port + "\nassetServer=http://127.0.0.1:" + port + "\n");
+            Application.streamingAssetsPath = streaming;
+            serverFolder = Path.Combine(dataDir, "server");
+            Directory.CreateDirectory(serverFolder);
+            server = GameServer.Start(port, serverFolder, Path.Combine(shipped, "config"));
+        }
+
+        public override void Dispose()
+        {
+            server.Stop();
+            base.Dispose();
+        }
+
+        static void Until(Func<bool> done)
+        {
+            for (int i = 0; i < 3000 && !done(); i++)
+            {
+                EngineLoop.Frame();
+            }
+            Assert.True(done());
+        }
+
+        static CustomEditorLevelManager Manager
+        {
+            get { return CustomEditorLevelManager.instance; }
+        }
+
+        /// <summary>What the rlevel scene holds, as the host adds it: the manager with its editor camera, grid,
+        /// background and test-run holder, the camera for the level pictures, and the workshop panel.</summary>
+        static void AddEditorScene(Scene scene, LoadSceneMode mode)
+        {
+            if (scene.name != "rlevel")
+            {
+                return;
+            }
+            GameObject go = new GameObject("CustomEditorLevelManager");
+            go.SetActive(false);
+            CustomEditorLevelManager manager = go.AddComponent<CustomEditorLevelManager>();
+            GameObject cam = new GameObject("EditorCamera");
+            cam.tag = "MainCamera";
+            manager.wordCame = cam.AddComponent<Camera>();
+            manager.wordCame.orthographic = true;
+            manager.followCamera = cam.AddComponent<FollowCamera>();
+            manager.gridRend = new GameObject("Grid").AddComponent<SpriteRenderer>();
+            manager.gridRend.transform.SetParent(new GameObject("GridRoot").transform);
+            manager.backGround = new GameObject("BackGround").AddComponent<BackGroundCtrl>();
+            manager.betaRun = go.AddComponent<BetaRunManager>();
+            new GameObject("CustomEditorLevelCamera").AddComponent<CustomEditorLevelCamera>();
+            go.SetActive(true);
+            EditorLevelPanel.OpenEditorLevelPanel(panel => CustomEditorLevelManager.instance.StartEL(panel));
+        }
+
+        /// <summary>Started and logged in as the given player, the main menu's workshop button.</summary>
+        static EditorLevelPanel EnterWorkshop(string playerGUID)
+        {
+            SceneManager.sceneLoaded += AddEditorScene;
+            new GameObject("GameMgr").AddComponent<GameMgr>();
+            UDPMain main = null;
+            Until(() => (main = UIManager.Instance.GetPanelDecorator<UDPMain>()) != null);
+            GameSaveManager.Instance.localSettingData.playerGUID = playerGUID;
+            main.Tap2Continue();
+            Until(() => GameMgr.Instance.isLogin);
+            Singleton<PlayerMgr>.Instance.playerName = "Maker";
+            main.LoadCusLevel();
+            Until(() => Manager != null && Manager.editorLevelUI != null);
+            return Manager.editorLevelUI;
+        }
+
+        /// <summary>A new blank level (the "create" card), with the cube brush chosen.</summary>
+        static EditorLevelModePanel NewLevel(EditorLevelPanel panel)
+        {
+            panel.ShowEditorLevelPanel();
+            panel.editorLevelPanel.newLevelPanel.CreateLevel();
+            Until(() => Manager.isUpdate && Manager.doorPatr != null);
+            BrushUIWidget cube = panel.editorLevelPanel.brushPanel.partRoot.GetComponentsInChildren<BrushUIWidget>()
+                .First(w => w.useConfig.editirLevelConfig.brushType == 1);
+            cube.gameObject.SendMessage("OnClick");
+            return panel.editorLevelPanel;
+        }
+
+        /// <summary>A tap on a grid cell with the mouse.</summary>
+        static void Tap(int x, int y)
+        {
+            Vector3 screen = Manager.wordCame.WorldToScreenPoint(new Vector3(x, y, 0f));
+            EngineLoop.SetPointer(new Vector2(screen.x, screen.y));
+            EngineLoop.PressKey(KeyCode.Mouse0);
+            EngineLoop.Frames(2);
+        }
+
+        static PartObj PartAt(int x, int y)
+        {
+            return Manager.partCtl.GetPartObj(new Vector2(x, y));
+        }
+
+        /// <summary>A floor under the player (who stands in the middle, the gate one cell right of him).</summary>
+        static void BuildFloor()
+        {
+            Vector2 player = Manager.playerPatr.pos;
+            for (int x = -1; x <= 2; x++)
+            {
+                Tap((int)player.x + x, (int)player.y - 1);
+            }
+        }
+
+        [Fact]
+        public void BrushPlacesPartsAndUndoBringsBackTheErasedOne()
+        {
+            EditorLevelModePanel mode = NewLevel(EnterWorkshop("maker"));
+            Assert.Equal(20, Manager.wide);
+            Assert.NotNull(Manager.playerPatr);
+
+            Tap(3, 2);
+            Tap(4, 2);
+            Assert.NotNull(PartAt(3, 2));
+            Assert.NotNull(PartAt(4, 2));
+            Assert.False(Manager.cusLevelInfo.isSave);
+
+            mode.EraserMode();
+            Tap(3, 2);
+            Assert.Null(PartAt(3, 2));
+            Assert.NotNull(PartAt(4, 2));
+
+            mode.Undo();
+            Assert.NotNull(PartAt(3, 2));
+            Assert.Equal(2, Manager.GetEditorLevelData().levelData.baseDataList.Count(b => b.skinId == 11));
+        }
+
+        [Fact]
+        public void TestRunPlaysTheLevelAndReturnsToTheBrush()
+        {
+            EditorLevelPanel panel = EnterWorkshop("maker");
+            EditorLevelModePanel mode = NewLevel(panel);
+            BuildFloor();
+
+            mode.menuPanel.BetaRun();
+            Until(() => LevelLifeTime.Instance != null && LevelLifeTime.Instance.levelCtrl is EditorLevelCtrl);
+            Assert.False(Manager.playerPatr.gameObject.activeSelf);
+            Until(() => LevelLifeTime.Instance.levelCtrl.levelComplete);
+
+            panel.ExitBetaRun();
+            EngineLoop.Frames(2);
+            Assert.Equal(CustomEditorLevelManager.ModeType.Brush, Manager.currModeType);
+            Assert.True(Manager.playerPatr.gameObject.activeSelf);
+            Assert.True(mode.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void SavedLevelIsKeptLocallyAndOnTheServerAndListedInMySpace()
+        {
+            EditorLevelPanel panel = EnterWorkshop("maker");
+            EditorLevelModePanel mode = NewLevel(panel);
+            BuildFloor();
+            mode.levelNameInput.value = "Tower";
+
+            mode.menuPanel.SaveLevel();
+            Until(() => Manager.cusLevelInfo.isSave);
+            string guid = Manager.cusLevelInfo.levelGUID;
+            Assert.False(guid.StartsWith("[Local]"));
+            Assert.True(File.Exists(Path.Combine(dataDir, "makerCusLocalLevelInf.cl")));
+            Until(() => File.Exists(Path.Combine(serverFolder, "LevelTextrue", guid + "Small.png")));
+
+            mode.menuPanel.TuiChu();
+            Until(() => panel.editorMainInter.gameObject.activeSelf);
+            panel.editorMainInter.mySpace.ClickMyLevel();
+            EngineLoop.Frame();
+            Assert.Contains(panel.editorMainInter.myLevelListPanel.GetComponentsInChildren<CusMyLevelWidget>(),
+                w => w.data != null && w.data.levelGUID == guid && w.data.levelName == "Tower");
+        }
+
+        [Fact]
+        public void AnotherPlayersLevelIsFoundLikedAndCollected()
+        {
+            // Another player's published level on the server.
+            Singleton<PlayerMgr>.Instance.playerGUID = "other";
+            CusLevelSaveInfo level = new CusLevelSaveInfo();
+            level.levelGUID = "[Local]bridge";
+            level.levelName = "Bridge";
+            level.playerName = "Other";
+            level.levelData = ScriptableObject.CreateInstance<LevelData>();
+            level.SerializeLeveLevelData();
+            ProtoResponseBasic saved = null;
+            Singleton<NetworkSendManager>.Instance.SendSaveLevel(level, r => saved = r);
+            Until(() => saved != null);
+            level.levelGUID = ((ESaveLevelResponse)saved).levelGUID;
+            ProtoResponseBasic issued = null;
+            Singleton<NetworkSendManager>.Instance.SendIssueLevel(level, r => issued = r);
+            Until(() => issued != null);
+            Singleton<PlayerMgr>.Instance.Dispose();
+
+            EditorLevelPanel panel = EnterWorkshop("fan");
+            panel.editorMainInter.ClickFindSpace();
+            CusOtherLevelWidget card = null;
+            Until(() => (card = panel.editorMainInter.otherLevelListPanel.GetComponentsInChildren<CusOtherLevelWidget>()
+                .FirstOrDefault(w => w.data != null && w.data.levelGUID == level.levelGUID)) != null);
+            card.gameObject.SendMessage("OnClick");
+            CusOtherlLevelDetailed detail = panel.editorMainInter.otherLevelListPanel.detaPanel as CusOtherlLevelDetailed;
+            Assert.True(detail.gameObject.activeSelf);
+
+            detail.PraiseLevel();
+            Until(() => Singleton<PlayerMgr>.Instance.IsExistLikeLevel(level.levelGUID));
+            Assert.Equal("1", detail.praiseLabel.text);
+
+            detail.EnshrineLevel();
+            Until(() => Singleton<PlayerMgr>.Instance.IsExistCollectLevel(level.levelGUID));
+            Assert.Equal("Icon_Collec1", detail.collectSprite.spriteName);
+        }
+    }
+}

@@ -1,0 +1,177 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Utility;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class LevelPlayTests : GameTestBase
+    {
+        public LevelPlayTests()
+        {
+            GameSaveManager.Instance.Dispose();
+            Singleton<RTDataManager>.Instance.Dispose();
+            Singleton<PlayerMgr>.Instance.Dispose();
+            SceneManager.sceneLoaded += AddSceneObjects;
+        }
+
+        public override void Dispose()
+        {
+            SceneManager.sceneLoaded -= AddSceneObjects;
+            base.Dispose();
+        }
+
+        /// <summary>What the level scene itself holds, as the host adds it.</summary>
+        static void AddSceneObjects(Scene scene, LoadSceneMode mode)
+        {
+            if (scene.name == "Level")
+            {
+                new GameObject("LevelLifeTime").AddComponent<LevelLifeTime>();
+            }
+        }
+
+        /// <summary>Tables, settings and an offline progress past the tutorial.</summary>
+        static void StartGame()
+        {
+            bool ready = false;
+            AssetsManagerFor5 assets = SingletonMonoBehaviour<AssetsManagerFor5>.Instance;
+            assets.OnAssetsManagerReady = () => Singleton<ConfigDataManager>.Instance.Init(() => ready = true);
+            assets.InitAssetsManagerFor5();
+            for (int i = 0; i < 200 && !ready; i++)
+            {
+                EngineLoop.Frame();
+            }
+            Singleton<RTDataManager>.Instance.InitSettingData();
+            Singleton<SystemTime>.Instance.OpenTime();
+            Singleton<RTDataManager>.Instance.InitData();
+            Singleton<PlayerMgr>.Instance.playerItemMar.playerSkin = Singleton<ConfigDataManager>.Instance.GetConfigData<Excel2Json.LevelSkinConfig>(GameSaveManager.Instance.gameData.playerSkinID);
+            GameSaveManager.Instance.gameData.guideIndex = 2;
+        }
+
+        /// <summary>Enters the level as its chapter button does, lets it load and begins play.</summary>
+        static LevelCtrl Enter(int levelId)
+        {
+            if (!Singleton<RTDataManager>.Instance.UD_Level.ContainsKey(levelId))
+            {
+                Singleton<RTDataManager>.Instance.AddULevel(levelId);
+            }
+            PlayerMgr.Instance.StaminaMgr.CheckStaminaEnterLevel(levelId, () => Singleton<LevelMgr>.Instance.EnterLevel(levelId));
+            EngineLoop.Frames(10);
+            UPDLevel.instance.pnStart.BeginGame();
+            EngineLoop.Seconds(3f);
+            return LevelLifeTime.Instance.levelCtrl;
+        }
+
+        static void Tap(Vector2 world)
+        {
+            EngineLoop.SetPointer(Camera.main.WorldToScreenPoint(world));
+            EngineLoop.PressKey(KeyCode.Mouse0);
+            EngineLoop.Frames(2);
+        }
+
+        /// <summary>Drags a cube from the tray and drops it on the cell.</summary>
+        static void PlaceCube(Vector2 cell)
+        {
+            GameObject tray = GameObject.Find("BlockBtn");
+            tray.SendMessage("OnDragStart");
+            EngineLoop.SetPointer(Camera.main.WorldToScreenPoint(cell));
+            tray.SendMessage("OnDrag", Vector2.zero);
+            tray.SendMessage("OnDragEnd");
+            EngineLoop.Seconds(0.5f);
+        }
+
+        static Vector2 PlayerCell
+        {
+            get { return LevelLifeTime.Instance.levelCtrl.characterControl.NormalizingPlayerPos; }
+        }
+
+        [Fact]
+        public void LevelIsPlayedToTheGateAndItsTrophyStored()
+        {
+            StartGame();
+            int stamina = PlayerMgr.Instance.StaminaMgr.Stamina;
+            LevelCtrl level = Enter(1);
+            Assert.Equal(stamina - 1, PlayerMgr.Instance.StaminaMgr.Stamina);
+            Assert.Equal("Level1_1", level.LevelData.name);
+
+            // The gap at (4,0) keeps the player from the gate.
+            Tap(new Vector2(8, 0));
+            EngineLoop.Seconds(3f);
+            Assert.Equal(new Vector2(1, 1), PlayerCell);
+
+            PlaceCube(new Vector2(4, 0));
+            Assert.Equal(1, level.UsedCubeNum);
+            Assert.Equal("[FFFFFFFF]1[-]/1", UPDLevel.instance.pnLevel.passCount.text);
+
+            // Over the cube the player takes the coin, the gate opens and takes the player in.
+            Tap(new Vector2(8, 0));
+            EngineLoop.Seconds(8f);
+            Assert.Equal(1, level.totalScore);
+            Assert.True(level.outGate.isOpen);
+            Assert.True(level.levelComplete);
+            RTDataManager rtd = Singleton<RTDataManager>.Instance;
+            Assert.Equal(GlobalConfig.TrophyType.Prefect, rtd.UD_Level[1].curTrophy);
+            Assert.Equal(1, rtd.UD_Level[1].useBlock);
+            Assert.Equal(GlobalConfig.TrophyType.UnLock, rtd.UD_Level[2].curTrophy);
+            Assert.True(UPDLevel.instance.pnComplete.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void ReplayPutsTheLevelBackToItsStart()
+        {
+            StartGame();
+            LevelCtrl level = Enter(1);
+            PlaceCube(new Vector2(4, 0));
+            Tap(new Vector2(3, 0));
+            EngineLoop.Seconds(2f);
+            Assert.Equal(new Vector2(3, 1), PlayerCell);
+
+            UPDLevel.instance.DisplayPausePanel();
+            UPDLevel.instance.pnPause.Replay();
+            EngineLoop.Seconds(3f);
+            Assert.Equal(0, level.UsedCubeNum);
+            Assert.Empty(level.BlockList);
+            Assert.Equal(new Vector2(1, 1), PlayerCell);
+            Assert.Equal("[FFFFFFFF]0[-]/1", UPDLevel.instance.pnLevel.passCount.text);
+            // The gap is open again.
+            Assert.Null(level.gridInfo.GetGridInfo(new Vector2(4, 0)));
+        }
+
+        [Fact]
+        public void GravityCubeTurnsTheWorld()
+        {
+            StartGame();
+            LevelCtrl level = Enter(2);
+            PlaceCube(new Vector2(4, 0));
+            Tap(new Vector2(4, 0));
+            EngineLoop.Seconds(2f);
+            Assert.Equal(new Vector2(4, 1), PlayerCell);
+
+            // A tap on the gravity cube the player stands on turns gravity clockwise to the left.
+            Tap(new Vector2(4, 0));
+            EngineLoop.Seconds(1f);
+            Assert.Equal(GlobalConfig.Gravity.Left, level.gravityConvter.CurGravity);
+            Assert.False(level.gravityConvter.isRotating);
+            // The player turned with the cube and stands beside it, on it under the new gravity.
+            Assert.Equal(new Vector2(5, 0), PlayerCell);
+            Assert.Same(level.BlockList[0].GetComponent<Cube>(), level.characterControl.standingCube);
+        }
+
+        [Fact]
+        public void BalanceCubeTiltsTheHalvesLevel()
+        {
+            StartGame();
+            LevelCtrl level = Enter(3);
+            PlaceCube(new Vector2(9, 4));
+            EngineLoop.Seconds(1f);
+            Assert.Equal(-1, level.BalanceCtrl.offset);
+            Assert.Equal(new Vector2(1, 4), PlayerCell);
+            Assert.NotNull(level.gridInfo.GetGridInfo(new Vector2(4, 3)));
+            Assert.NotNull(level.gridInfo.GetGridInfo(new Vector2(5, 3)));
+
+            Tap(new Vector2(8, 3));
+            EngineLoop.Seconds(8f);
+            Assert.True(level.levelComplete);
+        }
+    }
+}
