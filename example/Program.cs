@@ -55,7 +55,7 @@ public static class Program
         else if (scene == "rlevel")
         {
             new GameObject("CustomEditorLevelManager").AddComponent<CustomEditorLevelManager>();
-            EditorLevelPanel.OpenEditorLevelPanel();
+            EditorLevelPanel.OpenEditorLevelPanel(panel => CustomEditorLevelManager.instance.StartEL(panel));
         }
     }
 
@@ -65,7 +65,15 @@ public static class Program
         {
             case "frames": EngineLoop.Frames(int.Parse(w[1])); break;
             case "wait": EngineLoop.Seconds(float.Parse(w[1], System.Globalization.CultureInfo.InvariantCulture)); break;
-            case "click": Find(w[1]).SendMessage("OnClick"); EngineLoop.Frame(); break;
+            case "click":
+                if (UICamera.ignoreAllEvents)
+                {
+                    output.WriteLine("input is blocked (UICamera.ignoreAllEvents)");
+                    break;
+                }
+                Find(w[1]).SendMessage("OnClick");
+                EngineLoop.Frame();
+                break;
             case "send":
                 if (w.Length > 3) Find(w[1]).SendMessage(w[2], w[3]); else Find(w[1]).SendMessage(w[2]);
                 EngineLoop.Frame();
@@ -99,9 +107,12 @@ public static class Program
             Print(top, 0, output);
             return;
         }
-        foreach (GameObject go in SceneManager.GetActiveScene().GetRootGameObjects())
+        foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
         {
-            Print(go.transform, 0, output);
+            if (t.parent == null)
+            {
+                Print(t, 0, output);
+            }
         }
     }
 

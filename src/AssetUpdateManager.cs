@@ -163,6 +163,8 @@ public class AssetUpdateManager
 						Debug.LogError("Skipped zip entry outside asset folder: " + fileData.Key);
 						continue;
 					}
+					// A bundle is a folder on the stand-in, so an entry's folder may not exist yet.
+					Directory.CreateDirectory(Path.GetDirectoryName(filePath));
 					File.WriteAllBytes(filePath, fileData.Value);
 				}
 				asyncUnZip = null;

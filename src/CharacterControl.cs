@@ -127,7 +127,9 @@ public class CharacterControl : PlayerConfigurable, IController
         {
             return;
         }
-        if (LevelLifeTime.Instance.levelCtrl.gravityConvter.isRotating)
+        // The world turns or tilts under the player: it moves with it, neither walking nor falling.
+        LevelCtrl levelCtrl = LevelLifeTime.Instance.levelCtrl;
+        if (levelCtrl.gravityConvter.isRotating || (levelCtrl.BalanceCtrl != null && levelCtrl.BalanceCtrl.balancing))
         {
             return;
         }
@@ -145,7 +147,7 @@ public class CharacterControl : PlayerConfigurable, IController
                 SetRealtimeCube();
             }
         }
-        if (!pathControl.isPathing && !LevelLifeTime.Instance.levelCtrl.levelComplete)
+        if (!pathControl.isPathing && !levelCtrl.levelComplete)
         {
             CheckFall();
         }

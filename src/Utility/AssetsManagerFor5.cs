@@ -145,15 +145,22 @@ namespace Utility
             Dictionary<string, GameObject> sharedInstances = new Dictionary<string, GameObject>();
             for (int i = 0; i < tasks.Count; i++)
             {
+                // A failing callback (of the task or of its group) must not stop the other tasks.
                 try
                 {
-                    RunTask(tasks[i], sharedInstances);
+                    try
+                    {
+                        RunTask(tasks[i], sharedInstances);
+                    }
+                    finally
+                    {
+                        tasks[i].Finish();
+                    }
                 }
                 catch (Exception e)
                 {
                     Debug.LogError("资源加载回调出错：" + tasks[i].assetName + " " + e);
                 }
-                tasks[i].Finish();
             }
         }
 

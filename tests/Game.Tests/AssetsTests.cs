@@ -65,6 +65,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void FailingCallbackStopsNoOtherTask()
+        {
+            AssetsManagerFor5 manager = ReadyManager();
+            bool done = false;
+            Object setting = null;
+            LoadResourceTaskGroup group = manager.AddAssetsGroup(() => { throw new System.InvalidOperationException(); });
+            group.AddTask(manager.AddAssetTask("missing.prefab", (o, userData) => { throw new System.InvalidOperationException(); }));
+            group.StartUpdate();
+            LoadResourceTaskGroup other = manager.AddAssetsGroup(() => done = true);
+            other.AddTask(manager.AddAssetTask("LanguageSettimng.asset", (o, userData) => setting = o));
+            other.StartUpdate();
+            EngineLoop.Frame();
+
+            Assert.True(done);
+            Assert.NotNull(setting);
+        }
+
+        [Fact]
         public void UpdatedBundleWinsOverStreamingAssets()
         {
             string folder = Path.Combine(Application.persistentDataPath, "BundlAsset", "setting");

@@ -98,7 +98,7 @@ namespace Game.Tests
             Until(() => GameMgr.Instance.isLogin);
             Singleton<PlayerMgr>.Instance.playerName = "Maker";
             main.LoadCusLevel();
-            Until(() => Manager != null && Manager.editorLevelUI != null);
+            Until(() => Manager != null && Manager.editorLevelUI != null && Manager.editorLevelUI.editorMainInter.gameObject.activeSelf);
             return Manager.editorLevelUI;
         }
 

@@ -18,6 +18,8 @@ namespace Game.Tests
         {
             EngineLoop.Reset();
             ForgetSingletons();
+            UICamera.ignoreAllEvents = false;
+            UnityEngine.Purchasing.StandardPurchasingModule.Instance().useFakeStoreAlways = false;
             dataDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dataDir);
             Application.streamingAssetsPath = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");

@@ -49,7 +49,6 @@ namespace Game.Tests
             serverFolder = Path.Combine(dataDir, "server");
             Directory.CreateDirectory(serverFolder);
             server = GameServer.Start(port, serverFolder, Path.Combine(shipped, "config"));
-            Console.SetOut(new StreamWriter("/tmp/ntdebug.log", true) { AutoFlush = true }); //DEBUG
             bool loaded = false;
             Singleton<GameConfigManager>.Instance.LoadConfig(() => loaded = true);
             Until(() => loaded);
@@ -61,11 +60,14 @@ namespace Game.Tests
             base.Dispose();
         }
 
+        /// <summary>Frames until done; the unzip runs on a thread, so this also waits real time (10 s at most).</summary>
         static void Until(Func<bool> done)
         {
-            for (int i = 0; i < 3000 && !done(); i++)
+            DateTime end = DateTime.Now.AddSeconds(10);
+            while (!done() && DateTime.Now < end)
             {
                 EngineLoop.Frame();
+                System.Threading.Thread.Sleep(1);
             }
             Assert.True(done());
         }
@@ -156,7 +158,7 @@ namespace Game.Tests
             CusLevelSaveInfo listed = Singleton<CusLevelMgr>.Instance.allMySpaceLevelSaveInfo.levelInfos.Single();
             Assert.Equal(saved.levelGUID, listed.levelGUID);
             Assert.Equal("Tower", listed.levelName);
-            Assert.Equal(4, listed.levelData.GoldNum);
+            Assert.Equal(CusLevelSaveInfo.LevelStateType.NoPass, listed.levelStateType);
         }
 
         [Fact]
@@ -192,19 +194,22 @@ namespace Game.Tests
         [Fact]
         public void StartTakesAssetUpdateFromTheAssetServer()
         {
+            // Version 2 brings a new copy of the bundle "setting", one asset changed.
             string updates = Path.Combine(serverFolder, "UpdateAsset", "Bundles");
             Directory.CreateDirectory(updates);
             File.WriteAllText(Path.Combine(updates, "UpdateList.txt"), "UpdateList\n1=first\n2=setting.zip\n");
+            string asset = File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "setting", "LanguageSettimng.asset")).Replace("_EN", "_UK");
             using (ZipArchive zip = ZipFile.Open(Path.Combine(updates, "setting.zip"), ZipArchiveMode.Create))
-            using (StreamWriter writer = new StreamWriter(zip.CreateEntry("setting/Extra.txt").Open()))
+            using (StreamWriter writer = new StreamWriter(zip.CreateEntry("setting/LanguageSettimng.asset").Open()))
             {
-                writer.Write("updated");
+                writer.Write(asset);
             }
 
             StartGame();
 
-            Assert.Equal("updated", File.ReadAllText(Path.Combine(dataDir, "BundlAsset", "setting", "Extra.txt")));
+            Assert.Equal(asset, File.ReadAllText(Path.Combine(dataDir, "BundlAsset", "setting", "LanguageSettimng.asset")));
             Assert.Equal("issueVerion=2", File.ReadAllText(Path.Combine(dataDir, "VersionConfig.text")));
+            Assert.Equal("_UK", GameMgr.Instance.languageSetting.GetSettingInfo(LanguageSetting.English).textureSuffix);
         }
 
         [Fact]
