@@ -32,7 +32,17 @@ public class LevelLifeTime : MonoBehaviour
     {
         Instance = this;
         // The scene's parts: the hint controller beside this component and the children below.
-        Helper.AddOrGetComponent<LevelTipCtrl>(gameObject);
+        LevelTipCtrl tipCtrl = Helper.AddOrGetComponent<LevelTipCtrl>(gameObject);
+        if (tipCtrl.cube == null)
+        {
+            // The ghost cube that the hint copies to each solution cell.
+            GameObject tip = NewPart("TipCube");
+            tipCtrl.cube = tip.AddComponent<TipCube>();
+            tipCtrl.cube.icon = tip.AddComponent<SpriteRenderer>();
+            tipCtrl.cube.helpBianKuang = NewPart("helpBianKuang").AddComponent<SpriteRenderer>();
+            tipCtrl.cube.helpBianKuang.transform.SetParent(tip.transform, false);
+            tipCtrl.cube.indexSprites = new Sprite[0];
+        }
         if (bgCtrl == null)
         {
             bgCtrl = NewPart("BackGround").AddComponent<BackGroundCtrl>();

@@ -33,6 +33,9 @@ namespace GameServerStandIn
         const int TrophyPass = 3, TrophyPrefect = 4;
         const int LevelTypeNull = -1, LevelTagAll = 0;
         const int PageSize = 20;
+        // PlayerData.recentlyLevel keeps the last 3 levels played, as PlayerMgr.AddRecentlyLevel does:
+        // story levels (GlobalConfig.searchType.Level) and custom levels (2).
+        const int RecentlyStory = 1, RecentlyCustom = 2, RecentlyCount = 3;
         const int NewPlayerVit = 20;
         // Item codes of ShopConfig.type / the level reward types: 2 coins, 3 hints, 4 no ads, 6 a skin.
         const int ItemCoin = 2, ItemHint = 3, ItemNoAds = 4, ItemSkin = 6, PriceAds = 1, PriceCoin = 2;
@@ -356,6 +359,7 @@ namespace GameServerStandIn
                 }
             }
             story.levelState = Math.Max(story.levelState, (isPerfect ? TrophyPrefect : TrophyPass) + 1);
+            AddRecently(player, levelID.ToString(), RecentlyStory, string.Empty, string.Empty);
             story.passGrade = Math.Min(story.passGrade, useBlock);
         }
 
@@ -370,6 +374,20 @@ namespace GameServerStandIn
                 {
                     player.data.coins += (int)config["arrivedReward"];
                 }
+            }
+        }
+
+        void AddRecently(Player player, string levelID, int type, string levelName, string playerName)
+        {
+            RecentlyPlayedInfo info = new RecentlyPlayedInfo();
+            info.levelID = levelID;
+            info.recentlyType = type;
+            info.levelName = levelName;
+            info.playerName = playerName;
+            player.data.recentlyLevel.Add(info);
+            if (player.data.recentlyLevel.Count > RecentlyCount)
+            {
+                player.data.recentlyLevel.RemoveAt(0);
             }
         }
 
@@ -661,6 +679,7 @@ namespace GameServerStandIn
             if (request.isPass)
             {
                 level.data.passCount++;
+                AddRecently(GetPlayer(request.playerGUID), level.data.levelGUID, RecentlyCustom, level.data.levelName, level.data.levelOwner);
                 int state;
                 level.passState.TryGetValue(request.playerGUID, out state);
                 if (state != StateIssue)

@@ -1,6 +1,7 @@
 // Stand-in of the Unity engine: AssetBundle in the stand-in's plain form. A bundle is a folder, an asset a file in it:
 //   X.prefab  text: the root component's class name -> a prefab object made from that class (see Assets.MakePrefab);
-//             optional further lines "tag: X" / "layer: N" set the root object's tag and layer
+//             optional further lines: "tag: X", "layer: N" (root object), "field: Class" / "Owner.field: Class" (a component
+//             on the child made for that GameObject/Transform field), "component: [path/of/child] Class" (see Assets.Load)
 //   X.asset   first line: the ScriptableObject class name, then its JSON as JsonUtility writes it; an engine-object field
 //             (AudioClip, Sprite, ...) may hold the asset's name as a string and gets a blank placeholder of that name
 //   .txt .text .json .bytes .csv .xml  -> TextAsset;  art and sound -> blank placeholders of the requested type.

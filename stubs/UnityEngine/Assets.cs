@@ -26,17 +26,32 @@ namespace UnityEngine
                     Debug.LogError("Prefab " + file + " names no component class.");
                     return null;
                 }
-                GameObject go = MakePrefab(name, root);
-                // Optional further lines "tag: X" and "layer: N" give what the editor would have set on the root object.
+                // Optional further lines give what the editor would have set: "tag: X" and "layer: N" on the root object;
+                // "field: Class" (or "Owner.field: Class") a component on the child made for a GameObject or Transform
+                // field so named; "component: [path/of/child] Class" a component on the root or on the child at that path.
+                string tag = null, layerText = null;
+                Dictionary<string, Type> extra = new Dictionary<string, Type>();
+                List<string[]> added = new List<string[]>();
                 for (int i = 1; i < lines.Length; i++)
                 {
                     string[] kv = lines[i].Split(new[] { ':' }, 2);
                     if (kv.Length < 2) continue;
                     string key = kv[0].Trim(), val = kv[1].Trim();
-                    int layer;
-                    if (key == "tag") go.tag = val;
-                    else if (key == "layer" && int.TryParse(val, out layer)) go.layer = layer;
+                    if (key == "tag") tag = val;
+                    else if (key == "layer") layerText = val;
+                    else if (key == "component")
+                    {
+                        int sp = val.LastIndexOf(' ');
+                        added.Add(new[] { sp < 0 ? "" : val.Substring(0, sp).Trim(), val.Substring(sp + 1) });
+                    }
+                    else if (Types.Find(val) != null) extra[key] = Types.Find(val);
+                    else Debug.LogError("Prefab " + file + ": no class " + val);
                 }
+                GameObject go = MakePrefab(name, root, extra);
+                foreach (string[] a in added) AddAt(go, a[0], a[1], extra, file);
+                int layer;
+                if (tag != null) go.tag = tag;
+                if (int.TryParse(layerText, out layer)) go.layer = layer;
                 o = type.IsAssignableFrom(typeof(GameObject)) ? (Object)go : typeof(Component).IsAssignableFrom(type) ? go.GetComponent(type) : null;
             }
             else if (ext == ".asset")
@@ -91,16 +106,65 @@ namespace UnityEngine
         const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
         /// <summary>A prefab (outside the scene) with the root component, and for each serialized field of a Component or
-        /// GameObject type a child named after the field holding that component, recursively (each class once on a path).</summary>
-        internal static GameObject MakePrefab(string name, Type rootType)
+        /// GameObject type a child named after the field holding that component, recursively (each class once on a path).
+        /// A GameObject or Transform field named in extra gets a child holding the component of the class given there.</summary>
+        internal static GameObject MakePrefab(string name, Type rootType, Dictionary<string, Type> extra)
         {
             GameObject go = new GameObject(name, false);
             Component c = go.AddComponent(rootType);
-            Fill(c, new List<Type> { rootType });
+            Fill(c, new List<Type> { rootType }, extra);
             return go;
         }
 
-        static void Fill(object target, List<Type> path)
+        // A component of the class on the object at the path under the prefab's root (made if missing), with its own fields filled.
+        static void AddAt(GameObject root, string at, string className, Dictionary<string, Type> extra, string file)
+        {
+            Type type = Types.Find(className);
+            if (type == null || !typeof(Component).IsAssignableFrom(type))
+            {
+                Debug.LogError("Prefab " + file + ": no component class " + className);
+                return;
+            }
+            Transform t = root.transform;
+            List<Transform> steps = new List<Transform> { t };
+            foreach (string part in at.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                Transform next = t.Find(part);
+                if (next == null)
+                {
+                    next = new GameObject(part, false).transform;
+                    next.SetParent(t, false);
+                }
+                t = next;
+                steps.Add(t);
+            }
+            foreach (Component c in t.gameObject.m_components) if (c.GetType() == type) return;
+            Fill(t.gameObject.AddComponent(type), new List<Type> { type }, extra);
+            for (int i = 1; i < steps.Count; i++) Link(steps[i - 1], steps[i]);
+        }
+
+        // A still empty serialized field named after the child, on a script of the parent, gets the child (or its fitting component).
+        static void Link(Transform parent, Transform child)
+        {
+            foreach (Component c in parent.gameObject.m_components)
+                for (Type t = c.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+                    foreach (FieldInfo f in t.GetFields(Flags))
+                    {
+                        if (f.Name != child.name || !Cloner.IsSerialized(f) || f.GetValue(c) != null) continue;
+                        if (f.FieldType == typeof(GameObject)) f.SetValue(c, child.gameObject);
+                        else if (typeof(Component).IsAssignableFrom(f.FieldType)) f.SetValue(c, child.gameObject.GetComponent(f.FieldType));
+                    }
+        }
+
+        static Type Extra(Dictionary<string, Type> extra, object target, Type declaring, string field)
+        {
+            Type t;
+            if (extra.TryGetValue(target.GetType().Name + "." + field, out t) || extra.TryGetValue(declaring.Name + "." + field, out t)
+                || extra.TryGetValue(field, out t)) return t;
+            return null;
+        }
+
+        static void Fill(object target, List<Type> path, Dictionary<string, Type> extra)
         {
             Component owner = target as Component;
             for (Type t = target.GetType(); t != null && t != typeof(object) && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
@@ -117,12 +181,19 @@ namespace UnityEngine
                         if (owner == null || ft.IsAbstract || path.Contains(ft)) continue;
                         GameObject child = new GameObject(f.Name, false);
                         child.transform.SetParent(owner.transform, false);
+                        Type more = ft == typeof(GameObject) || ft == typeof(Transform) ? Extra(extra, target, t, f.Name) : null;
+                        if (more != null && !path.Contains(more))
+                        {
+                            path.Add(more);
+                            Fill(child.AddComponent(more), path, extra);
+                            path.RemoveAt(path.Count - 1);
+                        }
                         if (ft == typeof(GameObject)) { f.SetValue(target, child); continue; }
                         Component cc = ft == typeof(Transform) ? child.transform : child.AddComponent(ft);
                         f.SetValue(target, cc);
                         if (cc is Transform) continue;
                         path.Add(ft);
-                        Fill(cc, path);
+                        Fill(cc, path, extra);
                         path.RemoveAt(path.Count - 1);
                     }
                     else if (typeof(Object).IsAssignableFrom(ft)) { if (cur == null) f.SetValue(target, Placeholder(ft, f.Name)); }

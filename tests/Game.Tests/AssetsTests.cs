@@ -21,6 +21,8 @@ namespace Game.Tests
         [Fact]
         public void BootChainLoadsTablesThenGameConfig()
         {
+            // A fresh start: the config path is taken from streamingAssetsPath when it is made.
+            Singleton<GameConfigManager>.Instance.Dispose();
             GameObject go = new GameObject("GameMgr");
             go.SetActive(false);
             go.AddComponent<GameMgr>().InitBundle();

@@ -98,7 +98,7 @@ namespace Game.Tests
             Until(() => GameMgr.Instance.isLogin);
             Singleton<PlayerMgr>.Instance.playerName = "Maker";
             main.LoadCusLevel();
-            Until(() => Manager != null && Manager.editorLevelUI != null && Manager.editorLevelUI.editorMainInter.gameObject.activeSelf);
+            Until(() => Manager != null && Manager.editorLevelUI != null && Manager.editorLevelUI.editorMainInter.currShowSpace != null);
             return Manager.editorLevelUI;
         }
 
@@ -108,6 +108,8 @@ namespace Game.Tests
             panel.ShowEditorLevelPanel();
             panel.editorLevelPanel.newLevelPanel.CreateLevel();
             Until(() => Manager.isUpdate && Manager.doorPatr != null);
+            BrushPanel bp = panel.editorLevelPanel.brushPanel;
+            Console.WriteLine("DBG " + bp.gameObject.activeSelf + panel.editorLevelPanel.gameObject.activeSelf + panel.gameObject.activeSelf + panel.editorMainInter.gameObject.activeSelf + bp.gameObject.activeInHierarchy + " " + bp.partRoot.GetComponentsInChildren<BrushUIWidget>(true).Length + " " + bp.fixationRoot.GetComponentsInChildren<BrushUIWidget>(true).Length + " " + Manager.configs.Count + " all " + string.Join(",", UnityEngine.Object.FindObjectsOfType<BrushUIWidget>().Select(w => w.transform.parent == null ? "-" : w.transform.parent.name + "/" + w.gameObject.activeInHierarchy)) + " partWidget comp " + (bp.partWidget.GetComponent<BrushUIWidget>() != null) + "\n");
             BrushUIWidget cube = panel.editorLevelPanel.brushPanel.partRoot.GetComponentsInChildren<BrushUIWidget>()
                 .First(w => w.useConfig.editirLevelConfig.brushType == 1);
             cube.gameObject.SendMessage("OnClick");

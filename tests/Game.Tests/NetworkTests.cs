@@ -213,6 +213,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ProgressMovesToAnotherDeviceByItsCodeOnce()
+        {
+            UDPMain main = StartGame();
+            Singleton<PlayerMgr>.Instance.playerGUID = "old-device";
+            int code = ((PlayerCodeResponse)Send(done => NetworkSendManager.Instance.SendGetPlayerCode(done))).playerCode;
+            SaveLocalProgress("new-device", 0);
+            Tap2Continue(main);
+
+            List<GameProgressControl.HandleResult> results = new List<GameProgressControl.HandleResult>();
+            Singleton<GameProgressControl>.Instance.TransferProgressWithCode(results.Add, code);
+            Until(() => results.Count == 1);
+            Singleton<GameProgressControl>.Instance.TransferProgressWithCode(results.Add, code);
+            Until(() => results.Count == 2);
+
+            Assert.Equal(new[] { GameProgressControl.HandleResult.Succeed, GameProgressControl.HandleResult.Failure }, results);
+            Assert.Equal("old-device", GameSaveManager.Instance.localSettingData.playerGUID);
+        }
+
+        [Fact]
         public void ServerDownStartsOffline()
         {
             server.Stop();

@@ -1,0 +1,213 @@
+extern alias ServerStandIn;
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using Excel2Json;
+using UnityEngine;
+using Utility;
+using Xunit;
+using GameServer = ServerStandIn::GameServerStandIn.GameServer;
+
+namespace Game.Tests
+{
+    /// <summary>The main menu and what hangs off it, from the start as the host runs it, against the server stand-in.</summary>
+    public class MenuTests : GameTestBase
+    {
+        readonly GameServer server;
+
+        public MenuTests()
+        {
+            GameSaveManager.Instance.Dispose();
+            Singleton<RTDataManager>.Instance.Dispose();
+            Singleton<PlayerMgr>.Instance.Dispose();
+            Singleton<GameConfigManager>.Instance.Dispose();
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            // The shipped data, with a GameConfig.text that points at this server.
+            string shipped = Application.streamingAssetsPath;
+            string streaming = Path.Combine(dataDir, "StreamingAssets");
+            foreach (string file in Directory.GetFiles(shipped, "*", SearchOption.AllDirectories))
+            {
+                string copy = Path.Combine(streaming, Path.GetRelativePath(shipped, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                File.Copy(file, copy);
+            }
+            File.WriteAllText(Path.Combine(streaming, "GameConfig.text"),
+                "isOnline=true\nlogicServer=http://127.0.0.1:" + port + "\nassetServer=http://127.0.0.1:" + port + "\n");
+            Application.streamingAssetsPath = streaming;
+            server = GameServer.Start(port, Path.Combine(dataDir, "server"), Path.Combine(shipped, "config"));
+            // A player past the tutorial.
+            File.WriteAllText(Path.Combine(dataDir, "GameData.sav"), "{\"guideIndex\":2,\"playerSkinID\":14,\"userName\":\"\"}");
+        }
+
+        public override void Dispose()
+        {
+            server.Stop();
+            base.Dispose();
+        }
+
+        /// <summary>Frames until done; requests go over loopback, so this also waits real time (10 s at most).</summary>
+        static void Until(Func<bool> done)
+        {
+            DateTime end = DateTime.Now.AddSeconds(10);
+            while (!done() && DateTime.Now < end)
+            {
+                EngineLoop.Frame();
+                System.Threading.Thread.Sleep(1);
+            }
+            Assert.True(done());
+        }
+
+        /// <summary>The start up to the main menu, then the tap to continue (the login) or the offline start.</summary>
+        static UDPMain StartGame(bool online)
+        {
+            new GameObject("GameMgr").AddComponent<GameMgr>();
+            UDPMain main = null;
+            Until(() => (main = UIManager.Instance.GetPanelDecorator<UDPMain>()) != null);
+            if (online)
+            {
+                main.Tap2Continue();
+            }
+            else
+            {
+                main.gameObject.SendMessage("OffLineGame");
+            }
+            Until(() => GameMgr.Instance.isLogin);
+            // Ads are set up 5 s after the start.
+            EngineLoop.Seconds(5f);
+            return main;
+        }
+
+        static SimpleShopPanel OpenShop(SimpleShopPanel.Tab tab)
+        {
+            SimpleShopPanel shop = null;
+            SimpleShopPanel.OpenSimpleShop(tab, false, panel => shop = panel);
+            Until(() => shop != null);
+            return shop;
+        }
+
+        static SimpleShopItem ShopItem(SimpleShopPanel shop, int shopId)
+        {
+            return shop.grids.GetComponentsInChildren<SimpleShopItem>().Single(item => item.shopConfig.ID == shopId);
+        }
+
+        static GameData SavedGame()
+        {
+            return JsonUtility.FromJson<GameData>(File.ReadAllText(Path.Combine(Application.persistentDataPath, "GameData.sav")));
+        }
+
+        [Fact]
+        public void ItemIsBoughtWithCoins()
+        {
+            StartGame(true);
+            PlayerMgr.Instance.GoldMgr.SetGold(500);
+            SimpleShopItem stoneSkin = ShopItem(OpenShop(SimpleShopPanel.Tab.LevelSkin), 201);
+
+            stoneSkin.OnClick4BuyItem();
+            Until(() => PlayerMgr.Instance.GoldMgr.GetGoldCount() != 500);
+
+            Assert.Equal(300, PlayerMgr.Instance.GoldMgr.GetGoldCount());
+            Assert.True(PlayerMgr.Instance.playerItemMar.IsOwnSkin(21));
+            Assert.Equal("Owned", stoneSkin.btnText.text);
+            Assert.Equal(300, SavedGame().gold);
+        }
+
+        [Fact]
+        public void ItemIsRefusedForTooLittleGold()
+        {
+            StartGame(false);
+            PlayerMgr.Instance.GoldMgr.SetGold(100);
+            SimpleShopItem stoneSkin = ShopItem(OpenShop(SimpleShopPanel.Tab.LevelSkin), 201);
+
+            stoneSkin.OnClick4BuyItem();
+            EngineLoop.Frames(5);
+
+            Assert.Equal(100, PlayerMgr.Instance.GoldMgr.GetGoldCount());
+            Assert.False(PlayerMgr.Instance.playerItemMar.IsOwnSkin(21));
+        }
+
+        [Fact]
+        public void StaminaIsSpentOnEnteringALevelAndRegained()
+        {
+            UDPMain main = StartGame(false);
+            ConstantConfig constant = RTDataManager.Instance.constant;
+            main.OpenChapterChooseFrame(GlobalConfig.startStageId);
+
+            main.levelLst.allItem[0].OnClickItem();
+
+            Assert.Equal(constant.staminaMax - constant.staminaCon, PlayerMgr.Instance.StaminaMgr.Stamina);
+            Assert.Equal(constant.staminaMax - constant.staminaCon, SavedGame().stamina);
+            EngineLoop.Seconds(constant.staminaRecoverTime - 1);
+            Assert.Equal(constant.staminaMax - constant.staminaCon, PlayerMgr.Instance.StaminaMgr.Stamina);
+            EngineLoop.Seconds(1.1f);
+            Assert.Equal(constant.staminaMax, PlayerMgr.Instance.StaminaMgr.Stamina);
+        }
+
+        [Fact]
+        public void LanguageSwitchChangesTheLabels()
+        {
+            UDPMain main = StartGame(false);
+            main.OpenChapterChooseFrame(GlobalConfig.startStageId);
+            LanguageConfig stageName = ConfigDataManager.Instance.GetConfigData<LanguageConfig>(RTDataManager.Instance.GD_Stage[GlobalConfig.startStageId].stageName);
+            stageName.Chinese = "第一章";
+            main.OnClickSetting();
+            main.settingFrame.OnClickChangeLanguage();
+            main.settingFrame.languageSetUI.ChangeLanguage(LanguageSetting.Chinese.ToString());
+            Assert.Equal("第一章", main.levelLst.lblStageName.text);
+
+            main.settingFrame.OnClickChangeLanguage();
+            main.settingFrame.languageSetUI.ChangeLanguage(LanguageSetting.English.ToString());
+
+            Assert.Equal(stageName.English, main.levelLst.lblStageName.text);
+            GameSaveManager.Instance.ReadSetting();
+            Assert.Equal(LanguageSetting.English, GameSaveManager.Instance.localSettingData.languageSet);
+        }
+
+        [Fact]
+        public void MusicSwitchedOffIsKept()
+        {
+            UDPMain main = StartGame(false);
+            main.OnClickSetting();
+
+            main.settingFrame.OnClickSwitchBGM();
+
+            Assert.False(main.settingFrame.bgmCheck.enabled);
+            GameSaveManager.Instance.ReadSetting();
+            Assert.False(GameSaveManager.Instance.localSettingData.MusicOpen);
+        }
+
+        [Fact]
+        public void AdIsWatchedForAReward()
+        {
+            StartGame(true);
+            bool? rewarded = null;
+            AdsRewardPanel.OpenAdsRewardPanel((int)GlobalConfig.LevelAdsRewardType.Coin, "1", isOk => rewarded = isOk);
+            AdsRewardPanel panel = null;
+            Until(() => (panel = UIManager.Instance.GetPanelDecorator<AdsRewardPanel>()) != null);
+
+            panel.SeeAds();
+            Until(() => PlayerMgr.Instance.GoldMgr.GetGoldCount() == 100);
+
+            Assert.Equal(true, rewarded);
+            Assert.Null(UIManager.Instance.GetPanelDecorator<AdsRewardPanel>());
+        }
+
+        [Fact]
+        public void RealMoneyItemIsLeftUnpaid()
+        {
+            StartGame(true);
+            SimpleShopItem noAds = ShopItem(OpenShop(SimpleShopPanel.Tab.CoinTab), 105);
+            Assert.Equal("0.01", noAds.itemPrice.text);
+
+            noAds.OnClick4BuyItem();
+            EngineLoop.Frames(5);
+
+            Assert.False(GameSaveManager.Instance.gameData.noAD);
+            Assert.NotEqual("Owned", noAds.btnText.text);
+        }
+    }
+}
