@@ -108,6 +108,8 @@ public class CharacterControl : PlayerConfigurable, IController
         pathControl.StopJumpAss();
         pathControl.isPathing = false;
         isFalling = false;
+        // Back in play, also after a fall out of the map.
+        isOnline = true;
         playerTrans.parent = null;
         playerTrans.position = baseData.position;
         playerTrans.rotation = Quaternion.identity;

@@ -13,6 +13,7 @@ public class MyGooglePlay : PlayBasice, IStoreListener
 {
     private IStoreController controller;
     private Action<bool> buyCallBack;
+    private ShopConfig buyConfig;
 
     public override void InitPlay()
     {
@@ -45,6 +46,7 @@ public class MyGooglePlay : PlayBasice, IStoreListener
     public override bool BuyItem(ShopConfig shopConfig, string massge, Action<bool> callBack)
     {
         buyCallBack = callBack;
+        buyConfig = shopConfig;
         controller.InitiatePurchase(shopConfig.googleItemId);
         return true;
     }
@@ -59,8 +61,12 @@ public class MyGooglePlay : PlayBasice, IStoreListener
         Debug.LogError("商店初始化失败 " + error);
     }
 
+    /// <summary>
+    /// Paid: the item is granted here, as BuyResponse grants what the server sold.
+    /// </summary>
     public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e)
     {
+        Singleton<PlayerMgr>.Instance.playerItemMar.BuyLogic(buyConfig);
         EndBuy(true);
         return PurchaseProcessingResult.Complete;
     }

@@ -2,16 +2,16 @@ using UnityEngine;
 using Utility;
 
 /// <summary>
-/// When to ask the player for a rating. The counters are recounted by the main menu (levels passed
-/// in the first stage, perfect levels in all stages) and raised by level clears. The prompt is
-/// asked for once the first stage is passed through, and again after each further
-/// perfectStep perfect levels; Done ends it for good.
+/// When to ask the player for a rating. The counters are recounted by the main menu (the first
+/// stage's button counts 1 once its first open level is passed; perfect levels in all stages) and
+/// raised by level clears. The prompt is asked for once that level is passed, and again after each
+/// further perfectStep perfect levels; Done ends it for good.
 /// </summary>
 public class RatingEliciting : Singleton<RatingEliciting>
 {
     const string closeEverKey = "RatingClosedEver";
     const string closeCountKey = "RatingClosedAtPerfect";
-    const int stage1Need = 10;
+    const int stage1Need = 1;
     const int perfectStep = 10;
 
     public int stage1PassCount;
@@ -19,6 +19,11 @@ public class RatingEliciting : Singleton<RatingEliciting>
 
     bool closedEver;
     int closedAtPerfect = -1;
+
+    public RatingEliciting()
+    {
+        Init();
+    }
 
     /// <summary>
     /// Reads back what the player answered before.

@@ -262,6 +262,7 @@ namespace GameServerStandIn
                 player = new Player();
                 player.guid = guid;
                 player.data.vit = NewPlayerVit;
+                player.data.playerName = string.Empty;
                 player.data.lastStaminaTime = Now();
                 player.data.playerSkinId = defaultSkin;
                 if (defaultSkin > 0)

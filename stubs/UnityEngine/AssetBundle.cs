@@ -13,12 +13,11 @@ namespace UnityEngine
 {
     public class AssetBundle : Object
     {
-        static readonly Dictionary<string, AssetBundle> s_loaded = new Dictionary<string, AssetBundle>(StringComparer.OrdinalIgnoreCase);
         readonly Dictionary<string, Object> m_assets = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
         string m_folder;
 
-        internal static void Reset() { s_loaded.Clear(); }
-
+        /// <summary>The bundle at the folder; unlike Unity, a folder may be open in several bundles at once (the stand-in's
+        /// data keeps many assets in one folder where the game had a bundle each).</summary>
         public static AssetBundle LoadFromFile(string path)
         {
             string full = Path.GetFullPath(path);
@@ -27,15 +26,9 @@ namespace UnityEngine
                 Debug.LogError("Unable to open archive file: " + path);
                 return null;
             }
-            if (s_loaded.ContainsKey(full))
-            {
-                Debug.LogError("The AssetBundle '" + path + "' can't be loaded because another AssetBundle with the same files is already loaded.");
-                return null;
-            }
             AssetBundle b = new AssetBundle();
             b.m_folder = full;
             b.name = Path.GetFileName(full);
-            s_loaded[full] = b;
             return b;
         }
 
@@ -69,7 +62,6 @@ namespace UnityEngine
         public void Unload(bool unloadAllLoadedObjects)
         {
             if (m_folder == null) return;
-            s_loaded.Remove(m_folder);
             m_folder = null;
             if (unloadAllLoadedObjects) foreach (Object o in m_assets.Values) DestroyImmediate(o);
             m_assets.Clear();

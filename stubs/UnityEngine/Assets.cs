@@ -27,11 +27,14 @@ namespace UnityEngine
                     return null;
                 }
                 // Optional further lines give what the editor would have set: "tag: X" and "layer: N" on the root object;
-                // "field: Class" (or "Owner.field: Class") a component on the child made for a GameObject or Transform
-                // field so named; "component: [path/of/child] Class" a component on the root or on the child at that path.
-                string tag = null, layerText = null;
+                // "field: Class" (or "Owner.field: Class"): the child made for the field so named holds that class (for a
+                // Component field: as the field's component; for a GameObject/Transform field: as one more component);
+                // "component: [path/of/child] Class": a component on the root or on the child at that path;
+                // "[Owner.]field: /path/of/child": the field refers to the object at that path (or its fitting component);
+                // "json: {...}": the root component's serialized fields, as JsonUtility reads them.
+                string tag = null, layerText = null, json = null;
                 Dictionary<string, Type> extra = new Dictionary<string, Type>();
-                List<string[]> added = new List<string[]>();
+                List<string[]> added = new List<string[]>(), refs = new List<string[]>();
                 for (int i = 1; i < lines.Length; i++)
                 {
                     string[] kv = lines[i].Split(new[] { ':' }, 2);
@@ -39,6 +42,8 @@ namespace UnityEngine
                     string key = kv[0].Trim(), val = kv[1].Trim();
                     if (key == "tag") tag = val;
                     else if (key == "layer") layerText = val;
+                    else if (key == "json") json = val;
+                    else if (val.StartsWith("/")) refs.Add(new[] { key, val });
                     else if (key == "component")
                     {
                         int sp = val.LastIndexOf(' ');
@@ -49,6 +54,8 @@ namespace UnityEngine
                 }
                 GameObject go = MakePrefab(name, root, extra);
                 foreach (string[] a in added) AddAt(go, a[0], a[1], extra, file);
+                foreach (string[] r in refs) Refer(go, r[0], r[1], file);
+                if (json != null) JsonUtility.FromJsonOverwrite(json, go.GetComponent(root), Placeholder);
                 int layer;
                 if (tag != null) go.tag = tag;
                 if (int.TryParse(layerText, out layer)) go.layer = layer;
@@ -156,6 +163,33 @@ namespace UnityEngine
                     }
         }
 
+        // The field (of the scripts named Owner, or of any script) is pointed at the object at the path under the root.
+        static void Refer(GameObject root, string key, string at, string file)
+        {
+            Transform target = root.transform.Find(at.TrimStart('/'));
+            if (target == null)
+            {
+                Debug.LogError("Prefab " + file + ": no object " + at);
+                return;
+            }
+            int dot = key.LastIndexOf('.');
+            string owner = dot < 0 ? null : key.Substring(0, dot), field = key.Substring(dot + 1);
+            foreach (Component c in root.GetComponentsInChildren<Component>(true))
+                for (Type t = c.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+                {
+                    FieldInfo f = t.GetField(field, Flags);
+                    if (f == null || !Cloner.IsSerialized(f) || (owner != null && c.GetType().Name != owner && t.Name != owner)) continue;
+                    object value = f.FieldType == typeof(GameObject) ? (object)target.gameObject
+                        : typeof(Component).IsAssignableFrom(f.FieldType) ? target.gameObject.GetComponent(f.FieldType) : null;
+                    if (value == null) continue;
+                    // The child that was made for the field gives way to the object it now refers to.
+                    Object old = f.GetValue(c) as Object;
+                    GameObject oldGo = old is Component ? ((Component)old).gameObject : old as GameObject;
+                    if (oldGo != null && oldGo != target.gameObject && oldGo.transform.parent == c.transform && oldGo.name == field) Engine.DestroyNow(oldGo);
+                    f.SetValue(c, value);
+                }
+        }
+
         static Type Extra(Dictionary<string, Type> extra, object target, Type declaring, string field)
         {
             Type t;
@@ -178,21 +212,24 @@ namespace UnityEngine
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(ft));
                     else if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))
                     {
-                        if (owner == null || ft.IsAbstract || path.Contains(ft)) continue;
+                        // A class named for the field either is the field's component (a subclass, e.g. of an abstract type)
+                        // or, for a GameObject/Transform field, one more component on the child.
+                        Type more = Extra(extra, target, t, f.Name), ct = ft;
+                        if (more != null && ft != typeof(GameObject) && ft != typeof(Transform) && ft.IsAssignableFrom(more)) { ct = more; more = null; }
+                        if (owner == null || ct.IsAbstract || path.Contains(ct)) continue;
                         GameObject child = new GameObject(f.Name, false);
                         child.transform.SetParent(owner.transform, false);
-                        Type more = ft == typeof(GameObject) || ft == typeof(Transform) ? Extra(extra, target, t, f.Name) : null;
                         if (more != null && !path.Contains(more))
                         {
                             path.Add(more);
                             Fill(child.AddComponent(more), path, extra);
                             path.RemoveAt(path.Count - 1);
                         }
-                        if (ft == typeof(GameObject)) { f.SetValue(target, child); continue; }
-                        Component cc = ft == typeof(Transform) ? child.transform : child.AddComponent(ft);
+                        if (ct == typeof(GameObject)) { f.SetValue(target, child); continue; }
+                        Component cc = ct == typeof(Transform) ? child.transform : child.AddComponent(ct);
                         f.SetValue(target, cc);
                         if (cc is Transform) continue;
-                        path.Add(ft);
+                        path.Add(ct);
                         Fill(cc, path, extra);
                         path.RemoveAt(path.Count - 1);
                     }

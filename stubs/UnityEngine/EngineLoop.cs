@@ -37,7 +37,6 @@ namespace UnityEngine
             Time.Reset();
             Input.Reset();
             Physics2D.Reset();
-            AssetBundle.Reset();
             PlayerPrefs.Drop();
             UnityEngine.SceneManagement.SceneManager.Reset();
             Application.quitRequested = false;

@@ -27,7 +27,7 @@ namespace UnityEngine
         public static implicit operator bool(Object o) { return !IsNull(o); }
         public override bool Equals(object other) { return other is Object ? this == (Object)other : (other == null && IsNull(this)); }
         public override int GetHashCode() { return m_id; }
-        public override string ToString() { return m_name + " (" + GetType().FullName + ")"; }
+        public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, null, false, null, null); }
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Cloner.Clone(original, parent, worldPositionStays, null, null); }

@@ -86,8 +86,8 @@ namespace Game.Tests
             EditorLevelPanel.OpenEditorLevelPanel(panel => CustomEditorLevelManager.instance.StartEL(panel));
         }
 
-        /// <summary>Started and logged in as the given player, the main menu's workshop button.</summary>
-        static EditorLevelPanel EnterWorkshop(string playerGUID)
+        /// <summary>The start as the host runs it, logged in as the given player.</summary>
+        static UDPMain Login(string playerGUID)
         {
             SceneManager.sceneLoaded += AddEditorScene;
             new GameObject("GameMgr").AddComponent<GameMgr>();
@@ -97,9 +97,23 @@ namespace Game.Tests
             main.Tap2Continue();
             Until(() => GameMgr.Instance.isLogin);
             Singleton<PlayerMgr>.Instance.playerName = "Maker";
+            return main;
+        }
+
+        /// <summary>The main menu's workshop button, up to the workshop's lobby (My Space).</summary>
+        static EditorLevelPanel EnterWorkshop(UDPMain main)
+        {
             main.LoadCusLevel();
             Until(() => Manager != null && Manager.editorLevelUI != null && Manager.editorLevelUI.editorMainInter.currShowSpace != null);
             return Manager.editorLevelUI;
+        }
+
+        static ProtoResponseBasic Send(Action<Action<ProtoResponseBasic>> send)
+        {
+            ProtoResponseBasic response = null;
+            send(r => response = r);
+            Until(() => response != null);
+            return response;
         }
 
         /// <summary>A new blank level (the "create" card), with the cube brush chosen.</summary>
@@ -108,8 +122,6 @@ namespace Game.Tests
             panel.ShowEditorLevelPanel();
             panel.editorLevelPanel.newLevelPanel.CreateLevel();
             Until(() => Manager.isUpdate && Manager.doorPatr != null);
-            BrushPanel bp = panel.editorLevelPanel.brushPanel;
-            Console.WriteLine("DBG " + bp.gameObject.activeSelf + panel.editorLevelPanel.gameObject.activeSelf + panel.gameObject.activeSelf + panel.editorMainInter.gameObject.activeSelf + bp.gameObject.activeInHierarchy + " " + bp.partRoot.GetComponentsInChildren<BrushUIWidget>(true).Length + " " + bp.fixationRoot.GetComponentsInChildren<BrushUIWidget>(true).Length + " " + Manager.configs.Count + " all " + string.Join(",", UnityEngine.Object.FindObjectsOfType<BrushUIWidget>().Select(w => w.transform.parent == null ? "-" : w.transform.parent.name + "/" + w.gameObject.activeInHierarchy)) + " partWidget comp " + (bp.partWidget.GetComponent<BrushUIWidget>() != null) + "\n");
             BrushUIWidget cube = panel.editorLevelPanel.brushPanel.partRoot.GetComponentsInChildren<BrushUIWidget>()
                 .First(w => w.useConfig.editirLevelConfig.brushType == 1);
             cube.gameObject.SendMessage("OnClick");
@@ -119,7 +131,12 @@ namespace Game.Tests
         /// <summary>A tap on a grid cell with the mouse.</summary>
         static void Tap(int x, int y)
         {
-            Vector3 screen = Manager.wordCame.WorldToScreenPoint(new Vector3(x, y, 0f));
+            Tap(Manager.wordCame, x, y);
+        }
+
+        static void Tap(Camera camera, int x, int y)
+        {
+            Vector3 screen = camera.WorldToScreenPoint(new Vector3(x, y, 0f));
             EngineLoop.SetPointer(new Vector2(screen.x, screen.y));
             EngineLoop.PressKey(KeyCode.Mouse0);
             EngineLoop.Frames(2);
@@ -143,7 +160,7 @@ namespace Game.Tests
         [Fact]
         public void BrushPlacesPartsAndUndoBringsBackTheErasedOne()
         {
-            EditorLevelModePanel mode = NewLevel(EnterWorkshop("maker"));
+            EditorLevelModePanel mode = NewLevel(EnterWorkshop(Login("maker")));
             Assert.Equal(20, Manager.wide);
             Assert.NotNull(Manager.playerPatr);
 
@@ -166,13 +183,17 @@ namespace Game.Tests
         [Fact]
         public void TestRunPlaysTheLevelAndReturnsToTheBrush()
         {
-            EditorLevelPanel panel = EnterWorkshop("maker");
+            EditorLevelPanel panel = EnterWorkshop(Login("maker"));
             EditorLevelModePanel mode = NewLevel(panel);
             BuildFloor();
 
             mode.menuPanel.BetaRun();
             Until(() => LevelLifeTime.Instance != null && LevelLifeTime.Instance.levelCtrl is EditorLevelCtrl);
             Assert.False(Manager.playerPatr.gameObject.activeSelf);
+            EngineLoop.Seconds(2f);
+            // A tap on the floor under the gate: the player walks in.
+            Vector2 gate = Manager.doorPatr.pos;
+            Tap(Camera.main, (int)gate.x, (int)gate.y - 1);
             Until(() => LevelLifeTime.Instance.levelCtrl.levelComplete);
 
             panel.ExitBetaRun();
@@ -185,7 +206,7 @@ namespace Game.Tests
         [Fact]
         public void SavedLevelIsKeptLocallyAndOnTheServerAndListedInMySpace()
         {
-            EditorLevelPanel panel = EnterWorkshop("maker");
+            EditorLevelPanel panel = EnterWorkshop(Login("maker"));
             EditorLevelModePanel mode = NewLevel(panel);
             BuildFloor();
             mode.levelNameInput.value = "Tower";
@@ -208,24 +229,19 @@ namespace Game.Tests
         [Fact]
         public void AnotherPlayersLevelIsFoundLikedAndCollected()
         {
+            UDPMain main = Login("fan");
             // Another player's published level on the server.
             Singleton<PlayerMgr>.Instance.playerGUID = "other";
             CusLevelSaveInfo level = new CusLevelSaveInfo();
             level.levelGUID = "[Local]bridge";
             level.levelName = "Bridge";
-            level.playerName = "Other";
             level.levelData = ScriptableObject.CreateInstance<LevelData>();
             level.SerializeLeveLevelData();
-            ProtoResponseBasic saved = null;
-            Singleton<NetworkSendManager>.Instance.SendSaveLevel(level, r => saved = r);
-            Until(() => saved != null);
-            level.levelGUID = ((ESaveLevelResponse)saved).levelGUID;
-            ProtoResponseBasic issued = null;
-            Singleton<NetworkSendManager>.Instance.SendIssueLevel(level, r => issued = r);
-            Until(() => issued != null);
-            Singleton<PlayerMgr>.Instance.Dispose();
+            level.levelGUID = ((ESaveLevelResponse)Send(done => NetworkSendManager.Instance.SendSaveLevel(level, done))).levelGUID;
+            Send(done => NetworkSendManager.Instance.SendIssueLevel(level, done));
+            Singleton<PlayerMgr>.Instance.playerGUID = "fan";
 
-            EditorLevelPanel panel = EnterWorkshop("fan");
+            EditorLevelPanel panel = EnterWorkshop(main);
             panel.editorMainInter.ClickFindSpace();
             CusOtherLevelWidget card = null;
             Until(() => (card = panel.editorMainInter.otherLevelListPanel.GetComponentsInChildren<CusOtherLevelWidget>()

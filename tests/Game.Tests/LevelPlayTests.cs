@@ -173,5 +173,26 @@ namespace Game.Tests
             EngineLoop.Seconds(8f);
             Assert.True(level.levelComplete);
         }
+
+        [Fact]
+        public void TutorialLevelsFollowEachOtherThenLeaveForTheMenu()
+        {
+            StartGame();
+            GameSaveManager.Instance.gameData.guideIndex = 0;
+            Assert.True(Singleton<LevelMgr>.Instance.EnterGuideLevel());
+            EngineLoop.Seconds(4f);
+            Assert.IsType<GuideLevelCtrl>(LevelLifeTime.Instance.levelCtrl);
+
+            Tap(new Vector2(5, 0));
+            EngineLoop.Seconds(10f);
+            Assert.Equal(1, GameSaveManager.Instance.gameData.guideIndex);
+            Assert.Equal("Guide0_0_1", LevelLifeTime.Instance.levelCtrl.LevelData.name);
+
+            PlaceCube(new Vector2(3, 0));
+            Tap(new Vector2(6, 0));
+            EngineLoop.Seconds(8f);
+            Assert.Equal(2, GameSaveManager.Instance.gameData.guideIndex);
+            Assert.Null(LevelLifeTime.Instance);
+        }
     }
 }

@@ -51,7 +51,7 @@ namespace Game.Tests
         }
 
         /// <summary>Frames until done; requests go over loopback, so this also waits real time (10 s at most).</summary>
-        static void Until(Func<bool> done)
+        protected static void Until(Func<bool> done)
         {
             DateTime end = DateTime.Now.AddSeconds(10);
             while (!done() && DateTime.Now < end)
@@ -63,7 +63,7 @@ namespace Game.Tests
         }
 
         /// <summary>The start up to the main menu, then the tap to continue (the login) or the offline start.</summary>
-        static UDPMain StartGame(bool online)
+        protected static UDPMain StartGame(bool online)
         {
             new GameObject("GameMgr").AddComponent<GameMgr>();
             UDPMain main = null;
@@ -82,7 +82,7 @@ namespace Game.Tests
             return main;
         }
 
-        static SimpleShopPanel OpenShop(SimpleShopPanel.Tab tab)
+        protected static SimpleShopPanel OpenShop(SimpleShopPanel.Tab tab)
         {
             SimpleShopPanel shop = null;
             SimpleShopPanel.OpenSimpleShop(tab, false, panel => shop = panel);
@@ -208,6 +208,11 @@ namespace Game.Tests
 
             Assert.False(GameSaveManager.Instance.gameData.noAD);
             Assert.NotEqual("Owned", noAds.btnText.text);
+            // A store that takes the payment: the item is granted and saved.
+            UnityEngine.Purchasing.StandardPurchasingModule.Instance().useFakeStoreAlways = true;
+            noAds.OnClick4BuyItem();
+            Assert.Equal("Owned", noAds.btnText.text);
+            Assert.True(SavedGame().noAD);
         }
     }
 }
