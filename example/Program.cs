@@ -43,6 +43,8 @@ public static class Program
                 output.WriteLine("error: " + e.Message);
             }
         }
+        // The app closes: scripts get OnApplicationQuit.
+        Application.Quit();
     }
 
     /// <summary>What each scene itself would hold.</summary>
@@ -56,6 +58,11 @@ public static class Program
         {
             new GameObject("CustomEditorLevelManager").AddComponent<CustomEditorLevelManager>();
             EditorLevelPanel.OpenEditorLevelPanel(panel => CustomEditorLevelManager.instance.StartEL(panel));
+        }
+        else if (scene == "0")
+        {
+            // Build index 0, the first scene (GameMgr.ResetGame loads it): the start again.
+            new GameObject("GameMgr").AddComponent<GameMgr>();
         }
     }
 
@@ -75,10 +82,15 @@ public static class Program
                 EngineLoop.Frame();
                 break;
             case "send":
-                if (w.Length > 3) Find(w[1]).SendMessage(w[2], w[3]); else Find(w[1]).SendMessage(w[2]);
+                bool flag;
+                if (w.Length > 3) Find(w[1]).SendMessage(w[2], bool.TryParse(w[3], out flag) ? (object)flag : w[3]); else Find(w[1]).SendMessage(w[2]);
                 EngineLoop.Frame();
                 break;
-            case "key": EngineLoop.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1])); EngineLoop.Frame(); break;
+            case "key":
+                // Keys named together are held in the same frame (key LeftControl A).
+                for (int i = 1; i < w.Length; i++) EngineLoop.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[i]));
+                EngineLoop.Frame();
+                break;
             case "input":
                 UIInput field = Find(w[1]).GetComponent<UIInput>();
                 field.value = w.Length > 3 ? w[2] + " " + w[3] : w[2];

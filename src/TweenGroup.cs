@@ -2,7 +2,8 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// Calls back once, when every tween added to it has finished after Start.
+/// Calls back once, when every tween added to it has finished after Start. A tween on a hidden
+/// object does not run, so it is not waited for.
 /// </summary>
 public class TweenGroup
 {
@@ -22,7 +23,12 @@ public class TweenGroup
 
     public void Start()
     {
+        tweens.RemoveAll(t => !t.gameObject.activeInHierarchy);
         finishCount = 0;
+        if (tweens.Count == 0 && callBack != null)
+        {
+            callBack();
+        }
         for (int i = 0; i < tweens.Count; i++)
         {
             UITweener tween = tweens[i];

@@ -51,7 +51,7 @@ namespace Game.Tests
         }
 
         /// <summary>Frames until done; requests go over loopback, so this also waits real time (10 s at most).</summary>
-        protected static void Until(Func<bool> done)
+        static void Until(Func<bool> done)
         {
             DateTime end = DateTime.Now.AddSeconds(10);
             while (!done() && DateTime.Now < end)
@@ -63,7 +63,7 @@ namespace Game.Tests
         }
 
         /// <summary>The start up to the main menu, then the tap to continue (the login) or the offline start.</summary>
-        protected static UDPMain StartGame(bool online)
+        static UDPMain StartGame(bool online)
         {
             new GameObject("GameMgr").AddComponent<GameMgr>();
             UDPMain main = null;
@@ -82,7 +82,7 @@ namespace Game.Tests
             return main;
         }
 
-        protected static SimpleShopPanel OpenShop(SimpleShopPanel.Tab tab)
+        static SimpleShopPanel OpenShop(SimpleShopPanel.Tab tab)
         {
             SimpleShopPanel shop = null;
             SimpleShopPanel.OpenSimpleShop(tab, false, panel => shop = panel);
@@ -151,13 +151,12 @@ namespace Game.Tests
         public void LanguageSwitchChangesTheLabels()
         {
             UDPMain main = StartGame(false);
-            main.OpenChapterChooseFrame(GlobalConfig.startStageId);
+            // The table's Chinese text of the first stage's name; Chinese is the default language.
             LanguageConfig stageName = ConfigDataManager.Instance.GetConfigData<LanguageConfig>(RTDataManager.Instance.GD_Stage[GlobalConfig.startStageId].stageName);
             stageName.Chinese = "第一章";
-            main.OnClickSetting();
-            main.settingFrame.OnClickChangeLanguage();
-            main.settingFrame.languageSetUI.ChangeLanguage(LanguageSetting.Chinese.ToString());
+            main.OpenChapterChooseFrame(GlobalConfig.startStageId);
             Assert.Equal("第一章", main.levelLst.lblStageName.text);
+            main.OnClickSetting();
 
             main.settingFrame.OnClickChangeLanguage();
             main.settingFrame.languageSetUI.ChangeLanguage(LanguageSetting.English.ToString());
