@@ -83,6 +83,8 @@ public class NetworkSendManager : Singleton<NetworkSendManager>
     {
         StoryLevelEnterRequest request = new StoryLevelEnterRequest();
         request.levelId = levelId;
+        // The level being played, for the mission events of LevelCtrl.
+        Singleton<TalkingDtatTools>.Instance.curStoryLevelEnterRequest = request;
         Send<StoryLevelEnterResponse>(MsgCode.StoryLevelEnter.ToString(), request, callBack);
     }
 

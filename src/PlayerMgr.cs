@@ -138,11 +138,12 @@ public class PlayerMgr : Utility.Singleton<PlayerMgr>
         }
 
 
-        // Catch-up runs one second after resume instead of at once, and writes the kept time back
-        // into the save data so CheckLastOutGame measures from it.
+        // Catch-up runs one second after resume instead of at once, and writes the kept time and
+        // stamina back into the save data so CheckLastOutGame measures from them.
         TimerManager.Instance.AddTimer(1f, delegate()
         {
             GameSaveManager.Instance.gameData.lastStaminaChangeTime = lasetStenTime;
+            GameSaveManager.Instance.gameData.stamina = staminaMgr.Stamina;
             staminaMgr.CheckLastOutGame(GameSaveManager.Instance.gameData);
         }, Timer.TimerType.Suspendable);
     }

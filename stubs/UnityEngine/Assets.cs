@@ -31,8 +31,10 @@ namespace UnityEngine
                 // Component field: as the field's component; for a GameObject/Transform field: as one more component);
                 // "component: [path/of/child] Class": a component on the root or on the child at that path;
                 // "[Owner.]field: /path/of/child": the field refers to the object at that path (or its fitting component);
-                // "json: {...}": the root component's serialized fields, as JsonUtility reads them.
+                // "json: {...}": the root component's serialized fields, as JsonUtility reads them;
+                // "active: path/of/child false": that object starts inactive (a popup that wakes when first shown).
                 string tag = null, layerText = null, json = null;
+                List<string> inactive = new List<string>();
                 Dictionary<string, Type> extra = new Dictionary<string, Type>();
                 List<string[]> added = new List<string[]>(), refs = new List<string[]>();
                 for (int i = 1; i < lines.Length; i++)
@@ -43,6 +45,7 @@ namespace UnityEngine
                     if (key == "tag") tag = val;
                     else if (key == "layer") layerText = val;
                     else if (key == "json") json = val;
+                    else if (key == "active") { if (val.EndsWith(" false")) inactive.Add(val.Substring(0, val.Length - 6).Trim()); }
                     else if (val.StartsWith("/")) refs.Add(new[] { key, val });
                     else if (key == "component")
                     {
@@ -56,6 +59,12 @@ namespace UnityEngine
                 foreach (string[] a in added) AddAt(go, a[0], a[1], extra, file);
                 foreach (string[] r in refs) Refer(go, r[0], r[1], file);
                 if (json != null) JsonUtility.FromJsonOverwrite(json, go.GetComponent(root), Placeholder);
+                foreach (string at in inactive)
+                {
+                    Transform t = go.transform.Find(at);
+                    if (t != null) t.gameObject.SetActive(false);
+                    else Debug.LogError("Prefab " + file + ": no object " + at);
+                }
                 int layer;
                 if (tag != null) go.tag = tag;
                 if (int.TryParse(layerText, out layer)) go.layer = layer;

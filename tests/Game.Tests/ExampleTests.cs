@@ -8,7 +8,7 @@ namespace Game.Tests
     public class ExampleTests : ServerTestBase
     {
         [Fact]
-        public void StartShowsTheMainMenuAndTapLogsIn()
+        public void ReadmeRunGoesFromTheMainMenuIntoALevelAndBack()
         {
             StringWriter output = new StringWriter();
             Program.Run(new StringReader(
@@ -16,12 +16,21 @@ namespace Game.Tests
                 "tree UIManager/UI/PN_Main\n" +
                 "send UIManager/UI/PN_Main Tap2Continue\n" +
                 "wait 3\n" +
+                "tree UIManager/UI\n" +
+                "send UIManager/UI/UPDLevel DisplayPausePanel\n" +
+                "send UIManager/UI/UPDLevel BackMainScene\n" +
+                "wait 3\n" +
+                "send UIManager/UI/PN_Main EnterGame\n" +
+                "tree UIManager/UI/PN_Main/stage\n" +
                 "quit\n"), output);
             string text = output.ToString();
             Assert.Contains("welcomeTip", text);
             Assert.True(GameMgr.Instance.isLogin);
-            // A new player is sent to the first guide level.
-            Assert.Equal("Level", SceneManager.GetActiveScene().name);
+            // A new player was sent to the first guide level, whose HUD showed.
+            Assert.Contains("UPDLevel", text);
+            Assert.Equal("Main", SceneManager.GetActiveScene().name);
+            Assert.Contains("chapterOne", text);
+            Assert.DoesNotContain("error:", text);
         }
     }
 }

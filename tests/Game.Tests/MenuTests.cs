@@ -1,73 +1,25 @@
-extern alias ServerStandIn;
-using System;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using Excel2Json;
 using UnityEngine;
 using Utility;
 using Xunit;
-using GameServer = ServerStandIn::GameServerStandIn.GameServer;
 
 namespace Game.Tests
 {
     /// <summary>The main menu and what hangs off it, from the start as the host runs it, against the server stand-in.</summary>
-    public class MenuTests : GameTestBase
+    public class MenuTests : ServerTestBase
     {
-        readonly GameServer server;
-
         public MenuTests()
         {
-            GameSaveManager.Instance.Dispose();
-            Singleton<RTDataManager>.Instance.Dispose();
-            Singleton<PlayerMgr>.Instance.Dispose();
-            Singleton<GameConfigManager>.Instance.Dispose();
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            // The shipped data, with a GameConfig.text that points at this server.
-            string shipped = Application.streamingAssetsPath;
-            string streaming = Path.Combine(dataDir, "StreamingAssets");
-            foreach (string file in Directory.GetFiles(shipped, "*", SearchOption.AllDirectories))
-            {
-                string copy = Path.Combine(streaming, Path.GetRelativePath(shipped, file));
-                Directory.CreateDirectory(Path.GetDirectoryName(copy));
-                File.Copy(file, copy);
-            }
-            File.WriteAllText(Path.Combine(streaming, "GameConfig.text"),
-                "isOnline=true\nlogicServer=http://127.0.0.1:" + port + "\nassetServer=http://127.0.0.1:" + port + "\n");
-            Application.streamingAssetsPath = streaming;
-            server = GameServer.Start(port, Path.Combine(dataDir, "server"), Path.Combine(shipped, "config"));
             // A player past the tutorial.
             File.WriteAllText(Path.Combine(dataDir, "GameData.sav"), "{\"guideIndex\":2,\"playerSkinID\":14,\"userName\":\"\"}");
-        }
-
-        public override void Dispose()
-        {
-            server.Stop();
-            base.Dispose();
-        }
-
-        /// <summary>Frames until done; requests go over loopback, so this also waits real time (10 s at most).</summary>
-        static void Until(Func<bool> done)
-        {
-            DateTime end = DateTime.Now.AddSeconds(10);
-            while (!done() && DateTime.Now < end)
-            {
-                EngineLoop.Frame();
-                System.Threading.Thread.Sleep(1);
-            }
-            Assert.True(done());
         }
 
         /// <summary>The start up to the main menu, then the tap to continue (the login) or the offline start.</summary>
         static UDPMain StartGame(bool online)
         {
-            new GameObject("GameMgr").AddComponent<GameMgr>();
-            UDPMain main = null;
-            Until(() => (main = UIManager.Instance.GetPanelDecorator<UDPMain>()) != null);
+            UDPMain main = StartGame();
             if (online)
             {
                 main.Tap2Continue();
@@ -200,7 +152,7 @@ namespace Game.Tests
         {
             StartGame(true);
             SimpleShopItem noAds = ShopItem(OpenShop(SimpleShopPanel.Tab.CoinTab), 105);
-            Assert.Equal("0.01", noAds.itemPrice.text);
+            Assert.Equal(0.01m.ToString(), noAds.itemPrice.text);
 
             noAds.OnClick4BuyItem();
             EngineLoop.Frames(5);

@@ -46,7 +46,7 @@ namespace Game.Tests
             new GameObject("GameMgr").AddComponent<GameMgr>();
             EngineLoop.Frame();
             Assert.Equal(60, Application.targetFrameRate);
-            Assert.NotNull(UIManager.Instance.GetPanelDecorator<AssetLoadPanel>());
+            Until(() => UIManager.Instance.GetPanelDecorator<AssetLoadPanel>() != null);
 
             EngineLoop.Seconds(6f);
             Assert.InRange(at["FB.Init"], 2f, 2.1f);
@@ -106,6 +106,7 @@ namespace Game.Tests
         {
             SaveReturningPlayer(20, 0);
             UDPMain main = StartGame();
+            Until(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Main");
             // The stage buttons of the PN_Main prefab, each with its stage id and progress label.
             StageBtn[] buttons = new StageBtn[2];
             for (int i = 0; i < 2; i++)
@@ -119,7 +120,6 @@ namespace Game.Tests
 
             main.gameObject.SendMessage("OffLineGame");
 
-            Assert.Equal("Main", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
             Assert.False(main.welcomeTip.activeSelf);
             Assert.True(main.mainUIControl.buttons.activeSelf);
             int total = Singleton<RTDataManager>.Instance.GetLevelsByStageID(1).Count;
