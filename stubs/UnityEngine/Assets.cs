@@ -31,12 +31,14 @@ namespace UnityEngine
                 // Component field: as the field's component; for a GameObject/Transform field: as one more component);
                 // "component: [path/of/child] Class": a component on the root or on the child at that path;
                 // "[Owner.]field: /path/of/child": the field refers to the object at that path (or its fitting component);
-                // "json: {...}": the root component's serialized fields, as JsonUtility reads them;
+                // "json: {...}": the root component's serialized fields, as JsonUtility reads them ("json: path/of/child
+                // Class {...}": those of the component on that child);
                 // "active: path/of/child false": that object starts inactive (a popup that wakes when first shown).
                 string tag = null, layerText = null, json = null;
                 List<string> inactive = new List<string>();
                 Dictionary<string, Type> extra = new Dictionary<string, Type>();
                 List<string[]> added = new List<string[]>(), refs = new List<string[]>();
+                List<string> childJson = new List<string>();
                 for (int i = 1; i < lines.Length; i++)
                 {
                     string[] kv = lines[i].Split(new[] { ':' }, 2);
@@ -44,6 +46,7 @@ namespace UnityEngine
                     string key = kv[0].Trim(), val = kv[1].Trim();
                     if (key == "tag") tag = val;
                     else if (key == "layer") layerText = val;
+                    else if (key == "json" && !val.StartsWith("{")) childJson.Add(val);
                     else if (key == "json") json = val;
                     else if (key == "active") { if (val.EndsWith(" false")) inactive.Add(val.Substring(0, val.Length - 6).Trim()); }
                     else if (val.StartsWith("/")) refs.Add(new[] { key, val });
@@ -59,6 +62,15 @@ namespace UnityEngine
                 foreach (string[] a in added) AddAt(go, a[0], a[1], extra, file);
                 foreach (string[] r in refs) Refer(go, r[0], r[1], file);
                 if (json != null) JsonUtility.FromJsonOverwrite(json, go.GetComponent(root), Placeholder);
+                foreach (string cj in childJson)
+                {
+                    string[] p = cj.Split(new[] { ' ' }, 3);
+                    Transform t = p.Length < 3 ? null : go.transform.Find(p[0]);
+                    Type ct = p.Length < 3 ? null : Types.Find(p[1]);
+                    Component c = t == null || ct == null ? null : t.gameObject.GetComponent(ct);
+                    if (c != null) JsonUtility.FromJsonOverwrite(p[2], c, Placeholder);
+                    else Debug.LogError("Prefab " + file + ": no component for json " + cj);
+                }
                 foreach (string at in inactive)
                 {
                     Transform t = go.transform.Find(at);

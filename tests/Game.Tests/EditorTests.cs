@@ -198,6 +198,10 @@ namespace Game.Tests
 
             panel.ExitBetaRun();
             EngineLoop.Frames(2);
+            // The played level, its camera and its HUD are gone; the editor is back.
+            Assert.Null(LevelLifeTime.Instance);
+            Assert.Null(UIManager.Instance.GetPanelDecorator<UPDLevel>());
+            Assert.Same(Manager.wordCame, Camera.main);
             Assert.Equal(CustomEditorLevelManager.ModeType.Brush, Manager.currModeType);
             Assert.True(Manager.playerPatr.gameObject.activeSelf);
             Assert.True(mode.gameObject.activeSelf);
