@@ -48,7 +48,7 @@ public static class Program
     }
 
     /// <summary>What each scene itself would hold.</summary>
-    static void AddSceneObjects(string scene)
+    public static void AddSceneObjects(string scene)
     {
         if (scene == "Level")
         {
@@ -56,7 +56,22 @@ public static class Program
         }
         else if (scene == "rlevel")
         {
-            new GameObject("CustomEditorLevelManager").AddComponent<CustomEditorLevelManager>();
+            // The manager with its editor camera, grid, background and test-run holder, the camera for the
+            // level pictures, and the workshop panel.
+            GameObject go = new GameObject("CustomEditorLevelManager");
+            go.SetActive(false);
+            CustomEditorLevelManager manager = go.AddComponent<CustomEditorLevelManager>();
+            GameObject cam = new GameObject("EditorCamera");
+            cam.tag = "MainCamera";
+            manager.wordCame = cam.AddComponent<Camera>();
+            manager.wordCame.orthographic = true;
+            manager.followCamera = cam.AddComponent<FollowCamera>();
+            manager.gridRend = new GameObject("Grid").AddComponent<SpriteRenderer>();
+            manager.gridRend.transform.SetParent(new GameObject("GridRoot").transform);
+            manager.backGround = new GameObject("BackGround").AddComponent<BackGroundCtrl>();
+            manager.betaRun = go.AddComponent<BetaRunManager>();
+            new GameObject("CustomEditorLevelCamera").AddComponent<CustomEditorLevelCamera>();
+            go.SetActive(true);
             EditorLevelPanel.OpenEditorLevelPanel(panel => CustomEditorLevelManager.instance.StartEL(panel));
         }
         else if (scene == "0")

@@ -212,7 +212,8 @@ public class UIScrollView : MonoBehaviour
     /// <summary>Momentum of the mouse wheel.</summary>
     public float mScroll;
 
-    public UIPanel panel { get { return GetComponent<UIPanel>(); } }
+    /// <summary>A scroll view needs a panel on its object (NGUI requires one there).</summary>
+    public UIPanel panel { get { UIPanel p = GetComponent<UIPanel>(); return p != null ? p : gameObject.AddComponent<UIPanel>(); } }
 
     /// <summary>The box around the widgets below the scroll view, in its own space.</summary>
     public Bounds bounds
