@@ -1,0 +1,33 @@
+using UnityEngine;
+using Utility;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class PlayerNameTests : GameTestBase
+    {
+        [Fact]
+        public void NameTypedOfflineIsTakenAndThePanelClosesAfterItsTween()
+        {
+            SingletonMonoBehaviour<AssetsManagerFor5>.Instance.InitAssetsManagerFor5();
+            EngineLoop.Frames(2);
+            Singleton<ConfigDataManager>.Instance.Init(null);
+            EngineLoop.Frames(2);
+            Singleton<RTDataManager>.Instance.InitSettingData();
+            Singleton<RTDataManager>.Instance.InitData();
+            string named = null;
+            PlayerNameInputPanel.OpenPlayerNameInputPanel(name => named = name);
+            EngineLoop.Frame();
+            PlayerNameInputPanel panel = UIManager.Instance.GetPanelDecorator<PlayerNameInputPanel>();
+            EngineLoop.Seconds(1f);
+
+            panel.nameInput.value = "Maker";
+            panel.SubmitInput();
+            Assert.Equal("Maker", named);
+            Assert.Equal("Maker", Singleton<PlayerMgr>.Instance.playerName);
+            Assert.Single(Singleton<SyncDataManager>.Instance.LoadSyncData().syncBehavior);
+            EngineLoop.Seconds(1f);
+            Assert.False(panel.gameObject.activeInHierarchy);
+        }
+    }
+}
