@@ -1,98 +1,27 @@
-extern alias ServerStandIn;
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using Proto;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Utility;
 using Xunit;
-using GameServer = ServerStandIn::GameServerStandIn.GameServer;
 
 namespace Game.Tests
 {
-    /// <summary>The workshop (rlevel scene) on the engine stand-in, against the server stand-in started in-process.</summary>
-    public class EditorTests : GameTestBase
+    /// <summary>The workshop (rlevel scene, as the host fills it) against the server stand-in.</summary>
+    public class EditorTests : ServerTestBase
     {
-        readonly GameServer server;
-        readonly string serverFolder;
-
-        public EditorTests()
-        {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            string shipped = Application.streamingAssetsPath;
-            string streaming = Path.Combine(dataDir, "StreamingAssets");
-            foreach (string file in Directory.GetFiles(shipped, "*", SearchOption.AllDirectories))
-            {
-                string copy = Path.Combine(streaming, Path.GetRelativePath(shipped, file));
-                Directory.CreateDirectory(Path.GetDirectoryName(copy));
-                File.Copy(file, copy);
-            }
-            File.WriteAllText(Path.Combine(streaming, "GameConfig.text"),
-                "isOnline=true\nlogicServer=http://127.0.0.1:" + port + "\nassetServer=http://127.0.0.1:" + port + "\n");
-            Application.streamingAssetsPath = streaming;
-            serverFolder = Path.Combine(dataDir, "server");
-            Directory.CreateDirectory(serverFolder);
-            server = GameServer.Start(port, serverFolder, Path.Combine(shipped, "config"));
-        }
-
-        public override void Dispose()
-        {
-            server.Stop();
-            base.Dispose();
-        }
-
-        static void Until(Func<bool> done)
-        {
-            for (int i = 0; i < 3000 && !done(); i++)
-            {
-                EngineLoop.Frame();
-            }
-            Assert.True(done());
-        }
-
         static CustomEditorLevelManager Manager
         {
             get { return CustomEditorLevelManager.instance; }
         }
 
-        /// <summary>What the rlevel scene holds, as the host adds it: the manager with its editor camera, grid,
-        /// background and test-run holder, the camera for the level pictures, and the workshop panel.</summary>
-        static void AddEditorScene(Scene scene, LoadSceneMode mode)
-        {
-            if (scene.name != "rlevel")
-            {
-                return;
-            }
-            GameObject go = new GameObject("CustomEditorLevelManager");
-            go.SetActive(false);
-            CustomEditorLevelManager manager = go.AddComponent<CustomEditorLevelManager>();
-            GameObject cam = new GameObject("EditorCamera");
-            cam.tag = "MainCamera";
-            manager.wordCame = cam.AddComponent<Camera>();
-            manager.wordCame.orthographic = true;
-            manager.followCamera = cam.AddComponent<FollowCamera>();
-            manager.gridRend = new GameObject("Grid").AddComponent<SpriteRenderer>();
-            manager.gridRend.transform.SetParent(new GameObject("GridRoot").transform);
-            manager.backGround = new GameObject("BackGround").AddComponent<BackGroundCtrl>();
-            manager.betaRun = go.AddComponent<BetaRunManager>();
-            new GameObject("CustomEditorLevelCamera").AddComponent<CustomEditorLevelCamera>();
-            go.SetActive(true);
-            EditorLevelPanel.OpenEditorLevelPanel(panel => CustomEditorLevelManager.instance.StartEL(panel));
-        }
-
         /// <summary>The start as the host runs it, logged in as the given player.</summary>
         static UDPMain Login(string playerGUID)
         {
-            SceneManager.sceneLoaded += AddEditorScene;
-            new GameObject("GameMgr").AddComponent<GameMgr>();
-            UDPMain main = null;
-            Until(() => (main = UIManager.Instance.GetPanelDecorator<UDPMain>()) != null);
+            SceneManager.sceneLoaded += (scene, mode) => Program.AddSceneObjects(scene.name);
+            UDPMain main = StartGame();
             GameSaveManager.Instance.localSettingData.playerGUID = playerGUID;
             main.Tap2Continue();
             Until(() => GameMgr.Instance.isLogin);
