@@ -3,8 +3,8 @@ using UnityEngine;
 using Utility;
 
 /// <summary>
-/// The language choice of the settings frame; the chosen language is kept in the settings and
-/// every language label refreshes through EventID.ChangeLanguage.
+/// The language choice of the settings frame; the chosen language is kept in the settings, its
+/// font and atlas are loaded, and every language label refreshes through EventID.ChangeLanguage.
 /// </summary>
 public class LanguageSetUI : MonoBehaviour
 {
@@ -32,7 +32,8 @@ public class LanguageSetUI : MonoBehaviour
     {
         GameSaveManager.Instance.localSettingData.languageSet = (LanguageSetting)Enum.Parse(typeof(LanguageSetting), languageName);
         GameSaveManager.Instance.SaveSetting();
-        Singleton<EventManager>.Instance.DispatchEvent(EventID.ChangeLanguage);
+        // The labels refresh once the language's font and atlas are loaded.
+        Singleton<RTDataManager>.Instance.LoadLanguageAssets(() => Singleton<EventManager>.Instance.DispatchEvent(EventID.ChangeLanguage));
         OnClickClose();
     }
 }

@@ -1,5 +1,7 @@
+using System;
 using System.Collections.Generic;
 using Excel2Json;
+using UnityEngine;
 using Utility;
 
 /// <summary>
@@ -17,12 +19,46 @@ public class RTDataManager : Singleton<RTDataManager>
     public bool isGuide;
 
     /// <summary>
-    /// 登录前的数据：读取本机设置与常量表
+    /// 登录前的数据：读取本机设置与常量表，加载所设语言的字体与图集
     /// </summary>
     public void InitSettingData()
     {
         GameSaveManager.Instance.ReadSetting();
         constant = Singleton<ConfigDataManager>.Instance.GetConfigData<ConstantConfig>(1);
+        LoadLanguageAssets(null);
+    }
+
+    /// <summary>
+    /// The font and the sprite atlas of the language set in the settings, as GameMgr's language
+    /// setting names them; callBack runs once both are in GameMgr.
+    /// </summary>
+    public void LoadLanguageAssets(Action callBack)
+    {
+        GameMgr gameMgr = UnityEngine.Object.FindObjectOfType<GameMgr>();
+        LanguageSettimngConfig.SettingInfo info = gameMgr == null || gameMgr.languageSetting == null ? null
+            : gameMgr.languageSetting.GetSettingInfo(GameSaveManager.Instance.localSettingData.languageSet);
+        if (info == null)
+        {
+            if (callBack != null)
+                callBack();
+            return;
+        }
+        LoadResourceTaskGroup group = SingletonMonoBehaviour<AssetsManagerFor5>.Instance.AddAssetsGroup(callBack);
+        group.AddTask(SingletonMonoBehaviour<AssetsManagerFor5>.Instance.AddAssetTask(info.fontName + ".ttf", (obj, userData) => {
+            gameMgr.curFont = obj as Font;
+        }));
+        group.AddTask(SingletonMonoBehaviour<AssetsManagerFor5>.Instance.AddAssetTask(info.textrueName + ".prefab", (obj, userData) => {
+            GameObject atlas = obj as GameObject;
+            if (atlas != null)
+            {
+                // The atlas is kept across scenes, as the font is, until another language's replaces it.
+                if (gameMgr.curLanguageAtlas != null)
+                    UnityEngine.Object.Destroy(gameMgr.curLanguageAtlas.gameObject);
+                UtilTools.SetDontDestroyOnLoad(atlas);
+                gameMgr.curLanguageAtlas = atlas.GetComponent<UIAtlas>();
+            }
+        }));
+        group.StartUpdate();
     }
 
     /// <summary>

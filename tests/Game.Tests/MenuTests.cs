@@ -112,6 +112,8 @@ namespace Game.Tests
 
             main.settingFrame.OnClickChangeLanguage();
             main.settingFrame.languageSetUI.ChangeLanguage(LanguageSetting.English.ToString());
+            EngineLoop.Frames(2);
+            Assert.NotNull(GameMgr.Instance.curFont);
 
             Assert.Equal(stageName.English, main.levelLst.lblStageName.text);
             GameSaveManager.Instance.ReadSetting();
