@@ -37,14 +37,6 @@ namespace Game.Tests
             return Manager.editorLevelUI;
         }
 
-        static ProtoResponseBasic Send(Action<Action<ProtoResponseBasic>> send)
-        {
-            ProtoResponseBasic response = null;
-            send(r => response = r);
-            Until(() => response != null);
-            return response;
-        }
-
         /// <summary>A new blank level (the "create" card), with the cube brush chosen.</summary>
         static EditorLevelModePanel NewLevel(EditorLevelPanel panel)
         {

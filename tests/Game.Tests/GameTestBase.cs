@@ -33,6 +33,23 @@ namespace Game.Tests
             try { Directory.Delete(dataDir, true); } catch (IOException) { }
         }
 
+        /// <summary>The offline start as GameMgr and UDPMain.OffLineGame run it: tables, settings, the clock, then the progress.</summary>
+        protected static void LoadTablesAndProgress()
+        {
+            bool ready = false;
+            AssetsManagerFor5 assets = SingletonMonoBehaviour<AssetsManagerFor5>.Instance;
+            assets.OnAssetsManagerReady = () => Singleton<ConfigDataManager>.Instance.Init(() => ready = true);
+            assets.InitAssetsManagerFor5();
+            for (int i = 0; i < 200 && !ready; i++)
+            {
+                EngineLoop.Frame();
+            }
+            Assert.True(ready);
+            Singleton<RTDataManager>.Instance.InitSettingData();
+            Singleton<SystemTime>.Instance.OpenTime();
+            Singleton<RTDataManager>.Instance.InitData();
+        }
+
         /// <summary>Every Singleton&lt;T&gt; of the game starts fresh, as after a new start of the program.</summary>
         static void ForgetSingletons()
         {

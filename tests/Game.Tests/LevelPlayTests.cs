@@ -9,41 +9,14 @@ namespace Game.Tests
     {
         public LevelPlayTests()
         {
-            GameSaveManager.Instance.Dispose();
-            Singleton<RTDataManager>.Instance.Dispose();
-            Singleton<PlayerMgr>.Instance.Dispose();
-            SceneManager.sceneLoaded += AddSceneObjects;
-        }
-
-        public override void Dispose()
-        {
-            SceneManager.sceneLoaded -= AddSceneObjects;
-            base.Dispose();
-        }
-
-        /// <summary>What the level scene itself holds, as the host adds it.</summary>
-        static void AddSceneObjects(Scene scene, LoadSceneMode mode)
-        {
-            if (scene.name == "Level")
-            {
-                new GameObject("LevelLifeTime").AddComponent<LevelLifeTime>();
-            }
+            // What each scene itself holds, from the host's table.
+            SceneManager.sceneLoaded += (scene, mode) => Program.AddSceneObjects(scene.name);
         }
 
         /// <summary>Tables, settings and an offline progress past the tutorial.</summary>
         static void StartGame()
         {
-            bool ready = false;
-            AssetsManagerFor5 assets = SingletonMonoBehaviour<AssetsManagerFor5>.Instance;
-            assets.OnAssetsManagerReady = () => Singleton<ConfigDataManager>.Instance.Init(() => ready = true);
-            assets.InitAssetsManagerFor5();
-            for (int i = 0; i < 200 && !ready; i++)
-            {
-                EngineLoop.Frame();
-            }
-            Singleton<RTDataManager>.Instance.InitSettingData();
-            Singleton<SystemTime>.Instance.OpenTime();
-            Singleton<RTDataManager>.Instance.InitData();
+            LoadTablesAndProgress();
             Singleton<PlayerMgr>.Instance.playerItemMar.playerSkin = Singleton<ConfigDataManager>.Instance.GetConfigData<Excel2Json.LevelSkinConfig>(GameSaveManager.Instance.gameData.playerSkinID);
             GameSaveManager.Instance.gameData.guideIndex = 2;
         }

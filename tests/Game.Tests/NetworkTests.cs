@@ -16,15 +16,6 @@ namespace Game.Tests
     /// <summary>The game against the server stand-in.</summary>
     public class NetworkTests : ServerTestBase
     {
-        /// <summary>One request; the response handed to its callback.</summary>
-        static ProtoResponseBasic Send(Action<Action<ProtoResponseBasic>> send)
-        {
-            ProtoResponseBasic response = null;
-            send(r => response = r);
-            Until(() => response != null);
-            return response;
-        }
-
         /// <summary>Local progress of a player past the guide levels, on this device.</summary>
         static void SaveLocalProgress(string playerGUID, int gold)
         {

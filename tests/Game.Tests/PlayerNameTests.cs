@@ -9,12 +9,7 @@ namespace Game.Tests
         [Fact]
         public void NameTypedOfflineIsTakenAndThePanelClosesAfterItsTween()
         {
-            SingletonMonoBehaviour<AssetsManagerFor5>.Instance.InitAssetsManagerFor5();
-            EngineLoop.Frames(2);
-            Singleton<ConfigDataManager>.Instance.Init(null);
-            EngineLoop.Frames(2);
-            Singleton<RTDataManager>.Instance.InitSettingData();
-            Singleton<RTDataManager>.Instance.InitData();
+            LoadTablesAndProgress();
             string named = null;
             PlayerNameInputPanel.OpenPlayerNameInputPanel(name => named = name);
             EngineLoop.Frame();

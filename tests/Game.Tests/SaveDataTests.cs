@@ -8,38 +8,12 @@ namespace Game.Tests
 {
     public class SaveDataTests : GameTestBase
     {
-        public SaveDataTests()
-        {
-            // A fresh process: no save, progress or custom levels kept in memory.
-            GameSaveManager.Instance.Dispose();
-            Singleton<RTDataManager>.Instance.Dispose();
-            Singleton<PlayerMgr>.Instance.Dispose();
-            Singleton<CusLevelMgr>.Instance.Dispose();
-        }
-
-        /// <summary>The start as GameMgr and UDPMain.OffLineGame run it: tables, settings, then the progress.</summary>
-        static void Start()
-        {
-            bool ready = false;
-            AssetsManagerFor5 assets = SingletonMonoBehaviour<AssetsManagerFor5>.Instance;
-            assets.OnAssetsManagerReady = () => Singleton<ConfigDataManager>.Instance.Init(() => ready = true);
-            assets.InitAssetsManagerFor5();
-            for (int i = 0; i < 200 && !ready; i++)
-            {
-                EngineLoop.Frame();
-            }
-            Assert.True(ready);
-            Singleton<RTDataManager>.Instance.InitSettingData();
-            Singleton<SystemTime>.Instance.OpenTime();
-            Singleton<RTDataManager>.Instance.InitData();
-        }
-
         static void Restart()
         {
             GameSaveManager.Instance.Dispose();
             Singleton<RTDataManager>.Instance.Dispose();
             Singleton<PlayerMgr>.Instance.Dispose();
-            Start();
+            LoadTablesAndProgress();
         }
 
         static int FirstLevel
@@ -50,7 +24,7 @@ namespace Game.Tests
         [Fact]
         public void ProgressSurvivesSaveAndFreshLoad()
         {
-            Start();
+            LoadTablesAndProgress();
             RTDataManager rtd = Singleton<RTDataManager>.Instance;
             int max = rtd.constant.staminaMax;
             Assert.Equal(max, PlayerMgr.Instance.StaminaMgr.Stamina);
@@ -78,7 +52,7 @@ namespace Game.Tests
         [Fact]
         public void BoughtItemsAreGrantedAndSaved()
         {
-            Start();
+            LoadTablesAndProgress();
             RTDataManager rtd = Singleton<RTDataManager>.Instance;
             ShopConfig hints = rtd.GD_StoreConfig.Values.First(c => c.type == 3);
             rtd.StoreBuySomething(hints.ID);
@@ -92,7 +66,7 @@ namespace Game.Tests
         [Fact]
         public void DeleteSaveLeavesFirstLaunchState()
         {
-            Start();
+            LoadTablesAndProgress();
             GameSaveManager.Instance.gameData.guideIndex = 3;
             PlayerMgr.Instance.GoldMgr.AddGold(50);
             PlayerMgr.Instance.StaminaMgr.ExpendStamina(2);

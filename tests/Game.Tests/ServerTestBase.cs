@@ -3,6 +3,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using Proto;
 using UnityEngine;
 using Utility;
 using Xunit;
@@ -58,6 +59,15 @@ namespace Game.Tests
                 System.Threading.Thread.Sleep(1);
             }
             Assert.True(done());
+        }
+
+        /// <summary>One request; the response handed to its callback.</summary>
+        protected static ProtoResponseBasic Send(Action<Action<ProtoResponseBasic>> send)
+        {
+            ProtoResponseBasic response = null;
+            send(r => response = r);
+            Until(() => response != null);
+            return response;
         }
 
         /// <summary>The start as the host runs it, up to the welcome screen of the main menu.</summary>
