@@ -104,6 +104,13 @@ public class NetworkSendManager : Singleton<NetworkSendManager>
         Send<GetArrivedRewardResponse>(MsgCode.GetArrivedReward.ToString(), request, callBack);
     }
 
+    public void SendStoryLevelHint(int levelID, Action<ProtoResponseBasic> callBack)
+    {
+        StoryLevelHintRequest request = new StoryLevelHintRequest();
+        request.levelID = levelID;
+        Send<StoryLevelHintResponse>(MsgCode.StoryLevelHint.ToString(), request, callBack);
+    }
+
     #endregion
 
     #region 自定义关卡
