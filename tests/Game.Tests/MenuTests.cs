@@ -64,7 +64,7 @@ namespace Game.Tests
 
             Assert.Equal(300, PlayerMgr.Instance.GoldMgr.GetGoldCount());
             Assert.True(PlayerMgr.Instance.playerItemMar.IsOwnSkin(21));
-            Assert.Equal("Owned", stoneSkin.btnText.text);
+            Assert.Equal("已拥有", stoneSkin.btnText.text);
             Assert.Equal(300, SavedGame().gold);
         }
 
@@ -103,11 +103,11 @@ namespace Game.Tests
         public void LanguageSwitchChangesTheLabels()
         {
             UDPMain main = StartGame(false);
-            // The table's Chinese text of the first stage's name; Chinese is the default language.
+            // The first stage's name, in Chinese (the default language) and then in English, as the table holds them.
             LanguageConfig stageName = ConfigDataManager.Instance.GetConfigData<LanguageConfig>(RTDataManager.Instance.GD_Stage[GlobalConfig.startStageId].stageName);
-            stageName.Chinese = "第一章";
+            Assert.NotEqual(stageName.English, stageName.Chinese);
             main.OpenChapterChooseFrame(GlobalConfig.startStageId);
-            Assert.Equal("第一章", main.levelLst.lblStageName.text);
+            Assert.Equal(stageName.Chinese, main.levelLst.lblStageName.text);
             main.OnClickSetting();
 
             main.settingFrame.OnClickChangeLanguage();
@@ -160,11 +160,11 @@ namespace Game.Tests
             EngineLoop.Frames(5);
 
             Assert.False(GameSaveManager.Instance.gameData.noAD);
-            Assert.NotEqual("Owned", noAds.btnText.text);
+            Assert.NotEqual("已拥有", noAds.btnText.text);
             // A store that takes the payment: the item is granted and saved.
             UnityEngine.Purchasing.StandardPurchasingModule.Instance().useFakeStoreAlways = true;
             noAds.OnClick4BuyItem();
-            Assert.Equal("Owned", noAds.btnText.text);
+            Assert.Equal("已拥有", noAds.btnText.text);
             Assert.True(SavedGame().noAD);
         }
     }

@@ -80,7 +80,7 @@ namespace Game.Tests
 
             Assert.False(GameMgr.Instance.isLogin);
             Assert.True(main.welcomeTip.activeSelf);
-            Assert.Equal("Your device time is not valid.", UIManager.Instance.GetPanelDecorator<BubblingHintPanel>().bullWidgets[0].massgeLabel.text);
+            Assert.Equal("设备时间无效。", UIManager.Instance.GetPanelDecorator<BubblingHintPanel>().bullWidgets[0].massgeLabel.text);
             Assert.Empty(Singleton<SyncDataManager>.Instance.LoadSyncData().syncBehavior);
         }
 
