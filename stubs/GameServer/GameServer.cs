@@ -1,10 +1,10 @@
 // Stand-in of the game's server (logic server and asset server in one): a plain program that
 // answers the game's requests on 127.0.0.1, not a rebuild of the real server.
-// Usage: GameServer <port> <asset folder> [<config folder>]
+// Usage: GameServer <port> <asset folder> <config folder>
 // The config folder (the game's StreamingAssets/config) gives the prices of ShopConfig.json, the
-// rewards of LevelConfig.json and the first skin of ConstantConfig.json, so the coins, hints and
-// skins the server keeps follow what the player buys and earns; without it they change only by the
-// fixed daily and socks rewards.
+// rewards and next levels of LevelConfig.json, the start level of StageConfig.json, and the first
+// skin, stamina rules, custom-level and ad rewards and page size of ConstantConfig.json, so what the
+// server keeps follows what the player buys, spends and earns, by the same rules as the client.
 // - POST <any prefix>/<message>: the JSON of a Proto request (message = the Proto.MsgCode name,
 //   or EverydayReward / SocksReward); the answer is the JSON of the response class the client reads.
 // - GET <path>: a file of the asset folder (UpdateAsset/<manifest>/UpdateList.txt and its zips,
@@ -30,15 +30,21 @@ namespace GameServerStandIn
         // GlobalConfig.TrophyType (StoryLevelData.levelState is the trophy + 1),
         // GlobalConfig.LevelType.Null and CusLevelSaveInfo.LevelTag.All (no filter).
         const int StateNoPass = 0, StatePass = 1, StateComplete = 2, StateIssue = 3;
-        const int TrophyPass = 3, TrophyPrefect = 4;
+        const int TrophyUnLock = 2, TrophyPass = 3, TrophyPrefect = 4;
         const int LevelTypeNull = -1, LevelTagAll = 0;
-        const int PageSize = 20;
+        // GlobalConfig.startStageId: the stage whose start level a new player may enter.
+        const int StartStage = 1;
         // PlayerData.recentlyLevel keeps the last 3 levels played, as PlayerMgr.AddRecentlyLevel does:
         // story levels (GlobalConfig.searchType.Level) and custom levels (2).
         const int RecentlyStory = 1, RecentlyCustom = 2, RecentlyCount = 3;
-        const int NewPlayerVit = 20;
-        // Item codes of ShopConfig.type / the level reward types: 2 coins, 3 hints, 4 no ads, 6 a skin.
-        const int ItemCoin = 2, ItemHint = 3, ItemNoAds = 4, ItemSkin = 6, PriceAds = 1, PriceCoin = 2;
+        // Item codes of ShopConfig.type / the level reward types: 1 stamina, 2 coins, 3 hints, 4 no ads,
+        // 5 a period of infinite stamina, 6 a skin.
+        const int ItemStamina = 1, ItemCoin = 2, ItemHint = 3, ItemNoAds = 4, ItemInfiniteVit = 5, ItemSkin = 6;
+        const int PriceAds = 1, PriceCoin = 2;
+        // GlobalConfig.LevelAdsRewardType (1 stamina, 2 hint, 3 coins) by item code.
+        static readonly int[] AdsRewardTypeOfItem = { 0, 1, 3, 2 };
+        // Each infinite-stamina item adds a day, as StaminaMgr.StaminaNoConfine does.
+        const long InfiniteVitMilliseconds = 24L * 3600 * 1000;
         // How long an item paid by watching an ad stays cooling (the stand-in's choice).
         const long AdsCoolingMilliseconds = 5 * 60 * 1000;
 
@@ -47,6 +53,8 @@ namespace GameServerStandIn
             public string guid;
             public PlayerData data = new PlayerData();
             public List<string> recently = new List<string>();
+            // When the infinite-stamina period ends (ms).
+            public long infiniteVitEnd;
         }
 
         class Level
@@ -66,29 +74,28 @@ namespace GameServerStandIn
         readonly Random random = new Random();
         readonly Dictionary<int, JsonData> shop = new Dictionary<int, JsonData>();
         readonly Dictionary<int, JsonData> storyLevels = new Dictionary<int, JsonData>();
-        int defaultSkin;
+        readonly Dictionary<int, JsonData> stages = new Dictionary<int, JsonData>();
+        JsonData constant;
 
         public static void Main(string[] args)
         {
-            if (args.Length < 2)
+            if (args.Length < 3)
             {
-                Console.WriteLine("usage: GameServer <port> <asset folder> [<config folder>]");
+                Console.WriteLine("usage: GameServer <port> <asset folder> <config folder>");
                 return;
             }
-            Start(int.Parse(args[0]), args[1], args.Length > 2 ? args[2] : null);
+            Start(int.Parse(args[0]), args[1], args[2]);
             Console.WriteLine("game server stand-in on http://127.0.0.1:" + args[0] + "/ (Ctrl+C stops it)");
             System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
         }
 
-        public static GameServer Start(int port, string folder, string configFolder = null)
+        public static GameServer Start(int port, string folder, string configFolder)
         {
             GameServer server = new GameServer(folder);
-            if (configFolder != null)
-            {
-                ReadTable(Path.Combine(configFolder, "ShopConfig.json"), server.shop);
-                ReadTable(Path.Combine(configFolder, "LevelConfig.json"), server.storyLevels);
-                server.defaultSkin = (int)JsonMapper.ToObject(File.ReadAllText(Path.Combine(configFolder, "ConstantConfig.json")))[0]["playerSkin"];
-            }
+            ReadTable(Path.Combine(configFolder, "ShopConfig.json"), server.shop);
+            ReadTable(Path.Combine(configFolder, "LevelConfig.json"), server.storyLevels);
+            ReadTable(Path.Combine(configFolder, "StageConfig.json"), server.stages);
+            server.constant = JsonMapper.ToObject(File.ReadAllText(Path.Combine(configFolder, "ConstantConfig.json")))[0];
             server.listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
             server.listener.Start();
             server.listener.BeginGetContext(server.OnContext, null);
@@ -219,7 +226,8 @@ namespace GameServerStandIn
                 case "StoryLevelEnter": response = StoryLevelEnter(Read<StoryLevelEnterRequest>(json)); break;
                 case "StoryLevelClearing": response = StoryLevelClearing(Read<StoryLevelClearingRequest>(json)); break;
                 case "GetArrivedReward": response = GetArrivedReward(Read<GetArrivedRewardRequest>(json)); break;
-                case "AdsReward": response = Reply(new AdsRewardResponse(), Read<AdsRewardRequest>(json)); break;
+                case "StoryLevelHint": response = StoryLevelHint(Read<StoryLevelHintRequest>(json)); break;
+                case "AdsReward": response = AdsReward(Read<AdsRewardRequest>(json)); break;
                 case "ShopBuy": response = ShopBuy(Read<ShopBuyRequest>(json)); break;
                 case "ChangePlayerSkin": response = ChangePlayerSkin(Read<ChangePlayerSkinRequest>(json)); break;
                 case "AlterPlayerName": response = AlterPlayerName(Read<AlterPlayerNameRequest>(json)); break;
@@ -261,14 +269,11 @@ namespace GameServerStandIn
             {
                 player = new Player();
                 player.guid = guid;
-                player.data.vit = NewPlayerVit;
+                player.data.vit = (int)constant["staminaMax"];
                 player.data.playerName = string.Empty;
                 player.data.lastStaminaTime = Now();
-                player.data.playerSkinId = defaultSkin;
-                if (defaultSkin > 0)
-                {
-                    player.data.ownSkin.Add(defaultSkin);
-                }
+                player.data.playerSkinId = (int)constant["playerSkin"];
+                player.data.ownSkin.Add(player.data.playerSkinId);
                 players.Add(guid, player);
             }
             return player;
@@ -295,7 +300,7 @@ namespace GameServerStandIn
 
         List<ELevelData> Page(IEnumerable<Level> list, string playerGUID, int skip)
         {
-            return list.Skip(skip).Take(PageSize).Select(l => View(l, playerGUID, false)).ToList();
+            return list.Skip(skip).Take((int)constant["findLevelMaxCount"]).Select(l => View(l, playerGUID, false)).ToList();
         }
 
         Level Save(Player player, string guid, string json, string name, int levelType, int bgSkinId)
@@ -321,7 +326,12 @@ namespace GameServerStandIn
 
         void GiveItem(Player player, int item, int count)
         {
-            if (item == ItemCoin)
+            if (item == ItemStamina)
+            {
+                Regain(player);
+                player.data.vit += count;
+            }
+            else if (item == ItemCoin)
             {
                 player.data.coins += count;
             }
@@ -364,6 +374,42 @@ namespace GameServerStandIn
             story.passGrade = Math.Min(story.passGrade, useBlock);
         }
 
+        /// <summary>
+        /// Stamina regained since lastStaminaTime, as StaminaMgr counts it: one a staminaRecoverTime
+        /// up to staminaMax; at the cap the clock starts anew from now.
+        /// </summary>
+        void Regain(Player player)
+        {
+            int max = (int)constant["staminaMax"];
+            long step = (int)constant["staminaRecoverTime"] * 1000L, now = Now();
+            long steps = player.data.vit >= max ? 0 : (now - player.data.lastStaminaTime) / step;
+            player.data.vit = (int)Math.Min(Math.Max(player.data.vit, max), player.data.vit + steps);
+            player.data.lastStaminaTime = player.data.vit >= max ? now : player.data.lastStaminaTime + steps * step;
+        }
+
+        /// <summary>One entry into a level: staminaCon, free while infinite, refused with no stamina left.</summary>
+        bool SpendStamina(Player player)
+        {
+            Regain(player);
+            if (player.infiniteVitEnd > Now())
+            {
+                return true;
+            }
+            if (player.data.vit <= 0)
+            {
+                return false;
+            }
+            player.data.vit = Math.Max(0, player.data.vit - (int)constant["staminaCon"]);
+            return true;
+        }
+
+        /// <summary>The ad reward that PNComplete offers (ConstantConfig's, whose item AdsReward grants).</summary>
+        int AdsRewardType()
+        {
+            JsonData items = constant["adRewardType"];
+            return items.Count > 0 ? AdsRewardTypeOfItem[(int)items[0]] : 0;
+        }
+
         void ArrivedReward(Player player, int levelID)
         {
             StoryLevelData story = player.data.passStoryLevel.Find(s => s.levelID == levelID);
@@ -392,10 +438,27 @@ namespace GameServerStandIn
             }
         }
 
+        /// <summary>
+        /// The player's data as the login hands it on: stamina regained until now, the time left of
+        /// infinite stamina, and beside the cleared levels the open ones (UnLock): the start level and
+        /// the level after each cleared one, as RTDataManager and LevelCtrl open them.
+        /// </summary>
         PlayerData Snapshot(Player player)
         {
+            Regain(player);
             player.data.systemCurrTime = Now();
-            return JsonMapper.ToObject<PlayerData>(JsonMapper.ToJson(player.data));
+            player.data.infiniteVitSurplusTime = Math.Max(0, player.infiniteVitEnd - player.data.systemCurrTime);
+            PlayerData copy = JsonMapper.ToObject<PlayerData>(JsonMapper.ToJson(player.data));
+            List<int> open = new List<int> { (int)stages[StartStage]["startLevel"] };
+            open.AddRange(player.data.passStoryLevel.Where(s => storyLevels.ContainsKey(s.levelID)).Select(s => (int)storyLevels[s.levelID]["nextLevel"]));
+            foreach (int id in open.Distinct().Where(id => storyLevels.ContainsKey(id) && !copy.passStoryLevel.Exists(s => s.levelID == id)))
+            {
+                StoryLevelData unlocked = new StoryLevelData();
+                unlocked.levelID = id;
+                unlocked.levelState = TrophyUnLock + 1;
+                copy.passStoryLevel.Add(unlocked);
+            }
+            return copy;
         }
 
         #endregion
@@ -427,6 +490,12 @@ namespace GameServerStandIn
             List<string> p = behavior.param;
             switch ((BehaviorType)behavior.behaviorType)
             {
+                case BehaviorType.EnterLevel:
+                    SpendStamina(player);
+                    break;
+                case BehaviorType.HintLevel:
+                    player.data.hintCount = Math.Max(0, player.data.hintCount - 1);
+                    break;
                 case BehaviorType.AlterName:
                     player.data.playerName = p[0];
                     break;
@@ -499,6 +568,13 @@ namespace GameServerStandIn
                     {
                         player.data.isAdsRemove = true;
                     }
+                    else if (type == ItemInfiniteVit)
+                    {
+                        // As StaminaMgr.StaminaNoConfine: a running period grows, stamina is filled up.
+                        player.infiniteVitEnd = Math.Max(player.infiniteVitEnd, Now()) + InfiniteVitMilliseconds;
+                        Regain(player);
+                        player.data.vit = Math.Max(player.data.vit, (int)constant["staminaMax"]);
+                    }
                     else if (type == ItemSkin && !player.data.ownSkin.Contains((int)config["extraValue"][1]))
                     {
                         player.data.ownSkin.Add((int)config["extraValue"][1]);
@@ -539,17 +615,44 @@ namespace GameServerStandIn
 
         #region story levels
 
+        /// <summary>With no stamina left the entry fails with no error code: StaminaMgr opens the shop.</summary>
         StoryLevelEnterResponse StoryLevelEnter(StoryLevelEnterRequest request)
         {
+            Player player = GetPlayer(request.playerGUID);
             StoryLevelEnterResponse response = Reply(new StoryLevelEnterResponse(), request);
-            response.playerStamina = GetPlayer(request.playerGUID).data.vit;
+            if (SpendStamina(player))
+            {
+                response.adsRewardType = AdsRewardType();
+            }
+            else
+            {
+                response.resultCode = (int)ResultCode.Failure;
+            }
+            response.playerStamina = player.data.vit;
             return response;
         }
 
         StoryLevelClearingResponse StoryLevelClearing(StoryLevelClearingRequest request)
         {
             PassStory(GetPlayer(request.playerGUID), request.levelID, request.isPerfect, request.useBlockCount);
-            return Reply(new StoryLevelClearingResponse(), request);
+            StoryLevelClearingResponse response = Reply(new StoryLevelClearingResponse(), request);
+            response.adsRewardType = AdsRewardType();
+            return response;
+        }
+
+        StoryLevelHintResponse StoryLevelHint(StoryLevelHintRequest request)
+        {
+            Player player = GetPlayer(request.playerGUID);
+            StoryLevelHintResponse response = Reply(new StoryLevelHintResponse(), request, player.data.hintCount > 0 ? ErrorCode.None : ErrorCode.ClientDataException);
+            player.data.hintCount = Math.Max(0, player.data.hintCount - 1);
+            response.currHint = player.data.hintCount;
+            return response;
+        }
+
+        AdsRewardResponse AdsReward(AdsRewardRequest request)
+        {
+            GiveItems(GetPlayer(request.playerGUID), constant["adRewardType"], constant["adRewardAmount"]);
+            return Reply(new AdsRewardResponse(), request);
         }
 
         GetArrivedRewardResponse GetArrivedReward(GetArrivedRewardRequest request)
@@ -659,13 +762,18 @@ namespace GameServerStandIn
         {
             Level level = GetLevel(request.levelGUID);
             EChallengeLevelResponse response = Reply(new EChallengeLevelResponse(), request, level == null ? ErrorCode.LevelAbsent : ErrorCode.None);
-            if (level != null)
+            Player player = GetPlayer(request.playerGUID);
+            if (level != null && !SpendStamina(player))
+            {
+                response.resultCode = (int)ResultCode.Failure;
+            }
+            else if (level != null)
             {
                 level.data.challengeCount++;
-                Player player = GetPlayer(request.playerGUID);
                 player.recently.Remove(request.levelGUID);
                 player.recently.Insert(0, request.levelGUID);
                 response.levelJsonData = level.data.levelDataJson;
+                response.adsRewardType = AdsRewardType();
             }
             return response;
         }
@@ -677,12 +785,21 @@ namespace GameServerStandIn
             {
                 return Reply(new ELevelClearingResponse(), request, ErrorCode.LevelAbsent);
             }
+            ELevelClearingResponse response = Reply(new ELevelClearingResponse(), request);
             if (request.isPass)
             {
+                Player player = GetPlayer(request.playerGUID);
                 level.data.passCount++;
-                AddRecently(GetPlayer(request.playerGUID), level.data.levelGUID, RecentlyCustom, level.data.levelName, level.data.levelOwner);
+                AddRecently(player, level.data.levelGUID, RecentlyCustom, level.data.levelName, level.data.levelOwner);
                 int state;
                 level.passState.TryGetValue(request.playerGUID, out state);
+                // ConstantConfig's rewards that EditorLevelCtrl puts on the result panel: the normal
+                // one each clear, the perfect one (within the target cubes) the first time.
+                GiveItems(player, constant["normalRewardType"], constant["normalRewardAmount"]);
+                if (request.blockCount <= level.data.cubeCount && state < StateComplete)
+                {
+                    GiveItems(player, constant["perfectRewardType"], constant["perfectRewardAmount"]);
+                }
                 if (state != StateIssue)
                 {
                     level.passState[request.playerGUID] = request.blockCount <= level.data.cubeCount ? StateComplete : StatePass;
@@ -691,8 +808,9 @@ namespace GameServerStandIn
                 {
                     level.data.levelStatus = StatePass;
                 }
+                response.adsRewardType = AdsRewardType();
             }
-            return Reply(new ELevelClearingResponse(), request);
+            return response;
         }
 
         /// <summary>A player's like counts once.</summary>

@@ -65,7 +65,7 @@ namespace Game.Tests
             Assert.Equal("Server", Singleton<PlayerMgr>.Instance.playerName);
             // Level 1's normal reward (10) and first perfect reward (20), not the local 999.
             Assert.Equal(30, Singleton<PlayerMgr>.Instance.GoldMgr.GetGoldCount());
-            Assert.Equal(new[] { 1 }, Singleton<RTDataManager>.Instance.UD_Level.Keys.ToArray());
+            Assert.Equal(new[] { 1, 2 }, Singleton<RTDataManager>.Instance.UD_Level.Keys.ToArray());
             Assert.Equal(GlobalConfig.TrophyType.Prefect, Singleton<RTDataManager>.Instance.UD_Level[1].curTrophy);
         }
 
