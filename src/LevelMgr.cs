@@ -39,7 +39,12 @@ public class LevelMgr : Singleton<LevelMgr> {
 
         curUlevel = Singleton<RTDataManager>.Instance.UD_Level[levelid];
         curLevelName = Singleton<RTDataManager>.Instance.GetLanguageTxtById(curLevel.levelDescription);
-        Singleton<SyncDataManager>.Instance.SendBehavior(SyncData.BehaviorType.EnterLevel, new List<object> { levelid });
+        // Online, StoryLevelEnter has already spent the stamina on the server; only an offline
+        // entry waits for the next login.
+        if (!Singleton<PlayerMgr>.Instance.isInternet)
+        {
+            Singleton<SyncDataManager>.Instance.SendBehavior(SyncData.BehaviorType.EnterLevel, new List<object> { levelid });
+        }
         SingletonMonoBehaviour<ChangeSceneController>.Instance.SwitchScene(BaseScene.SceneId.Level);
         Singleton<EventManager>.Instance.DispatchEvent(EventID.EnterScene);
     }

@@ -403,7 +403,10 @@ namespace GameServerStandIn
             return true;
         }
 
-        /// <summary>The ad reward that PNComplete offers (ConstantConfig's, whose item AdsReward grants).</summary>
+        /// <summary>
+        /// The ad reward that PNComplete offers: ConstantConfig's, whose item AdsReward grants. A player
+        /// with noAD is offered it too: AdsRewardPanel asks for it without a video.
+        /// </summary>
         int AdsRewardType()
         {
             JsonData items = constant["adRewardType"];

@@ -92,9 +92,9 @@ namespace Game.Tests
         {
             UDPMain main = Login();
             StaminaMgr stamina = Singleton<PlayerMgr>.Instance.StaminaMgr;
-            bool entered = false;
-            stamina.CheckStaminaEnterLevel(1, () => entered = true);
-            Until(() => entered);
+            // As LevelItem enters it: online the entry is spent once, on the server.
+            stamina.CheckStaminaEnterLevel(1, () => Singleton<LevelMgr>.Instance.EnterLevel(1));
+            Until(() => stamina.Stamina < Constant.staminaMax);
             Singleton<SyncDataManager>.Instance.SendBehavior(BehaviorType.EnterLevel, new List<object> { 1 });
 
             Relogin(main);
