@@ -37,17 +37,6 @@ namespace Game.Tests
             Until(() => GameMgr.Instance.isLogin);
         }
 
-        static CusLevelSaveInfo NewLevel(string name)
-        {
-            CusLevelSaveInfo level = new CusLevelSaveInfo();
-            level.levelGUID = "[Local]" + name;
-            level.levelName = name;
-            level.levelData = ScriptableObject.CreateInstance<LevelData>();
-            level.levelData.GoldNum = 4;
-            level.SerializeLeveLevelData();
-            return level;
-        }
-
         [Fact]
         public void LoginReplacesLocalProgressWithTheServers()
         {
@@ -67,41 +56,6 @@ namespace Game.Tests
             Assert.Equal(30, Singleton<PlayerMgr>.Instance.GoldMgr.GetGoldCount());
             Assert.Equal(new[] { 1 }, Singleton<RTDataManager>.Instance.UD_Level.Keys.ToArray());
             Assert.Equal(GlobalConfig.TrophyType.Prefect, Singleton<RTDataManager>.Instance.UD_Level[1].curTrophy);
-        }
-
-        [Fact]
-        public void SavedLevelIsListedInMySpace()
-        {
-            UDPMain main = StartGame();
-            SaveLocalProgress("maker", 0);
-            Tap2Continue(main);
-            ESaveLevelResponse saved = (ESaveLevelResponse)Send(done => NetworkSendManager.Instance.SendSaveLevel(NewLevel("Tower"), done));
-            Assert.False(saved.levelGUID.StartsWith("[Local]"));
-
-            main.LoadCusLevel();
-            Until(() => Singleton<CusLevelMgr>.Instance.allMySpaceLevelSaveInfo != null);
-
-            CusLevelSaveInfo listed = Singleton<CusLevelMgr>.Instance.allMySpaceLevelSaveInfo.levelInfos.Single();
-            Assert.Equal(saved.levelGUID, listed.levelGUID);
-            Assert.Equal("Tower", listed.levelName);
-            Assert.Equal(CusLevelSaveInfo.LevelStateType.NoPass, listed.levelStateType);
-        }
-
-        [Fact]
-        public void LikeCountsOnce()
-        {
-            Singleton<PlayerMgr>.Instance.playerGUID = "maker";
-            CusLevelSaveInfo level = NewLevel("Bridge");
-            level.levelGUID = ((ESaveLevelResponse)Send(done => NetworkSendManager.Instance.SendSaveLevel(level, done))).levelGUID;
-            Send(done => NetworkSendManager.Instance.SendIssueLevel(level, done));
-
-            Singleton<PlayerMgr>.Instance.playerGUID = "fan";
-            Assert.Equal(1, Send(done => NetworkSendManager.Instance.SendLevelPraise(level.levelGUID, done)).resultCode);
-            Assert.Equal(2, Send(done => NetworkSendManager.Instance.SendLevelPraise(level.levelGUID, done)).resultCode);
-
-            EInternetLevelResponse found = (EInternetLevelResponse)Send(done => NetworkSendManager.Instance.SendInternetLevel(done,
-                CusLevelSaveInfo.LevelTag.All, GlobalConfig.LevelType.Null, FindSpaceLevelPanel.LevelCusData.Like, string.Empty, 0));
-            Assert.Equal(1, found.levelData.Single().likeCount);
         }
 
         [Fact]

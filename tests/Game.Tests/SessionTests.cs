@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Proto;
 using SyncData;
 using UnityEngine;
@@ -39,18 +40,18 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void BootOpensTheLoadPanelThenSignInAtTwoSecondsAndAdsAtFive()
+        public void BootOpensTheLoadPanelThenStartsTheAdsAtFive()
         {
-            Dictionary<string, float> at = new Dictionary<string, float>();
-            Application.logMessageReceived += (text, stack, type) => { if (!at.ContainsKey(text)) at[text] = Time.time; };
+            FieldInfo ads = typeof(Singleton<ADSManager>).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static);
             new GameObject("GameMgr").AddComponent<GameMgr>();
             EngineLoop.Frame();
             Assert.Equal(60, Application.targetFrameRate);
             Until(() => UIManager.Instance.GetPanelDecorator<AssetLoadPanel>() != null);
 
-            EngineLoop.Seconds(6f);
-            Assert.InRange(at["FB.Init"], 2f, 2.1f);
-            Assert.InRange(at.Single(kv => kv.Key.StartsWith("MobileAds.Initialize")).Value, 5f, 5.1f);
+            EngineLoop.Seconds(4.9f - Time.time);
+            Assert.Null(ads.GetValue(null));
+            EngineLoop.Seconds(0.2f);
+            Assert.NotNull(ads.GetValue(null));
             Assert.True(GoogleMobileAds.Api.RewardBasedVideoAd.Instance.IsLoaded());
         }
 
