@@ -1,12 +1,11 @@
-// Stand-in of the Unity engine: Animator and AnimationCurve. The Animator draws nothing; it keeps the
-// state it was told to play, and each state lasts one second of simulated time.
+// Stand-in of the Unity engine: Animator and AnimationCurve. The Animator draws nothing; a state it is told
+// to play lasts one second of simulated time.
 using System;
 
 namespace UnityEngine
 {
     public struct AnimatorStateInfo
     {
-        internal int m_hash;
         internal float m_length, m_normalizedTime;
         public float length { get { return m_length; } }
         public float normalizedTime { get { return m_normalizedTime; } }
@@ -15,19 +14,14 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         const float StateLength = 1f;
-        string m_state = "";
         float m_stateTime;
         float m_speed = 1f;
 
         public float speed { get { return m_speed; } set { m_speed = value; } }
 
-        public static int StringToHash(string name) { return name == null ? 0 : name.GetHashCode(); }
-
         public void Play(string stateName) { Play(stateName, -1, 0f); }
-        public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
         public void Play(string stateName, int layer, float normalizedTime)
         {
-            m_state = stateName;
             m_stateTime = normalizedTime * StateLength;
             m_lastTime = Time.time;
         }
@@ -45,7 +39,7 @@ namespace UnityEngine
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             Tick();
-            return new AnimatorStateInfo { m_hash = StringToHash(m_state), m_length = StateLength, m_normalizedTime = m_stateTime / StateLength };
+            return new AnimatorStateInfo { m_length = StateLength, m_normalizedTime = m_stateTime / StateLength };
         }
     }
 
@@ -53,7 +47,6 @@ namespace UnityEngine
     public struct Keyframe
     {
         public float time, value, inTangent, outTangent;
-        public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = 0f; outTangent = 0f; }
         public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
     }
 
@@ -65,9 +58,6 @@ namespace UnityEngine
 
         public AnimationCurve() { }
         public AnimationCurve(params Keyframe[] keys) { m_Curve = keys ?? new Keyframe[0]; }
-
-        public Keyframe[] keys { get { return (Keyframe[])m_Curve.Clone(); } set { m_Curve = value ?? new Keyframe[0]; } }
-        public int length { get { return m_Curve.Length; } }
 
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
         {
@@ -91,19 +81,6 @@ namespace UnityEngine
             return (2f * t3 - 3f * t2 + 1f) * a.value + (t3 - 2f * t2 + t) * a.outTangent * dt
                  + (-2f * t3 + 3f * t2) * b.value + (t3 - t2) * b.inTangent * dt;
         }
-
-        public int AddKey(float time, float value) { return AddKey(new Keyframe(time, value)); }
-        public int AddKey(Keyframe key)
-        {
-            Keyframe[] n = new Keyframe[m_Curve.Length + 1];
-            int at = 0;
-            while (at < m_Curve.Length && m_Curve[at].time < key.time) at++;
-            Array.Copy(m_Curve, 0, n, 0, at);
-            n[at] = key;
-            Array.Copy(m_Curve, at, n, at + 1, m_Curve.Length - at);
-            m_Curve = n;
-            return at;
-        }
     }
 
     /// <summary>A particle system here emits nothing; once played it counts as playing for one second of simulated time.</summary>
@@ -111,7 +88,6 @@ namespace UnityEngine
     {
         const float Duration = 1f;
         float m_playedAt = float.NegativeInfinity;
-        bool m_stopped = true;
 
         public struct MainModule
         {
@@ -119,22 +95,13 @@ namespace UnityEngine
         }
         public MainModule main { get { return new MainModule(); } }
 
-        public bool isPlaying { get { return !m_stopped && Time.time < m_playedAt + Duration; } }
+        public bool isPlaying { get { return Time.time < m_playedAt + Duration; } }
         public bool isStopped { get { return !isPlaying; } }
         public void Play() { Play(true); }
         public void Play(bool withChildren)
         {
             m_playedAt = Time.time;
-            m_stopped = false;
             if (withChildren) foreach (ParticleSystem ps in GetComponentsInChildren<ParticleSystem>()) if (ps != this) ps.Play(false);
         }
-        public void Stop() { Stop(true); }
-        public void Stop(bool withChildren)
-        {
-            m_stopped = true;
-            if (withChildren) foreach (ParticleSystem ps in GetComponentsInChildren<ParticleSystem>()) if (ps != this) ps.Stop(false);
-        }
-        public void Clear() { }
-        public void Clear(bool withChildren) { }
     }
 }

@@ -11,22 +11,15 @@ namespace UnityEngine
     {
         static string s_streaming = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
         static string s_persistent = Path.Combine(AppContext.BaseDirectory, "PersistentData");
-        static string s_data = AppContext.BaseDirectory;
 
         public static string streamingAssetsPath { get { return s_streaming; } set { s_streaming = value; } }
         public static string persistentDataPath { get { return s_persistent; } set { s_persistent = value; PlayerPrefs.Drop(); } }
-        public static string dataPath { get { return s_data; } set { s_data = value; } }
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-        public static bool isEditor { get { return false; } }
-        public static bool isPlaying { get { return true; } }
         public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
         public static int targetFrameRate { get; set; }
-        public static string version { get { return "1.0"; } }
-        public static string identifier { get { return "com.game"; } }
 
-        /// <summary>Stand-in: the last URL asked to open (nothing is opened).</summary>
-        public static string lastOpenedURL;
-        public static void OpenURL(string url) { lastOpenedURL = url; Debug.Log("OpenURL " + url); }
+        /// <summary>Stand-in: nothing is opened; the URL is logged.</summary>
+        public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
 
         /// <summary>Stand-in: set when the game asks to quit; the host ends its loop on it.</summary>
         public static bool quitRequested;

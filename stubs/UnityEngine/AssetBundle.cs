@@ -47,17 +47,6 @@ namespace UnityEngine
             if (o != null) m_assets[key] = o;
             return o;
         }
-        public AssetBundleRequest LoadAssetAsync(string name) { return LoadAssetAsync(name, typeof(Object)); }
-        public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object { return LoadAssetAsync(name, typeof(T)); }
-        public AssetBundleRequest LoadAssetAsync(string name, Type type)
-        {
-            AssetBundleRequest r = new AssetBundleRequest();
-            r.m_asset = LoadAsset(name, type);
-            r.Finish();
-            return r;
-        }
-
-        public bool Contains(string name) { return m_folder != null && FindFile(name) != null; }
 
         public void Unload(bool unloadAllLoadedObjects)
         {
@@ -83,16 +72,6 @@ namespace UnityEngine
         }
     }
 
-    public class AssetBundleRequest : AsyncOperation
-    {
-        internal Object m_asset;
-        public Object asset { get { return m_asset; } }
-    }
-
-    public class AssetBundleCreateRequest : AsyncOperation
-    {
-        public AssetBundle assetBundle { get; internal set; }
-    }
 
     public static class Resources
     {

@@ -26,6 +26,5 @@ namespace UnityEngine
 
         public void Play() { m_playing = true; m_startedAt = Time.time; }
         public void Stop() { m_playing = false; }
-        public void Pause() { m_playing = false; }
     }
 }

@@ -41,7 +41,6 @@ namespace UnityEngine
             }
         }
         public bool isStatic { get; set; }
-        public UnityEngine.SceneManagement.Scene scene { get { return UnityEngine.SceneManagement.SceneManager.GetActiveScene(); } }
 
         public void SetActive(bool value)
         {
@@ -81,8 +80,6 @@ namespace UnityEngine
 
         public void SendMessage(string methodName) { Messages.Send(this, methodName, null, false, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, object value) { Messages.Send(this, methodName, value, true, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName) { Messages.Broadcast(this, methodName, null, false); }
-        public void BroadcastMessage(string methodName, object parameter) { Messages.Broadcast(this, methodName, parameter, true); }
 
         public static GameObject Find(string name)
         {

@@ -65,18 +65,5 @@ namespace UnityEngine
             return any;
         }
 
-        internal static void Broadcast(GameObject go, string name, object arg, bool hasArg)
-        {
-            if (!BroadcastTree(go, name, arg, hasArg)) Debug.LogError("BroadcastMessage " + name + " has no receiver!");
-        }
-
-        static bool BroadcastTree(GameObject go, string name, object arg, bool hasArg)
-        {
-            if (!go.activeInHierarchy) return false;
-            bool any = Send(go, name, arg, hasArg, SendMessageOptions.DontRequireReceiver);
-            foreach (Transform ch in go.transform.m_children.ToArray())
-                any |= BroadcastTree(ch.gameObject, name, arg, hasArg);
-            return any;
-        }
     }
 }

@@ -21,7 +21,6 @@ namespace UnityEngine
     public class BoxCollider2D : Collider2D
     {
         Vector2 m_size = Vector2.one;
-        public Vector2 size { get { return m_size; } set { m_size = value; } }
 
         internal override bool Contains(Vector2 p)
         {
@@ -70,7 +69,6 @@ namespace UnityEngine
     public class CircleCollider2D : Collider2D
     {
         float m_radius = 0.5f;
-        public float radius { get { return m_radius; } set { m_radius = value; } }
 
         Vector2 Center { get { return transform.TransformPoint(offset); } }
         float WorldRadius { get { Vector3 s = transform.lossyScale; return m_radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Abs(s.y)); } }
@@ -106,14 +104,11 @@ namespace UnityEngine
         public Collider2D collider { get { return m_collider; } }
         public Transform transform { get { return m_collider != null ? m_collider.transform : null; } }
         internal float m_fraction;
-        public static implicit operator bool(RaycastHit2D hit) { return hit.m_collider != null; }
     }
 
     public class Collision2D
     {
         internal Collider2D m_collider;
-        public Collider2D collider { get { return m_collider; } }
-        public GameObject gameObject { get { return m_collider.gameObject; } }
         public Transform transform { get { return m_collider.transform; } }
     }
 

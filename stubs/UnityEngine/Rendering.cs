@@ -28,7 +28,6 @@ namespace UnityEngine
         /// <summary>One material per renderer here.</summary>
         public Material[] materials { get { return new[] { material }; } set { material = value.Length > 0 ? value[0] : null; } }
         public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; }
     }
 
     public class SpriteRenderer : Renderer
@@ -50,8 +49,6 @@ namespace UnityEngine
     {
         public Vector3[] vertices { get; set; }
         public int[] triangles { get; set; }
-        public Color[] colors { get; set; }
-        public void Clear() { vertices = new Vector3[0]; triangles = new int[0]; }
     }
 
     public class Shader : Object
@@ -74,16 +71,12 @@ namespace UnityEngine
 
         public Shader shader { get; set; }
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-        public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
         public int renderQueue { get; set; }
 
         public void SetColor(string name, Color value) { m_props[name] = value; }
         public Color GetColor(string name) { object v; return m_props.TryGetValue(name, out v) && v is Color ? (Color)v : Color.clear; }
         public void SetVector(string name, Vector4 value) { m_props[name] = value; }
         public void SetFloat(string name, float value) { m_props[name] = value; }
-        public float GetFloat(string name) { object v; return m_props.TryGetValue(name, out v) && v is float ? (float)v : 0f; }
-        public void SetTexture(string name, Texture value) { m_props[name] = value; }
-        public Texture GetTexture(string name) { object v; return m_props.TryGetValue(name, out v) ? v as Texture : null; }
     }
 
     public sealed class Sprite : Object
@@ -141,7 +134,5 @@ namespace UnityEngine.Rendering
 {
     public sealed class SortingGroup : Behaviour
     {
-        public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; }
     }
 }

@@ -13,10 +13,5 @@ namespace UnityEngine
             Messages.Invoke(so, "OnEnable", null, false);
             return so;
         }
-        public static ScriptableObject CreateInstance(string className)
-        {
-            Type t = Types.Find(className);
-            return t == null ? null : CreateInstance(t);
-        }
     }
 }

@@ -7,8 +7,6 @@ namespace UnityEngine
     {
         readonly byte[] m_bytes;
 
-        public TextAsset() : this("") { }
-        public TextAsset(string text) { m_bytes = Encoding.UTF8.GetBytes(text ?? ""); }
         internal TextAsset(byte[] bytes) { m_bytes = bytes; }
 
         public string text
@@ -19,7 +17,6 @@ namespace UnityEngine
                 return Encoding.UTF8.GetString(m_bytes, skip, m_bytes.Length - skip);
             }
         }
-        public byte[] bytes { get { return m_bytes; } }
         public override string ToString() { return text; }
     }
 }

@@ -32,7 +32,6 @@ namespace UnityEngine
         public Color32[] GetPixels32() { return (Color32[])m_pixels.Clone(); }
         public void SetPixels(Color[] colors) { for (int i = 0; i < colors.Length && i < m_pixels.Length; i++) m_pixels[i] = colors[i]; }
         public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
         public bool Resize(int width, int height)
         {
             m_width = width;

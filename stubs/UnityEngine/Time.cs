@@ -10,7 +10,6 @@ namespace UnityEngine
         static float s_timeScale = 1f;
 
         public static float time { get { return (float)s_time; } }
-        internal static float s_levelLoadTime;
         public static float deltaTime { get { return s_deltaTime; } }
         public static float unscaledDeltaTime { get { return Step; } }
         public static float unscaledTime { get { return (float)s_unscaledTime; } }
@@ -18,7 +17,7 @@ namespace UnityEngine
         public static int frameCount { get { return s_frameCount; } }
         public static float timeScale { get { return s_timeScale; } set { s_timeScale = value; } }
 
-        internal static void Reset() { s_time = s_unscaledTime = 0.0; s_deltaTime = s_levelLoadTime = 0f; s_frameCount = 0; s_timeScale = 1f; }
+        internal static void Reset() { s_time = s_unscaledTime = 0.0; s_deltaTime = 0f; s_frameCount = 0; s_timeScale = 1f; }
 
         /// <summary>True once simulated time has reached t (within a rounding margin).</summary>
         internal static bool Reached(float t) { return s_time + 1e-4 >= t; }

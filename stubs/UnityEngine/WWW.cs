@@ -11,7 +11,6 @@ namespace UnityEngine
         readonly FetchResult m_result;
 
         public WWW(string url) : this(url, null, null) { }
-        public WWW(string url, byte[] postData) : this(url, postData, null) { }
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             this.url = url;
@@ -31,15 +30,6 @@ namespace UnityEngine
                 byte[] b = m_result.data;
                 int skip = b.Length >= 3 && b[0] == 0xEF && b[1] == 0xBB && b[2] == 0xBF ? 3 : 0;
                 return Encoding.UTF8.GetString(b, skip, b.Length - skip);
-            }
-        }
-        public Texture2D texture
-        {
-            get
-            {
-                Texture2D t = new Texture2D(2, 2);
-                t.LoadImage(m_result.data);
-                return t;
             }
         }
         public void Dispose() { }

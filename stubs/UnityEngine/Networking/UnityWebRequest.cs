@@ -8,7 +8,6 @@ namespace UnityEngine.Networking
     public class DownloadHandler : IDisposable
     {
         internal byte[] m_data;
-        public byte[] data { get { return m_data; } }
         public string text
         {
             get
@@ -44,14 +43,11 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequest : IDisposable
     {
-        public const string kHttpVerbGET = "GET";
         public const string kHttpVerbPOST = "POST";
 
         readonly Dictionary<string, string> m_headers = new Dictionary<string, string>();
         FetchResult m_result;
 
-        public UnityWebRequest() { method = kHttpVerbGET; }
-        public UnityWebRequest(string url) : this() { this.url = url; }
         public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
         public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler)
         {
@@ -63,17 +59,13 @@ namespace UnityEngine.Networking
 
         public string url { get; set; }
         public string method { get; set; }
-        public int timeout { get; set; }
         public DownloadHandler downloadHandler { get; set; }
         public UploadHandler uploadHandler { get; set; }
-        public bool isDone { get { return m_result != null; } }
         public long responseCode { get { return m_result == null ? 0 : m_result.code; } }
         public string error { get { return m_result == null ? null : m_result.error; } }
         public bool isNetworkError { get { return m_result != null && m_result.networkError; } }
-        public bool isHttpError { get { return m_result != null && !m_result.networkError && m_result.code >= 400; } }
         public bool isError { get { return isNetworkError; } }
 
-        public static UnityWebRequest Get(string uri) { return new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null); }
         public static UnityWebRequest Post(string uri, string postData)
         {
             UnityWebRequest r = new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), new UploadHandlerRaw(Encoding.UTF8.GetBytes(postData ?? "")));

@@ -35,7 +35,6 @@ namespace UnityEngine.SceneManagement
         public static void LoadScene(int sceneBuildIndex) { LoadScene(NameOf(sceneBuildIndex), LoadSceneMode.Single); }
         public static void LoadScene(string sceneName, LoadSceneMode mode) { LoadSceneAsync(sceneName, mode); }
         public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return LoadSceneAsync(NameOf(sceneBuildIndex), LoadSceneMode.Single); }
         /// <summary>As in Unity, the load happens at the start of the next frame.</summary>
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
@@ -47,7 +46,6 @@ namespace UnityEngine.SceneManagement
                 {
                     Engine.DestroySceneObjects();
                     s_active = scene;
-                    Time.s_levelLoadTime = Time.time;
                 }
                 if (sceneLoaded != null) sceneLoaded(scene, mode);
                 op.Finish();
