@@ -1,6 +1,10 @@
 // The start: does the host's part of Unity for the game and reads typed commands, one a line.
 using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
 using System.IO;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -16,9 +20,15 @@ public static class Program
         return 0;
     }
 
-    /// <summary>Makes the first scene's object with GameMgr, then runs the commands until quit or the input ends.</summary>
+    // The object that NGUI took the press on (the one hovered when the button went down), and whether it is dragged.
+    static GameObject s_pressed;
+    static bool s_dragged;
+
+    /// <summary>Makes the first scene's object with GameMgr, then runs the commands until quit, the game's
+    /// Application.Quit or the input ends.</summary>
     public static void Run(TextReader input, TextWriter output)
     {
+        s_pressed = UICamera.hoveredObject = null;
         SceneManager.sceneLoaded += (scene, mode) => AddSceneObjects(scene.name);
         new GameObject("GameMgr").AddComponent<GameMgr>();
         EngineLoop.Frame();
@@ -41,6 +51,11 @@ public static class Program
             catch (Exception e)
             {
                 output.WriteLine("error: " + e.Message);
+            }
+            if (Application.quitRequested)
+            {
+                output.WriteLine("the game quit (Application.Quit)");
+                return;
             }
         }
         // The app closes: scripts get OnApplicationQuit.
@@ -86,7 +101,16 @@ public static class Program
         switch (w[0])
         {
             case "frames": EngineLoop.Frames(int.Parse(w[1])); break;
-            case "wait": EngineLoop.Seconds(float.Parse(w[1], System.Globalization.CultureInfo.InvariantCulture)); break;
+            case "wait":
+                // Frames at the pace of real time, so that work on other threads (ZipTool's unzip) gets its time.
+                Stopwatch clock = Stopwatch.StartNew();
+                int frames = (int)Math.Round(Number(w[1]) / Time.Step);
+                for (int i = 1; i <= frames; i++)
+                {
+                    EngineLoop.Frame();
+                    Thread.Sleep(Math.Max(0, (int)(i * Time.Step * 1000) - (int)clock.ElapsedMilliseconds));
+                }
+                break;
             case "click":
                 if (UICamera.ignoreAllEvents)
                 {
@@ -112,14 +136,95 @@ public static class Program
                 field.Submit();
                 EngineLoop.Frame();
                 break;
-            case "tree": Tree(w.Length > 1 ? Find(w[1]).transform : null, output); break;
+            case "pointer":
+                // Over a world point as the main camera shows it, or over an object as its camera shows it.
+                float x = 0f, y = 0f;
+                bool world = w.Length == 3 && float.TryParse(w[1], NumberStyles.Float, CultureInfo.InvariantCulture, out x)
+                    && float.TryParse(w[2], NumberStyles.Float, CultureInfo.InvariantCulture, out y);
+                GameObject hovered = world ? null : Find(Rest(w));
+                Vector3 screen = world ? Camera.main.WorldToScreenPoint(new Vector3(x, y, 0f)) : ScreenPoint(hovered);
+                // NGUI hovers a UI object under the pointer, none over the world.
+                if (hovered != null && Seeing(hovered).GetComponent<UICamera>() == null) hovered = null;
+                if (s_pressed != null && !s_dragged)
+                {
+                    // NGUI: a pointer that moves while pressed drags the pressed object.
+                    s_dragged = true;
+                    s_pressed.SendMessage("OnDragStart");
+                }
+                Vector2 delta = (Vector2)(screen - Input.mousePosition);
+                EngineLoop.SetPointer(screen);
+                UICamera.hoveredObject = hovered;
+                if (s_dragged) s_pressed.SendMessage("OnDrag", delta);
+                EngineLoop.Frame();
+                break;
+            case "press":
+                s_pressed = UICamera.hoveredObject;
+                s_dragged = false;
+                EngineLoop.HoldKey(KeyCode.Mouse0, true);
+                EngineLoop.Frame();
+                break;
+            case "release":
+                if (s_dragged) s_pressed.SendMessage("OnDragEnd");
+                s_pressed = null;
+                s_dragged = false;
+                EngineLoop.HoldKey(KeyCode.Mouse0, false);
+                EngineLoop.Frame();
+                break;
+            case "where":
+                GameObject target = Find(Rest(w));
+                output.WriteLine(Rest(w) + " world " + target.transform.position + " screen " + ScreenPoint(target));
+                break;
+            case "pause":
+                // The app goes to the background and comes back.
+                EngineLoop.ApplicationPause(true);
+                EngineLoop.ApplicationPause(false);
+                EngineLoop.Frame();
+                break;
+            case "tree": Tree(w.Length > 1 ? Find(Rest(w)).transform : null, output); break;
             default: output.WriteLine("unknown command: " + w[0]); break;
         }
     }
 
+    static float Number(string text)
+    {
+        return float.Parse(text, CultureInfo.InvariantCulture);
+    }
+
+    // The words after the command, as one path (names may hold spaces).
+    static string Rest(string[] w)
+    {
+        return string.Join(" ", w, 1, w.Length - 1);
+    }
+
+    /// <summary>The active object at the path; a name ending in #N is the Nth active sibling of that name (as tree shows it).</summary>
     static GameObject Find(string path)
     {
-        GameObject go = GameObject.Find(path);
+        GameObject go = path.Contains("#") ? null : GameObject.Find(path);
+        if (path.Contains("#"))
+        {
+            Transform at = null;
+            foreach (string part in path.Trim('/').Split('/'))
+            {
+                int hash = part.LastIndexOf('#');
+                int n = hash < 0 ? 1 : int.Parse(part.Substring(hash + 1));
+                string name = hash < 0 ? part : part.Substring(0, hash);
+                Transform next = null;
+                foreach (Transform t in Children(at))
+                {
+                    if (t.name == name && t.gameObject.activeSelf && --n == 0)
+                    {
+                        next = t;
+                        break;
+                    }
+                }
+                at = next;
+                if (at == null)
+                {
+                    break;
+                }
+            }
+            go = at != null ? at.gameObject : null;
+        }
         if (go == null)
         {
             throw new ArgumentException("no active object " + path);
@@ -127,33 +232,71 @@ public static class Program
         return go;
     }
 
+    static List<Transform> Children(Transform parent)
+    {
+        List<Transform> list = new List<Transform>();
+        if (parent == null)
+        {
+            foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
+            {
+                if (t.parent == null)
+                {
+                    list.Add(t);
+                }
+            }
+        }
+        else
+        {
+            for (int i = 0; i < parent.childCount; i++)
+            {
+                list.Add(parent.GetChild(i));
+            }
+        }
+        return list;
+    }
+
+    /// <summary>The camera that shows the object: a UI camera above it, else the main camera.</summary>
+    static Camera Seeing(GameObject go)
+    {
+        Camera cam = go.GetComponentInParent<Camera>();
+        return cam != null ? cam : Camera.main;
+    }
+
+    static Vector3 ScreenPoint(GameObject go)
+    {
+        return Seeing(go).WorldToScreenPoint(go.transform.position);
+    }
+
     static void Tree(Transform top, TextWriter output)
     {
         if (top != null)
         {
-            Print(top, 0, output);
+            Print(top, "", 0, output);
             return;
         }
-        foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
-        {
-            if (t.parent == null)
-            {
-                Print(t, 0, output);
-            }
-        }
+        PrintChildren(null, 0, output);
     }
 
-    static void Print(Transform t, int depth, TextWriter output)
+    static void Print(Transform t, string nth, int depth, TextWriter output)
     {
-        if (!t.gameObject.activeSelf)
-        {
-            return;
-        }
         UILabel label = t.GetComponent<UILabel>();
-        output.WriteLine(new string(' ', depth * 2) + t.name + (label != null ? " \"" + label.text + "\"" : ""));
-        for (int i = 0; i < t.childCount; i++)
+        output.WriteLine(new string(' ', depth * 2) + t.name + nth + (label != null ? " \"" + label.text + "\"" : ""));
+        PrintChildren(t, depth + 1, output);
+    }
+
+    // The active children; the second and later of a name get #N, as Find takes them.
+    static void PrintChildren(Transform parent, int depth, TextWriter output)
+    {
+        Dictionary<string, int> seen = new Dictionary<string, int>();
+        foreach (Transform t in Children(parent))
         {
-            Print(t.GetChild(i), depth + 1, output);
+            if (t.gameObject.activeSelf)
+            {
+                int n;
+                seen.TryGetValue(t.name, out n);
+                seen[t.name] = ++n;
+                Print(t, n > 1 ? "#" + n : "", depth, output);
+            }
         }
     }
 

@@ -45,6 +45,12 @@ namespace UnityEngine
         /// <summary>The key is down (and held) for the next frame; KeyCode.Mouse0 is the left mouse button.</summary>
         public static void PressKey(KeyCode k) { Input.s_next.Add(k); }
 
+        /// <summary>The key is down from the next frame on and stays held until it is let go (down false).</summary>
+        public static void HoldKey(KeyCode k, bool down) { if (down) Input.s_kept.Add(k); else Input.s_kept.Remove(k); }
+
+        /// <summary>The app goes to the background (true) or comes back (false): every active script gets OnApplicationPause.</summary>
+        public static void ApplicationPause(bool paused) { Engine.SendToAll("OnApplicationPause", paused, true); }
+
         /// <summary>Puts the pointer (Input.mousePosition) at a screen point, in pixels from the lower left (Screen is 720x1280).</summary>
         public static void SetPointer(Vector2 screenPosition) { Input.s_pointer = screenPosition; }
     }

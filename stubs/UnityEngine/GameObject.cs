@@ -1,6 +1,7 @@
 // Stand-in of the Unity engine: GameObject, a named node holding components.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -57,6 +58,10 @@ namespace UnityEngine
         {
             Component c = (Component)Activator.CreateInstance(type, true);
             c.m_gameObject = this;
+            // As Unity builds a script, its serialized strings are empty, not null.
+            for (Type t = type; t != typeof(Component); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (f.FieldType == typeof(string) && Cloner.IsSerialized(f) && f.GetValue(c) == null) f.SetValue(c, "");
             m_components.Add(c);
             if (activeInHierarchy) Engine.Awaken(c);
             return c;

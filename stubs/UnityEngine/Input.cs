@@ -1,5 +1,6 @@
-// Stand-in of the Unity engine: Input. Keys (and mouse buttons, KeyCode.Mouse0..2) are pressed by EngineLoop.PressKey,
-// the pointer is placed by EngineLoop.SetPointer; there are no touches.
+// Stand-in of the Unity engine: Input. Keys (and mouse buttons, KeyCode.Mouse0..2) are pressed for a frame by
+// EngineLoop.PressKey or held across frames by EngineLoop.HoldKey, the pointer is placed by EngineLoop.SetPointer;
+// there are no touches.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -16,6 +17,7 @@ namespace UnityEngine
     public static class Input
     {
         internal static readonly HashSet<KeyCode> s_next = new HashSet<KeyCode>();
+        internal static readonly HashSet<KeyCode> s_kept = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> s_held = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> s_prev = new HashSet<KeyCode>();
 
@@ -25,12 +27,13 @@ namespace UnityEngine
             s_prev.UnionWith(s_held);
             s_held.Clear();
             s_held.UnionWith(s_next);
+            s_held.UnionWith(s_kept);
             s_next.Clear();
         }
         internal static Vector3 s_pointer;
         static GameObject s_mouseTarget;
 
-        internal static void Reset() { s_next.Clear(); s_held.Clear(); s_prev.Clear(); s_pointer = Vector3.zero; s_mouseTarget = null; }
+        internal static void Reset() { s_next.Clear(); s_kept.Clear(); s_held.Clear(); s_prev.Clear(); s_pointer = Vector3.zero; s_mouseTarget = null; }
 
         /// <summary>OnMouseDown to the object under the pointer when the left button goes down, OnMouseUp to it when released.</summary>
         internal static void SendMouseMessages()
