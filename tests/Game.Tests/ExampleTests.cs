@@ -32,5 +32,40 @@ namespace Game.Tests
             Assert.Contains("chapterOne", text);
             Assert.DoesNotContain("error:", text);
         }
+
+        [Fact]
+        public void ReadmeLevelRunPlacesTheTrayCubeAndTapsThePlayerIntoTheGate()
+        {
+            StringWriter output = new StringWriter();
+            Program.Run(new StringReader(
+                "wait 2\n" +
+                "send UIManager/UI/PN_Main OffLineGame\n" +
+                "wait 2\n" +
+                "send UIManager/UI/UPDLevel DisplayPausePanel\n" +
+                "send UIManager/UI/UPDLevel BackMainScene\n" +
+                "wait 2\n" +
+                "send UIManager/UI/PN_Main EnterGame\n" +
+                "send UIManager/UI/PN_Main/stage/chapterOne OnStageBtnClick\n" +
+                "wait 1\n" +
+                "send UIManager/UI/PN_Main/levelLst/grid/item(Clone)#1 OnClickItem\n" +
+                "wait 1\n" +
+                "send UIManager/UI/UPDLevel/pnStart BeginGame\n" +
+                "wait 3\n" +
+                "pointer UIManager/UI/UPDLevel/pnLevel/DragCubes/BlockBtn\n" +
+                "press\n" +
+                "pointer 4 0\n" +
+                "release\n" +
+                "wait 1\n" +
+                "pointer 8 0\n" +
+                "press\n" +
+                "release\n" +
+                "wait 6\n" +
+                "quit\n"), output);
+            Assert.DoesNotContain("error:", output.ToString());
+            // The dragged cube filled the gap; the tap took the player over it into the gate.
+            Assert.Equal(1, LevelLifeTime.Instance.levelCtrl.UsedCubeNum);
+            Assert.Equal(GlobalConfig.TrophyType.Prefect, Utility.Singleton<RTDataManager>.Instance.UD_Level[1].curTrophy);
+            Assert.True(UPDLevel.instance.pnComplete.gameObject.activeSelf);
+        }
     }
 }
