@@ -104,11 +104,11 @@ public static class Program
             case "wait":
                 // Frames at the pace of real time, so that work on other threads (ZipTool's unzip) gets its time.
                 Stopwatch clock = Stopwatch.StartNew();
-                int frames = (int)Math.Round(Number(w[1]) / Time.Step);
+                int frames = (int)Math.Round(Number(w[1]) / Time.unscaledDeltaTime);
                 for (int i = 1; i <= frames; i++)
                 {
                     EngineLoop.Frame();
-                    Thread.Sleep(Math.Max(0, (int)(i * Time.Step * 1000) - (int)clock.ElapsedMilliseconds));
+                    Thread.Sleep(Math.Max(0, (int)(i * Time.unscaledDeltaTime * 1000) - (int)clock.ElapsedMilliseconds));
                 }
                 break;
             case "click":
@@ -196,40 +196,41 @@ public static class Program
         return string.Join(" ", w, 1, w.Length - 1);
     }
 
-    /// <summary>The active object at the path; a name ending in #N is the Nth active sibling of that name (as tree shows it).</summary>
     static GameObject Find(string path)
     {
-        GameObject go = path.Contains("#") ? null : GameObject.Find(path);
-        if (path.Contains("#"))
-        {
-            Transform at = null;
-            foreach (string part in path.Trim('/').Split('/'))
-            {
-                int hash = part.LastIndexOf('#');
-                int n = hash < 0 ? 1 : int.Parse(part.Substring(hash + 1));
-                string name = hash < 0 ? part : part.Substring(0, hash);
-                Transform next = null;
-                foreach (Transform t in Children(at))
-                {
-                    if (t.name == name && t.gameObject.activeSelf && --n == 0)
-                    {
-                        next = t;
-                        break;
-                    }
-                }
-                at = next;
-                if (at == null)
-                {
-                    break;
-                }
-            }
-            go = at != null ? at.gameObject : null;
-        }
+        GameObject go = path.Contains("#") ? FindNth(path) : GameObject.Find(path);
         if (go == null)
         {
             throw new ArgumentException("no active object " + path);
         }
         return go;
+    }
+
+    /// <summary>The active object at the path from a root; a name ending in #N is the Nth active child of that name (as tree shows it).</summary>
+    static GameObject FindNth(string path)
+    {
+        Transform at = null;
+        foreach (string part in path.Trim('/').Split('/'))
+        {
+            int hash = part.LastIndexOf('#');
+            int n = hash < 0 ? 1 : int.Parse(part.Substring(hash + 1));
+            string name = hash < 0 ? part : part.Substring(0, hash);
+            Transform next = null;
+            foreach (Transform t in Children(at))
+            {
+                if (t.name == name && t.gameObject.activeSelf && --n == 0)
+                {
+                    next = t;
+                    break;
+                }
+            }
+            if (next == null)
+            {
+                return null;
+            }
+            at = next;
+        }
+        return at.gameObject;
     }
 
     static List<Transform> Children(Transform parent)
@@ -258,7 +259,7 @@ public static class Program
     /// <summary>The camera that shows the object: a UI camera above it, else the main camera.</summary>
     static Camera Seeing(GameObject go)
     {
-        Camera cam = go.GetComponentInParent<Camera>();
+        Camera cam = go.transform.GetComponentInParent<Camera>();
         return cam != null ? cam : Camera.main;
     }
 
