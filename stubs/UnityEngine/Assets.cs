@@ -30,15 +30,19 @@ namespace UnityEngine
                 // "field: Class" (or "Owner.field: Class"): the child made for the field so named holds that class (for a
                 // Component field: as the field's component; for a GameObject/Transform field: as one more component);
                 // "component: [path/of/child] Class": a component on the root or on the child at that path;
-                // "[Owner.]field: /path/of/child": the field refers to the object at that path (or its fitting component);
+                // "[Owner.]field: /path/of/child": the field refers to the object at that path (or its fitting component); Owner
+                // is a class or, holding a '/', the path of the object whose scripts have the field;
                 // "json: {...}": the root component's serialized fields, as JsonUtility reads them ("json: path/of/child
                 // Class {...}": those of the component on that child);
-                // "active: path/of/child false": that object starts inactive (a popup that wakes when first shown).
+                // "active: path/of/child false": that object starts inactive (a popup that wakes when first shown);
+                // "event: path/of/child list /path/of/target Method [Argument]": the event list so named (onClick, onChange, ...)
+                // of a component on that child gets a delegate to Method (taking no parameter, or one given by Argument) of the
+                // target's script that has it.
                 string tag = null, layerText = null, json = null;
                 List<string> inactive = new List<string>();
                 Dictionary<string, Type> extra = new Dictionary<string, Type>();
                 List<string[]> added = new List<string[]>(), refs = new List<string[]>();
-                List<string> childJson = new List<string>();
+                List<string> childJson = new List<string>(), events = new List<string>();
                 for (int i = 1; i < lines.Length; i++)
                 {
                     string[] kv = lines[i].Split(new[] { ':' }, 2);
@@ -48,6 +52,7 @@ namespace UnityEngine
                     else if (key == "layer") layerText = val;
                     else if (key == "json" && !val.StartsWith("{")) childJson.Add(val);
                     else if (key == "json") json = val;
+                    else if (key == "event") events.Add(val);
                     else if (key == "active") { if (val.EndsWith(" false")) inactive.Add(val.Substring(0, val.Length - 6).Trim()); }
                     else if (val.StartsWith("/")) refs.Add(new[] { key, val });
                     else if (key == "component")
@@ -61,6 +66,7 @@ namespace UnityEngine
                 GameObject go = MakePrefab(name, root, extra);
                 foreach (string[] a in added) AddAt(go, a[0], a[1], extra, file);
                 foreach (string[] r in refs) Refer(go, r[0], r[1], file);
+                foreach (string e in events) Listen(go, e.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries), file);
                 if (json != null) JsonUtility.FromJsonOverwrite(json, go.GetComponent(root), Placeholder);
                 foreach (string cj in childJson)
                 {
@@ -195,11 +201,12 @@ namespace UnityEngine
             }
             int dot = key.LastIndexOf('.');
             string owner = dot < 0 ? null : key.Substring(0, dot), field = key.Substring(dot + 1);
+            Transform ownerAt = owner != null && owner.Contains("/") ? root.transform.Find(owner) : null;
             foreach (Component c in root.GetComponentsInChildren<Component>(true))
                 for (Type t = c.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
                 {
                     FieldInfo f = t.GetField(field, Flags);
-                    if (f == null || !Cloner.IsSerialized(f) || (owner != null && c.GetType().Name != owner && t.Name != owner)) continue;
+                    if (f == null || !Cloner.IsSerialized(f) || (owner != null && c.GetType().Name != owner && t.Name != owner && c.transform != ownerAt)) continue;
                     object value = f.FieldType == typeof(GameObject) ? (object)target.gameObject
                         : typeof(Component).IsAssignableFrom(f.FieldType) ? target.gameObject.GetComponent(f.FieldType) : null;
                     if (value == null) continue;
@@ -209,6 +216,29 @@ namespace UnityEngine
                     if (oldGo != null && oldGo != target.gameObject && oldGo.transform.parent == c.transform && oldGo.name == field) Engine.DestroyNow(oldGo);
                     f.SetValue(c, value);
                 }
+        }
+
+        // The event list of a component on the object at the path gets a delegate to the method of a script on the target,
+        // made by the list's element class from (script, method name, argument or null).
+        static void Listen(GameObject root, string[] e, string file)
+        {
+            Transform at = e.Length < 4 ? null : root.transform.Find(e[0]), target = e.Length < 4 ? null : root.transform.Find(e[2].TrimStart('/'));
+            if (at != null && target != null)
+                foreach (Component c in at.gameObject.m_components)
+                {
+                    FieldInfo f = c.GetType().GetField(e[1], BindingFlags.Instance | BindingFlags.Public);
+                    IList list = f == null ? null : f.GetValue(c) as IList;
+                    if (list == null) continue;
+                    string arg = e.Length > 4 ? e[4] : null;
+                    foreach (Component s in target.gameObject.m_components)
+                        if (s is MonoBehaviour && Array.Exists(s.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic),
+                            m => m.Name == e[3] && m.GetParameters().Length == (arg == null ? 0 : 1)))
+                        {
+                            list.Add(Activator.CreateInstance(f.FieldType.GetGenericArguments()[0], s, e[3], arg));
+                            return;
+                        }
+                }
+            Debug.LogError("Prefab " + file + ": no event " + string.Join(" ", e));
         }
 
         static Type Extra(Dictionary<string, Type> extra, object target, Type declaring, string field)
