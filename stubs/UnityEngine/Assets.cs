@@ -31,7 +31,8 @@ namespace UnityEngine
                 // Component field: as the field's component; for a GameObject/Transform field: as one more component);
                 // "component: [path/of/child] Class": a component on the root or on the child at that path;
                 // "[Owner.]field: /path/of/child": the field refers to the object at that path (or its fitting component); Owner
-                // is a class or, holding a '/', the path of the object whose scripts have the field;
+                // is a class or, holding a '/', the path of the object whose scripts have the field; an array or list field gets
+                // the object as one more element;
                 // "json: {...}": the root component's serialized fields, as JsonUtility reads them ("json: path/of/child
                 // Class {...}": those of the component on that child);
                 // "active: path/of/child false": that object starts inactive (a popup that wakes when first shown);
@@ -207,9 +208,25 @@ namespace UnityEngine
                 {
                     FieldInfo f = t.GetField(field, Flags);
                     if (f == null || !Cloner.IsSerialized(f) || (owner != null && c.GetType().Name != owner && t.Name != owner && c.transform != ownerAt)) continue;
-                    object value = f.FieldType == typeof(GameObject) ? (object)target.gameObject
-                        : typeof(Component).IsAssignableFrom(f.FieldType) ? target.gameObject.GetComponent(f.FieldType) : null;
+                    bool list = f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>);
+                    Type vt = f.FieldType.IsArray ? f.FieldType.GetElementType() : list ? f.FieldType.GetGenericArguments()[0] : f.FieldType;
+                    object value = vt == typeof(GameObject) ? (object)target.gameObject
+                        : typeof(Component).IsAssignableFrom(vt) ? target.gameObject.GetComponent(vt) : null;
                     if (value == null) continue;
+                    if (list)
+                    {
+                        ((IList)f.GetValue(c)).Add(value);
+                        continue;
+                    }
+                    if (f.FieldType.IsArray)
+                    {
+                        // An array (or list) field gets the object as one more element.
+                        Array a = (Array)f.GetValue(c), n = Array.CreateInstance(vt, a == null ? 1 : a.Length + 1);
+                        if (a != null) a.CopyTo(n, 0);
+                        n.SetValue(value, n.Length - 1);
+                        f.SetValue(c, n);
+                        continue;
+                    }
                     // The child that was made for the field gives way to the object it now refers to.
                     Object old = f.GetValue(c) as Object;
                     GameObject oldGo = old is Component ? ((Component)old).gameObject : old as GameObject;
