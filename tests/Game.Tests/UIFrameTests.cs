@@ -23,6 +23,7 @@ namespace Game.Tests
             Assert.True(panel.gameObject.activeInHierarchy);
 
             panel.Cancel();
+            EngineLoop.Seconds(0.5f);
             Assert.Equal(false, answer);
             Assert.Null(UIManager.Instance.GetPanelDecorator<HintPanel>());
 
@@ -30,6 +31,7 @@ namespace Game.Tests
             HintPanel.OpenHintPanel(1005013, isOk => answer = isOk);
             Assert.Same(panel, UIManager.Instance.GetPanelDecorator<HintPanel>());
             panel.OK();
+            EngineLoop.Seconds(0.5f);
             Assert.Equal(true, answer);
         }
 
