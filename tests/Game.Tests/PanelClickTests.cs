@@ -1,0 +1,161 @@
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Utility;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The jobs played with clicks, as the start's click command sends them, through the shipped prefabs.</summary>
+    public class PanelClickTests : ServerTestBase
+    {
+        const string Main = "UIManager/UI/PN_Main/";
+        const string Level = "UIManager/UI/UPDLevel/";
+        const string Editor = "UIManager/UI/EditorLevelPanel/";
+
+        public PanelClickTests()
+        {
+            // A named player past the tutorial.
+            File.WriteAllText(Path.Combine(dataDir, "GameData.sav"), "{\"guideIndex\":2,\"playerSkinID\":14,\"userName\":\"Maker\"}");
+            SceneManager.sceneLoaded += (scene, mode) => Program.AddSceneObjects(scene.name);
+        }
+
+        /// <summary>The main menu after the tap to continue (the login) or the offline start.</summary>
+        static void Start(bool online)
+        {
+            UDPMain main = StartGame();
+            EngineLoop.Seconds(1f);
+            if (online)
+            {
+                Click(Main + "bgBtnCol");
+            }
+            else
+            {
+                main.gameObject.SendMessage("OffLineGame");
+            }
+            Until(() => GameMgr.Instance.isLogin);
+            EngineLoop.Seconds(1f);
+        }
+
+        /// <summary>A click as the player gives it: refused while input is blocked; then a frame and the tweens' time.</summary>
+        static void Click(string path)
+        {
+            Assert.False(UICamera.ignoreAllEvents, "input is blocked at " + path);
+            GameObject go = GameObject.Find(path);
+            Assert.True(go != null, "no active object " + path);
+            go.SendMessage("OnClick");
+            EngineLoop.Seconds(1f);
+        }
+
+        static bool Shown(string path)
+        {
+            return GameObject.Find(path) != null;
+        }
+
+        [Fact]
+        public void StoryLevelIsOpenedPlayedPausedAndLeft()
+        {
+            Start(false);
+            Click(Main + "mainUIControl/buttons/btnStart");
+            Click(Main + "stage/chapterOne");
+            Click(Main + "levelLst/grid/item(Clone)");
+            Until(() => UPDLevel.instance != null && UPDLevel.instance.pnStart.gameObject.activeInHierarchy);
+            EngineLoop.Seconds(1f);
+
+            Click(Level + "pnStart/btnBegin");
+            Assert.False(UPDLevel.instance.pnStart.gameObject.activeSelf);
+            Click(Level + "pnLevel/showLineBtn");
+            Assert.True(LevelLifeTime.Instance.AssistLine.activeSelf);
+
+            Click(Level + "pnLevel/pauseAnchors/btnPause");
+            Click(Level + "pnPause/btnContinue");
+            Assert.False(UPDLevel.instance.pnPause.gameObject.activeSelf);
+            Click(Level + "pnLevel/pauseAnchors/btnPause");
+            Click(Level + "pnPause/exitButton");
+            Until(() => Shown(Main + "mainUIControl/buttons/btnStart"));
+            Click(Main + "mainUIControl/buttons/btnStart");
+        }
+
+        [Fact]
+        public void ShopTabsAndSettingsAnswerTheirButtons()
+        {
+            Start(false);
+            Click(Main + "mainUIControl/mainUI/gold");
+            Click("UIManager/UI/StorePanel/togglePlayerSkin");
+            Assert.NotNull(GameObject.Find("UIManager/UI/StorePanel/grids/playerSkinObj(Clone)"));
+            Click("UIManager/UI/StorePanel/toggleLevelSkin");
+            Assert.True(Shown("UIManager/UI/StorePanel/skinTypeObjcet"));
+            Click("UIManager/UI/StorePanel/btnClose");
+            Assert.False(Shown("UIManager/UI/StorePanel"));
+
+            Click(Main + "mainUIControl/buttons/btnSetting");
+            Click(Main + "settingFrame/btnBgm");
+            Assert.False(GameSaveManager.Instance.localSettingData.MusicOpen);
+            Click(Main + "settingFrame/btnLanguage");
+            Click(Main + "settingFrame/languageSetUI/btnEnglish");
+            Assert.Equal(LanguageSetting.English, GameSaveManager.Instance.localSettingData.languageSet);
+            Assert.False(Shown(Main + "settingFrame/languageSetUI"));
+            Click(Main + "settingFrame/btnImport");
+            Assert.True(Shown(Main + "settingFrame/progressUIHandler/loadProgress"));
+            Click(Main + "settingFrame/progressUIHandler/loadProgress/btnClose");
+            Click(Main + "settingFrame/btnClose");
+        }
+
+        [Fact]
+        public void WorkshopGuideCreatesALevelWhoseTypeIsChangedThenLeft()
+        {
+            Start(false);
+            Click(Main + "mainUIControl/buttons/btnWorkshop");
+            Until(() => Shown(Editor + "editorMainInter/myLevelListPanel/root/create"));
+            EngineLoop.Seconds(1f);
+
+            Click(Editor + "editorMainInter/myLevelListPanel/root/create");
+            Click("UIManager/UI/EditorLevelGuidePanel/hintObj/btnStart");
+            EngineLoop.Seconds(1f);
+            for (int i = 0; i < 2; i++)
+            {
+                EngineLoop.PressKey(KeyCode.Mouse0);
+                EngineLoop.Frames(3);
+            }
+            Click("UIManager/UI/GuideUIPanel/backPanel/allWidget/nullLevelWidget");
+            Until(() => CustomEditorLevelManager.instance.playerPatr != null);
+            EngineLoop.Seconds(1f);
+            Click("UIManager/UI/EditorLevelGuidePanel/downButton");
+            Assert.True(Shown("UIManager/UI/EditorLevelGuidePanel/tweenchaozuoObj/y1"));
+            Click("UIManager/UI/EditorLevelGuidePanel/tweenchaozuoObj/btnFinish");
+            Assert.True(GameSaveManager.Instance.gameData.editorGuideEnd);
+
+            Click(Editor + "editorLevelPanel/levelTypePanel/currLevelIcon");
+            Click(Editor + "editorLevelPanel/levelTypePanel/typeGrid/typeSleep");
+            Click("UIManager/UI/HintPanel/tweenObj/btnOk");
+            Assert.Equal(GlobalConfig.LevelType.Sleep, CustomEditorLevelManager.instance.LevelType);
+
+            Click(Editor + "editorLevelPanel/menuPanel/menu1/btnExit");
+            Click("UIManager/UI/HintPanel/tweenObj/btnCancel");
+            Click(Editor + "editorMainInter/tweenObject/btnExit");
+            Until(() => Shown(Main + "mainUIControl"));
+        }
+
+        [Fact]
+        public void FindSpaceIsFilteredByTypeSortAndTag()
+        {
+            Start(true);
+            Click(Main + "mainUIControl/buttons/btnWorkshop");
+            Until(() => Shown(Editor + "editorMainInter/tweenObject/btnFindSpace"));
+            EngineLoop.Seconds(1f);
+            Click(Editor + "editorMainInter/tweenObject/btnFindSpace");
+            Until(() => Shown(Editor + "editorMainInter/findSpaceLevel"));
+            EngineLoop.Seconds(1f);
+            FindSpaceLevelPanel find = GameObject.Find(Editor + "editorMainInter/findSpaceLevel").GetComponent<FindSpaceLevelPanel>();
+
+            Click(Editor + "editorMainInter/findSpaceLevel/typeButtons/typeSleep");
+            Assert.Equal(GlobalConfig.LevelType.Sleep, find.levelType);
+            Click(Editor + "editorMainInter/findSpaceLevel/levelConditionPanel/btnCondition");
+            Click(Editor + "editorMainInter/findSpaceLevel/levelConditionPanel/conditionObj/btnNewest");
+            Assert.Equal(FindSpaceLevelPanel.LevelCusData.Newest, find.levelCusData);
+            Click(Editor + "editorMainInter/findSpaceLevel/tagPanel/btnTag");
+            Click(Editor + "editorMainInter/findSpaceLevel/tagPanel/tagPanelObj/tagBrain");
+            Assert.Equal(CusLevelSaveInfo.LevelTag.Brain, find.levelTag);
+        }
+    }
+}
