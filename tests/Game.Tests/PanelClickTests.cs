@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Utility;
@@ -156,6 +157,46 @@ namespace Game.Tests
             Click(Editor + "editorMainInter/findSpaceLevel/tagPanel/btnTag");
             Click(Editor + "editorMainInter/findSpaceLevel/tagPanel/tagPanelObj/tagBrain");
             Assert.Equal(CusLevelSaveInfo.LevelTag.Brain, find.levelTag);
+        }
+    
+        [Fact]
+        public void MySpaceCardOpensItsDetailWhereTheLevelIsRenamedAndDeleted()
+        {
+            Start(true);
+            GameSaveManager.Instance.gameData.editorGuideEnd = true;
+            Click(Main + "mainUIControl/buttons/btnWorkshop");
+            Until(() => Shown(Editor + "editorMainInter/myLevelListPanel/root/create"));
+            EngineLoop.Seconds(1f);
+            Click(Editor + "editorMainInter/myLevelListPanel/root/create");
+            Click(Editor + "editorLevelPanel/newLevelPanel/allWidget/nullLevelWidget");
+            CustomEditorLevelManager manager = CustomEditorLevelManager.instance;
+            Until(() => manager.isUpdate && manager.doorPatr != null);
+            EngineLoop.Seconds(1f);
+            // The cube brush, and a floor under the player tapped on the grid.
+            Click(Editor + "editorLevelPanel/brushPanel/partRoot/1");
+            for (int x = -1; x <= 2; x++)
+            {
+                Vector3 screen = manager.wordCame.WorldToScreenPoint(new Vector3(manager.playerPatr.pos.x + x, manager.playerPatr.pos.y - 1, 0f));
+                EngineLoop.SetPointer(new Vector2(screen.x, screen.y));
+                EngineLoop.PressKey(KeyCode.Mouse0);
+                EngineLoop.Frames(2);
+            }
+            Click(Editor + "editorLevelPanel/menuPanel/menu1/btnSave");
+            Until(() => manager.cusLevelInfo.isSave);
+            EngineLoop.Seconds(1f);
+            Click(Editor + "editorLevelPanel/menuPanel/menu1/btnExit");
+
+            Click(Editor + "editorMainInter/mySpace/btnNoPass");
+            CusMyLevelWidget card = GameObject.Find(Editor + "editorMainInter/myLevelListPanel/root").GetComponentsInChildren<CusMyLevelWidget>().Single(w => !w.isCreate);
+            Assert.NotEqual("", card.levelStateWidget.label.text);
+            Click(Editor + "editorMainInter/myLevelListPanel/root/" + card.name);
+            const string detail = Editor + "editorMainInter/myLevelListPanel/detaPanel/";
+            GameObject.Find(detail + "uiInput").GetComponent<UIInput>().value = "Castle";
+            Click(detail + "alterNameButton");
+            Assert.Equal("Castle", CusLevelMgr.Instance.allMySpaceLevelSaveInfo.levelInfos[0].levelName);
+            Click(detail + "tweenObjcet/btnDelete");
+            Click("UIManager/UI/HintPanel/tweenObj/btnOk");
+            Assert.Empty(CusLevelMgr.Instance.allMySpaceLevelSaveInfo.levelInfos);
         }
     }
 }
