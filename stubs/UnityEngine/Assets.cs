@@ -213,6 +213,7 @@ namespace UnityEngine
                     object value = vt == typeof(GameObject) ? (object)target.gameObject
                         : typeof(Component).IsAssignableFrom(vt) ? target.gameObject.GetComponent(vt) : null;
                     if (value == null) continue;
+                    // An array or list field gets the object as one more element.
                     if (list)
                     {
                         ((IList)f.GetValue(c)).Add(value);
@@ -220,7 +221,6 @@ namespace UnityEngine
                     }
                     if (f.FieldType.IsArray)
                     {
-                        // An array (or list) field gets the object as one more element.
                         Array a = (Array)f.GetValue(c), n = Array.CreateInstance(vt, a == null ? 1 : a.Length + 1);
                         if (a != null) a.CopyTo(n, 0);
                         n.SetValue(value, n.Length - 1);
