@@ -14,13 +14,14 @@ namespace Game.Tests
             Program.Run(new StringReader(
                 "wait 3\n" +
                 "tree UIManager/UI/PN_Main\n" +
-                "send UIManager/UI/PN_Main Tap2Continue\n" +
+                "click UIManager/UI/PN_Main/bgBtnCol\n" +
                 "wait 3\n" +
                 "tree UIManager/UI\n" +
-                "send UIManager/UI/UPDLevel DisplayPausePanel\n" +
-                "send UIManager/UI/UPDLevel BackMainScene\n" +
+                "click UIManager/UI/UPDLevel/pnLevel/pauseAnchors/btnPause\n" +
+                "wait 1\n" +
+                "click UIManager/UI/UPDLevel/pnPause/exitButton\n" +
                 "wait 3\n" +
-                "send UIManager/UI/PN_Main EnterGame\n" +
+                "click UIManager/UI/PN_Main/mainUIControl/buttons/btnStart\n" +
                 "tree UIManager/UI/PN_Main/stage\n" +
                 "quit\n"), output);
             string text = output.ToString();
@@ -31,6 +32,7 @@ namespace Game.Tests
             Assert.Equal("Main", SceneManager.GetActiveScene().name);
             Assert.Contains("chapterOne", text);
             Assert.DoesNotContain("error:", text);
+            Assert.DoesNotContain("input is blocked", text);
         }
     }
 }
