@@ -56,7 +56,8 @@ public class UIEventListener : MonoBehaviour
 
 public class UIButton : MonoBehaviour
 {
-    public GameObject tweenTarget;
+    /// <summary>What the button's press tweens move; set by code, so a prefab makes no child for it.</summary>
+    public GameObject tweenTarget { get; set; }
     public List<EventDelegate> onClick = new List<EventDelegate>();
 
     void OnClick()
