@@ -17,7 +17,7 @@ namespace Game.Tests
         public PanelClickTests()
         {
             // A named player past the tutorial.
-            File.WriteAllText(Path.Combine(dataDir, "GameData.sav"), "{\"guideIndex\":2,\"playerSkinID\":14,\"userName\":\"Maker\"}");
+            File.WriteAllText(Path.Combine(dataDir, "GameData.sav"), "{\"guideIndex\":2,\"playerSkinID\":14,\"userName\":\"Maker\",\"hintCount\":3}");
             SceneManager.sceneLoaded += (scene, mode) => Program.AddSceneObjects(scene.name);
         }
 
@@ -67,6 +67,8 @@ namespace Game.Tests
             Assert.False(UPDLevel.instance.pnStart.gameObject.activeSelf);
             Click(Level + "pnLevel/showLineBtn");
             Assert.True(LevelLifeTime.Instance.AssistLine.activeSelf);
+            Click(Level + "pnLevel/tipBtn");
+            Assert.Equal(2, GameSaveManager.Instance.gameData.hintCount);
 
             Click(Level + "pnLevel/pauseAnchors/btnPause");
             Click(Level + "pnPause/btnContinue");
