@@ -61,14 +61,15 @@ public class ConfigDataManager : Singleton<ConfigDataManager>
     }
 
     /// <summary>
-    /// All rows of the table, in file order.
+    /// All rows of the table, in file order, in a new list: a caller may change the list without
+    /// changing the table.
     /// </summary>
     public List<T> GetConfigDataDictionary<T>() where T : ConfigBase
     {
         object rows;
         if (tables.TryGetValue(typeof(T), out rows))
         {
-            return (List<T>)rows;
+            return new List<T>((List<T>)rows);
         }
         return new List<T>();
     }

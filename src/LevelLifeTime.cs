@@ -80,9 +80,14 @@ public class LevelLifeTime : MonoBehaviour
         return go;
     }
 
+    /// <summary> The HUD opens first: the level reads it as it is built. </summary>
     void Start()
     {
-        SingletonMonoBehaviour<UIManager>.Instance.GetPanelDecorator<UPDLevel>(true);
+        SingletonMonoBehaviour<UIManager>.Instance.OpenPanelFromBundle("UPDLevel", PanelOpenType.PopUp, false, upd => Load());
+    }
+
+    void Load()
+    {
         if (levelData != null)
         {
             Begin(levelData);

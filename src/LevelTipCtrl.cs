@@ -69,7 +69,7 @@ public class LevelTipCtrl : MonoBehaviour {
         }
         //实例化起点箱子并做记录 同时实例化终点并记录
 
-        if (data.LevelType == GlobalConfig.LevelType.Stick || data.LevelType == GlobalConfig.LevelType.Light || data.LevelType == GlobalConfig.LevelType.Gravity) {
+        if (data.LevelType == GlobalConfig.LevelType.Normal || data.LevelType == GlobalConfig.LevelType.Stick || data.LevelType == GlobalConfig.LevelType.Light || data.LevelType == GlobalConfig.LevelType.Gravity) {
             foreach (var point in tipDataList) {
                 var tip = GameObject.Instantiate(cube.gameObject);
                 tip.transform.SetParent(tipParent.transform);

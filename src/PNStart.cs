@@ -36,6 +36,7 @@ public class PNStart : MonoBehaviour, IUIState
 			return;
 		}
 
+		SetArrivedRewardInfo();
 		beginUI.Reset();
 		
 		// The rating prompt replaces the begin animation; PNSuggest plays it when it hides.

@@ -186,8 +186,9 @@ public class UPDLevel : UIPanelDecorator
     }
 
     /// <summary>
-    /// The hint button: spends one hint and shows the solution cubes; with no hint left nothing
-    /// happens.
+    /// The hint button: spends one hint (online the server counts it, offline the spend is queued
+    /// for the next sync) and shows the solution cubes; with no hint left nothing happens. The
+    /// first hint of a level type plays that type's hint lesson.
     /// </summary>
     public void OnClickTip()
     {
@@ -200,9 +201,43 @@ public class UPDLevel : UIPanelDecorator
         {
             return;
         }
-        GameSaveManager.Instance.gameData.hintCount--;
+        int levelID = Singleton<LevelMgr>.Instance.curLevel.ID;
+        if (PlayerMgr.Instance.isInternet)
+        {
+            NetworkSendManager.Instance.SendStoryLevelHint(levelID, response =>
+            {
+                if (response.resultCode == 1)
+                {
+                    ShowTip(((Proto.StoryLevelHintResponse)response).currHint);
+                }
+            });
+        }
+        else
+        {
+            SyncDataManager.Instance.SendBehavior(SyncData.BehaviorType.HintLevel, new System.Collections.Generic.List<object> { levelID });
+            ShowTip(GameSaveManager.Instance.gameData.hintCount - 1);
+        }
+    }
+
+    void ShowTip(int hintCount)
+    {
+        GameSaveManager.Instance.gameData.hintCount = hintCount;
         GameSaveManager.Instance.SaveGameData();
         Singleton<EventManager>.Instance.DispatchEvent(EventID.SomethingChanged);
-        tipCtrl.SwitchTipDesplay(pnLevel.tipBtn, () => { });
+        LevelCtrl levelCtrl = LevelLifeTime.Instance.levelCtrl;
+        int levelType = (int)levelCtrl.LevelData.LevelType;
+        levelCtrl.tipCtrl.SwitchTipDesplay(pnLevel.tipBtn, () => { });
+        if (levelType < hintLessons.Length && !Singleton<LevelMgr>.Instance.guideHint.Contains(levelType))
+        {
+            AssetsManagerFor5.Instance.AddAssetTask(hintLessons[levelType] + ".prefab", (o, userData) =>
+            {
+                levelCtrl.guidanceCtrl.curGuideObj = (GameObject)o;
+                levelCtrl.guidanceCtrl.guideBaisc = levelCtrl.guidanceCtrl.curGuideObj.GetComponent<GuideBasic>();
+                levelCtrl.guidanceCtrl.guideBaisc.ShowHintGuide();
+            });
+        }
     }
+
+    /// <summary> The hint lesson of each level type (Normal, Light, Sleep, Balance, Gravity). </summary>
+    static readonly string[] hintLessons = { "Guide1_2", "Guilde3_2", "Guide2_2", "Guide4_2", "Guide5_2" };
 }

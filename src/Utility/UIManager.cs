@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 
 namespace Utility
@@ -12,14 +11,6 @@ namespace Utility
     /// </summary>
     public class UIManager : SingletonMonoBehaviour<UIManager>
     {
-        /// <summary> 预制名不是类名的界面 </summary>
-        static readonly Dictionary<string, string> panelNames = new Dictionary<string, string>
-        {
-            { "UDPMain", "PN_Main" },
-            { "UPDChoose", "PN_Choose" },
-            { "SimpleShopPanel", "StorePanel" },
-        };
-
         public Camera rootNormalCamera;
         public LoadingLevelPanel loadingLevelPanel;
         public NetWorkAwaitPanel netWorkAwaitObj;
@@ -86,8 +77,8 @@ namespace Utility
                 {
                     return;
                 }
-                // Opened meanwhile: by a task of the same frame (the same instance) or by
-                // GetPanelDecorator (another one, not needed).
+                // Opened meanwhile by a task of the same frame (the same instance or another one,
+                // not needed).
                 UIPanelDecorator made = FindPanel(panelName);
                 if (made == null)
                 {
@@ -109,8 +100,8 @@ namespace Utility
         }
 
         /// <summary>
-        /// The open panel of type T, hidden ones too (not those closed with DelayDestroy); with
-        /// isOpen a missing one is opened at once from its prefab.
+        /// The open panel of type T, hidden ones too; with isOpen one closed with DelayDestroy too,
+        /// shown again. A panel that is not there is not loaded: the answer is null.
         /// </summary>
         public T GetPanelDecorator<T>(bool isOpen = false) where T : UIPanelDecorator
         {
@@ -131,50 +122,7 @@ namespace Utility
                 }
                 return panel;
             }
-            if (!isOpen)
-            {
-                return null;
-            }
-            string panelName;
-            if (!panelNames.TryGetValue(typeof(T).Name, out panelName))
-            {
-                panelName = typeof(T).Name;
-            }
-            GameObject go = LoadPanelNow(panelName);
-            if (go == null)
-            {
-                return null;
-            }
-            return AddPanel(go, panelName, PanelOpenType.PopUp, false) as T;
-        }
-
-        /// <summary>
-        /// Loads the prefab and makes it in this frame, from the bundle in which AssetsManagerFor5
-        /// would find it (an updated copy under the data path wins).
-        /// </summary>
-        GameObject LoadPanelNow(string panelName)
-        {
-            string assetName = panelName + ".prefab";
-            AssetInfo info = SingletonMonoBehaviour<AssetsManagerFor5>.Instance.GetAssetInfo(assetName);
-            if (info == null)
-            {
-                Debug.LogError("没有这个界面：" + panelName);
-                return null;
-            }
-            string path = Application.persistentDataPath + AssetsManagerFor5.updateFolder + info.bundle;
-            if (!Directory.Exists(path))
-            {
-                path = Application.streamingAssetsPath + "/" + info.bundle;
-            }
-            AssetBundle bundle = AssetBundle.LoadFromFile(path);
-            if (bundle == null)
-            {
-                return null;
-            }
-            GameObject prefab = bundle.LoadAsset(assetName) as GameObject;
-            GameObject go = prefab != null ? Instantiate(prefab) : null;
-            bundle.Unload(false);
-            return go;
+            return null;
         }
 
         UIPanelDecorator FindPanel(string panelName)
