@@ -47,6 +47,9 @@ public class BaseScene
         if (sceneId == SceneId.Main)
         {
             SingletonMonoBehaviour<UIManager>.Instance.OpenPanelFromBundle(firstPanel, PanelOpenType.StandAlone);
+            // Back from a level the menu's own music plays again (and is the one that switching
+            // music on resumes).
+            SingletonMonoBehaviour<AudioManager>.Instance.PlayBGM(AudionClipName.MainTitle.ToString(), GamePart.MainScene);
         }
     }
 }

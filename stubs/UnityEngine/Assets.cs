@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 
@@ -33,9 +34,10 @@ namespace UnityEngine
                 // "[Owner.]field: /path/of/child": the field refers to the object at that path (or its fitting component);
                 // "json: {...}": the root component's serialized fields, as JsonUtility reads them ("json: path/of/child
                 // Class {...}": those of the component on that child);
-                // "active: path/of/child false": that object starts inactive (a popup that wakes when first shown).
+                // "active: path/of/child false": that object starts inactive (a popup that wakes when first shown);
+                // "position: path/of/child x y z": that object's local position ("field: /a /b": an array field's items).
                 string tag = null, layerText = null, json = null;
-                List<string> inactive = new List<string>();
+                List<string> inactive = new List<string>(), positions = new List<string>();
                 Dictionary<string, Type> extra = new Dictionary<string, Type>();
                 List<string[]> added = new List<string[]>(), refs = new List<string[]>();
                 List<string> childJson = new List<string>();
@@ -48,6 +50,7 @@ namespace UnityEngine
                     else if (key == "layer") layerText = val;
                     else if (key == "json" && !val.StartsWith("{")) childJson.Add(val);
                     else if (key == "json") json = val;
+                    else if (key == "position") positions.Add(val);
                     else if (key == "active") { if (val.EndsWith(" false")) inactive.Add(val.Substring(0, val.Length - 6).Trim()); }
                     else if (val.StartsWith("/")) refs.Add(new[] { key, val });
                     else if (key == "component")
@@ -70,6 +73,13 @@ namespace UnityEngine
                     Component c = t == null || ct == null ? null : t.gameObject.GetComponent(ct);
                     if (c != null) JsonUtility.FromJsonOverwrite(p[2], c, Placeholder);
                     else Debug.LogError("Prefab " + file + ": no component for json " + cj);
+                }
+                foreach (string at in positions)
+                {
+                    string[] p = at.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                    Transform t = p.Length < 4 ? null : go.transform.Find(p[0]);
+                    if (t != null) t.localPosition = new Vector3(float.Parse(p[1], CultureInfo.InvariantCulture), float.Parse(p[2], CultureInfo.InvariantCulture), float.Parse(p[3], CultureInfo.InvariantCulture));
+                    else Debug.LogError("Prefab " + file + ": no object for position " + at);
                 }
                 foreach (string at in inactive)
                 {
@@ -187,12 +197,18 @@ namespace UnityEngine
         // The field (of the scripts named Owner, or of any script) is pointed at the object at the path under the root.
         static void Refer(GameObject root, string key, string at, string file)
         {
-            Transform target = root.transform.Find(at.TrimStart('/'));
-            if (target == null)
+            string[] paths = at.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            Transform[] targets = new Transform[paths.Length];
+            for (int i = 0; i < paths.Length; i++)
             {
-                Debug.LogError("Prefab " + file + ": no object " + at);
-                return;
+                targets[i] = root.transform.Find(paths[i].TrimStart('/'));
+                if (targets[i] == null)
+                {
+                    Debug.LogError("Prefab " + file + ": no object " + paths[i]);
+                    return;
+                }
             }
+            Transform target = targets[0];
             int dot = key.LastIndexOf('.');
             string owner = dot < 0 ? null : key.Substring(0, dot), field = key.Substring(dot + 1);
             foreach (Component c in root.GetComponentsInChildren<Component>(true))
@@ -200,6 +216,14 @@ namespace UnityEngine
                 {
                     FieldInfo f = t.GetField(field, Flags);
                     if (f == null || !Cloner.IsSerialized(f) || (owner != null && c.GetType().Name != owner && t.Name != owner)) continue;
+                    if (f.FieldType.IsArray)
+                    {
+                        Type et = f.FieldType.GetElementType();
+                        Array items = Array.CreateInstance(et, targets.Length);
+                        for (int i = 0; i < targets.Length; i++) items.SetValue(et == typeof(GameObject) ? (object)targets[i].gameObject : targets[i].gameObject.GetComponent(et), i);
+                        f.SetValue(c, items);
+                        continue;
+                    }
                     object value = f.FieldType == typeof(GameObject) ? (object)target.gameObject
                         : typeof(Component).IsAssignableFrom(f.FieldType) ? target.gameObject.GetComponent(f.FieldType) : null;
                     if (value == null) continue;

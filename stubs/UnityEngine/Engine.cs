@@ -191,8 +191,10 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            foreach (GameObject go in SceneObjects())
-                if (go.transform.m_parent == null) DestroyGameObject(go, true);
+            // What an OnDestroy makes meanwhile (a singleton asked for again) goes too.
+            for (int round = 0; round < 4; round++)
+                foreach (GameObject go in SceneObjects())
+                    if (go.transform.m_parent == null) DestroyGameObject(go, true);
             s_objects.Clear();
             s_behaviours.Clear();
             s_destroyQueue.Clear();

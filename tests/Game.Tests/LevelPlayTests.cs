@@ -135,8 +135,12 @@ namespace Game.Tests
         {
             StartGame();
             LevelCtrl level = Enter(3);
+            // The lesson's taps: its opening message, then the two after the drag.
+            Tap(new Vector2(1, 2));
             PlaceCube(new Vector2(9, 4));
             EngineLoop.Seconds(1f);
+            Tap(new Vector2(1, 3));
+            Tap(new Vector2(1, 3));
             Assert.Equal(-1, level.BalanceCtrl.offset);
             Assert.Equal(new Vector2(1, 4), PlayerCell);
             Assert.NotNull(level.gridInfo.GetGridInfo(new Vector2(4, 3)));
@@ -160,6 +164,10 @@ namespace Game.Tests
             EngineLoop.Seconds(10f);
             Assert.Equal(1, GameSaveManager.Instance.gameData.guideIndex);
             Assert.Equal("Guide0_0_1", LevelLifeTime.Instance.levelCtrl.LevelData.name);
+            // Its lesson holds the level until the mask is tapped.
+            Assert.True(LevelLifeTime.Instance.pauseGame);
+            SingletonMonoBehaviour<UIManager>.Instance.GetPanelDecorator<GuideUIPanel>().OnClickMengBan();
+            EngineLoop.Frames(2);
 
             PlaceCube(new Vector2(3, 0));
             Tap(new Vector2(6, 0));
