@@ -160,7 +160,30 @@ namespace Game.Tests
             EngineLoop.Seconds(4f);
             Assert.IsType<GuideLevelCtrl>(LevelLifeTime.Instance.levelCtrl);
 
-            Tap(new Vector2(5, 0));
+            // The first lesson: its camera panel, the walk to the gap, a cube into it.
+            SingletonMonoBehaviour<UIManager>.Instance.GetPanelDecorator<GuideCameraPanel>().OkClick();
+            EngineLoop.Seconds(1f);
+            Tap(new Vector2(6, 7));
+            EngineLoop.Seconds(4f);
+            Assert.True(LevelLifeTime.Instance.pauseGame);
+            PlaceCube(new Vector2(9, 7));
+            Assert.False(LevelLifeTime.Instance.pauseGame);
+            // On over the cube, a tap past its message, up the steps to the next gap.
+            Tap(new Vector2(11, 7));
+            EngineLoop.Seconds(3f);
+            Tap(new Vector2(11, 7));
+            EngineLoop.Seconds(2f);
+            Tap(new Vector2(13, 7));
+            EngineLoop.Seconds(3f);
+            Tap(new Vector2(17, 11));
+            EngineLoop.Seconds(4f);
+            Assert.True(LevelLifeTime.Instance.pauseGame);
+            // Up onto the top floor over the second cube, a tap past its message, on to the gate.
+            PlaceCube(new Vector2(16, 12));
+            Tap(new Vector2(14, 13));
+            EngineLoop.Seconds(5f);
+            Tap(new Vector2(14, 13));
+            Tap(new Vector2(12, 13));
             EngineLoop.Seconds(10f);
             Assert.Equal(1, GameSaveManager.Instance.gameData.guideIndex);
             Assert.Equal("Guide0_0_1", LevelLifeTime.Instance.levelCtrl.LevelData.name);
