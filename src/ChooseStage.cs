@@ -23,6 +23,11 @@ public class ChooseStage : MonoBehaviour
         mask.SetActive(true);
         TweenerTools.Instance.OpenTween(null, twObj);
         AndroidReturnKeyCtrl.Instance.UniquePush(CloseFrame);
+        // The chapter lesson, once for each player.
+        if (PlayerPrefs.GetInt(PlayerMgr.Instance.playerGUID + "GuideChapter") == 0)
+        {
+            GuideUIPanel.OpenGuidePanel(() => Utility.Helper.AddOrGetComponent<GuideChapter>(gameObject).StartGuide());
+        }
     }
 
     public void CloseFrame()

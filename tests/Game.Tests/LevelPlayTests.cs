@@ -14,7 +14,7 @@ namespace Game.Tests
         }
 
         /// <summary>Tables, settings and an offline progress past the tutorial.</summary>
-        static void StartGame()
+        internal static void StartGame()
         {
             LoadTablesAndProgress();
             Singleton<PlayerMgr>.Instance.playerItemMar.playerSkin = Singleton<ConfigDataManager>.Instance.GetConfigData<Excel2Json.LevelSkinConfig>(GameSaveManager.Instance.gameData.playerSkinID);
@@ -35,7 +35,7 @@ namespace Game.Tests
             return LevelLifeTime.Instance.levelCtrl;
         }
 
-        static void Tap(Vector2 world)
+        internal static void Tap(Vector2 world)
         {
             EngineLoop.SetPointer(Camera.main.WorldToScreenPoint(world));
             EngineLoop.PressKey(KeyCode.Mouse0);
