@@ -100,27 +100,18 @@ namespace Utility
         }
 
         /// <summary>
-        /// The open panel of type T, hidden ones too; with isOpen one closed with DelayDestroy too,
-        /// shown again. A panel that is not there is not loaded: the answer is null.
+        /// The open panel of type T, hidden ones too (not those closed with DelayDestroy). isOpen
+        /// loads none: a panel that is not there is null either way.
         /// </summary>
         public T GetPanelDecorator<T>(bool isOpen = false) where T : UIPanelDecorator
         {
             for (int i = 0; i < panels.Count; i++)
             {
                 T panel = panels[i] as T;
-                if (panel == null)
+                if (panel != null && panel.destroyTime < 0)
                 {
-                    continue;
+                    return panel;
                 }
-                if (panel.destroyTime >= 0)
-                {
-                    if (!isOpen)
-                    {
-                        continue;
-                    }
-                    ShowPanel(panel, panel.openType);
-                }
-                return panel;
             }
             return null;
         }

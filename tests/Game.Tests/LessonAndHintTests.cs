@@ -111,6 +111,9 @@ namespace Game.Tests
             EngineLoop.Frames(3);
             ui.HidePanel("GuideUIPanel", PanelHideType.Hide);
             Assert.NotNull(ui.GetPanelDecorator<GuideUIPanel>(true));
+            // One closed to be destroyed is not brought back.
+            ui.HidePanel("GuideUIPanel", PanelHideType.DelayDestroy);
+            Assert.Null(ui.GetPanelDecorator<GuideUIPanel>(true));
         }
 
         [Fact]
