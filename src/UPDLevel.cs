@@ -231,6 +231,8 @@ public class UPDLevel : UIPanelDecorator
         {
             AssetsManagerFor5.Instance.AddAssetTask(hintLessons[levelType] + ".prefab", (o, userData) =>
             {
+                // The lesson of the level, if one still runs, gives way.
+                levelCtrl.guidanceCtrl.OffLine();
                 levelCtrl.guidanceCtrl.curGuideObj = (GameObject)o;
                 levelCtrl.guidanceCtrl.guideBaisc = levelCtrl.guidanceCtrl.curGuideObj.GetComponent<GuideBasic>();
                 levelCtrl.guidanceCtrl.guideBaisc.ShowHintGuide();

@@ -72,6 +72,7 @@ namespace Game.Tests
             Assert.Equal(new Vector3(4, 0, 0), Assert.Single(level.tipCtrl.tipCubes).transform.position);
             // The normal levels' hint lesson holds the level over the solution until a tap.
             Assert.IsType<Guide1_2>(level.guidanceCtrl.guideBaisc);
+            Assert.Null(Object.FindObjectOfType<Guide1_1>());
             Assert.True(LevelLifeTime.Instance.pauseGame);
             LevelPlayTests.Tap(new Vector2(1, 0));
             Assert.Contains((int)GlobalConfig.LevelType.Normal, Singleton<LevelMgr>.Instance.guideHint);
