@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 
@@ -39,8 +40,9 @@ namespace UnityEngine
                 // "event: path/of/child list /path/of/target Method [Argument]": the event list so named (onClick, onChange, ...)
                 // of a component on that child gets a delegate to Method (taking no parameter, or one given by Argument) of the
                 // target's script that has it.
+                // "position: path/of/child x y z": that object's local position ("field: /a /b": an array field's items).
                 string tag = null, layerText = null, json = null;
-                List<string> inactive = new List<string>();
+                List<string> inactive = new List<string>(), positions = new List<string>();
                 Dictionary<string, Type> extra = new Dictionary<string, Type>();
                 List<string[]> added = new List<string[]>(), refs = new List<string[]>();
                 List<string> childJson = new List<string>(), events = new List<string>();
@@ -54,6 +56,7 @@ namespace UnityEngine
                     else if (key == "json" && !val.StartsWith("{")) childJson.Add(val);
                     else if (key == "json") json = val;
                     else if (key == "event") events.Add(val);
+                    else if (key == "position") positions.Add(val);
                     else if (key == "active") { if (val.EndsWith(" false")) inactive.Add(val.Substring(0, val.Length - 6).Trim()); }
                     else if (val.StartsWith("/")) refs.Add(new[] { key, val });
                     else if (key == "component")
@@ -77,6 +80,13 @@ namespace UnityEngine
                     Component c = t == null || ct == null ? null : t.gameObject.GetComponent(ct);
                     if (c != null) JsonUtility.FromJsonOverwrite(p[2], c, Placeholder);
                     else Debug.LogError("Prefab " + file + ": no component for json " + cj);
+                }
+                foreach (string at in positions)
+                {
+                    string[] p = at.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                    Transform t = p.Length < 4 ? null : go.transform.Find(p[0]);
+                    if (t != null) t.localPosition = new Vector3(float.Parse(p[1], CultureInfo.InvariantCulture), float.Parse(p[2], CultureInfo.InvariantCulture), float.Parse(p[3], CultureInfo.InvariantCulture));
+                    else Debug.LogError("Prefab " + file + ": no object for position " + at);
                 }
                 foreach (string at in inactive)
                 {
@@ -194,12 +204,18 @@ namespace UnityEngine
         // The field (of the scripts named Owner, or of any script) is pointed at the object at the path under the root.
         static void Refer(GameObject root, string key, string at, string file)
         {
-            Transform target = root.transform.Find(at.TrimStart('/'));
-            if (target == null)
+            string[] paths = at.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            Transform[] targets = new Transform[paths.Length];
+            for (int i = 0; i < paths.Length; i++)
             {
-                Debug.LogError("Prefab " + file + ": no object " + at);
-                return;
+                targets[i] = root.transform.Find(paths[i].TrimStart('/'));
+                if (targets[i] == null)
+                {
+                    Debug.LogError("Prefab " + file + ": no object " + paths[i]);
+                    return;
+                }
             }
+            Transform target = targets[0];
             int dot = key.LastIndexOf('.');
             string owner = dot < 0 ? null : key.Substring(0, dot), field = key.Substring(dot + 1);
             Transform ownerAt = owner != null && owner.Contains("/") ? root.transform.Find(owner) : null;
@@ -210,23 +226,24 @@ namespace UnityEngine
                     if (f == null || !Cloner.IsSerialized(f) || (owner != null && c.GetType().Name != owner && t.Name != owner && c.transform != ownerAt)) continue;
                     bool list = f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>);
                     Type vt = f.FieldType.IsArray ? f.FieldType.GetElementType() : list ? f.FieldType.GetGenericArguments()[0] : f.FieldType;
+                    // An array or list field gets each object as one more element.
+                    if (list || f.FieldType.IsArray)
+                    {
+                        foreach (Transform tt in targets)
+                        {
+                            object item = vt == typeof(GameObject) ? (object)tt.gameObject : typeof(Component).IsAssignableFrom(vt) ? tt.gameObject.GetComponent(vt) : null;
+                            if (item == null) continue;
+                            if (list) { ((IList)f.GetValue(c)).Add(item); continue; }
+                            Array a = (Array)f.GetValue(c), n = Array.CreateInstance(vt, a == null ? 1 : a.Length + 1);
+                            if (a != null) a.CopyTo(n, 0);
+                            n.SetValue(item, n.Length - 1);
+                            f.SetValue(c, n);
+                        }
+                        continue;
+                    }
                     object value = vt == typeof(GameObject) ? (object)target.gameObject
                         : typeof(Component).IsAssignableFrom(vt) ? target.gameObject.GetComponent(vt) : null;
                     if (value == null) continue;
-                    // An array or list field gets the object as one more element.
-                    if (list)
-                    {
-                        ((IList)f.GetValue(c)).Add(value);
-                        continue;
-                    }
-                    if (f.FieldType.IsArray)
-                    {
-                        Array a = (Array)f.GetValue(c), n = Array.CreateInstance(vt, a == null ? 1 : a.Length + 1);
-                        if (a != null) a.CopyTo(n, 0);
-                        n.SetValue(value, n.Length - 1);
-                        f.SetValue(c, n);
-                        continue;
-                    }
                     // The child that was made for the field gives way to the object it now refers to.
                     Object old = f.GetValue(c) as Object;
                     GameObject oldGo = old is Component ? ((Component)old).gameObject : old as GameObject;

@@ -14,7 +14,7 @@ namespace Game.Tests
         }
 
         /// <summary>Tables, settings and an offline progress past the tutorial.</summary>
-        static void StartGame()
+        internal static void StartGame()
         {
             LoadTablesAndProgress();
             Singleton<PlayerMgr>.Instance.playerItemMar.playerSkin = Singleton<ConfigDataManager>.Instance.GetConfigData<Excel2Json.LevelSkinConfig>(GameSaveManager.Instance.gameData.playerSkinID);
@@ -35,7 +35,7 @@ namespace Game.Tests
             return LevelLifeTime.Instance.levelCtrl;
         }
 
-        static void Tap(Vector2 world)
+        internal static void Tap(Vector2 world)
         {
             EngineLoop.SetPointer(Camera.main.WorldToScreenPoint(world));
             EngineLoop.PressKey(KeyCode.Mouse0);
@@ -135,8 +135,12 @@ namespace Game.Tests
         {
             StartGame();
             LevelCtrl level = Enter(3);
+            // The lesson's taps: its opening message, then the two after the drag.
+            Tap(new Vector2(1, 2));
             PlaceCube(new Vector2(9, 4));
             EngineLoop.Seconds(1f);
+            Tap(new Vector2(1, 3));
+            Tap(new Vector2(1, 3));
             Assert.Equal(-1, level.BalanceCtrl.offset);
             Assert.Equal(new Vector2(1, 4), PlayerCell);
             Assert.NotNull(level.gridInfo.GetGridInfo(new Vector2(4, 3)));
@@ -156,10 +160,37 @@ namespace Game.Tests
             EngineLoop.Seconds(4f);
             Assert.IsType<GuideLevelCtrl>(LevelLifeTime.Instance.levelCtrl);
 
-            Tap(new Vector2(5, 0));
+            // The first lesson: its camera panel, the walk to the gap, a cube into it.
+            SingletonMonoBehaviour<UIManager>.Instance.GetPanelDecorator<GuideCameraPanel>().OkClick();
+            EngineLoop.Seconds(1f);
+            Tap(new Vector2(6, 7));
+            EngineLoop.Seconds(4f);
+            Assert.True(LevelLifeTime.Instance.pauseGame);
+            PlaceCube(new Vector2(9, 7));
+            Assert.False(LevelLifeTime.Instance.pauseGame);
+            // On over the cube, a tap past its message, up the steps to the next gap.
+            Tap(new Vector2(11, 7));
+            EngineLoop.Seconds(3f);
+            Tap(new Vector2(11, 7));
+            EngineLoop.Seconds(2f);
+            Tap(new Vector2(13, 7));
+            EngineLoop.Seconds(3f);
+            Tap(new Vector2(17, 11));
+            EngineLoop.Seconds(4f);
+            Assert.True(LevelLifeTime.Instance.pauseGame);
+            // Up onto the top floor over the second cube, a tap past its message, on to the gate.
+            PlaceCube(new Vector2(16, 12));
+            Tap(new Vector2(14, 13));
+            EngineLoop.Seconds(5f);
+            Tap(new Vector2(14, 13));
+            Tap(new Vector2(12, 13));
             EngineLoop.Seconds(10f);
             Assert.Equal(1, GameSaveManager.Instance.gameData.guideIndex);
             Assert.Equal("Guide0_0_1", LevelLifeTime.Instance.levelCtrl.LevelData.name);
+            // Its lesson holds the level until the mask is tapped.
+            Assert.True(LevelLifeTime.Instance.pauseGame);
+            SingletonMonoBehaviour<UIManager>.Instance.GetPanelDecorator<GuideUIPanel>().OnClickMengBan();
+            EngineLoop.Frames(2);
 
             PlaceCube(new Vector2(3, 0));
             Tap(new Vector2(6, 0));
