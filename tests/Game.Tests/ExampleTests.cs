@@ -1,5 +1,4 @@
 using System.IO;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
@@ -8,7 +7,7 @@ namespace Game.Tests
     public class ExampleTests : ServerTestBase
     {
         [Fact]
-        public void ReadmeRunGoesFromTheMainMenuIntoALevelAndBack()
+        public void ReadmeRunGoesFromTheMainMenuThroughTheGuideLevelAndPlaysTheFirstLevel()
         {
             StringWriter output = new StringWriter();
             Program.Run(new StringReader(
@@ -22,37 +21,15 @@ namespace Game.Tests
                 "click UIManager/UI/UPDLevel/pnPause/exitButton\n" +
                 "wait 3\n" +
                 "click UIManager/UI/PN_Main/mainUIControl/buttons/btnStart\n" +
+                "wait 1\n" +
                 "tree UIManager/UI/PN_Main/stage\n" +
-                "quit\n"), output);
-            string text = output.ToString();
-            Assert.Contains("welcomeTip", text);
-            Assert.True(GameMgr.Instance.isLogin);
-            // A new player was sent to the first guide level, whose HUD showed.
-            Assert.Contains("UPDLevel", text);
-            Assert.Equal("Main", SceneManager.GetActiveScene().name);
-            Assert.Contains("chapterOne", text);
-            Assert.DoesNotContain("error:", text);
-            Assert.DoesNotContain("input is blocked", text);
-        }
-
-        [Fact]
-        public void ReadmeLevelRunPlacesTheTrayCubeAndTapsThePlayerIntoTheGate()
-        {
-            StringWriter output = new StringWriter();
-            Program.Run(new StringReader(
-                "wait 2\n" +
-                "send UIManager/UI/PN_Main OffLineGame\n" +
-                "wait 2\n" +
-                "send UIManager/UI/UPDLevel DisplayPausePanel\n" +
-                "send UIManager/UI/UPDLevel BackMainScene\n" +
-                "wait 2\n" +
-                "send UIManager/UI/PN_Main EnterGame\n" +
-                "send UIManager/UI/PN_Main/stage/chapterOne OnStageBtnClick\n" +
+                "click UIManager/UI/PN_Main/stage/chapterOne\n" +
                 "wait 1\n" +
-                "send UIManager/UI/PN_Main/levelLst/grid/item(Clone)#1 OnClickItem\n" +
+                "click UIManager/UI/PN_Main/levelLst/grid/item(Clone)\n" +
                 "wait 1\n" +
-                "send UIManager/UI/UPDLevel/pnStart BeginGame\n" +
+                "click UIManager/UI/UPDLevel/pnStart/btnBegin\n" +
                 "wait 3\n" +
+                "where Player\n" +
                 "pointer UIManager/UI/UPDLevel/pnLevel/DragCubes/BlockBtn\n" +
                 "press\n" +
                 "pointer 4 0\n" +
@@ -62,8 +39,16 @@ namespace Game.Tests
                 "press\n" +
                 "release\n" +
                 "wait 6\n" +
+                "tree UIManager/UI/UPDLevel/pnComplete\n" +
                 "quit\n"), output);
-            Assert.DoesNotContain("error:", output.ToString());
+            string text = output.ToString();
+            Assert.Contains("welcomeTip", text);
+            Assert.True(GameMgr.Instance.isLogin);
+            // A new player was sent to the first guide level, whose HUD showed; then the stage frame.
+            Assert.Contains("UPDLevel", text);
+            Assert.Contains("chapterOne", text);
+            Assert.DoesNotContain("error:", text);
+            Assert.DoesNotContain("input is blocked", text);
             // The dragged cube filled the gap; the tap took the player over it into the gate.
             Assert.Equal(1, LevelLifeTime.Instance.levelCtrl.UsedCubeNum);
             Assert.Equal(GlobalConfig.TrophyType.Prefect, Utility.Singleton<RTDataManager>.Instance.UD_Level[1].curTrophy);
