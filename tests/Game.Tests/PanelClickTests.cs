@@ -79,6 +79,41 @@ namespace Game.Tests
             Click(Main + "mainUIControl/buttons/btnStart");
         }
 
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void RatingPromptThanksForTheStoreVisitOrTheFeedback(bool toStore)
+        {
+            // Level 1 passed: the main menu counts it, and the prompt comes before the next level.
+            File.WriteAllText(Path.Combine(dataDir, "GameData.sav"), "{\"guideIndex\":2,\"playerSkinID\":14,\"userName\":\"Maker\",\"ulevelList\":[{\"id\":1,\"curTrophy\":4},{\"id\":2,\"curTrophy\":2}]}");
+            Start(false);
+            Click(Main + "mainUIControl/buttons/btnStart");
+            Click(Main + "stage/chapterOne");
+            GameObject.Find(Main + "levelLst/grid").GetComponentsInChildren<LevelItem>().Single(item => item.levelId == 2).gameObject.SendMessage("OnClick");
+            Until(() => Shown(Level + "pNSuggest/fiveStar"));
+            EngineLoop.Seconds(1f);
+
+            if (toStore)
+            {
+                // The thanks come when the app is back from the store page.
+                Click(Level + "pNSuggest/fiveStar/btn5Star");
+                Assert.False(Shown(Level + "pNSuggest/thanks"));
+                EngineLoop.ApplicationPause(true);
+                EngineLoop.ApplicationPause(false);
+            }
+            else
+            {
+                Click(Level + "pNSuggest/fiveStar/btnShit");
+                GameObject.Find(Level + "pNSuggest/labShit").GetComponent<UIInput>().value = "Too hard";
+                Click(Level + "pNSuggest/shit/btnSend");
+                Assert.False(Shown(Level + "pNSuggest/closeBtn"));
+            }
+            Assert.True(Shown(Level + "pNSuggest/thanks"));
+            Click(Level + "pNSuggest/thanks/btnDone");
+            Assert.False(Shown(Level + "pNSuggest"));
+            Assert.False(Singleton<RatingEliciting>.Instance.IsShow());
+        }
+
         [Fact]
         public void ShopTabsAndSettingsAnswerTheirButtons()
         {
