@@ -141,6 +141,9 @@ namespace Game.Tests
             AdsRewardPanel.OpenAdsRewardPanel((int)GlobalConfig.LevelAdsRewardType.Coin, "1", isOk => rewarded = isOk);
             AdsRewardPanel panel = null;
             Until(() => (panel = UIManager.Instance.GetPanelDecorator<AdsRewardPanel>()) != null);
+            // Only the offered reward is shown.
+            Assert.True(panel.coinObj.activeSelf);
+            Assert.False(panel.vitObj.activeSelf || panel.hitObj.activeSelf);
 
             panel.SeeAds();
             Until(() => PlayerMgr.Instance.GoldMgr.GetGoldCount() == 100);
