@@ -14,7 +14,8 @@ namespace UnityEngine
 
         public static string streamingAssetsPath { get { return s_streaming; } set { s_streaming = value; } }
         public static string persistentDataPath { get { return s_persistent; } set { s_persistent = value; PlayerPrefs.Drop(); } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+        /// <summary>The game runs as on the Android device that the Android bridge stands in for.</summary>
+        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
         public static int targetFrameRate { get; set; }
 
