@@ -111,6 +111,8 @@ namespace Game.Tests
             Click(Main + "mainUIControl/buttons/btnWorkshop");
             Until(() => Shown(Editor + "editorMainInter/myLevelListPanel/root/create"));
             EngineLoop.Seconds(1f);
+            // A level played lately: its card is among those that the guide raises and puts back.
+            Singleton<PlayerMgr>.Instance.AddRecentlyLevel("1", 1, "", "");
 
             Click(Editor + "editorMainInter/myLevelListPanel/root/create");
             Click("UIManager/UI/EditorLevelGuidePanel/hintObj/btnStart");
