@@ -162,6 +162,38 @@ namespace Game.Tests
             Click(Editor + "editorMainInter/findSpaceLevel/tagPanel/tagPanelObj/tagBrain");
             Assert.Equal(CusLevelSaveInfo.LevelTag.Brain, find.levelTag);
         }
+
+        [Fact]
+        public void FindSpaceListIsPagedByItsMoreButton()
+        {
+            Start(true);
+            // Another player's published levels, one more than a page holds.
+            string me = Singleton<PlayerMgr>.Instance.playerGUID;
+            Singleton<PlayerMgr>.Instance.playerGUID = "other";
+            for (int i = 0; i <= RTDataManager.Instance.constant.findLevelMaxCount; i++)
+            {
+                CusLevelSaveInfo level = new CusLevelSaveInfo();
+                level.levelGUID = "[Local]" + i;
+                level.levelName = "Level" + i;
+                level.levelData = ScriptableObject.CreateInstance<LevelData>();
+                level.SerializeLeveLevelData();
+                level.levelGUID = ((Proto.ESaveLevelResponse)Send(done => NetworkSendManager.Instance.SendSaveLevel(level, done))).levelGUID;
+                Send(done => NetworkSendManager.Instance.SendIssueLevel(level, done));
+            }
+            Singleton<PlayerMgr>.Instance.playerGUID = me;
+
+            Click(Main + "mainUIControl/buttons/btnWorkshop");
+            Until(() => Shown(Editor + "editorMainInter/tweenObject/btnFindSpace"));
+            EngineLoop.Seconds(1f);
+            Click(Editor + "editorMainInter/tweenObject/btnFindSpace");
+            Until(() => Shown(Editor + "editorMainInter/otherLevelListPanel/root/001"));
+            EngineLoop.Seconds(1f);
+            Transform root = GameObject.Find(Editor + "editorMainInter/otherLevelListPanel/root").transform;
+            Assert.Equal(RTDataManager.Instance.constant.findLevelMaxCount, root.GetComponentsInChildren<CusOtherLevelWidget>().Length);
+
+            Click(Editor + "editorMainInter/otherLevelListPanel/moreButtonLabel");
+            Until(() => root.GetComponentsInChildren<CusOtherLevelWidget>().Length == RTDataManager.Instance.constant.findLevelMaxCount + 1);
+        }
     
         [Fact]
         public void MySpaceCardOpensItsDetailWhereTheLevelIsRenamedAndDeleted()
