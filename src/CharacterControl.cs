@@ -198,7 +198,8 @@ public class CharacterControl : PlayerConfigurable, IController
         {
             return;
         }
-        UPDLevel.instance.canNotDragBlock = true;
+        // A path that ended at once (a tap on the player's own cell) has freed the drag already.
+        UPDLevel.instance.canNotDragBlock = pathControl.isPathing;
         PlayEffect(Effect_Level_Common.eff_Common_Click_Effective, endPos);
     }
 
