@@ -128,6 +128,37 @@ namespace Game.Tests
             // The player turned with the cube and stands beside it, on it under the new gravity.
             Assert.Equal(new Vector2(5, 0), PlayerCell);
             Assert.Same(level.BlockList[0].GetComponent<Cube>(), level.characterControl.standingCube);
+
+            // Once more to hang under it; under the second cube, past the coin, into the gate that hangs there too.
+            Tap(new Vector2(4, 0));
+            EngineLoop.Seconds(1f);
+            Assert.Equal(GlobalConfig.Gravity.Up, level.gravityConvter.CurGravity);
+            PlaceCube(new Vector2(5, 0));
+            Tap(new Vector2(8, -1));
+            EngineLoop.Seconds(8f);
+            Assert.True(level.levelComplete);
+        }
+
+        [Fact]
+        public void LightCubeWakesTheHiddenWayToTheGate()
+        {
+            StartGame();
+            LevelCtrl level = Enter(4);
+            // A tap takes the lesson's message away; one on the player's own cell leaves the tray free.
+            Tap(new Vector2(1, 1));
+            Tap(new Vector2(1, 1));
+            PlaceCube(new Vector2(4, 0));
+            Assert.Equal(1, level.UsedCubeNum);
+
+            // Onto the light cube past the lesson's message: it lights the hidden cubes; over them to the gate.
+            Tap(new Vector2(1, 1));
+            Tap(new Vector2(4, 1));
+            EngineLoop.Seconds(2f);
+            Assert.All(level.cubeCtrl.visibleCubeList, cube => Assert.True(cube.isWake));
+            Tap(new Vector2(4, 1));
+            Tap(new Vector2(9, 1));
+            EngineLoop.Seconds(8f);
+            Assert.True(level.levelComplete);
         }
 
         [Fact]
@@ -189,7 +220,7 @@ namespace Game.Tests
             Assert.Equal("Guide0_0_1", LevelLifeTime.Instance.levelCtrl.LevelData.name);
             // Its lesson holds the level until the mask is tapped.
             Assert.True(LevelLifeTime.Instance.pauseGame);
-            SingletonMonoBehaviour<UIManager>.Instance.GetPanelDecorator<GuideUIPanel>().OnClickMengBan();
+            SingletonMonoBehaviour<UIManager>.Instance.GetPanelDecorator<GuideUIPanel>().bgSprite.gameObject.SendMessage("OnClick");
             EngineLoop.Frames(2);
 
             PlaceCube(new Vector2(3, 0));

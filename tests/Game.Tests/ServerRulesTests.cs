@@ -191,6 +191,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void HintButtonSpendsOnTheServerAndTheLoginKeepsIt()
+        {
+            UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) => Program.AddSceneObjects(scene.name);
+            UDPMain main = Login();
+            Clear(1, true);
+            Relogin(main);
+            int hints = ServerData().hintCount;
+            PlayerMgr.Instance.StaminaMgr.CheckStaminaEnterLevel(1, () => Singleton<LevelMgr>.Instance.EnterLevel(1));
+            Until(() => UPDLevel.instance != null && UPDLevel.instance.pnStart.gameObject.activeSelf);
+            UPDLevel.instance.pnStart.BeginGame();
+            EngineLoop.Seconds(3f);
+
+            // The count is the reply's, not the saved one less one.
+            GameSaveManager.Instance.gameData.hintCount = hints + 5;
+            UPDLevel.instance.pnLevel.tipBtn.SendMessage("OnClick");
+            Until(() => GameSaveManager.Instance.gameData.hintCount == hints - 1);
+            Assert.NotEmpty(LevelLifeTime.Instance.levelCtrl.tipCtrl.tipCubes);
+            Assert.Equal(hints - 1, ServerData().hintCount);
+        }
+
+        [Fact]
         public void AdRewardIsOfferedAndKeptForTheNextLogin()
         {
             UDPMain main = Login();
