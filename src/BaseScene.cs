@@ -46,7 +46,15 @@ public class BaseScene
     {
         if (sceneId == SceneId.Main)
         {
-            SingletonMonoBehaviour<UIManager>.Instance.OpenPanelFromBundle(firstPanel, PanelOpenType.StandAlone);
+            SingletonMonoBehaviour<UIManager>.Instance.OpenPanelFromBundle(firstPanel, PanelOpenType.StandAlone, false, main =>
+            {
+                // Back from the tutorial or from the last level of a stage, the stage frame opens.
+                if (Singleton<LevelMgr>.Instance.isNewStage)
+                {
+                    Singleton<LevelMgr>.Instance.isNewStage = false;
+                    ((UDPMain)main).BackStageFrame();
+                }
+            });
             // Back from a level the menu's own music plays again (and is the one that switching
             // music on resumes).
             SingletonMonoBehaviour<AudioManager>.Instance.PlayBGM(AudionClipName.MainTitle.ToString(), GamePart.MainScene);

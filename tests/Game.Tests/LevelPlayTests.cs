@@ -228,6 +228,8 @@ namespace Game.Tests
             EngineLoop.Seconds(8f);
             Assert.Equal(2, GameSaveManager.Instance.gameData.guideIndex);
             Assert.Null(LevelLifeTime.Instance);
+            // The menu opens on its stage frame.
+            Assert.True(SingletonMonoBehaviour<UIManager>.Instance.GetPanelDecorator<UDPMain>().stage.mask.activeSelf);
         }
     }
 }
