@@ -183,6 +183,41 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SleepingBlockWokenBridgesThenIsDraggedToTheWayOut()
+        {
+            StartGame();
+            LevelCtrl level = Enter(5);
+            BlockSleep block = (BlockSleep)level.BlockList[0];
+            // Past the lesson's messages, over the sleeping block that wakes, down the steps.
+            Tap(new Vector2(12, 12));
+            Tap(new Vector2(11, 8));
+            EngineLoop.Seconds(4f);
+            Tap(new Vector2(12, 12));
+            Tap(new Vector2(9, 8));
+            EngineLoop.Seconds(4f);
+            Assert.Equal(BlockSleep.BlockSleepStatus.Fixed, block._statu);
+            Tap(new Vector2(12, 12));
+            EngineLoop.Seconds(3f);
+            Tap(new Vector2(6, 8));
+            EngineLoop.Seconds(4f);
+
+            // The woken block is dragged up to the gap of the way out, used up on the way over it.
+            EngineLoop.SetPointer(Camera.main.WorldToScreenPoint(new Vector2(10, 7)));
+            EngineLoop.HoldKey(KeyCode.Mouse0, true);
+            EngineLoop.Frame();
+            EngineLoop.SetPointer(Camera.main.WorldToScreenPoint(new Vector2(5, 8)));
+            EngineLoop.Frame();
+            EngineLoop.HoldKey(KeyCode.Mouse0, false);
+            EngineLoop.Seconds(1f);
+            Assert.Equal(new Vector3(5, 8, 0), block.transform.position);
+            Tap(new Vector2(1, 8));
+            EngineLoop.Seconds(10f);
+            Assert.Equal(BlockSleep.BlockSleepStatus.Decease, block._statu);
+            Assert.Equal(1, level.UsedCubeNum);
+            Assert.True(level.levelComplete);
+        }
+
+        [Fact]
         public void TutorialLevelsFollowEachOtherThenLeaveForTheMenu()
         {
             StartGame();
