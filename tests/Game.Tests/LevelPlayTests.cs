@@ -128,6 +128,37 @@ namespace Game.Tests
             // The player turned with the cube and stands beside it, on it under the new gravity.
             Assert.Equal(new Vector2(5, 0), PlayerCell);
             Assert.Same(level.BlockList[0].GetComponent<Cube>(), level.characterControl.standingCube);
+
+            // Once more to hang under it; under the second cube, past the coin, into the gate that hangs there too.
+            Tap(new Vector2(4, 0));
+            EngineLoop.Seconds(1f);
+            Assert.Equal(GlobalConfig.Gravity.Up, level.gravityConvter.CurGravity);
+            PlaceCube(new Vector2(5, 0));
+            Tap(new Vector2(8, -1));
+            EngineLoop.Seconds(8f);
+            Assert.True(level.levelComplete);
+        }
+
+        [Fact]
+        public void LightCubeWakesTheHiddenWayToTheGate()
+        {
+            StartGame();
+            LevelCtrl level = Enter(4);
+            // A tap takes the lesson's message away; one on the player's own cell leaves the tray free.
+            Tap(new Vector2(1, 1));
+            Tap(new Vector2(1, 1));
+            PlaceCube(new Vector2(4, 0));
+            Assert.Equal(1, level.UsedCubeNum);
+
+            // Onto the light cube past the lesson's message: it lights the hidden cubes; over them to the gate.
+            Tap(new Vector2(1, 1));
+            Tap(new Vector2(4, 1));
+            EngineLoop.Seconds(2f);
+            Assert.All(level.cubeCtrl.visibleCubeList, cube => Assert.True(cube.isWake));
+            Tap(new Vector2(4, 1));
+            Tap(new Vector2(9, 1));
+            EngineLoop.Seconds(8f);
+            Assert.True(level.levelComplete);
         }
 
         [Fact]
@@ -148,6 +179,41 @@ namespace Game.Tests
 
             Tap(new Vector2(8, 3));
             EngineLoop.Seconds(8f);
+            Assert.True(level.levelComplete);
+        }
+
+        [Fact]
+        public void SleepingBlockWokenBridgesThenIsDraggedToTheWayOut()
+        {
+            StartGame();
+            LevelCtrl level = Enter(5);
+            BlockSleep block = (BlockSleep)level.BlockList[0];
+            // Past the lesson's messages, over the sleeping block that wakes, down the steps.
+            Tap(new Vector2(12, 12));
+            Tap(new Vector2(11, 8));
+            EngineLoop.Seconds(4f);
+            Tap(new Vector2(12, 12));
+            Tap(new Vector2(9, 8));
+            EngineLoop.Seconds(4f);
+            Assert.Equal(BlockSleep.BlockSleepStatus.Fixed, block._statu);
+            Tap(new Vector2(12, 12));
+            EngineLoop.Seconds(3f);
+            Tap(new Vector2(6, 8));
+            EngineLoop.Seconds(4f);
+
+            // The woken block is dragged up to the gap of the way out, used up on the way over it.
+            EngineLoop.SetPointer(Camera.main.WorldToScreenPoint(new Vector2(10, 7)));
+            EngineLoop.HoldKey(KeyCode.Mouse0, true);
+            EngineLoop.Frame();
+            EngineLoop.SetPointer(Camera.main.WorldToScreenPoint(new Vector2(5, 8)));
+            EngineLoop.Frame();
+            EngineLoop.HoldKey(KeyCode.Mouse0, false);
+            EngineLoop.Seconds(1f);
+            Assert.Equal(new Vector3(5, 8, 0), block.transform.position);
+            Tap(new Vector2(1, 8));
+            EngineLoop.Seconds(10f);
+            Assert.Equal(BlockSleep.BlockSleepStatus.Decease, block._statu);
+            Assert.Equal(1, level.UsedCubeNum);
             Assert.True(level.levelComplete);
         }
 
@@ -189,7 +255,7 @@ namespace Game.Tests
             Assert.Equal("Guide0_0_1", LevelLifeTime.Instance.levelCtrl.LevelData.name);
             // Its lesson holds the level until the mask is tapped.
             Assert.True(LevelLifeTime.Instance.pauseGame);
-            SingletonMonoBehaviour<UIManager>.Instance.GetPanelDecorator<GuideUIPanel>().OnClickMengBan();
+            SingletonMonoBehaviour<UIManager>.Instance.GetPanelDecorator<GuideUIPanel>().bgSprite.gameObject.SendMessage("OnClick");
             EngineLoop.Frames(2);
 
             PlaceCube(new Vector2(3, 0));
@@ -197,6 +263,8 @@ namespace Game.Tests
             EngineLoop.Seconds(8f);
             Assert.Equal(2, GameSaveManager.Instance.gameData.guideIndex);
             Assert.Null(LevelLifeTime.Instance);
+            // The menu opens on its stage frame.
+            Assert.True(SingletonMonoBehaviour<UIManager>.Instance.GetPanelDecorator<UDPMain>().stage.mask.activeSelf);
         }
     }
 }
