@@ -152,6 +152,30 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void StoryLevelIsLoadedIntoTheEditor()
+        {
+            EditorLevelPanel panel = EnterWorkshop(Login("maker"));
+            panel.ShowEditorLevelPanel();
+            panel.editorLevelPanel.newLevelPanel.OnClickLoadClick();
+            LoadLevelWidget card = null;
+            Until(() => (card = panel.editorLevelPanel.loadLevelPanel.GetComponentsInChildren<LoadLevelWidget>()
+                .FirstOrDefault(w => w.data != null && w.data.levelGUID == "1")) != null);
+            card.gameObject.SendMessage("OnClick");
+            HintPanel hint = null;
+            Until(() => (hint = UIManager.Instance.GetPanelDecorator<HintPanel>()) != null);
+            hint.OK();
+            Until(() => Manager.isUpdate && PartAt(6, 1) != null);
+
+            // Level1_1: the player at (1,1), the gate at (8,1), the coin at (6,1) over a floor with a gap at (4,0).
+            Assert.Equal(new Vector2(1, 1), Manager.playerPatr.pos);
+            Assert.Equal(new Vector2(8, 1), Manager.doorPatr.pos);
+            Assert.Equal(MapUnit.Coin, PartAt(6, 1).configurable.baseData.unit);
+            Assert.Equal(11, PartAt(0, 0).config.ID);
+            Assert.Null(PartAt(4, 0));
+            Assert.Equal(11, Manager.GetEditorLevelData().levelData.baseDataList.Count);
+        }
+
+        [Fact]
         public void AnotherPlayersLevelIsFoundLikedAndCollected()
         {
             UDPMain main = Login("fan");
