@@ -9,7 +9,7 @@ namespace Excel2Json
         public string partName;
         public int brushType;
         public string icon;
-        // 每种装饰的变体数（模型名 partName_Wall_1 ...），只用到长度
+        // 每种装饰各变体的权重（百分比，模型名 partName_Wall_1 ...）
         public int[] wall;
         public int[] grass;
         public int[] upDecorate;
