@@ -231,7 +231,7 @@ namespace UnityEngine
                     {
                         foreach (Transform tt in targets)
                         {
-                            object item = vt == typeof(GameObject) ? (object)tt.gameObject : typeof(Component).IsAssignableFrom(vt) ? tt.gameObject.GetComponent(vt) : null;
+                            object item = ValueOf(tt, vt);
                             if (item == null) continue;
                             if (list) { ((IList)f.GetValue(c)).Add(item); continue; }
                             Array a = (Array)f.GetValue(c), n = Array.CreateInstance(vt, a == null ? 1 : a.Length + 1);
@@ -241,8 +241,7 @@ namespace UnityEngine
                         }
                         continue;
                     }
-                    object value = vt == typeof(GameObject) ? (object)target.gameObject
-                        : typeof(Component).IsAssignableFrom(vt) ? target.gameObject.GetComponent(vt) : null;
+                    object value = ValueOf(target, vt);
                     if (value == null) continue;
                     // The child that was made for the field gives way to the object it now refers to.
                     Object old = f.GetValue(c) as Object;
@@ -250,6 +249,12 @@ namespace UnityEngine
                     if (oldGo != null && oldGo != target.gameObject && oldGo.transform.parent == c.transform && oldGo.name == field) Engine.DestroyNow(oldGo);
                     f.SetValue(c, value);
                 }
+        }
+
+        // What a reference of that type holds for the object: the object itself, or its component of that type.
+        static object ValueOf(Transform t, Type type)
+        {
+            return type == typeof(GameObject) ? (object)t.gameObject : typeof(Component).IsAssignableFrom(type) ? t.gameObject.GetComponent(type) : null;
         }
 
         // The event list of a component on the object at the path gets a delegate to the method of a script on the target,
@@ -292,8 +297,9 @@ namespace UnityEngine
                     if (!Cloner.IsSerialized(f)) continue;
                     Type ft = f.FieldType;
                     object cur = f.GetValue(target);
-                    if (ft == typeof(string)) { if (cur == null) f.SetValue(target, ""); }
-                    else if (ft.IsArray) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
+                    // Serialized strings are already "": AddComponent makes them so.
+                    if (ft == typeof(string)) continue;
+                    if (ft.IsArray) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(ft));
                     else if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))
                     {
