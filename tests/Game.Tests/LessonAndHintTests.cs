@@ -18,18 +18,6 @@ namespace Game.Tests
             LevelPlayTests.StartGame();
         }
 
-        /// <summary>Enters the level as its chapter button does and lets it load up to its intro.</summary>
-        static LevelCtrl Load(int levelId)
-        {
-            if (!Singleton<RTDataManager>.Instance.UD_Level.ContainsKey(levelId))
-            {
-                Singleton<RTDataManager>.Instance.AddULevel(levelId);
-            }
-            PlayerMgr.Instance.StaminaMgr.CheckStaminaEnterLevel(levelId, () => Singleton<LevelMgr>.Instance.EnterLevel(levelId));
-            EngineLoop.Frames(10);
-            return LevelLifeTime.Instance.levelCtrl;
-        }
-
         static SyncDataResponse[] Queued(BehaviorType type)
         {
             return Singleton<SyncDataManager>.Instance.LoadSyncData().syncBehavior.Where(b => b.behaviorType == (int)type).ToArray();
@@ -38,7 +26,7 @@ namespace Game.Tests
         [Fact]
         public void ArrivalRewardIsShownTakenOfflineAndTheLevelBegins()
         {
-            Load(2);
+            LevelPlayTests.Load(2);
             PNStart start = UPDLevel.instance.pnStart;
             Assert.True(start.arrivedRewardInfo.activeSelf);
             Assert.False(start.btnBegin.activeSelf);
@@ -52,7 +40,7 @@ namespace Game.Tests
             Assert.False(start.gameObject.activeSelf);
 
             // Level 1 has no arrival reward: only Begin.
-            Load(1);
+            LevelPlayTests.Load(1);
             Assert.False(UPDLevel.instance.pnStart.arrivedRewardInfo.activeSelf);
             Assert.True(UPDLevel.instance.pnStart.btnBegin.activeSelf);
         }
@@ -61,7 +49,7 @@ namespace Game.Tests
         public void HintIsSpentOfflineShowsTheSolutionThenItsLessonOnce()
         {
             GameSaveManager.Instance.gameData.hintCount = 1;
-            LevelCtrl level = Load(1);
+            LevelCtrl level = LevelPlayTests.Load(1);
             UPDLevel.instance.pnStart.BeginGame();
             EngineLoop.Seconds(3f);
 
@@ -92,7 +80,7 @@ namespace Game.Tests
             string[] lessons = { "Guide1_1", "Guide5_1", "Guide4_1", "Guide3_1", "Guide2_1" };
             for (int id = 1; id <= 5; id++)
             {
-                LevelCtrl level = Load(id);
+                LevelCtrl level = LevelPlayTests.Load(id);
                 UPDLevel.instance.pnStart.gameObject.SendMessage("BeginGame");
                 EngineLoop.Seconds(3f);
                 Assert.Equal(lessons[id - 1], level.LevelData.guideObjName);
@@ -138,14 +126,6 @@ namespace Game.Tests
             // A player past the tutorial.
             System.IO.File.WriteAllText(System.IO.Path.Combine(dataDir, "GameData.sav"), "{\"guideIndex\":2,\"playerSkinID\":14,\"userName\":\"\"}");
             SceneManager.sceneLoaded += (scene, mode) => Program.AddSceneObjects(scene.name);
-        }
-
-        static UDPMain StartOffline()
-        {
-            UDPMain main = StartGame();
-            main.gameObject.SendMessage("OffLineGame");
-            Until(() => GameMgr.Instance.isLogin);
-            return main;
         }
 
         static AudioSource Playing(string clip)

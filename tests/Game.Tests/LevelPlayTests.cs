@@ -21,8 +21,8 @@ namespace Game.Tests
             GameSaveManager.Instance.gameData.guideIndex = 2;
         }
 
-        /// <summary>Enters the level as its chapter button does, lets it load and begins play.</summary>
-        static LevelCtrl Enter(int levelId)
+        /// <summary>Enters the level as its chapter button does and lets it load up to its intro.</summary>
+        internal static LevelCtrl Load(int levelId)
         {
             if (!Singleton<RTDataManager>.Instance.UD_Level.ContainsKey(levelId))
             {
@@ -30,6 +30,13 @@ namespace Game.Tests
             }
             PlayerMgr.Instance.StaminaMgr.CheckStaminaEnterLevel(levelId, () => Singleton<LevelMgr>.Instance.EnterLevel(levelId));
             EngineLoop.Frames(10);
+            return LevelLifeTime.Instance.levelCtrl;
+        }
+
+        /// <summary>Enters the level as its chapter button does, lets it load and begins play.</summary>
+        static LevelCtrl Enter(int levelId)
+        {
+            Load(levelId);
             UPDLevel.instance.pnStart.BeginGame();
             EngineLoop.Seconds(3f);
             return LevelLifeTime.Instance.levelCtrl;

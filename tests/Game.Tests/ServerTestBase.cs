@@ -70,6 +70,15 @@ namespace Game.Tests
             return response;
         }
 
+        /// <summary>The start up to the main menu, played offline (UDPMain.OffLineGame, as its button).</summary>
+        protected static UDPMain StartOffline()
+        {
+            UDPMain main = StartGame();
+            main.gameObject.SendMessage("OffLineGame");
+            Until(() => GameMgr.Instance.isLogin);
+            return main;
+        }
+
         /// <summary>The start as the host runs it, up to the welcome screen of the main menu.</summary>
         protected static UDPMain StartGame()
         {

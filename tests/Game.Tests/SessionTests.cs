@@ -22,13 +22,6 @@ namespace Game.Tests
                 + stamina + ",\"lastStaminaChangeTicks\":" + ticks + ",\"ulevelList\":[{\"id\":1,\"curTrophy\":4},{\"id\":2,\"curTrophy\":2}]}");
         }
 
-        static UDPMain StartOffline()
-        {
-            UDPMain main = StartGame();
-            main.gameObject.SendMessage("OffLineGame");
-            return main;
-        }
-
         static void Pause(bool pause)
         {
             GameMgr.Instance.gameObject.SendMessage("OnApplicationPause", pause);
