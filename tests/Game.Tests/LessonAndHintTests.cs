@@ -147,7 +147,6 @@ namespace Game.Tests
             EngineLoop.Frames(3);
             Assert.Equal(RTDataManager.Instance.GetLanguageTxtById(3001034), guide.massageHint.massgeLabel.text);
             main.stage.chapterOne.SendMessage("OnClick");
-            main.stage.chapterOne.GetComponent<StageBtn>().OnStageBtnClick();
             EngineLoop.Seconds(2f);
             Assert.Same(main.levelLst.allItem[0].gameObject, main.levelLst.oneLevelObj);
             main.levelLst.allItem[0].OnClickItem();

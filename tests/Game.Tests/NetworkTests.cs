@@ -56,6 +56,7 @@ namespace Game.Tests
             Assert.Equal(30, Singleton<PlayerMgr>.Instance.GoldMgr.GetGoldCount());
             Assert.Equal(new[] { 1, 2 }, Singleton<RTDataManager>.Instance.UD_Level.Keys.ToArray());
             Assert.Equal(GlobalConfig.TrophyType.Prefect, Singleton<RTDataManager>.Instance.UD_Level[1].curTrophy);
+            Assert.Equal(GlobalConfig.TrophyType.UnLock, Singleton<RTDataManager>.Instance.UD_Level[2].curTrophy);
         }
 
         [Fact]

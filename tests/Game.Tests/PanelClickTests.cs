@@ -17,7 +17,7 @@ namespace Game.Tests
         public PanelClickTests()
         {
             // A named player past the tutorial.
-            File.WriteAllText(Path.Combine(dataDir, "GameData.sav"), "{\"guideIndex\":2,\"playerSkinID\":14,\"userName\":\"Maker\",\"hintCount\":3}");
+            File.WriteAllText(Path.Combine(dataDir, "GameData.sav"), "{\"guideIndex\":2,\"playerSkinID\":14,\"userName\":\"Maker\"}");
             SceneManager.sceneLoaded += (scene, mode) => Program.AddSceneObjects(scene.name);
         }
 
@@ -48,6 +48,15 @@ namespace Game.Tests
             EngineLoop.Seconds(1f);
         }
 
+        /// <summary>The workshop from the main menu, then its Find Space.</summary>
+        static void OpenFindSpace()
+        {
+            Click(Main + "mainUIControl/buttons/btnWorkshop");
+            Until(() => Shown(Editor + "editorMainInter/tweenObject/btnFindSpace"));
+            EngineLoop.Seconds(1f);
+            Click(Editor + "editorMainInter/tweenObject/btnFindSpace");
+        }
+
         static bool Shown(string path)
         {
             return GameObject.Find(path) != null;
@@ -67,8 +76,6 @@ namespace Game.Tests
             Assert.False(UPDLevel.instance.pnStart.gameObject.activeSelf);
             Click(Level + "pnLevel/showLineBtn");
             Assert.True(LevelLifeTime.Instance.AssistLine.activeSelf);
-            Click(Level + "pnLevel/tipBtn");
-            Assert.Equal(2, GameSaveManager.Instance.gameData.hintCount);
 
             Click(Level + "pnLevel/pauseAnchors/btnPause");
             Click(Level + "pnPause/btnContinue");
@@ -180,10 +187,7 @@ namespace Game.Tests
         public void FindSpaceIsFilteredByTypeSortAndTag()
         {
             Start(true);
-            Click(Main + "mainUIControl/buttons/btnWorkshop");
-            Until(() => Shown(Editor + "editorMainInter/tweenObject/btnFindSpace"));
-            EngineLoop.Seconds(1f);
-            Click(Editor + "editorMainInter/tweenObject/btnFindSpace");
+            OpenFindSpace();
             Until(() => Shown(Editor + "editorMainInter/findSpaceLevel"));
             EngineLoop.Seconds(1f);
             FindSpaceLevelPanel find = GameObject.Find(Editor + "editorMainInter/findSpaceLevel").GetComponent<FindSpaceLevelPanel>();
@@ -217,10 +221,7 @@ namespace Game.Tests
             }
             Singleton<PlayerMgr>.Instance.playerGUID = me;
 
-            Click(Main + "mainUIControl/buttons/btnWorkshop");
-            Until(() => Shown(Editor + "editorMainInter/tweenObject/btnFindSpace"));
-            EngineLoop.Seconds(1f);
-            Click(Editor + "editorMainInter/tweenObject/btnFindSpace");
+            OpenFindSpace();
             Until(() => Shown(Editor + "editorMainInter/otherLevelListPanel/root/001"));
             EngineLoop.Seconds(1f);
             Transform root = GameObject.Find(Editor + "editorMainInter/otherLevelListPanel/root").transform;

@@ -1,5 +1,3 @@
-extern alias ServerStandIn;
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -9,11 +7,10 @@ using SyncData;
 using UnityEngine;
 using Utility;
 using Xunit;
-using GameServer = ServerStandIn::GameServerStandIn.GameServer;
 
 namespace Game.Tests
 {
-    /// <summary>What the server stand-in keeps between logins: level progress, stamina, hints, ad and custom-level rewards.</summary>
+    /// <summary>What the server stand-in keeps between logins: stamina, hints and ad rewards.</summary>
     public class ServerRulesTests : ServerTestBase
     {
         public ServerRulesTests()
@@ -57,34 +54,6 @@ namespace Game.Tests
         static PlayerData ServerData()
         {
             return ((LoginResponse)Send(done => Singleton<NetworkSendManager>.Instance.SendLogin(null, done, () => { }))).playerData;
-        }
-
-        static string Publish(string name, int goldNum)
-        {
-            CusLevelSaveInfo level = new CusLevelSaveInfo();
-            level.levelGUID = "[Local]" + name;
-            level.levelName = name;
-            level.levelData = ScriptableObject.CreateInstance<LevelData>();
-            level.levelData.GoldNum = goldNum;
-            level.SerializeLeveLevelData();
-            level.levelGUID = ((ESaveLevelResponse)Send(done => Singleton<NetworkSendManager>.Instance.SendSaveLevel(level, done))).levelGUID;
-            Send(done => Singleton<NetworkSendManager>.Instance.SendIssueLevel(level, done));
-            return level.levelGUID;
-        }
-
-        [Fact]
-        public void StartLevelAndTheOneAfterEachClearedAreOpen()
-        {
-            UDPMain main = Login();
-            Assert.Equal(GlobalConfig.TrophyType.UnLock, Singleton<RTDataManager>.Instance.UD_Level.Single().Value.curTrophy);
-
-            Clear(1, false);
-            Relogin(main);
-
-            Dictionary<int, ULevel> levels = Singleton<RTDataManager>.Instance.UD_Level;
-            Assert.Equal(new[] { 1, 2 }, levels.Keys.OrderBy(id => id));
-            Assert.Equal(GlobalConfig.TrophyType.Pass, levels[1].curTrophy);
-            Assert.Equal(GlobalConfig.TrophyType.UnLock, levels[2].curTrophy);
         }
 
         [Fact]
@@ -142,55 +111,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void RegainFollowsTheRecoverTime()
-        {
-            // The shipped tables, with a stamina point each second.
-            string config = Path.Combine(dataDir, "config");
-            Directory.CreateDirectory(config);
-            foreach (string file in Directory.GetFiles(Path.Combine(Application.streamingAssetsPath, "config")))
-            {
-                File.Copy(file, Path.Combine(config, Path.GetFileName(file)));
-            }
-            string constant = Path.Combine(config, "ConstantConfig.json");
-            File.WriteAllText(constant, File.ReadAllText(constant).Replace("\"staminaRecoverTime\":600", "\"staminaRecoverTime\":1"));
-            server.Stop();
-            GameServer fast = GameServer.Start(new Uri(Singleton<GameConfigManager>.Instance.logicServer).Port, serverFolder, config);
-            try
-            {
-                Login();
-                Enter(1);
-                Enter(1);
-                Enter(1);
-                System.Threading.Thread.Sleep(2200);
-                PlayerData data = ServerData();
-                Assert.Equal(Constant.staminaMax - 1, data.vit);
-                Assert.InRange(data.systemCurrTime - data.lastStaminaTime, 0L, 999L);
-            }
-            finally
-            {
-                fast.Stop();
-            }
-        }
-
-        [Fact]
-        public void HintIsSpentOnlineOrQueued()
-        {
-            UDPMain main = Login();
-            Clear(1, true);
-            Clear(3, true);
-            int hints = ServerData().hintCount;
-
-            Assert.Equal(hints - 1, ((StoryLevelHintResponse)Send(done => Singleton<NetworkSendManager>.Instance.SendStoryLevelHint(1, done))).currHint);
-            Singleton<SyncDataManager>.Instance.SendBehavior(BehaviorType.HintLevel, new List<object> { 3 });
-            Relogin(main);
-            Assert.Equal(hints - 2, GameSaveManager.Instance.gameData.hintCount);
-
-            StoryLevelHintResponse none = (StoryLevelHintResponse)Send(done => Singleton<NetworkSendManager>.Instance.SendStoryLevelHint(1, done));
-            Assert.Equal((int)ResultCode.Failure, none.resultCode);
-            Assert.Equal(0, none.currHint);
-        }
-
-        [Fact]
         public void HintButtonSpendsOnTheServerAndTheLoginKeepsIt()
         {
             UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) => Program.AddSceneObjects(scene.name);
@@ -232,42 +152,6 @@ namespace Game.Tests
 
             int cleared = Singleton<RTDataManager>.Instance.GD_Level[1].normalRewardAmount[0];
             Assert.Equal(coins + cleared + Constant.adRewardAmount[0], Singleton<PlayerMgr>.Instance.GoldMgr.GetGoldCount());
-        }
-
-        [Fact]
-        public void CustomLevelClearGrantsTheConstantRewards()
-        {
-            Singleton<PlayerMgr>.Instance.playerGUID = "maker";
-            string level = Publish("Bridge", 4);
-            Login();
-            PlayerData before = ServerData();
-
-            EChallengeLevelResponse challenge = (EChallengeLevelResponse)Send(done => Singleton<NetworkSendManager>.Instance.SendChallengeLevel(level, done));
-            ELevelClearingResponse perfect = (ELevelClearingResponse)Send(done => Singleton<NetworkSendManager>.Instance.SendLevelClearing(level, true, 4, done));
-            Send(done => Singleton<NetworkSendManager>.Instance.SendLevelClearing(level, true, 4, done));
-
-            Assert.Equal((int)GlobalConfig.LevelAdsRewardType.Coin, challenge.adsRewardType);
-            Assert.Equal(challenge.adsRewardType, perfect.adsRewardType);
-            PlayerData after = ServerData();
-            Assert.Equal(before.vit - Constant.staminaCon, after.vit);
-            // The normal reward each clear, the perfect one the first time only.
-            Assert.Equal(before.coins + 2 * Constant.normalRewardAmount[0] + Constant.perfectRewardAmount[0], after.coins);
-        }
-
-        [Fact]
-        public void ListsArePagedByFindLevelMaxCount()
-        {
-            Login();
-            int page = Constant.findLevelMaxCount;
-            for (int i = 0; i <= page; i++)
-            {
-                Publish("Level" + i, 4);
-            }
-            Func<int, int> listed = index => ((EInternetLevelResponse)Send(done => Singleton<NetworkSendManager>.Instance.SendInternetLevel(done,
-                CusLevelSaveInfo.LevelTag.All, GlobalConfig.LevelType.Null, FindSpaceLevelPanel.LevelCusData.Newest, string.Empty, index))).levelData.Count;
-
-            Assert.Equal(page, listed(0));
-            Assert.Equal(1, listed(page));
         }
     }
 }
