@@ -48,12 +48,18 @@ public class BaseScene
         {
             SingletonMonoBehaviour<UIManager>.Instance.OpenPanelFromBundle(firstPanel, PanelOpenType.StandAlone, false, main =>
             {
-                // Back from the tutorial or from the last level of a stage, the stage frame opens.
+                // Back from the tutorial or from the last level of a stage, the stage frame opens;
+                // back from another level, its chapter.
                 if (Singleton<LevelMgr>.Instance.isNewStage)
                 {
                     Singleton<LevelMgr>.Instance.isNewStage = false;
                     ((UDPMain)main).BackStageFrame();
                 }
+                else if (Singleton<LevelMgr>.Instance.FromLevel)
+                {
+                    ((UDPMain)main).FromLevelShowChooseFrame();
+                }
+                Singleton<LevelMgr>.Instance.FromLevel = false;
             });
             // Back from a level the menu's own music plays again (and is the one that switching
             // music on resumes).

@@ -179,9 +179,10 @@ public class UPDLevel : UIPanelDecorator
         });
     }
 
-    /// <summary> Leaves the level for the main scene. </summary>
+    /// <summary> Leaves the level for the main scene, which then opens the level's chapter. </summary>
     public void BackMainScene()
     {
+        LevelLifeTime.Instance.levelCtrl.FromLevel();
         LevelLifeTime.Instance.levelCtrl.BackMainScene();
     }
 

@@ -20,11 +20,7 @@ namespace Game.Tests
                 "wait 1\n" +
                 "click UIManager/UI/UPDLevel/pnPause/exitButton\n" +
                 "wait 3\n" +
-                "click UIManager/UI/PN_Main/mainUIControl/buttons/btnStart\n" +
-                "wait 1\n" +
-                "tree UIManager/UI/PN_Main/stage\n" +
-                "click UIManager/UI/PN_Main/stage/chapterOne\n" +
-                "wait 1\n" +
+                "tree UIManager/UI/PN_Main/levelLst\n" +
                 "click UIManager/UI/PN_Main/levelLst/grid/item(Clone)\n" +
                 "wait 1\n" +
                 "click UIManager/UI/UPDLevel/pnStart/btnBegin\n" +
@@ -44,9 +40,9 @@ namespace Game.Tests
             string text = output.ToString();
             Assert.Contains("welcomeTip", text);
             Assert.True(GameMgr.Instance.isLogin);
-            // A new player was sent to the first guide level, whose HUD showed; then the stage frame.
+            // A new player was sent to the first guide level, whose HUD showed; left, it opened its chapter.
             Assert.Contains("UPDLevel", text);
-            Assert.Contains("chapterOne", text);
+            Assert.Contains("item(Clone)", text);
             Assert.DoesNotContain("error:", text);
             Assert.DoesNotContain("input is blocked", text);
             // The dragged cube filled the gap; the tap took the player over it into the gate.
