@@ -122,6 +122,14 @@ public class EditorLevelCtrl : LevelCtrl
                 Singleton<LevelMgr>.Instance.curLevel.perfectRewardType = Singleton<RTDataManager>.Instance.constant.perfectRewardType;
                 Singleton<LevelMgr>.Instance.curLevel.adRewardAmount = Singleton<RTDataManager>.Instance.constant.adRewardAmount;
                 Singleton<LevelMgr>.Instance.curLevel.adRewardType = Singleton<RTDataManager>.Instance.constant.adRewardType;
+                // Credited as the server grants them: the normal reward each clear, the perfect one
+                // the first time within the target cubes (firstReward, which the result panel shows).
+                firstReward = UsedCubeNum <= LevelData.GoldNum && CustomEditorLevelManager.instance.cusLevelInfo.playerPassState < CusLevelSaveInfo.LevelStateType.Complete;
+                GetReward(Singleton<LevelMgr>.Instance.curLevel.normalRewardType, Singleton<LevelMgr>.Instance.curLevel.normalRewardAmount);
+                if (firstReward)
+                {
+                    GetReward(Singleton<LevelMgr>.Instance.curLevel.perfectRewardType, Singleton<LevelMgr>.Instance.curLevel.perfectRewardAmount);
+                }
                 UPDLevel.instance.DisplayCompletePanel();
                 CustomEditorLevelManager.instance.cusLevelInfo.passCount++;
                 // A level already marked Issue keeps that state; only other states are recomputed

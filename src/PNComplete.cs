@@ -77,6 +77,10 @@ public class PNComplete : MonoBehaviour, IUIState
             eLevel.SetActive(true);
             sLevel.SetActive(false);
 			likeButton.ShowLikeButton();
+			// The first reward's coins, as the story level's below.
+			if (LevelLifeTime.Instance.levelCtrl.firstReward) {
+				rewardCoinNum.text = (Singleton<LevelMgr>.Instance.curLevel.normalRewardAmount[0] + Singleton<LevelMgr>.Instance.curLevel.perfectRewardAmount[0]).ToString ();
+			}
 
         }
         else

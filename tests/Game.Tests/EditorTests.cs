@@ -176,15 +176,16 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AnotherPlayersLevelIsFoundLikedAndCollected()
+        public void AnotherPlayersLevelIsFoundLikedCollectedAndCleared()
         {
             UDPMain main = Login("fan");
-            // Another player's published level on the server.
+            // Another player's published level on the server: Level1_1's map.
             Singleton<PlayerMgr>.Instance.playerGUID = "other";
             CusLevelSaveInfo level = new CusLevelSaveInfo();
             level.levelGUID = "[Local]bridge";
             level.levelName = "Bridge";
             level.levelData = ScriptableObject.CreateInstance<LevelData>();
+            JsonUtility.FromJsonOverwrite(File.ReadAllLines(Path.Combine(Application.streamingAssetsPath, "level", "Level1_1.asset"))[1], level.levelData);
             level.SerializeLeveLevelData();
             level.levelGUID = ((ESaveLevelResponse)Send(done => NetworkSendManager.Instance.SendSaveLevel(level, done))).levelGUID;
             Send(done => NetworkSendManager.Instance.SendIssueLevel(level, done));
@@ -206,6 +207,17 @@ namespace Game.Tests
             detail.EnshrineLevel();
             Until(() => Singleton<PlayerMgr>.Instance.IsExistCollectLevel(level.levelGUID));
             Assert.Equal("Icon_Collec1", detail.collectSprite.spriteName);
+
+            // Cleared within its one cube the first time: the normal and the perfect coins.
+            detail.ChallengeLevel();
+            Until(() => UPDLevel.instance != null && UPDLevel.instance.pnStart.gameObject.activeInHierarchy);
+            UPDLevel.instance.pnStart.BeginGame();
+            EngineLoop.Seconds(3f);
+            LevelPlayTests.PlaceCube(new Vector2(4, 0));
+            LevelPlayTests.Tap(new Vector2(8, 0));
+            Until(() => UPDLevel.instance.pnComplete.gameObject.activeSelf);
+            Assert.Equal("30", UPDLevel.instance.pnComplete.rewardCoinNum.text);
+            Assert.Equal(30, Singleton<PlayerMgr>.Instance.GoldMgr.GetGoldCount());
         }
     }
 }

@@ -50,7 +50,7 @@ namespace Game.Tests
         }
 
         /// <summary>Drags a cube from the tray and drops it on the cell.</summary>
-        static void PlaceCube(Vector2 cell)
+        internal static void PlaceCube(Vector2 cell)
         {
             GameObject tray = GameObject.Find("BlockBtn");
             tray.SendMessage("OnDragStart");
