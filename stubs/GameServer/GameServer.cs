@@ -40,7 +40,7 @@ namespace GameServerStandIn
         // Item codes of ShopConfig.type / the level reward types: 1 stamina, 2 coins, 3 hints, 4 no ads,
         // 5 a period of infinite stamina, 6 a skin.
         const int ItemStamina = 1, ItemCoin = 2, ItemHint = 3, ItemNoAds = 4, ItemInfiniteVit = 5, ItemSkin = 6;
-        const int PriceAds = 1, PriceCoin = 2;
+        const int PriceAds = 1, PriceCoin = 2, PriceRMB = 3;
         // GlobalConfig.LevelAdsRewardType (1 stamina, 2 hint, 3 coins) by item code.
         static readonly int[] AdsRewardTypeOfItem = { 0, 1, 3, 2 };
         // Each infinite-stamina item adds a day, as StaminaMgr.StaminaNoConfine does.
@@ -55,6 +55,8 @@ namespace GameServerStandIn
             public List<string> recently = new List<string>();
             // When the infinite-stamina period ends (ms).
             public long infiniteVitEnd;
+            // The levels whose arrival reward was taken, cleared or open.
+            public HashSet<int> arrivedReward = new HashSet<int>();
         }
 
         class Level
@@ -413,18 +415,19 @@ namespace GameServerStandIn
             return items.Count > 0 ? AdsRewardTypeOfItem[(int)items[0]] : 0;
         }
 
-        void ArrivedReward(Player player, int levelID)
+        /// <summary>The reward of arriving at a cleared or open level, taken once.</summary>
+        bool ArrivedReward(Player player, int levelID)
         {
-            StoryLevelData story = player.data.passStoryLevel.Find(s => s.levelID == levelID);
             JsonData config;
-            if (story != null && !story.isGetArrivedReward)
+            if (!Snapshot(player).passStoryLevel.Exists(s => s.levelID == levelID) || !player.arrivedReward.Add(levelID))
             {
-                story.isGetArrivedReward = true;
-                if (storyLevels.TryGetValue(levelID, out config) && (int)config["arrivedReward"] > 0)
-                {
-                    player.data.coins += (int)config["arrivedReward"];
-                }
+                return false;
             }
+            if (storyLevels.TryGetValue(levelID, out config) && (int)config["arrivedReward"] > 0)
+            {
+                player.data.coins += (int)config["arrivedReward"];
+            }
+            return true;
         }
 
         void AddRecently(Player player, string levelID, int type, string levelName, string playerName)
@@ -461,6 +464,7 @@ namespace GameServerStandIn
                 unlocked.levelState = TrophyUnLock + 1;
                 copy.passStoryLevel.Add(unlocked);
             }
+            copy.passStoryLevel.ForEach(s => s.isGetArrivedReward = player.arrivedReward.Contains(s.levelID));
             return copy;
         }
 
@@ -555,6 +559,12 @@ namespace GameServerStandIn
         ShopBuyResponse ShopBuy(ShopBuyRequest request)
         {
             Player player = GetPlayer(request.playerGUID);
+            // Real-money rows are paid in the store, not here; coin rows from the coins kept here.
+            List<JsonData> rows = request.buyIDs.Where(shop.ContainsKey).Select(id => shop[id]).ToList();
+            if (rows.Exists(r => (int)r["pricetype"] == PriceRMB) || rows.Where(r => (int)r["pricetype"] == PriceCoin).Sum(r => (int)r["price"]) > player.data.coins)
+            {
+                return Reply(new ShopBuyResponse(), request, ErrorCode.ClientDataException);
+            }
             ShopBuyResponse response = Reply(new ShopBuyResponse(), request);
             foreach (int id in request.buyIDs)
             {
@@ -660,8 +670,8 @@ namespace GameServerStandIn
 
         GetArrivedRewardResponse GetArrivedReward(GetArrivedRewardRequest request)
         {
-            ArrivedReward(GetPlayer(request.playerGUID), request.levelID);
-            return Reply(new GetArrivedRewardResponse(), request);
+            bool taken = ArrivedReward(GetPlayer(request.playerGUID), request.levelID);
+            return Reply(new GetArrivedRewardResponse(), request, taken ? ErrorCode.None : ErrorCode.ClientDataException);
         }
 
         #endregion
@@ -673,7 +683,7 @@ namespace GameServerStandIn
             EMySpaceResponse response = Reply(new EMySpaceResponse(), request);
             foreach (Level level in levels.Values.Where(l => l.data.playerGUID == request.playerGUID))
             {
-                response.myLevel.Add(View(level, request.playerGUID, false));
+                response.myLevel.Add(View(level, request.playerGUID, true));
             }
             return response;
         }

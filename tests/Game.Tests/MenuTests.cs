@@ -56,6 +56,8 @@ namespace Game.Tests
         public void ItemIsBoughtWithCoins()
         {
             StartGame(true);
+            // The server pays from the coins it keeps.
+            Send(done => NetworkSendManager.Instance.SendSocksReward(500, done));
             PlayerMgr.Instance.GoldMgr.SetGold(500);
             SimpleShopItem stoneSkin = ShopItem(OpenShop(SimpleShopPanel.Tab.LevelSkin), 201);
 
