@@ -50,7 +50,7 @@ namespace Game.Tests
         }
 
         /// <summary>Drags a cube from the tray and drops it on the cell.</summary>
-        static void PlaceCube(Vector2 cell)
+        internal static void PlaceCube(Vector2 cell)
         {
             GameObject tray = GameObject.Find("BlockBtn");
             tray.SendMessage("OnDragStart");
@@ -78,6 +78,7 @@ namespace Game.Tests
             Tap(new Vector2(8, 0));
             EngineLoop.Seconds(3f);
             Assert.Equal(new Vector2(1, 1), PlayerCell);
+            Assert.False(level.outGate.effect1.activeSelf || level.outGate.LightFx.activeSelf);
 
             PlaceCube(new Vector2(4, 0));
             Assert.Equal(1, level.UsedCubeNum);
@@ -94,6 +95,8 @@ namespace Game.Tests
             Assert.Equal(1, rtd.UD_Level[1].useBlock);
             Assert.Equal(GlobalConfig.TrophyType.UnLock, rtd.UD_Level[2].curTrophy);
             Assert.True(UPDLevel.instance.pnComplete.gameObject.activeSelf);
+            // The workshop's part of the panel stays hidden for a story level.
+            Assert.False(UPDLevel.instance.pnComplete.eLevel.activeSelf || UPDLevel.instance.pnComplete.likeButton.gameObject.activeSelf);
         }
 
         [Fact]

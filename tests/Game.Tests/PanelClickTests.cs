@@ -92,6 +92,7 @@ namespace Game.Tests
             GameObject.Find(Main + "levelLst/grid").GetComponentsInChildren<LevelItem>().Single(item => item.levelId == 2).gameObject.SendMessage("OnClick");
             Until(() => Shown(Level + "pNSuggest/fiveStar"));
             EngineLoop.Seconds(1f);
+            Assert.False(UPDLevel.instance.pNSuggest.labShit.gameObject.activeInHierarchy);
 
             if (toStore)
             {
@@ -104,7 +105,7 @@ namespace Game.Tests
             else
             {
                 Click(Level + "pNSuggest/fiveStar/btnShit");
-                GameObject.Find(Level + "pNSuggest/labShit").GetComponent<UIInput>().value = "Too hard";
+                GameObject.Find(Level + "pNSuggest/shit/labShit").GetComponent<UIInput>().value = "Too hard";
                 Click(Level + "pNSuggest/shit/btnSend");
                 Assert.False(Shown(Level + "pNSuggest/closeBtn"));
             }
