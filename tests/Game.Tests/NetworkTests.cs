@@ -112,6 +112,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ChangeDeviceShowsTheCodeInItsBox()
+        {
+            UDPMain main = StartGame();
+            SaveLocalProgress("old-device", 0);
+            Tap2Continue(main);
+            GameObject.Find("UIManager/UI/PN_Main/mainUIControl/buttons/btnSetting").SendMessage("OnClick");
+            EngineLoop.Seconds(1f);
+            ProgressUIHandler progress = main.settingFrame.progressUIHandler;
+            // The code box waits inside the import dialog until it is asked for.
+            Assert.False(progress.progressCode.activeInHierarchy);
+
+            GameObject.Find("UIManager/UI/PN_Main/settingFrame/btnChangeDev").SendMessage("OnClick");
+            Until(() => progress.progressCode.activeInHierarchy);
+            Assert.Equal(GameMgr.Instance.curPlayerCode.ToString(), progress.playerCodeValue.text);
+            Assert.Equal("300", progress.progressCode.GetComponent<PlayerCodeCountdown>().countdown.text);
+        }
+
+        [Fact]
         public void ServerDownStartsOffline()
         {
             server.Stop();
