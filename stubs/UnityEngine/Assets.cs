@@ -37,12 +37,13 @@ namespace UnityEngine
                 // "json: {...}": the root component's serialized fields, as JsonUtility reads them ("json: path/of/child
                 // Class {...}": those of the component on that child);
                 // "active: path/of/child false": that object starts inactive (a popup that wakes when first shown);
+                // "enabled: path/of/child Class false": that component starts disabled (a tween that waits for the code);
                 // "event: path/of/child list /path/of/target Method [Argument]": the event list so named (onClick, onChange, ...)
                 // of a component on that child gets a delegate to Method (taking no parameter, or one given by Argument) of the
                 // target's script that has it.
                 // "position: path/of/child x y z": that object's local position ("field: /a /b": an array field's items).
                 string tag = null, layerText = null, json = null;
-                List<string> inactive = new List<string>(), positions = new List<string>();
+                List<string> inactive = new List<string>(), positions = new List<string>(), disabled = new List<string>();
                 Dictionary<string, Type> extra = new Dictionary<string, Type>();
                 List<string[]> added = new List<string[]>(), refs = new List<string[]>();
                 List<string> childJson = new List<string>(), events = new List<string>();
@@ -58,6 +59,7 @@ namespace UnityEngine
                     else if (key == "event") events.Add(val);
                     else if (key == "position") positions.Add(val);
                     else if (key == "active") { if (val.EndsWith(" false")) inactive.Add(val.Substring(0, val.Length - 6).Trim()); }
+                    else if (key == "enabled") { if (val.EndsWith(" false")) disabled.Add(val.Substring(0, val.Length - 6).Trim()); }
                     else if (val.StartsWith("/")) refs.Add(new[] { key, val });
                     else if (key == "component")
                     {
@@ -80,6 +82,15 @@ namespace UnityEngine
                     Component c = t == null || ct == null ? null : t.gameObject.GetComponent(ct);
                     if (c != null) JsonUtility.FromJsonOverwrite(p[2], c, Placeholder);
                     else Debug.LogError("Prefab " + file + ": no component for json " + cj);
+                }
+                foreach (string at in disabled)
+                {
+                    string[] p = at.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                    Transform t = p.Length < 2 ? null : go.transform.Find(p[0]);
+                    Type bt = p.Length < 2 ? null : Types.Find(p[1]);
+                    Behaviour b = t == null || bt == null ? null : t.gameObject.GetComponent(bt) as Behaviour;
+                    if (b != null) b.enabled = false;
+                    else Debug.LogError("Prefab " + file + ": no component for enabled " + at);
                 }
                 foreach (string at in positions)
                 {

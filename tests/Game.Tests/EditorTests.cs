@@ -160,6 +160,11 @@ namespace Game.Tests
             LoadLevelWidget card = null;
             Until(() => (card = panel.editorLevelPanel.loadLevelPanel.GetComponentsInChildren<LoadLevelWidget>()
                 .FirstOrDefault(w => w.data != null && w.data.levelGUID == "1")) != null);
+            // The type filter: level 1 is no light level.
+            Transform types = panel.editorLevelPanel.loadLevelPanel.levelTypeToggleGurop.transform;
+            types.Find("typeLight").gameObject.SendMessage("OnClick");
+            Assert.False(card.gameObject.activeSelf);
+            types.Find("typeAll").gameObject.SendMessage("OnClick");
             card.gameObject.SendMessage("OnClick");
             HintPanel hint = null;
             Until(() => (hint = UIManager.Instance.GetPanelDecorator<HintPanel>()) != null);

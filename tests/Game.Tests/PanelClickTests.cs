@@ -245,7 +245,7 @@ namespace Game.Tests
             Until(() => manager.isUpdate && manager.doorPatr != null);
             EngineLoop.Seconds(1f);
             // The cube brush, and a floor under the player tapped on the grid.
-            Click(Editor + "editorLevelPanel/brushPanel/partRoot/1");
+            Click(Editor + "editorLevelPanel/brushPanel/brushTween/brushPart/partRoot/1");
             for (int x = -1; x <= 2; x++)
             {
                 Vector3 screen = manager.wordCame.WorldToScreenPoint(new Vector3(manager.playerPatr.pos.x + x, manager.playerPatr.pos.y - 1, 0f));

@@ -7,13 +7,16 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Pieces that a player presses or reads, offline with clicks on the shipped prefabs: the extra-cube button (job 29).</summary>
+    /// <summary>Pieces that a player presses or reads, offline with clicks on the shipped prefabs: the extra-cube button, the
+    /// editor's trays, its skin cards and the load list's search (jobs 29, 58, 59, 69).</summary>
     public class PlayerPiecesTests : ServerTestBase
     {
+        const string Panel = "UIManager/UI/EditorLevelPanel/editorLevelPanel/";
+
         public PlayerPiecesTests()
         {
-            // A named player past the tutorial, with level 1 played.
-            File.WriteAllText(Path.Combine(dataDir, "GameData.sav"), "{\"guideIndex\":2,\"playerSkinID\":14,\"userName\":\"Maker\",\"ulevelList\":[{\"id\":1,\"curTrophy\":4}]}");
+            // A named player past both tutorials, with level 1 played.
+            File.WriteAllText(Path.Combine(dataDir, "GameData.sav"), "{\"guideIndex\":2,\"playerSkinID\":14,\"userName\":\"Maker\",\"editorGuideEnd\":true,\"ulevelList\":[{\"id\":1,\"curTrophy\":4}]}");
             SceneManager.sceneLoaded += (scene, mode) => Program.AddSceneObjects(scene.name);
             StartOffline();
         }
@@ -22,6 +25,21 @@ namespace Game.Tests
         {
             GameObject.Find(path).SendMessage("OnClick");
             EngineLoop.Seconds(1f);
+        }
+
+        /// <summary>The main menu's workshop button, then the "create" card of My Space.</summary>
+        static void NewLevelPanel()
+        {
+            const string create = "UIManager/UI/EditorLevelPanel/editorMainInter/myLevelListPanel/root/create";
+            Click("UIManager/UI/PN_Main/mainUIControl/buttons/btnWorkshop");
+            Until(() => GameObject.Find(create) != null);
+            EngineLoop.Seconds(1f);
+            Click(create);
+        }
+
+        static BrushPanel Brushes
+        {
+            get { return GameObject.Find(Panel + "brushPanel").GetComponent<BrushPanel>(); }
         }
 
         [Fact]
@@ -40,6 +58,53 @@ namespace Game.Tests
             Assert.Equal(Singleton<RTDataManager>.Instance.GetLanguageTxtById(1005098), UPDLevel.instance.pnTip.tip.text);
             Click("UIManager/UI/UPDLevel/pnTip/btnConfirm");
             Assert.True(UPDLevel.instance.isAddCubes);
+        }
+
+        [Fact]
+        public void BrushTraysSlideAtTheirButtons()
+        {
+            NewLevelPanel();
+            Click(Panel + "newLevelPanel/allWidget/nullLevelWidget");
+            Transform brush = Brushes.partRoot.transform.GetChild(0), fixedPart = Brushes.fixationRoot.transform.GetChild(0);
+            Vector3 brushAt = brush.position, fixedAt = fixedPart.position;
+
+            // The part-state button swaps the brush tray for the fixed parts' tray.
+            Click(Panel + "brushPanel/btnPartState");
+            Assert.True(brush.position.y < brushAt.y && fixedPart.position.y > fixedAt.y);
+            Click(Panel + "skinButtonObj");
+            Assert.True(brush.position.x < brushAt.x && fixedPart.position.x < fixedAt.x);
+        }
+
+        [Fact]
+        public void SkinCardsShowThePriceOrThatTheSkinIsOwned()
+        {
+            NewLevelPanel();
+            Click(Panel + "newLevelPanel/allWidget/nullLevelWidget");
+            Brushes.partRoot.transform.GetChild(0).gameObject.SendMessage("OnClick");
+            Click(Panel + "brushPanel/skinButton");
+            LevelSkinWidget[] cards = Brushes.skinPanel.skinGrid.GetComponentsInChildren<LevelSkinWidget>();
+            LevelSkinWidget stone = cards.Single(c => c.m_levelSkinConfig.ID == 201), own = cards.Single(c => c != stone);
+
+            Assert.False(own.coinLabel.gameObject.activeInHierarchy);
+            Assert.Equal(Singleton<RTDataManager>.Instance.GetLanguageTxtById(1005097), own.ownLabel.text);
+            stone.gameObject.SendMessage("OnClick");
+            Assert.Equal("1", Brushes.shoppingCountLabel.text);
+        }
+
+        [Fact]
+        public void LoadListIsSearchedByNameUntilTheSearchIsCancelled()
+        {
+            NewLevelPanel();
+            Click(Panel + "newLevelPanel/tweenObjcet/btnLoad");
+            LoadLevelPanel load = GameObject.Find(Panel + "loadLevelPanel").GetComponent<LoadLevelPanel>();
+            GameObject card = load.root.GetComponentInChildren<LoadLevelWidget>().gameObject;
+
+            // As the host's input command types and submits.
+            load.cullInput.value = "Tower";
+            load.cullInput.Submit();
+            Assert.False(card.activeSelf);
+            Click(Panel + "loadLevelPanel/cullButtonObj");
+            Assert.True(card.activeSelf);
         }
     }
 }
