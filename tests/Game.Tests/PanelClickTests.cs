@@ -99,6 +99,7 @@ namespace Game.Tests
             GameObject.Find(Main + "levelLst/grid").GetComponentsInChildren<LevelItem>().Single(item => item.levelId == 2).gameObject.SendMessage("OnClick");
             Until(() => Shown(Level + "pNSuggest/fiveStar"));
             EngineLoop.Seconds(1f);
+            Assert.False(UPDLevel.instance.pNSuggest.labShit.gameObject.activeInHierarchy);
 
             if (toStore)
             {
@@ -111,7 +112,7 @@ namespace Game.Tests
             else
             {
                 Click(Level + "pNSuggest/fiveStar/btnShit");
-                GameObject.Find(Level + "pNSuggest/labShit").GetComponent<UIInput>().value = "Too hard";
+                GameObject.Find(Level + "pNSuggest/shit/labShit").GetComponent<UIInput>().value = "Too hard";
                 Click(Level + "pNSuggest/shit/btnSend");
                 Assert.False(Shown(Level + "pNSuggest/closeBtn"));
             }
@@ -245,7 +246,7 @@ namespace Game.Tests
             Until(() => manager.isUpdate && manager.doorPatr != null);
             EngineLoop.Seconds(1f);
             // The cube brush, and a floor under the player tapped on the grid.
-            Click(Editor + "editorLevelPanel/brushPanel/partRoot/1");
+            Click(Editor + "editorLevelPanel/brushPanel/brushTween/brushPart/partRoot/1");
             for (int x = -1; x <= 2; x++)
             {
                 Vector3 screen = manager.wordCame.WorldToScreenPoint(new Vector3(manager.playerPatr.pos.x + x, manager.playerPatr.pos.y - 1, 0f));
