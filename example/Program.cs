@@ -71,8 +71,8 @@ public static class Program
         }
         else if (scene == "rlevel")
         {
-            // The manager with its editor camera, grid, background and test-run holder, the camera for the
-            // level pictures, and the workshop panel.
+            // The manager with its editor camera (which also centres on the map and takes the level pictures),
+            // grid, background and test-run holder, and the workshop panel.
             GameObject go = new GameObject("CustomEditorLevelManager");
             go.SetActive(false);
             CustomEditorLevelManager manager = go.AddComponent<CustomEditorLevelManager>();
@@ -81,11 +81,11 @@ public static class Program
             manager.wordCame = cam.AddComponent<Camera>();
             manager.wordCame.orthographic = true;
             manager.followCamera = cam.AddComponent<FollowCamera>();
+            cam.AddComponent<CustomEditorLevelCamera>();
             manager.gridRend = new GameObject("Grid").AddComponent<SpriteRenderer>();
             manager.gridRend.transform.SetParent(new GameObject("GridRoot").transform);
             manager.backGround = new GameObject("BackGround").AddComponent<BackGroundCtrl>();
             manager.betaRun = go.AddComponent<BetaRunManager>();
-            new GameObject("CustomEditorLevelCamera").AddComponent<CustomEditorLevelCamera>();
             go.SetActive(true);
             EditorLevelPanel.OpenEditorLevelPanel(panel => CustomEditorLevelManager.instance.StartEL(panel));
         }

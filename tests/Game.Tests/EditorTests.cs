@@ -84,6 +84,8 @@ namespace Game.Tests
             EditorLevelModePanel mode = NewLevel(EnterWorkshop(Login("maker")));
             Assert.Equal(20, Manager.wide);
             Assert.NotNull(Manager.playerPatr);
+            // The editor camera opens over the middle of the map.
+            Assert.Equal(new Vector3(9.5f, 7.5f, 0f), Manager.wordCame.transform.position);
 
             Tap(3, 2);
             Tap(4, 2);
