@@ -131,6 +131,33 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void PassRunIsPlayedAgainFromThePublishFormAndPublished()
+        {
+            EditorLevelPanel panel = EnterWorkshop(Login("maker"));
+            EditorLevelModePanel mode = NewLevel(panel);
+            BuildFloor();
+            GamePass form = panel.betaRunPanel.gamePass;
+            // A tap on the floor under the gate once the run has begun: cleared, the publish form shows.
+            Action clear = () =>
+            {
+                EngineLoop.Seconds(2f);
+                Tap(Camera.main, (int)Manager.doorPatr.pos.x, (int)Manager.doorPatr.pos.y - 1);
+                Until(() => form.gameObject.activeSelf);
+            };
+
+            mode.menuPanel.PassLevel();
+            Until(() => LevelLifeTime.Instance != null);
+            clear();
+            form.AnewStart();
+            clear();
+
+            form.levelName.value = "Tower";
+            form.SaveLevelData();
+            Until(() => Manager.cusLevelInfo.levelStateType == CusLevelSaveInfo.LevelStateType.Issue);
+            Assert.Null(LevelLifeTime.Instance);
+        }
+
+        [Fact]
         public void SavedLevelIsKeptLocallyAndOnTheServerAndListedInMySpace()
         {
             EditorLevelPanel panel = EnterWorkshop(Login("maker"));
