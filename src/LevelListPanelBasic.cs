@@ -150,8 +150,8 @@ public class LevelListPanelBasic : MonoBehaviour {
 
 
     /// <summary>
-    /// Appends without closing existing widgets and extends currSaveInfo, keeping later refreshes
-    /// consistent with what is shown.
+    /// Appends without closing existing widgets. The caller has already added the page to the list
+    /// that currSaveInfo holds, which keeps later refreshes consistent with what is shown.
     /// </summary>
     public void AddMoreLevelInfo( List<CusLevelSaveInfo> levelInfos)
     {
@@ -163,9 +163,6 @@ public class LevelListPanelBasic : MonoBehaviour {
 
         root.repositionNow = true;
         root.Reposition();
-
-        currSaveInfo.AddRange(levelInfos);
-
     }
 
     /// <summary>

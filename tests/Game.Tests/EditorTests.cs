@@ -236,5 +236,39 @@ namespace Game.Tests
             Until(() => Singleton<PlayerMgr>.Instance.IsExistCollectLevel(level.levelGUID));
             Assert.Equal("Icon_Collec1", detail.collectSprite.spriteName);
         }
+
+        [Fact]
+        public void CollectedListIsPagedByItsMoreButtonAndFilteredByTag()
+        {
+            UDPMain main = Login("fan");
+            // Another player's published levels, one more than a page holds, collected by this player.
+            int page = RTDataManager.Instance.constant.findLevelMaxCount;
+            for (int i = 0; i <= page; i++)
+            {
+                Singleton<PlayerMgr>.Instance.playerGUID = "other";
+                CusLevelSaveInfo level = new CusLevelSaveInfo();
+                level.levelGUID = "[Local]" + i;
+                level.levelData = ScriptableObject.CreateInstance<LevelData>();
+                level.levelTag = i % 2 == 0 ? CusLevelSaveInfo.LevelTag.Brain : CusLevelSaveInfo.LevelTag.Leisure;
+                level.SerializeLeveLevelData();
+                level.levelGUID = ((ESaveLevelResponse)Send(done => NetworkSendManager.Instance.SendSaveLevel(level, done))).levelGUID;
+                Send(done => NetworkSendManager.Instance.SendIssueLevel(level, done));
+                Singleton<PlayerMgr>.Instance.playerGUID = "fan";
+                Send(done => NetworkSendManager.Instance.SendEnshrineLevel(level.levelGUID, true, done));
+            }
+
+            EditorLevelPanel panel = EnterWorkshop(main);
+            MySpacePanel mySpace = panel.editorMainInter.mySpace;
+            Transform root = panel.editorMainInter.otherLevelListPanel.root.transform;
+            mySpace.ClickEnshrine();
+            Until(() => root.GetComponentsInChildren<CusOtherLevelWidget>().Length == page);
+            mySpace.MoreButton();
+            Until(() => root.GetComponentsInChildren<CusOtherLevelWidget>().Length == page + 1);
+
+            mySpace.tagPanel.OnClickTag(CusLevelSaveInfo.LevelTag.Brain);
+            Assert.Equal(page / 2 + 1, root.GetComponentsInChildren<CusOtherLevelWidget>().Length);
+            mySpace.tagPanel.OnClickTag(CusLevelSaveInfo.LevelTag.All);
+            Assert.Equal(page + 1, root.GetComponentsInChildren<CusOtherLevelWidget>().Length);
+        }
     }
 }
