@@ -84,6 +84,8 @@ namespace Game.Tests
             EditorLevelModePanel mode = NewLevel(EnterWorkshop(Login("maker")));
             Assert.Equal(20, Manager.wide);
             Assert.NotNull(Manager.playerPatr);
+            // The editor camera opens over the middle of the map.
+            Assert.Equal(new Vector3(9.5f, 7.5f, 0f), Manager.wordCame.transform.position);
 
             Tap(3, 2);
             Tap(4, 2);
@@ -126,6 +128,33 @@ namespace Game.Tests
             Assert.Equal(CustomEditorLevelManager.ModeType.Brush, Manager.currModeType);
             Assert.True(Manager.playerPatr.gameObject.activeSelf);
             Assert.True(mode.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void PassRunIsPlayedAgainFromThePublishFormAndPublished()
+        {
+            EditorLevelPanel panel = EnterWorkshop(Login("maker"));
+            EditorLevelModePanel mode = NewLevel(panel);
+            BuildFloor();
+            GamePass form = panel.betaRunPanel.gamePass;
+            // A tap on the floor under the gate once the run has begun: cleared, the publish form shows.
+            Action clear = () =>
+            {
+                EngineLoop.Seconds(2f);
+                Tap(Camera.main, (int)Manager.doorPatr.pos.x, (int)Manager.doorPatr.pos.y - 1);
+                Until(() => form.gameObject.activeSelf);
+            };
+
+            mode.menuPanel.PassLevel();
+            Until(() => LevelLifeTime.Instance != null);
+            clear();
+            form.AnewStart();
+            clear();
+
+            form.levelName.value = "Tower";
+            form.SaveLevelData();
+            Until(() => Manager.cusLevelInfo.levelStateType == CusLevelSaveInfo.LevelStateType.Issue);
+            Assert.Null(LevelLifeTime.Instance);
         }
 
         [Fact]
@@ -223,6 +252,40 @@ namespace Game.Tests
             Until(() => UPDLevel.instance.pnComplete.gameObject.activeSelf);
             Assert.Equal("30", UPDLevel.instance.pnComplete.rewardCoinNum.text);
             Assert.Equal(30, Singleton<PlayerMgr>.Instance.GoldMgr.GetGoldCount());
+        }
+
+        [Fact]
+        public void CollectedListIsPagedByItsMoreButtonAndFilteredByTag()
+        {
+            UDPMain main = Login("fan");
+            // Another player's published levels, one more than a page holds, collected by this player.
+            int page = RTDataManager.Instance.constant.findLevelMaxCount;
+            for (int i = 0; i <= page; i++)
+            {
+                Singleton<PlayerMgr>.Instance.playerGUID = "other";
+                CusLevelSaveInfo level = new CusLevelSaveInfo();
+                level.levelGUID = "[Local]" + i;
+                level.levelData = ScriptableObject.CreateInstance<LevelData>();
+                level.levelTag = i % 2 == 0 ? CusLevelSaveInfo.LevelTag.Brain : CusLevelSaveInfo.LevelTag.Leisure;
+                level.SerializeLeveLevelData();
+                level.levelGUID = ((ESaveLevelResponse)Send(done => NetworkSendManager.Instance.SendSaveLevel(level, done))).levelGUID;
+                Send(done => NetworkSendManager.Instance.SendIssueLevel(level, done));
+                Singleton<PlayerMgr>.Instance.playerGUID = "fan";
+                Send(done => NetworkSendManager.Instance.SendEnshrineLevel(level.levelGUID, true, done));
+            }
+
+            EditorLevelPanel panel = EnterWorkshop(main);
+            MySpacePanel mySpace = panel.editorMainInter.mySpace;
+            Transform root = panel.editorMainInter.otherLevelListPanel.root.transform;
+            mySpace.ClickEnshrine();
+            Until(() => root.GetComponentsInChildren<CusOtherLevelWidget>().Length == page);
+            mySpace.MoreButton();
+            Until(() => root.GetComponentsInChildren<CusOtherLevelWidget>().Length == page + 1);
+
+            mySpace.tagPanel.OnClickTag(CusLevelSaveInfo.LevelTag.Brain);
+            Assert.Equal(page / 2 + 1, root.GetComponentsInChildren<CusOtherLevelWidget>().Length);
+            mySpace.tagPanel.OnClickTag(CusLevelSaveInfo.LevelTag.All);
+            Assert.Equal(page + 1, root.GetComponentsInChildren<CusOtherLevelWidget>().Length);
         }
     }
 }
