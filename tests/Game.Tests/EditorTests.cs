@@ -214,16 +214,9 @@ namespace Game.Tests
         {
             UDPMain main = Login("fan");
             // Another player's published level on the server: Level1_1's map.
-            Singleton<PlayerMgr>.Instance.playerGUID = "other";
-            CusLevelSaveInfo level = new CusLevelSaveInfo();
-            level.levelGUID = "[Local]bridge";
-            level.levelName = "Bridge";
-            level.levelData = ScriptableObject.CreateInstance<LevelData>();
-            JsonUtility.FromJsonOverwrite(File.ReadAllLines(Path.Combine(Application.streamingAssetsPath, "level", "Level1_1.asset"))[1], level.levelData);
-            level.SerializeLeveLevelData();
-            level.levelGUID = ((ESaveLevelResponse)Send(done => NetworkSendManager.Instance.SendSaveLevel(level, done))).levelGUID;
-            Send(done => NetworkSendManager.Instance.SendIssueLevel(level, done));
-            Singleton<PlayerMgr>.Instance.playerGUID = "fan";
+            LevelData map = ScriptableObject.CreateInstance<LevelData>();
+            JsonUtility.FromJsonOverwrite(File.ReadAllLines(Path.Combine(Application.streamingAssetsPath, "level", "Level1_1.asset"))[1], map);
+            CusLevelSaveInfo level = Publish("other", "Bridge", map, CusLevelSaveInfo.LevelTag.All);
 
             EditorLevelPanel panel = EnterWorkshop(main);
             panel.editorMainInter.ClickFindSpace();
@@ -262,15 +255,7 @@ namespace Game.Tests
             int page = RTDataManager.Instance.constant.findLevelMaxCount;
             for (int i = 0; i <= page; i++)
             {
-                Singleton<PlayerMgr>.Instance.playerGUID = "other";
-                CusLevelSaveInfo level = new CusLevelSaveInfo();
-                level.levelGUID = "[Local]" + i;
-                level.levelData = ScriptableObject.CreateInstance<LevelData>();
-                level.levelTag = i % 2 == 0 ? CusLevelSaveInfo.LevelTag.Brain : CusLevelSaveInfo.LevelTag.Leisure;
-                level.SerializeLeveLevelData();
-                level.levelGUID = ((ESaveLevelResponse)Send(done => NetworkSendManager.Instance.SendSaveLevel(level, done))).levelGUID;
-                Send(done => NetworkSendManager.Instance.SendIssueLevel(level, done));
-                Singleton<PlayerMgr>.Instance.playerGUID = "fan";
+                CusLevelSaveInfo level = Publish("other", "Level" + i, null, i % 2 == 0 ? CusLevelSaveInfo.LevelTag.Brain : CusLevelSaveInfo.LevelTag.Leisure);
                 Send(done => NetworkSendManager.Instance.SendEnshrineLevel(level.levelGUID, true, done));
             }
 

@@ -208,19 +208,10 @@ namespace Game.Tests
         {
             Start(true);
             // Another player's published levels, one more than a page holds.
-            string me = Singleton<PlayerMgr>.Instance.playerGUID;
-            Singleton<PlayerMgr>.Instance.playerGUID = "other";
             for (int i = 0; i <= RTDataManager.Instance.constant.findLevelMaxCount; i++)
             {
-                CusLevelSaveInfo level = new CusLevelSaveInfo();
-                level.levelGUID = "[Local]" + i;
-                level.levelName = "Level" + i;
-                level.levelData = ScriptableObject.CreateInstance<LevelData>();
-                level.SerializeLeveLevelData();
-                level.levelGUID = ((Proto.ESaveLevelResponse)Send(done => NetworkSendManager.Instance.SendSaveLevel(level, done))).levelGUID;
-                Send(done => NetworkSendManager.Instance.SendIssueLevel(level, done));
+                Publish("other", "Level" + i, null, CusLevelSaveInfo.LevelTag.All);
             }
-            Singleton<PlayerMgr>.Instance.playerGUID = me;
 
             OpenFindSpace();
             Until(() => Shown(Editor + "editorMainInter/otherLevelListPanel/root/001"));

@@ -70,6 +70,23 @@ namespace Game.Tests
             return response;
         }
 
+        /// <summary>A level saved and published on the server by another player, as that player's editor sends it.</summary>
+        protected static CusLevelSaveInfo Publish(string owner, string name, LevelData data, CusLevelSaveInfo.LevelTag tag)
+        {
+            string me = Singleton<PlayerMgr>.Instance.playerGUID;
+            Singleton<PlayerMgr>.Instance.playerGUID = owner;
+            CusLevelSaveInfo level = new CusLevelSaveInfo();
+            level.levelGUID = "[Local]" + name;
+            level.levelName = name;
+            level.levelData = data ?? ScriptableObject.CreateInstance<LevelData>();
+            level.levelTag = tag;
+            level.SerializeLeveLevelData();
+            level.levelGUID = ((ESaveLevelResponse)Send(done => NetworkSendManager.Instance.SendSaveLevel(level, done))).levelGUID;
+            Send(done => NetworkSendManager.Instance.SendIssueLevel(level, done));
+            Singleton<PlayerMgr>.Instance.playerGUID = me;
+            return level;
+        }
+
         /// <summary>The start up to the main menu, played offline (UDPMain.OffLineGame, as its button).</summary>
         protected static UDPMain StartOffline()
         {
