@@ -75,11 +75,11 @@ public class GamePass : MonoBehaviour
 	public void AnewStart ()
 	{
 		CustomEditorLevelManager.instance.currRunType.EndRun ();
-		// As EditorLevelCtrl.Replay, the next run starts in a timer callback: two frames later, once
-		// the ended run's level and camera are destroyed (at the end of a frame).
-		Singleton<TimerManager>.Instance.AddTimer(new Timer(2, () => {
+		// As EditorLevelCtrl.Replay, the next run starts in a timer callback, once the ended run's
+		// level and camera are destroyed (at the end of the frame).
+		Singleton<TimerManager>.Instance.AddTimer(0.01f, () => {
 			CustomEditorLevelManager.instance.AlaterRunType (CustomEditorLevelManager.RunLevelType.Pass, CustomEditorLevelManager.instance.cusLevelInfo);
-		}, Timer.TimerType.Suspendable, 1u));
+		}, Timer.TimerType.Suspendable, 1u);
 		gameObject.SetActive (false);
 	}
 

@@ -7,6 +7,8 @@ namespace UnityEngine
         /// Update, coroutines, LateUpdate, end-of-frame coroutines, then the queued destroys.</summary>
         public static void Frame()
         {
+            // What the host's input destroyed between frames is gone, as at the end of the frame that took the input.
+            Engine.ProcessDestroyQueue();
             Time.Advance();
             Input.BeginFrame();
             UnityEngine.SceneManagement.SceneManager.RunPendingLoads();

@@ -113,6 +113,8 @@ namespace Game.Tests
             mode.menuPanel.BetaRun();
             Until(() => LevelLifeTime.Instance != null && LevelLifeTime.Instance.levelCtrl is EditorLevelCtrl);
             Assert.False(Manager.playerPatr.gameObject.activeSelf);
+            // Played again from the pause panel: a new run, with its own camera.
+            UPDLevel.instance.pnPause.Replay();
             EngineLoop.Seconds(2f);
             // A tap on the floor under the gate: the player walks in.
             Vector2 gate = Manager.doorPatr.pos;
