@@ -39,7 +39,7 @@ namespace Game.Tests
         }
 
         /// <summary>A click as the player gives it: refused while input is blocked; then a frame and the tweens' time.</summary>
-        static void Click(string path)
+        internal static void Click(string path)
         {
             Assert.False(UICamera.ignoreAllEvents, "input is blocked at " + path);
             GameObject go = GameObject.Find(path);

@@ -21,20 +21,14 @@ namespace Game.Tests
             StartOffline();
         }
 
-        static void Click(string path)
-        {
-            GameObject.Find(path).SendMessage("OnClick");
-            EngineLoop.Seconds(1f);
-        }
-
         /// <summary>The main menu's workshop button, then the "create" card of My Space.</summary>
         static void NewLevelPanel()
         {
             const string create = "UIManager/UI/EditorLevelPanel/editorMainInter/myLevelListPanel/root/create";
-            Click("UIManager/UI/PN_Main/mainUIControl/buttons/btnWorkshop");
+            PanelClickTests.Click("UIManager/UI/PN_Main/mainUIControl/buttons/btnWorkshop");
             Until(() => GameObject.Find(create) != null);
             EngineLoop.Seconds(1f);
-            Click(create);
+            PanelClickTests.Click(create);
         }
 
         static BrushPanel Brushes
@@ -45,18 +39,18 @@ namespace Game.Tests
         [Fact]
         public void ExtraCubeIsAskedForByThePlusAndCostsTheStar()
         {
-            Click("UIManager/UI/PN_Main/mainUIControl/buttons/btnStart");
-            Click("UIManager/UI/PN_Main/stage/chapterOne");
+            PanelClickTests.Click("UIManager/UI/PN_Main/mainUIControl/buttons/btnStart");
+            PanelClickTests.Click("UIManager/UI/PN_Main/stage/chapterOne");
             GameObject.Find("UIManager/UI/PN_Main/levelLst/grid").GetComponentsInChildren<LevelItem>().Single(item => item.levelId == 1).gameObject.SendMessage("OnClick");
             Until(() => UPDLevel.instance != null && UPDLevel.instance.pnStart.gameObject.activeInHierarchy);
             EngineLoop.Seconds(1f);
-            Click("UIManager/UI/UPDLevel/pnStart/btnBegin");
+            PanelClickTests.Click("UIManager/UI/UPDLevel/pnStart/btnBegin");
             EngineLoop.Seconds(2f);
             LevelPlayTests.PlaceCube(new Vector2(4, 0));
 
-            Click("UIManager/UI/UPDLevel/pnLevel/cubeAdd");
+            PanelClickTests.Click("UIManager/UI/UPDLevel/pnLevel/cubeAdd");
             Assert.Equal(Singleton<RTDataManager>.Instance.GetLanguageTxtById(1005098), UPDLevel.instance.pnTip.tip.text);
-            Click("UIManager/UI/UPDLevel/pnTip/btnConfirm");
+            PanelClickTests.Click("UIManager/UI/UPDLevel/pnTip/btnConfirm");
             Assert.True(UPDLevel.instance.isAddCubes);
         }
 
@@ -64,14 +58,14 @@ namespace Game.Tests
         public void BrushTraysSlideAtTheirButtons()
         {
             NewLevelPanel();
-            Click(Panel + "newLevelPanel/allWidget/nullLevelWidget");
+            PanelClickTests.Click(Panel + "newLevelPanel/allWidget/nullLevelWidget");
             Transform brush = Brushes.partRoot.transform.GetChild(0), fixedPart = Brushes.fixationRoot.transform.GetChild(0);
             Vector3 brushAt = brush.position, fixedAt = fixedPart.position;
 
             // The part-state button swaps the brush tray for the fixed parts' tray.
-            Click(Panel + "brushPanel/btnPartState");
+            PanelClickTests.Click(Panel + "brushPanel/btnPartState");
             Assert.True(brush.position.y < brushAt.y && fixedPart.position.y > fixedAt.y);
-            Click(Panel + "skinButtonObj");
+            PanelClickTests.Click(Panel + "skinButtonObj");
             Assert.True(brush.position.x < brushAt.x && fixedPart.position.x < fixedAt.x);
         }
 
@@ -79,9 +73,9 @@ namespace Game.Tests
         public void SkinCardsShowThePriceOrThatTheSkinIsOwned()
         {
             NewLevelPanel();
-            Click(Panel + "newLevelPanel/allWidget/nullLevelWidget");
+            PanelClickTests.Click(Panel + "newLevelPanel/allWidget/nullLevelWidget");
             Brushes.partRoot.transform.GetChild(0).gameObject.SendMessage("OnClick");
-            Click(Panel + "brushPanel/skinButton");
+            PanelClickTests.Click(Panel + "brushPanel/skinButton");
             LevelSkinWidget[] cards = Brushes.skinPanel.skinGrid.GetComponentsInChildren<LevelSkinWidget>();
             LevelSkinWidget stone = cards.Single(c => c.m_levelSkinConfig.ID == 201), own = cards.Single(c => c != stone);
 
@@ -95,7 +89,7 @@ namespace Game.Tests
         public void LoadListIsSearchedByNameUntilTheSearchIsCancelled()
         {
             NewLevelPanel();
-            Click(Panel + "newLevelPanel/tweenObjcet/btnLoad");
+            PanelClickTests.Click(Panel + "newLevelPanel/tweenObjcet/btnLoad");
             LoadLevelPanel load = GameObject.Find(Panel + "loadLevelPanel").GetComponent<LoadLevelPanel>();
             GameObject card = load.root.GetComponentInChildren<LoadLevelWidget>().gameObject;
 
@@ -103,7 +97,7 @@ namespace Game.Tests
             load.cullInput.value = "Tower";
             load.cullInput.Submit();
             Assert.False(card.activeSelf);
-            Click(Panel + "loadLevelPanel/cullButtonObj");
+            PanelClickTests.Click(Panel + "loadLevelPanel/cullButtonObj");
             Assert.True(card.activeSelf);
         }
     }
