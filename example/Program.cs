@@ -132,7 +132,7 @@ public static class Program
                 break;
             case "input":
                 UIInput field = Find(w[1]).GetComponent<UIInput>();
-                field.value = w.Length > 3 ? w[2] + " " + w[3] : w[2];
+                field.value = w.Length > 3 ? w[2] + " " + w[3] : w.Length > 2 ? w[2] : string.Empty;
                 field.Submit();
                 EngineLoop.Frame();
                 break;

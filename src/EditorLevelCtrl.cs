@@ -115,7 +115,8 @@ public class EditorLevelCtrl : LevelCtrl
             {
                 Singleton<LevelMgr>.Instance.adsRewardType = ((Proto.ELevelClearingResponse)respnos).adsRewardType;
                 // The reward fields are filled from the constants before DisplayCompletePanel is
-                // called.
+                // called, in a LevelConfig of the clear's own, so the story table is left as loaded.
+                Singleton<LevelMgr>.Instance.curLevel = new Excel2Json.LevelConfig();
                 Singleton<LevelMgr>.Instance.curLevel.normalRewardType = Singleton<RTDataManager>.Instance.constant.normalRewardType;
                 Singleton<LevelMgr>.Instance.curLevel.normalRewardAmount = Singleton<RTDataManager>.Instance.constant.normalRewardAmount;
                 Singleton<LevelMgr>.Instance.curLevel.perfectRewardAmount = Singleton<RTDataManager>.Instance.constant.perfectRewardAmount;

@@ -53,7 +53,7 @@ namespace UnityEngine
         /// <summary>The app goes to the background (true) or comes back (false): every active script gets OnApplicationPause.</summary>
         public static void ApplicationPause(bool paused) { Engine.SendToAll("OnApplicationPause", paused, true); }
 
-        /// <summary>Puts the pointer (Input.mousePosition) at a screen point, in pixels from the lower left (Screen is 720x1280).</summary>
+        /// <summary>Puts the pointer (Input.mousePosition) at a screen point, in pixels from the lower left (Screen is 1280x720).</summary>
         public static void SetPointer(Vector2 screenPosition) { Input.s_pointer = screenPosition; }
     }
 }

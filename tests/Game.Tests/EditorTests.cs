@@ -219,6 +219,10 @@ namespace Game.Tests
             LevelData map = ScriptableObject.CreateInstance<LevelData>();
             JsonUtility.FromJsonOverwrite(File.ReadAllLines(Path.Combine(Application.streamingAssetsPath, "level", "Level1_1.asset"))[1], map);
             CusLevelSaveInfo level = Publish("other", "Bridge", map, CusLevelSaveInfo.LevelTag.All);
+            // Story level 1 entered and left first.
+            LevelPlayTests.Load(1);
+            UPDLevel.instance.BackMainScene();
+            Until(() => (main = UIManager.Instance.GetPanelDecorator<UDPMain>()) != null);
 
             EditorLevelPanel panel = EnterWorkshop(main);
             panel.editorMainInter.ClickFindSpace();
@@ -247,6 +251,8 @@ namespace Game.Tests
             Until(() => UPDLevel.instance.pnComplete.gameObject.activeSelf);
             Assert.Equal("30", UPDLevel.instance.pnComplete.rewardCoinNum.text);
             Assert.Equal(30, Singleton<PlayerMgr>.Instance.GoldMgr.GetGoldCount());
+            // Level 1's own rewards stay as the table holds them.
+            Assert.Equal(new[] { 20, 1 }, RTDataManager.Instance.GD_Level[1].perfectRewardAmount);
         }
 
         [Fact]
