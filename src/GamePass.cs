@@ -112,7 +112,8 @@ public class GamePass : MonoBehaviour
 
 	/// <summary>
 	/// Marks the level issued, stores the publish fields, fills an empty description with "....",
-	/// saves and then notifies listeners before ending the run.
+	/// notifies listeners (which put the published entry into My Space) and then saves before
+	/// ending the run.
 	/// </summary>
 	void IssueLevelEnd(){
 		saveInfo.levelStateType = CusLevelSaveInfo.LevelStateType.Issue;
@@ -125,9 +126,9 @@ public class GamePass : MonoBehaviour
 		}
 		levelIntro.value = string.Empty;
 		
-		CusLevelMgr.Instance.SaveLevelData ();
-		
 		EventManager.Instance.DispatchEvent (EventID.CusLevelInfoAlter, saveInfo);
+		
+		CusLevelMgr.Instance.SaveLevelData ();
 		CustomEditorLevelManager.instance.currRunType.EndRun ();
 		gameObject.SetActive (false);
 	}

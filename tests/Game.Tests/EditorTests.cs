@@ -157,6 +157,8 @@ namespace Game.Tests
             form.SaveLevelData();
             Until(() => Manager.cusLevelInfo.levelStateType == CusLevelSaveInfo.LevelStateType.Issue);
             Assert.Null(LevelLifeTime.Instance);
+            // The local My Space file holds the level as published.
+            Assert.Contains("\"levelStateType\":3", File.ReadAllText(Path.Combine(dataDir, "makerCusLocalLevelInf.cl")));
         }
 
         [Fact]

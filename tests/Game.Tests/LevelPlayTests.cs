@@ -186,6 +186,10 @@ namespace Game.Tests
             Assert.Equal(new Vector2(1, 4), PlayerCell);
             Assert.NotNull(level.gridInfo.GetGridInfo(new Vector2(4, 3)));
             Assert.NotNull(level.gridInfo.GetGridInfo(new Vector2(5, 3)));
+            // One border marker sits above the camera, the other below it.
+            float cameraY = level.folCamera.transform.position.y;
+            Assert.True(level.BalanceCtrl.Upborder.transform.position.y > cameraY);
+            Assert.True(level.BalanceCtrl.Downborder.transform.position.y < cameraY);
 
             Tap(new Vector2(8, 3));
             EngineLoop.Seconds(8f);
