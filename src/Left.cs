@@ -144,7 +144,7 @@ public class Left : GravityState {
         if (!lstPos.y.Equals(playerPos.y)) {
             ppi = new PlayerPosInfo();
             ppi.isChangeGrid = true;
-            Vector2 belowPos = new Vector2(playerPos.x + 1, playerPos.y);
+            Vector2 belowPos = new Vector2(playerPos.x - 1, playerPos.y);
             Cube mCube = (Cube)LevelLifeTime.Instance.levelCtrl.gridInfo.GetGridInfo(belowPos);
             if (mCube != null) {
                 ppi.belowCube = mCube;

@@ -251,15 +251,14 @@ public class Right: GravityState
     public   PlayerPosInfo GetPlayerPosState(Vector2 playerPos,Vector2 lstPos)
     {
         // A new PlayerPosInfo is built only when y changed. If the first call has equal y, ppi is
-        // still null and the else branch dereferences it.
+        // still the struct's default, with no belowCube.
         if (!lstPos.y.Equals(playerPos.y))
         {
             ppi = new PlayerPosInfo();
             ppi.isChangeGrid = true;
 
-            // The cell looked up is x - 1, which is the above direction under this gravity, not x
-            // + 1.
-            Vector2 beLowPos = new Vector2(playerPos.x - 1, playerPos.y);
+            // The cell looked up is x + 1, which is the below direction under this gravity.
+            Vector2 beLowPos = new Vector2(playerPos.x + 1, playerPos.y);
             Cube belowCube = (Cube)LevelLifeTime.Instance.levelCtrl.gridInfo.GetGridInfo(beLowPos);
             if (belowCube!=null)
             {

@@ -150,6 +150,31 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SidewaysGravityFindsTheCubeBelowThePlayer()
+        {
+            StartGame();
+            LevelCtrl level = Enter(2);
+            PlaceCube(new Vector2(4, 1));
+            Tap(new Vector2(4, 1));
+            EngineLoop.Seconds(2f);
+            Cube cube = level.BlockList[0].GetComponent<Cube>();
+            Vector2 from = PlayerCell;
+            // Each tap on the gravity cube turns the player round it; sideways it stands beside the cube, on it.
+            GlobalConfig.Gravity[] turns = { GlobalConfig.Gravity.Left, GlobalConfig.Gravity.Up, GlobalConfig.Gravity.Left, GlobalConfig.Gravity.Down, GlobalConfig.Gravity.Right };
+            foreach (GlobalConfig.Gravity gravity in turns)
+            {
+                Tap(new Vector2(4, 1));
+                EngineLoop.Seconds(1f);
+                Assert.Equal(gravity, level.gravityConvter.CurGravity);
+                if (gravity == GlobalConfig.Gravity.Left || gravity == GlobalConfig.Gravity.Right)
+                {
+                    Assert.Same(cube, level.gravityConvter.CurGravityState.GetPlayerPosState(PlayerCell, from).belowCube);
+                }
+                from = PlayerCell;
+            }
+        }
+
+        [Fact]
         public void LightCubeWakesTheHiddenWayToTheGate()
         {
             StartGame();
