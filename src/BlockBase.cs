@@ -264,7 +264,8 @@ public abstract class BlockBase : MonoBehaviour, IBlock, IColliderAble,ICubeBeha
 
     public void DragEndProcess(bool isOwn = false)
     {
-        isFromUI = isOwn;
+        // A later drag on the grid keeps the mark of a block that came from the UI.
+        isFromUI = isFromUI || isOwn;
          MoveToNormPos(isOwn);
 
     }

@@ -36,8 +36,14 @@ public class CubeControl : IController
         Platform platform = cube.onwerPlatform;
         Platform monther = cube.myMonther;
 
-        // Unlike RemoveCube and HideCube, this does not clear myMonther, and it reads the grid
-        // position from lstPos.
+        // As in RemoveCube and HideCube, the cube first leaves its mother's reject list; unlike
+        // them, this reads the grid position from lstPos.
+        if (monther)
+        {
+            monther.myRejectCubes.Remove(cube);
+            if (monther.myCubes.Count == 0)
+                LevelLifeTime.Instance.levelCtrl.plaControl.CleanUpPla(monther);
+        }
         platform.CleanCube(cube);
         if (platform.myCubes.Count == 0)
             LevelLifeTime.Instance.levelCtrl.plaControl.CleanUpPla(platform);
@@ -369,7 +375,8 @@ public class CubeControl : IController
             {//如果原来不是其中一个地台的起始块，需要相当于先在原来的地台拆分开，之后再连接其他的
                 IntegratePlatform(placeCube, leftP.transform, rightP.transform);
 
-                LevelLifeTime.Instance.levelCtrl.plaControl.ReGroupAndCreatePla(placecubelastPla);
+                // The merge leaves every cube on leftP, so that is the platform to split.
+                LevelLifeTime.Instance.levelCtrl.plaControl.ReGroupAndCreatePla(leftP);
             }
         }
         else

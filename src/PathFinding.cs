@@ -485,8 +485,8 @@ public class PathFinding
         //选择最佳路径
         int ind = 0;
         tmpAblePath = optimalPathLst[0];
-        // playerPos is where the last chain left off, not the player's start, so every chain is
-        // measured from that same point.
+        // Every chain is measured from the player's current position, where each of them starts.
+        playerPos = cc.NormalizingPlayerPos;
         float pathDisMin = CalPathDis(playerPos, tmpAblePath);
         for (int j = 1; j < optimalPathLst.Count; j++)
         {

@@ -48,7 +48,7 @@ public class Platform : MonoBehaviour
     {
         if (!isInit)
         {
-            InitState();
+            InitPla();
         }
         slfTra.position = data[0].transform.position;
         for (int i = 0; i < data.Count; i++)
