@@ -143,9 +143,11 @@ public class AssetUpdateManager
 		SetMasssge("下载资源");
 		downloadBuffer = Singleton<ResourceDownloadHttpManager>.Instance.DownloadData(urlPath, data =>
 		{
+			// A package that fails to download or unpack ends the update before the version is
+			// written, so the next start fetches it again.
 			if (data == null)
 			{
-				callBack();
+				updateCallBack.Invoke(false);
 				return;
 			}
 			// Cleared so that schedule reports unzip progress from here on.
@@ -154,6 +156,11 @@ public class AssetUpdateManager
 
 			asyncUnZip = Singleton<ZipTool>.Instance.UnFileZipData(data, fileData =>
 			{
+				if (fileData == null)
+				{
+					updateCallBack.Invoke(false);
+					return;
+				}
 				fileData.Begin();
 				while (fileData.Next())
 				{

@@ -85,17 +85,19 @@ public class ZipTool : Singleton<ZipTool>
 
     /// <summary>
     /// Runs on the render update. It fires every queued archive callback under the same lock the
-    /// worker threads use to enqueue, then empties the queue so each callback fires once.
+    /// worker threads use to enqueue, taking each off the queue before it runs so each callback
+    /// fires once, even one that throws.
     /// </summary>
     void UpdateCallBack()
     {
         lock (Singleton<ZipTool>.Instance.callBack)
         {
-            for (int i = 0; i < Singleton<ZipTool>.Instance.callBack.Count; i++)
+            while (Singleton<ZipTool>.Instance.callBack.Count > 0)
             {
-                Singleton<ZipTool>.Instance.callBack[i].CallBack();
+                AsyncUnZip au = Singleton<ZipTool>.Instance.callBack[0];
+                Singleton<ZipTool>.Instance.callBack.RemoveAt(0);
+                au.CallBack();
             }
-            Singleton<ZipTool>.Instance.callBack.Clear();
         }
     }
     /// <summary>
@@ -135,8 +137,8 @@ public class ZipTool : Singleton<ZipTool>
             callBack = null;
         }
         /// <summary>
-        /// Worker-thread body. On success it enqueues itself for the main thread. On any exception
-        /// it only logs and stores error, so the callback never fires.
+        /// Worker-thread body. It enqueues itself for the main thread; on any exception it logs and
+        /// stores error, and the callback gets null in place of the map.
         /// </summary>
         void ThreadUpdate()
         {
@@ -148,8 +150,8 @@ public class ZipTool : Singleton<ZipTool>
                 ZipEntry theEntry;
                 while ((theEntry = zipstream.GetNextEntry()) != null)
                 {
-                    // Entries with an empty name are skipped.
-                    if (!theEntry.Name.Equals(string.Empty))
+                    // Entries with an empty name, and folder entries, are skipped.
+                    if (!theEntry.Name.Equals(string.Empty) && theEntry.IsFile)
                     {
                         // For example, after 512 KB of a 2 MB entry, schedule is 0.25. If the
                         // length is 0 the division gives NaN or infinity.
@@ -184,6 +186,11 @@ public class ZipTool : Singleton<ZipTool>
             {
                 Debug.LogError(e);
                 error = e.ToString();
+                mapData = null;
+                lock (Singleton<ZipTool>.Instance.callBack)
+                {
+                    Singleton<ZipTool>.Instance.callBack.Add(this);
+                }
             }
         }
         public void CallBack()

@@ -85,6 +85,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void UnzipCallBackThatThrowsRunsOnce()
+        {
+            MemoryStream zip = new MemoryStream();
+            using (System.IO.Compression.ZipArchive archive = new System.IO.Compression.ZipArchive(zip, System.IO.Compression.ZipArchiveMode.Create, true))
+            {
+                archive.CreateEntry("setting/a.asset");
+            }
+            int thrown = 0, done = 0;
+            Singleton<ZipTool>.Instance.UnFileZipData(zip.ToArray(), map => { thrown++; throw new System.InvalidOperationException(); });
+            Singleton<ZipTool>.Instance.UnFileZipData(zip.ToArray(), map => done++);
+            for (int i = 0; i < 500 && (thrown == 0 || done == 0); i++)
+            {
+                EngineLoop.Frame();
+                System.Threading.Thread.Sleep(10);
+            }
+            EngineLoop.Frames(3);
+
+            Assert.Equal(1, thrown);
+            Assert.Equal(1, done);
+        }
+
+        [Fact]
         public void UpdatedBundleWinsOverStreamingAssets()
         {
             string folder = Path.Combine(Application.persistentDataPath, "BundlAsset", "setting");

@@ -76,14 +76,16 @@ namespace Game.Tests
         public void StartTakesAssetUpdateFromTheAssetServer()
         {
             // Version 2 brings a new copy of the bundle "setting", one asset changed.
-            string updates = Path.Combine(serverFolder, "UpdateAsset", "Bundles");
-            Directory.CreateDirectory(updates);
-            File.WriteAllText(Path.Combine(updates, "UpdateList.txt"), "UpdateList\n1=first\n2=setting.zip\n");
+            string updates = UpdateListWith("setting.zip");
             string asset = File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "setting", "LanguageSettimng.asset")).Replace("_EN", "_UK");
             using (ZipArchive zip = ZipFile.Open(Path.Combine(updates, "setting.zip"), ZipArchiveMode.Create))
-            using (StreamWriter writer = new StreamWriter(zip.CreateEntry("setting/LanguageSettimng.asset").Open()))
             {
-                writer.Write(asset);
+                // The folder's own entry, as zip tools add it.
+                zip.CreateEntry("setting/");
+                using (StreamWriter writer = new StreamWriter(zip.CreateEntry("setting/LanguageSettimng.asset").Open()))
+                {
+                    writer.Write(asset);
+                }
             }
 
             StartGame();
@@ -91,6 +93,35 @@ namespace Game.Tests
             Assert.Equal(asset, File.ReadAllText(Path.Combine(dataDir, "BundlAsset", "setting", "LanguageSettimng.asset")));
             Assert.Equal("issueVerion=2", File.ReadAllText(Path.Combine(dataDir, "VersionConfig.text")));
             Assert.Equal("_UK", GameMgr.Instance.languageSetting.GetSettingInfo(LanguageSetting.English).textureSuffix);
+        }
+
+        /// <summary>The asset server's list of updates: version 2 brings the named package.</summary>
+        string UpdateListWith(string package)
+        {
+            string updates = Path.Combine(serverFolder, "UpdateAsset", "Bundles");
+            Directory.CreateDirectory(updates);
+            File.WriteAllText(Path.Combine(updates, "UpdateList.txt"), "UpdateList\n1=first\n2=" + package + "\n");
+            return updates;
+        }
+
+        [Fact]
+        public void PackageMissingOnTheServerIsAskedForAgainNextStart()
+        {
+            UpdateListWith("setting.zip");
+
+            StartGame();
+
+            Assert.False(File.Exists(Path.Combine(dataDir, "VersionConfig.text")));
+        }
+
+        [Fact]
+        public void CorruptPackageStillLetsTheGameStart()
+        {
+            File.WriteAllText(Path.Combine(UpdateListWith("setting.zip"), "setting.zip"), "not a zip archive");
+
+            StartGame();
+
+            Assert.False(File.Exists(Path.Combine(dataDir, "VersionConfig.text")));
         }
 
         [Fact]
