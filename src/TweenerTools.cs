@@ -31,13 +31,14 @@ public class TweenerTools : Utility.Singleton<TweenerTools> {
 	}
 
 	public void OpenTween(Action action, List<UITweener> uitween, bool isResetToBeginning = true, bool ignoreAllEvents = true) {
-		// Input stays blocked until DoUITween's last tween finishes. With an empty list the flag
-		// is never reset here, even though the action still runs.
+		// Input stays blocked until DoUITween's last tween finishes. With an empty list there is
+		// nothing to wait for, so input is open again before the action runs.
 		UICamera.ignoreAllEvents = ignoreAllEvents;
 		if (uitween.Count > 0) {
 			DoUITween(uitween, action, null, false, isResetToBeginning);
 		} else {
 			Debug.LogError("没有任何动画，还调用动画播放，默认直接结束，不建议这样操作。");
+			UICamera.ignoreAllEvents = false;
 			if (action != null)
 				action.Invoke();
 		}

@@ -153,7 +153,7 @@ public class UDPMain :UIPanelDecorator {
 
     public void HideMainUI()
     {
-        mainUIControl.SetMainUIActive(true);
+        mainUIControl.SetMainUIActive(false);
     }
 
     public void BackMainFrame()
@@ -204,7 +204,7 @@ public class UDPMain :UIPanelDecorator {
             }
                 string json = JsonUtility.ToJson(syncGame);
                 // Any GUID that contains "None" is sent as exactly "None" for this request; the
-                // real value is put back on success.
+                // real value is put back whatever the answer.
                 if (Singleton<PlayerMgr>.Instance.playerGUID.IndexOf("None")>=0)
                 {
                     Singleton<PlayerMgr>.Instance.playerGUID = "None";
@@ -289,9 +289,11 @@ public class UDPMain :UIPanelDecorator {
                         this.EnterNext();
                         Singleton<PlayManager>.Instance.Init();
 					} else {
+						Singleton<PlayerMgr>.Instance.playerGUID = lastPlayerGUID;
 						BubblingHintPanel.ShowBubbilingHint (1007071);
 					}  
 					}, () => {
+						Singleton<PlayerMgr>.Instance.playerGUID = lastPlayerGUID;
 						OffLineGame(); 	
 					});                   
 				} else {

@@ -93,6 +93,7 @@ namespace Game.Tests
 
             main.levelLst.allItem[0].OnClickItem();
 
+            Assert.False(main.mainUIControl.mainUI.activeSelf);
             Assert.Equal(constant.staminaMax - constant.staminaCon, PlayerMgr.Instance.StaminaMgr.Stamina);
             Assert.Equal(constant.staminaMax - constant.staminaCon, SavedGame().stamina);
             EngineLoop.Seconds(constant.staminaRecoverTime - 1);

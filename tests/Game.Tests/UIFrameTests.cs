@@ -55,6 +55,8 @@ namespace Game.Tests
             ChooseChapter upper = NewChapterFrame();
             lower.OpenFrame();
             upper.OpenFrame();
+            // Frames with no open tweens leave input open.
+            Assert.False(UICamera.ignoreAllEvents);
 
             EngineLoop.PressKey(KeyCode.Escape);
             EngineLoop.Frame();
