@@ -93,13 +93,13 @@ public class AudioManager : SingletonMonoBehaviour<AudioManager>
     }
 
     /// <summary>
-    /// Idle elements still keep their last clip name, so this can return a stopped element.
+    /// Idle elements still keep their last clip name, so only a busy element is returned.
     /// </summary>
     private AudionPlayElement GetAudionPlayElementForName(string clipName)
     {
         for (int i = 0; i < aps.Count; i++)
         {
-            if (aps[i].clipName == clipName)
+            if (aps[i].isPlay && aps[i].clipName == clipName)
             {
                 return aps[i];
             }
@@ -109,6 +109,11 @@ public class AudioManager : SingletonMonoBehaviour<AudioManager>
 
     public void CloseAllAudio()
     {
+        for (int i = 0; i < aps.Count; i++)
+        {
+            aps[i].StopClip();
+            aps[i].DeleAudio();
+        }
         aps.Clear();
     }
 

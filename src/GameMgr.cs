@@ -215,7 +215,12 @@ public class GameMgr : SingletonMonoBehaviour<GameMgr> {
     void  OnApplicationPause(bool pauseStatus) {
 
         Singleton<EventManager>.Instance.DispatchEvent(EventID.ApplicationPause, pauseStatus);
-        TalkingDataGA.OnEnd();
+        // The analytics session ends in the background and starts again on resume.
+        if (pauseStatus) {
+            TalkingDataGA.OnEnd();
+        } else {
+            TalkingDataGA.OnStart("YOUR_TALKINGDATA_APP_ID", "testSDK");
+        }
     }
 
     private void Update() {

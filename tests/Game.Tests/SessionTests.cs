@@ -59,6 +59,9 @@ namespace Game.Tests
             AudioSource music = AudioManager.Instance.GetComponentsInChildren<AudioSource>().Single(s => s.clip != null && s.clip.name == "MainTitle");
             Assert.True(music.isPlaying);
             Assert.True(music.loop);
+
+            AudioManager.Instance.CloseAllAudio();
+            Assert.False(music.isPlaying);
         }
 
         [Fact]
