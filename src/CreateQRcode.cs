@@ -72,7 +72,7 @@ public class CreateQRcode
     void ThreadUpdate()
     {
         // Polls the request queue every 50 ms until isUpdate is cleared; a failing request is
-        // logged and the loop keeps going.
+        // logged and the rest of its batch and the loop keep going.
         while (isUpdate)
         {
             try
@@ -87,7 +87,16 @@ public class CreateQRcode
 
                 for (int i = 0; i < bufS.Length; i++)
                 {
-                    Color[] colors = CreateQRcodeForTxt(bufS[i].levelDataJson);
+                    Color[] colors;
+                    try
+                    {
+                        colors = CreateQRcodeForTxt(bufS[i].levelDataJson);
+                    }
+                    catch (Exception e)
+                    {
+                        Debug.LogError(e);
+                        continue;
+                    }
                     FinishCreateBuffer buff = new FinishCreateBuffer();
                     buff.colorBuffer = colors;
                     buff.callBack = bufS[i].callBack;
@@ -111,8 +120,14 @@ public class CreateQRcode
     //关闭生成二维码
     public void ClaseCreateQRcode()
     {
-        createBuffer.Clear();
-        finishCreateBuffer.Clear();
+        lock (createBuffer)
+        {
+            createBuffer.Clear();
+        }
+        lock (finishCreateBuffer)
+        {
+            finishCreateBuffer.Clear();
+        }
         isUpdate = false;
         if (createThread != null)
         {
@@ -130,9 +145,8 @@ public class CreateQRcode
             gStr.Finish();
             gStr.Close();
 
-            // GetBuffer returns the whole internal buffer, which can be longer than the written
-            // data, so trailing zero bytes may follow the compressed bytes.
-            byte[] bufferdata = mStr.GetBuffer();
+            // ToArray returns the written bytes only, not the rest of the internal buffer.
+            byte[] bufferdata = mStr.ToArray();
             mStr.Close();
             return bufferdata;
         }

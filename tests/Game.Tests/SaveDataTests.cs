@@ -123,5 +123,25 @@ namespace Game.Tests
             Assert.Equal(info.levelDataJson, local.levelDataJson);
             Assert.Equal(MapUnit.Wall, local.levelData.baseDataList[0].unit);
         }
+
+        [Fact]
+        public void QRcodeIsMadeAfterALevelTooLargeForOne()
+        {
+            LoadTablesAndProgress();
+            CreateQRcode qr = new CreateQRcode();
+            System.Random random = new System.Random(1);
+            CusLevelSaveInfo large = new CusLevelSaveInfo();
+            large.levelDataJson = new string(Enumerable.Range(0, 3000).Select(i => (char)random.Next('a', 'z')).ToArray());
+            Texture2D texture = null;
+            qr.GetLevelDataQRcode(large, t => { });
+            qr.GetLevelDataQRcode(new CusLevelSaveInfo(), t => texture = t);
+            for (int i = 0; i < 500 && texture == null; i++)
+            {
+                System.Threading.Thread.Sleep(20);
+                qr.Update();
+            }
+            qr.ClaseCreateQRcode();
+            Assert.NotNull(texture);
+        }
     }
 }
