@@ -36,11 +36,12 @@ public class CharacterSkinShopItem : SimplePoolObj
         this.skinConfig = skinConfig;
         int skinId = skinConfig.ID;
         isOwn = PlayerMgr.Instance.playerItemMar.IsOwnSkin(skinId);
-        // Owned is applied first as a baseline, so a skin that is the constant default skin but
-        // not equipped shows as owned even when isOwn is false.
+        // Owned is applied first as a baseline. The constant default skin counts as owned, so when
+        // it is not equipped its switch button switches to it.
         Owned();
         if (RTDataManager.Instance.constant.playerSkin == skinId)
         {
+            isOwn = true;
             if (PlayerMgr.Instance.playerItemMar.playerSkin.ID == skinId)
             {
                 Used();
@@ -68,7 +69,7 @@ public class CharacterSkinShopItem : SimplePoolObj
         {
             string chaSkinName = skinConfig.partName;
             // Loads the model asynchronously; animator stays null until it arrives, so OnClickSkin
-            // before then has no animator.
+            // before then does nothing.
             AssetsManagerFor5.Instance.AddAssetTask($"{chaSkinName}.prefab", delegate (UnityEngine.Object obj, object par)
             {
                 chaObj = obj as GameObject;
@@ -116,6 +117,8 @@ public class CharacterSkinShopItem : SimplePoolObj
     {
         // Update(0) applies Run at once; any pending timer is removed first so only the latest
         // click sets the return to Stand after 2 seconds.
+        if (animator == null)
+            return;
         animator.Play("Run");
         animator.Update(0f);
         TimerManager.Instance.RemoveTimer(timer);
@@ -123,6 +126,11 @@ public class CharacterSkinShopItem : SimplePoolObj
         {
             animator.Play("Stand");
         }, Timer.TimerType.Suspendable, 1u);
+    }
+
+    void OnDestroy()
+    {
+        TimerManager.Instance.RemoveTimer(timer);
     }
 
     public void OnClickBuyOrSwitch()

@@ -213,6 +213,7 @@ public class GameProgressControl : Singleton<GameProgressControl>
     private void Cancelled()
     {
         BubblingHintPanel.ShowBubbilingHint(1007142);
+        progressHandleAction(HandleResult.Failure);
     }
 
 

@@ -202,16 +202,16 @@ public class PlayerMgr : Utility.Singleton<PlayerMgr>
     }
 
     /// <summary>
-    /// Keeps up to three entries: once full, the entry at index 2 is taken out, reused and added at
-    /// the end, so the first two stay put.
+    /// Keeps up to three entries: once full, the oldest entry (index 0) is taken out, reused and
+    /// added at the end, so the list holds the last three levels played, newest last.
     /// </summary>
     public void AddRecentlyLevel(string id ,int type,string levelName,string playerName)
     {
         RecentlyPlayedInfo info = null;
         if (recentlyLevelInfo.Count >= 3)
         {
-            info = recentlyLevelInfo[2];
-            recentlyLevelInfo.RemoveAt(2);
+            info = recentlyLevelInfo[0];
+            recentlyLevelInfo.RemoveAt(0);
         }
         else
         {

@@ -17,6 +17,7 @@ public class PlayerNameInputPanel : UIPanelDecorator {
     //打开主面板
     public static void OpenPlayerNameInputPanel()
     {
+        callBack = null;
         SingletonMonoBehaviour<UIManager>.Instance.OpenPanelFromBundle("PlayerNameInputPanel", PanelOpenType.PopUp);
     }
 

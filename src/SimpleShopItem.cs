@@ -173,6 +173,7 @@ public class SimpleShopItem : SimplePoolObj
 			// Remaining milliseconds become whole seconds, rounded down; 90500 ms left gives 90.
 			int time = (int)((shopCoolingTime.finishTiem - SystemTime.Instance.GetCurrMilliseconds()) * 0.001f);
 			btnText.text = UtilTools.TimeLabel(time);
+			TimerManager.Instance.RemoveTimer(adsTime);
 			// Ticks every second until time reaches 0, then removes itself; the repeat count is
 			// effectively unlimited.
 			adsTime = TimerManager.Instance.AddTimer(1f, delegate()

@@ -302,7 +302,7 @@ public class SimpleShopPanel : UIPanelDecorator
             }
         }
         ShowTabContent(datas);
-        toggleHot.value = true;
+        toggleLevelSkin.value = true;
     }
 
     private void ShowPlayerSkin()

@@ -25,6 +25,7 @@ public class SimpleShopPlayerItem : SimpleShopItem
         public override void OnDestroy()
     {
         Singleton<EventManager>.Instance.RemoveEventListener(EventID.PlayerCharacterAlater,PlayerCharacterAlater);
+        Singleton<TimerManager>.Instance.RemoveTimer(timer);
         base.OnDestroy();
     }
 

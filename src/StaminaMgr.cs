@@ -249,6 +249,8 @@ public class StaminaMgr
             {
                 Stamina = RTDataManager.Instance.constant.staminaMax;
                 ClampStamina();
+                // Full, with no timer counting, so the next spend starts a refill again.
+                replaing = false;
                 EventManager.Instance.DispatchEvent(EventID.SomethingChanged);
                 return;
             }
@@ -368,7 +370,7 @@ public class StaminaMgr
 
     /// <summary>
     /// Drops the timer but leaves the replaing flag as it was; the catch-up on resume starts a new
-    /// timer.
+    /// timer, or clears the flag once stamina is full.
     /// </summary>
     public void ClosetTime()
     {

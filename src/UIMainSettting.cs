@@ -181,7 +181,7 @@ public class UIMainSettting : MonoBehaviour {
     /// </summary>
     protected bool IsNumeric(string message)
     {
-        if (message != string.Empty && Regex.IsMatch(message, @"^\d{6}$"))
+        if (message != string.Empty && Regex.IsMatch(message, @"^[0-9]{6}$"))
         {
             Debug.Log("匹配通过！确实是6位的整数字符串");
             return true;

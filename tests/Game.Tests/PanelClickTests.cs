@@ -131,6 +131,9 @@ namespace Game.Tests
             Assert.NotNull(GameObject.Find("UIManager/UI/StorePanel/grids/playerSkinObj(Clone)"));
             Click("UIManager/UI/StorePanel/toggleLevelSkin");
             Assert.True(Shown("UIManager/UI/StorePanel/skinTypeObjcet"));
+            // The skin type filter keeps the level skin tab lit.
+            Click("UIManager/UI/StorePanel/skinTypeObjcet/skinAll");
+            Assert.True(GameObject.Find("UIManager/UI/StorePanel/toggleLevelSkin").GetComponent<UIToggle>().value);
             Click("UIManager/UI/StorePanel/btnClose");
             Assert.False(Shown("UIManager/UI/StorePanel"));
 

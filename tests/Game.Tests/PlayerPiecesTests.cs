@@ -8,7 +8,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>Pieces that a player presses or reads, offline with clicks on the shipped prefabs: the extra-cube button, the
-    /// editor's trays, its skin cards and the load list's search (jobs 29, 58, 59, 69).</summary>
+    /// editor's trays, its skin cards, its recent levels and the load list's search (jobs 29, 53, 58, 59, 69).</summary>
     public class PlayerPiecesTests : ServerTestBase
     {
         const string Panel = "UIManager/UI/EditorLevelPanel/editorLevelPanel/";
@@ -83,6 +83,25 @@ namespace Game.Tests
             Assert.Equal(Singleton<RTDataManager>.Instance.GetLanguageTxtById(1005097), own.ownLabel.text);
             stone.gameObject.SendMessage("OnClick");
             Assert.Equal("1", Brushes.shoppingCountLabel.text);
+        }
+
+        [Fact]
+        public void NewLevelPanelOffersTheLastThreeLevelsPlayed()
+        {
+            // Four story levels cleared, as LevelCtrl.LevelComplete records each.
+            for (int id = 1; id <= 4; id++)
+            {
+                Singleton<PlayerMgr>.Instance.AddRecentlyLevel(id.ToString(), (int)GlobalConfig.searchType.Level, string.Empty, string.Empty);
+            }
+
+            NewLevelPanel();
+
+            NewLevelWidget[] recent = GameObject.Find(Panel + "newLevelPanel").GetComponent<NewLevelPanel>().newLevelWidgets;
+            for (int i = 0; i < 3; i++)
+            {
+                Excel2Json.LevelConfig level = Singleton<ConfigDataManager>.Instance.GetConfigData<Excel2Json.LevelConfig>(i + 2);
+                Assert.Equal(Singleton<RTDataManager>.Instance.GetLanguageTxtById(level.levelDescription), recent[i].levelName.text);
+            }
         }
 
         [Fact]

@@ -155,6 +155,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void StaminaFilledOverAPauseRefillsAgainAfterTheNextSpend()
+        {
+            // One point is due in 10 s; the pause outlasts it, so the catch-up fills to the cap.
+            SaveReturningPlayer(19, 590);
+            StartOffline();
+            Pause(true);
+            EngineLoop.Seconds(20f);
+            Pause(false);
+            EngineLoop.Seconds(1.1f);
+            Assert.Equal(20, Stamina.Stamina);
+
+            Stamina.CheckStaminaEnterLevel(1, () => { });
+            Assert.Equal(19, Stamina.Stamina);
+            EngineLoop.Seconds(600.1f);
+
+            Assert.Equal(20, Stamina.Stamina);
+        }
+
+        [Fact]
         public void DebugLoginTakesTheTypedAccount()
         {
             UDPMain main = StartGame();
