@@ -152,8 +152,8 @@ public class FollowCamera : MonoBehaviour , IUpdater {
 	{
         if (mainCamera == null)
 	    {
-            // The camera is gone, so the timer manager is disposed to stop further ticks.
-            TimerManager.Instance.Dispose();
+            // The camera is gone, so its lerp timer is removed to stop further ticks.
+            TimerManager.Instance.RemoveTimer(_timer);
 	        return;
 	    }
         smooth += 1f / 30;

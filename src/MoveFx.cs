@@ -33,7 +33,7 @@ public class MoveFx : FXBehavior
         gameObject.SetActive(true);
         startPos = transform.position;
         // Fires hitCount ticks; each tick advances time by 1/hitCount, so with 60 ticks time
-        // reaches 1 on the last tick.
+        // reaches about 1 on the last tick.
         _timer=new Timer(1,MoveToTarget,Timer.TimerType.Suspendable, hitCount);
         TimerManager.Instance.AddTimer(_timer);
     }
@@ -45,9 +45,9 @@ public class MoveFx : FXBehavior
         // The curve adds an offset along (1,1,1) scaled by 3 to form an arc; the path lands
         // exactly on endPos only if the curve is 0 at 1.
         transform.position = mid+Vector3.one*_curve.Evaluate(time)*3;
-        // Floating-point sums of 1/hitCount may fall just short of 1, which would need one more
-        // tick to finish.
-        if (time >= 1)
+        // Floating-point sums of 1/hitCount may fall just short of 1, so the flight ends on the
+        // timer's last tick.
+        if (_timer.isDone)
         {
             gameObject.SetActive(false);
             ObjectPoolManager.Instance.Recycle(this);

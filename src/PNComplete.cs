@@ -102,6 +102,8 @@ public class PNComplete : MonoBehaviour, IUIState
 				if (level.arrivedReward != -1 && num != 0 && !Singleton<LevelMgr>.Instance.curUlevel.isGetArrivedReward) {
 					Singleton<LevelMgr>.Instance.curUlevel.isGetArrivedReward = true;
 					coinIcon.spriteName = "Icon_Stage_Money";
+				} else {
+					coinIcon.spriteName = "Icon_Coin";
 				}
 
 				rewardCoinNum.text = num.ToString ();

@@ -6,8 +6,10 @@ using UnityEngine;
 /// </summary>
 public class WallAstrict: WallDecorate {
     /// <summary>
-    /// Not read by this class; the placement logic below uses the inherited localPos.
+    /// Not read by this class; the placement logic below uses the inherited localPos. Not
+    /// serialized, so the inherited astrictPos keeps the restriction data under that name.
     /// </summary>
+    [NonSerialized]
     public Vector3[] astrictPos;
 
     /// <summary>

@@ -90,11 +90,15 @@ namespace Game.Tests
             Assert.Equal(1, level.totalScore);
             Assert.True(level.outGate.isOpen);
             Assert.True(level.levelComplete);
+            // The coin's key effect has flown to the gate and gone back to its pool.
+            Assert.Empty(Object.FindObjectsOfType<MoveFx>());
             RTDataManager rtd = Singleton<RTDataManager>.Instance;
             Assert.Equal(GlobalConfig.TrophyType.Prefect, rtd.UD_Level[1].curTrophy);
             Assert.Equal(1, rtd.UD_Level[1].useBlock);
             Assert.Equal(GlobalConfig.TrophyType.UnLock, rtd.UD_Level[2].curTrophy);
             Assert.True(UPDLevel.instance.pnComplete.gameObject.activeSelf);
+            // The first clear's reward is paid in coins (the level has no arrival reward).
+            Assert.Equal("Icon_Coin", UPDLevel.instance.pnComplete.coinIcon.spriteName);
             // The workshop's part of the panel stays hidden for a story level.
             Assert.False(UPDLevel.instance.pnComplete.eLevel.activeSelf || UPDLevel.instance.pnComplete.likeButton.gameObject.activeSelf);
         }
@@ -118,6 +122,17 @@ namespace Game.Tests
             Assert.Equal("[FFFFFFFF]0[-]/1", UPDLevel.instance.pnLevel.passCount.text);
             // The gap is open again.
             Assert.Null(level.gridInfo.GetGridInfo(new Vector2(4, 0)));
+        }
+
+        [Fact]
+        public void WallDecorationKeepsItsRestrictionWhenSerialized()
+        {
+            WallDecorate wall = new GameObject("grass").AddComponent<WallAstrict>();
+            wall.astrictPos = new[] { Vector2.up };
+            WallAstrict copy = new GameObject("grass").AddComponent<WallAstrict>();
+            JsonUtility.FromJsonOverwrite(JsonUtility.ToJson(wall), copy);
+            // A part above the cell bars the decoration there.
+            Assert.True(copy.IsAstrict(Vector2.zero, pos => pos.Equals(Vector2.up)));
         }
 
         [Fact]
