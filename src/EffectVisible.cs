@@ -41,6 +41,14 @@ public class EffectVisible : MonoBehaviour
         {
             Singleton<TimerManager>.Instance.RemoveTimer(timer);
         }
+        // Reading materials in Start made this renderer its own copies; they go with it.
+        if (rend != null)
+        {
+            foreach (Material mat in rend.materials)
+            {
+                Destroy(mat);
+            }
+        }
     }
     
    

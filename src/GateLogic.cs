@@ -65,6 +65,8 @@ public class GateLogic : MonoBehaviour
             spriteRend.material.SetFloat("_floatA", 0f);
             effect1.SetActive(false);
             StopAllCoroutines();
+            // OnEnable starts the fade again with a new timer.
+            Singleton<TimerManager>.Instance.RemoveTimer(_timer);
         }
     }
 

@@ -116,11 +116,13 @@ public class LevelItem : MonoBehaviour
     }
     void OnFX_GoldReady(IPoolObject pool)
     {
-        // The pool callback can arrive after this item is destroyed; it only logs and still goes
-        // on to store the effect.
+        // The pool callback can arrive after this item is destroyed; it logs and hands the effect
+        // back to the pool, as OnDestroy would have.
         if (isDestroy)
         {
             Debug.LogError("已处理的异常，一个被删除的对象，被异步调用：" + this + "|" + pool);
+            ObjectPoolManager.Instance.Recycle(pool);
+            return;
         }
         pool.myTran.localScale = Vector3.one;
         ParticleSystemClipper scp = pool.myTran.GetComponent<ParticleSystemClipper>();
