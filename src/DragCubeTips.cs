@@ -22,9 +22,10 @@ public class DragCubeTips : IController
     {
         if (!isEnable) return;
         tips.enabled = true;
-        dragPla = cube.onwerPlatform;
-        // Resets the sorting order of the earlier highlight before the list is rebuilt.
+        // Resets the sorting order of the earlier highlight, on the platform it was made for,
+        // before the list is rebuilt.
         SetRenderOrder(0);
+        dragPla = cube.onwerPlatform;
         dragPla.RestPathFindingInfo();
         reachPlas.Clear();
         List<Platform> allPla = LevelLifeTime.Instance.levelCtrl.plaControl.platformList;
@@ -65,6 +66,7 @@ public class DragCubeTips : IController
         Debug.Log("OnBeforeDragCubeEnd");
 
         tips.enabled = false;
+        SetRenderOrder(0);
         reachPlas.Clear();
     }
 

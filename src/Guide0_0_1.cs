@@ -13,6 +13,7 @@ public class Guide0_0_1 : GuideBasic
     public Transform dianji1;
     public Transform[] uiPos;
     BlockBase blockBase;
+    UIEventListener.VoidDelegate click;
 
     protected override void StartLogic()
     {
@@ -36,6 +37,7 @@ public class Guide0_0_1 : GuideBasic
         guideUIPanel.CloasMassge();
         blockBase = null;
         Singleton<EventManager>.Instance.RemoveEventListener(EventID.DragRelease, DragRelease2);
+        UIEventListener.Get(updlevel.pnLevel.tipBtn).onClick -= click;
         Singleton<AndroidReturnKeyCtrl>.Instance.isPause = false;
     }
     IEnumerator Step1_1()
@@ -62,8 +64,7 @@ public class Guide0_0_1 : GuideBasic
         guideFinger.MoveToPos(updlevel.pnLevel.tipBtn.transform.position);
         updlevel.pnLevel.ShowTwRitBut();
         guideUIPanel.isOnClickBg = false;
-        // Declared before it is assigned so the lambda can unsubscribe itself and fire only once.
-        UIEventListener.VoidDelegate click = null;
+        // Kept in a field so the lambda, and StopLogic, can unsubscribe it and it fires only once.
         click = (GameObject go) =>
         {
             guideUIPanel.CloasMassge();

@@ -214,8 +214,7 @@ public class Guide2_1 : GuideBasic
         Cube cube = data[0] as Cube;
 
         // The first cube with a BlockSleep that the player stands on is remembered. If the target
-        // cannot be reached from there, the guide's listeners are cleared, but the guide is not
-        // stopped.
+        // cannot be reached from there, the guide is stopped.
         if (blockObj == null)
         {
             BlockSleep block = cube.gameObject.GetComponent<BlockSleep>();
@@ -229,7 +228,7 @@ public class Guide2_1 : GuideBasic
                     guideUIPanel.RecycleFinger(guideFinger);
                     guideUIPanel.CloasMassge();
                     EventManager.Instance.RemoveEventListener(EventID.StandingCubeAlter, StandingCubeAlter);
-                    StopLogic();
+                    StopGuide();
                 }
 
                 blockObj = cube.transform.gameObject;

@@ -26,6 +26,8 @@ public class Guide3_1 : GuideBasic {
 
 	bool isStep3 = false;
 
+	Coroutine step3;
+
 	protected override void StartLogic ()
 	{
 		updLevel = UIManager.Instance.GetPanelDecorator<UPDLevel>(true);
@@ -112,14 +114,14 @@ public class Guide3_1 : GuideBasic {
 			if (Vector3.Distance (block.transform.position , fangkuangPos.position) < 0.5f && !isStep3) {
 				guideUIPanel.RecycleFinger (guideFinger);
 				guideUIPanel.CloasMassge ();
-				StartCoroutine (Step3 ());
+				step3 = StartCoroutine (Step3 ());
 			} else {
 				if (isStep3) {
 					guideUIPanel.CloasMassgeArrow ();
 					guideUIPanel.ShowMassge (RTDataManager.Instance.GetLanguageTxtById(1006048), uiPos [0]);
 
 					guideFinger.StopClick ();
-					StopCoroutine (Step3 ());
+					StopCoroutine (step3);
 					EventManager.Instance.RemoveEventListener (EventID.StandingCubeAlter, StandingCubeAlter);
 
 					isStep3 = false;

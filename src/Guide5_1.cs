@@ -143,6 +143,7 @@ public class Guide5_1 : GuideBasic {
                     StopGuide();
                 }
                 else {
+                    EventManager.Instance.RemoveEventListener(EventID.StandingCubeAlter, dele);
                     StartCoroutine(Step5());
                 }
             }

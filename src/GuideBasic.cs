@@ -96,8 +96,9 @@ public abstract class GuideBasic : MonoBehaviour {
         Vector3 lasetPos = FollowCamera.Instance.mainCamera.transform.position;
         FollowCamera.Instance.FocalToTarget(target.transform, 3.5f, () => {
             // The zoom ends later; if the guide stopped meanwhile, nothing is shown and the game
-            // stays paused.
+            // goes on.
             if (isStop) {
+                LevelLifeTime.Instance.pauseGame = false;
                 return;
             }
             if (ztCallBack != null) {

@@ -17,6 +17,7 @@ public class GuideEditorLevel : GuideBasic {
 
     }
     protected override void StopLogic() {
+        EventManager.Instance.RemoveEventListener(EventID.LevelTypeAlter, LevelTypeAlter);
     }
     IEnumerator Setp1() {
         yield return 0;

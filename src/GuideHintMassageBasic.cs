@@ -43,13 +43,13 @@ public class GuideHintMassageBasic : MonoBehaviour
     protected int currIconLine;
     public virtual void ShowMassge(string id)
     {
-        // Sprites from the last message are hidden and pooled in outUisprites, but they stay in
-        // uisprites, so the list keeps growing.
+        // Sprites from the last message are hidden and pooled in outUisprites.
         for (int i = 0; i < uisprites.Count; i++)
         {
             uisprites[i].gameObject.SetActive(false);
             outUisprites.Add(uisprites[i]);
         }
+        uisprites.Clear();
 
         char[] chs = id.ToCharArray();
         NGUIText.dynamicFont = massgeLabel.trueTypeFont;

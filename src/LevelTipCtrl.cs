@@ -159,20 +159,27 @@ public class LevelTipCtrl : MonoBehaviour {
             return;
         }
 
+        int left = tipCubes.Count;
         for (int i = 0; i < tipCubes.Count; i++) {
             tipCubes[i].SetActive(false);
             var realTarPos = SingletonMonoBehaviour<UIManager>.Instance.WorldToUIWorld(tipCubes[i].transform.position);
-            // Copies the loop index so each finish handler reveals its own cube, not the last one.
-            int idx = i;
+            // Keeps the cube itself, so each finish handler reveals its own cube, and none once
+            // DisplayTipOff has destroyed it.
+            GameObject tipCube = tipCubes[i];
             var pool = Singleton<ObjectPoolManager>.Instance.Acquire(FX_tips_loop, null);
             pool.myTran.position = hiontObj.transform.position;
             var move = TweenPosition.Begin(pool.myTran.gameObject, 1, realTarPos ,false);
             move.AddOnFinished(()=> {
+                if (tipCube == null) {
+                    return;
+                }
                 var fx = Singleton<ObjectPoolManager>.Instance.Acquire(FX_tips02, null);
                 fx.myTran.position = realTarPos;
-                tipCubes[idx].SetActive(true);
-                // Runs once for each tip cube, so with three tips the callback fires three times.
-                callBack();
+                tipCube.SetActive(true);
+                // The callback runs once, when the last tip cube is revealed.
+                if (--left == 0) {
+                    callBack();
+                }
                 SingletonMonoBehaviour<AudioManager>.Instance.PlayAudion(AudionClipName.Hint_Final.ToString());
             }).oneShot = true;
         }
@@ -189,6 +196,7 @@ public class LevelTipCtrl : MonoBehaviour {
         }
 
         display = false;
+        currTipCube.Clear();
         //重置终点箱子状态
         foreach (var obj in tipCubes) {
             Destroy(obj);
