@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>In a level: the arrival reward, the hint and its lesson, the lessons the levels name (jobs 13, 15, 30); panel lookup and tables (jobs 35, 52, 59).</summary>
+    /// <summary>In a level: the arrival reward, the hint and its lesson, the lessons the levels name and their messages (jobs 13, 15, 30); panel lookup and tables (jobs 35, 52, 59).</summary>
     public class LessonAndHintTests : GameTestBase
     {
         public LessonAndHintTests()
@@ -72,6 +72,60 @@ namespace Game.Tests
             EngineLoop.Seconds(2f);
             Assert.Single(Queued(BehaviorType.HintLevel));
             Assert.Empty(level.tipCtrl.tipCubes);
+        }
+
+        [Fact]
+        public void HintTurnedOffBeforeItsCubesLandRaisesNoError()
+        {
+            GameSaveManager.Instance.gameData.hintCount = 1;
+            LevelCtrl level = LevelPlayTests.Load(1);
+            UPDLevel.instance.pnStart.BeginGame();
+            EngineLoop.Seconds(3f);
+            int errors = 0;
+            Application.LogCallback count = (text, stack, type) => { if (type == LogType.Exception) errors++; };
+            Application.logMessageReceived += count;
+            UPDLevel.instance.OnClickTip();
+            EngineLoop.Seconds(0.5f);
+            level.tipCtrl.DisplayTipOff();
+            EngineLoop.Seconds(1f);
+            Application.logMessageReceived -= count;
+            Assert.Equal(0, errors);
+        }
+
+        [Fact]
+        public void LessonStoppedWhileItsCameraZoomsLeavesTheLevelRunning()
+        {
+            LevelCtrl level = LevelPlayTests.Load(5);
+            UPDLevel.instance.pnStart.BeginGame();
+            EngineLoop.Seconds(3f);
+            // Past the lesson's messages and over the sleeping block: stepping off it pauses the
+            // level and zooms the camera onto the block.
+            LevelPlayTests.Tap(new Vector2(12, 12));
+            LevelPlayTests.Tap(new Vector2(11, 8));
+            EngineLoop.Seconds(4f);
+            LevelPlayTests.Tap(new Vector2(12, 12));
+            LevelPlayTests.Tap(new Vector2(9, 8));
+            for (int i = 0; i < 300 && !LevelLifeTime.Instance.pauseGame; i++)
+            {
+                EngineLoop.Frame();
+            }
+            Assert.True(LevelLifeTime.Instance.pauseGame);
+            // The lesson gives way, as to a replay or a hint lesson, before the zoom ends.
+            level.guidanceCtrl.OffLine();
+            EngineLoop.Seconds(1f);
+            Assert.False(LevelLifeTime.Instance.pauseGame);
+        }
+
+        [Fact]
+        public void LessonMessagesKeepEachOfTheirIcons()
+        {
+            GuideUIPanel.OpenGuidePanel(null);
+            EngineLoop.Frames(3);
+            GuideUIPanel guide = SingletonMonoBehaviour<UIManager>.Instance.GetPanelDecorator<GuideUIPanel>();
+            guide.ShowMassge("&Icon_A&", Vector3.zero);
+            guide.ShowMassge("&Icon_B&", Vector3.zero);
+            guide.ShowMassge("&Icon_A& &Icon_B&", Vector3.zero);
+            Assert.Equal(new[] { "Icon_A", "Icon_B" }, guide.massageHint.massgeLabel.GetComponentsInChildren<UISprite>().Select(s => s.spriteName));
         }
 
         [Fact]
