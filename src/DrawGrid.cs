@@ -45,13 +45,13 @@ public class DrawGrid : MonoBehaviour
 	    // Uses <= so a grid of h cells gets h+1 lines, closing the top edge.
 	    for (int j = 0; j <=h; j++)
 	    {
-	        // Two triangles per line, extending lineW below y; the line length uses w rather than
-	        // w*interval, so it spans the whole grid only when interval is 1.
+	        // Two clockwise triangles per line, extending lineW below y, w*interval long so it spans
+	        // the whole grid.
 	        Vector3[] ttt =
 
 	        {
-                new Vector3(0, j * interval, 0)+worldPos,  new Vector3(w, j * interval, 0) + worldPos,   new Vector3(w, j * interval - lineW, 0) + worldPos ,
-	            new Vector3(0, j * interval, 0)+worldPos,  new Vector3(w, j * interval-lineW, 0) + worldPos,   new Vector3(0, j * interval - lineW, 0) + worldPos 
+                new Vector3(0, j * interval, 0)+worldPos,  new Vector3(w * interval, j * interval, 0) + worldPos,   new Vector3(w * interval, j * interval - lineW, 0) + worldPos ,
+	            new Vector3(0, j * interval, 0)+worldPos,  new Vector3(w * interval, j * interval-lineW, 0) + worldPos,   new Vector3(0, j * interval - lineW, 0) + worldPos 
 	        };
 	        lll.AddRange(ttt);
 	        // Vertices are never shared, so each index equals its vertex's position in lll.
@@ -70,8 +70,8 @@ public class DrawGrid : MonoBehaviour
         {
             Vector3[] ttt =
             {
-                new Vector3(j * interval, 0, 0)+worldPos,  new Vector3(j * interval, h, 0) + worldPos,   new Vector3(j * interval - lineW, h, 0) + worldPos ,
-                new Vector3(j * interval, 0, 0)+worldPos,  new Vector3(j * interval-lineW, h, 0) + worldPos,   new Vector3(j * interval - lineW, 0, 0) + worldPos 
+                new Vector3(j * interval, 0, 0)+worldPos,  new Vector3(j * interval - lineW, h * interval, 0) + worldPos,   new Vector3(j * interval, h * interval, 0) + worldPos ,
+                new Vector3(j * interval, 0, 0)+worldPos,  new Vector3(j * interval - lineW, 0, 0) + worldPos,   new Vector3(j * interval-lineW, h * interval, 0) + worldPos 
             };
             lll.AddRange(ttt);
             trianglesL.Add(idL++);

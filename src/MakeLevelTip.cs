@@ -17,21 +17,23 @@ public class MakeLevelTip
     private List<BlockTipData> GetLevelTipData()
     {
         // For Sleep levels, tipDataList was filled in Start with one entry per block, so index i
-        // lines up with BlockList. Other types add one entry per non-null block, so a null block
-        // shifts the indexes and tipDataList[i] can fail.
+        // lines up with BlockList. Other types add one entry per non-null block and fill the entry
+        // just added, so a null block adds no entry.
         blockList = LevelLifeTime.Instance.levelCtrl.BlockList;
 
         for (int i = 0; i < blockList.Count; i++)
         {
             if (blockList[i] != null)
             {
+                int index = i;
                 if (data.LevelType != GlobalConfig.LevelType.Sleep)
                 {
                     tipDataList.Add(new BlockTipData());
+                    index = tipDataList.Count - 1;
                 }
-                BlockTipData tipData = tipDataList[i];
+                BlockTipData tipData = tipDataList[index];
                 tipData.endPos = blockList[i].transform.position;
-                tipDataList[i] = tipData;
+                tipDataList[index] = tipData;
             }
         }
         return tipDataList;
@@ -221,10 +223,9 @@ public class MakeLevelTip
                     {
                         for (int j = 0; j < intlist.Count - 1; j++)
                         {
-                            // The condition is tested with i, not j, and i already passed it
-                            // above, so this always matches at j = 0 and clears every move but the
-                            // last.
-                            if (list[i].onwerPlatform == list[intlist.Count - 1].onwerPlatform && CheckOneSide(list[i], list[intlist.Count - 1]))
+                            // The first j that passes is the loop's start i, so the moves from
+                            // there up to the last one are cleared and earlier moves stay.
+                            if (list[j].onwerPlatform == list[intlist.Count - 1].onwerPlatform && CheckOneSide(list[j], list[intlist.Count - 1]))
                             {
                                 for (int k = j; k < intlist.Count - 1; k++)
                                 {

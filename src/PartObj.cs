@@ -180,7 +180,9 @@ public class PartObj : MonoBehaviour
         }
         for (int i = 0; i < baseData.decorates.Count; i++)
         {
-            WallDecorate wallDecorate = InitObject(baseData.decorates[i].grassName).GetComponent<WallDecorate>();
+            GameObject decorateObject = InitObject(baseData.decorates[i].grassName);
+            if (decorateObject == null) { continue; }
+            WallDecorate wallDecorate = decorateObject.GetComponent<WallDecorate>();
             wallDecorate.SetParent(transform, baseData.decorates[i].grassIndex);
             decorateObjects.Add(wallDecorate);
         }
@@ -262,7 +264,9 @@ public class PartObj : MonoBehaviour
             decorateObjects.Clear();
             for (int i = 0; i < decorateName.Length; i++)
             {
-                WallDecorate WD = InitObject(decorateName[i]).GetComponent<WallDecorate>();
+                GameObject decorateObject = InitObject(decorateName[i]);
+                if (decorateObject == null) { continue; }
+                WallDecorate WD = decorateObject.GetComponent<WallDecorate>();
                 if (WD.IsAstrict(myPos, new WallDecorate.IsOwnPart(DecorateDetection)))
                 {
                     // A decoration that fails its neighbour check goes back to the pool right away
@@ -287,6 +291,8 @@ public class PartObj : MonoBehaviour
         if (partObject == null)
         {
             Debug.LogError(modeName);
+            rawObj = null;
+            return;
         }
         partObject.transform.SetParent(transform);
         partObject.transform.localPosition = Vector3.zero;
@@ -553,6 +559,8 @@ public class PartObj : MonoBehaviour
         {
             DeleObj(decorateObjects[i].gameObject);
         }
+        grassObject = null;
+        decorateObjects.Clear();
         m_configurable = null;
     }
     public void DeletePart()

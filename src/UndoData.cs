@@ -169,8 +169,8 @@ public class RotateUndo : IUndoCode
         float angle = partObj.transform.eulerAngles.z;
         CusLevelSaveInfo levelInfo = CustomEditorLevelManager.instance.cusLevelInfo;
         // Gate gravity follows the z angle in 90-degree bands, e.g. 90 gives Right and 180 gives
-        // Up; above 355 the gravity stays unchanged.
-        if (angle <= 85f)
+        // Up; above 355 is a full turn read just below 360, so it gives Down as 0 does.
+        if (angle <= 85f || angle > 355f)
         {
             levelInfo.levelData.gateGravity = GlobalConfig.Gravity.Down;
         }

@@ -104,6 +104,41 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void LoadedLevelKeepsItsPartsWhenAModelIsMissing()
+        {
+            EditorLevelPanel panel = EnterWorkshop(Login("maker"));
+            NewLevel(panel);
+            LevelData map = ScriptableObject.CreateInstance<LevelData>();
+            JsonUtility.FromJsonOverwrite(File.ReadAllLines(Path.Combine(Application.streamingAssetsPath, "level", "Level1_1.asset"))[1], map);
+            // A part whose model is not in the pool, and one listing a decoration that the pool does not hold.
+            map.baseDataList[0].prefabName = "Cube_Lost";
+            map.baseDataList[1].decorates.Add(new DecorateInfo { grassName = "Cube_Decorate_Up_1" });
+            panel.editorLevelPanel.newLevelPanel.ClickNewLevel(new CusLevelSaveInfo { levelData = map });
+            Until(() => Manager.isUpdate && Manager.playerPatr.pos.Equals(new Vector2(1, 1)));
+
+            Assert.NotNull(PartAt(0, 0));
+            Assert.NotNull(PartAt(1, 0));
+            Assert.Equal(new Vector2(8, 1), Manager.doorPatr.pos);
+            Assert.Equal(11, Manager.GetEditorLevelData().levelData.baseDataList.Count);
+        }
+
+        [Fact]
+        public void GridLinesAllFaceTheCamera()
+        {
+            DrawGrid grid = new GameObject("grid").AddComponent<DrawGrid>();
+            grid.interval = 1f;
+            grid.lineW = 0.1f;
+            grid.Init(3, 2);
+            Mesh mesh = grid.GetComponentInChildren<MeshFilter>().mesh;
+            // Unity draws the clockwise side: every triangle, of the horizontal and the vertical lines alike.
+            for (int t = 0; t < mesh.triangles.Length; t += 3)
+            {
+                Vector3 a = mesh.vertices[mesh.triangles[t]], b = mesh.vertices[mesh.triangles[t + 1]], c = mesh.vertices[mesh.triangles[t + 2]];
+                Assert.True((b.x - a.x) * (c.y - a.y) - (b.y - a.y) * (c.x - a.x) < 0f, "triangle " + t / 3);
+            }
+        }
+
+        [Fact]
         public void TestRunPlaysTheLevelAndReturnsToTheBrush()
         {
             EditorLevelPanel panel = EnterWorkshop(Login("maker"));
@@ -130,6 +165,31 @@ namespace Game.Tests
             Assert.Equal(CustomEditorLevelManager.ModeType.Brush, Manager.currModeType);
             Assert.True(Manager.playerPatr.gameObject.activeSelf);
             Assert.True(mode.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void TestRunTipsLeaveOutABlockThatIsGone()
+        {
+            EditorLevelModePanel mode = NewLevel(EnterWorkshop(Login("maker")));
+            BuildFloor();
+            mode.menuPanel.BetaRun();
+            Until(() => LevelLifeTime.Instance != null && LevelLifeTime.Instance.levelCtrl is EditorLevelCtrl);
+            EngineLoop.Seconds(2f);
+            LevelCtrl level = LevelLifeTime.Instance.levelCtrl;
+            Vector2 player = Manager.playerPatr.pos;
+            LevelPlayTests.PlaceCube(player + new Vector2(-1, 0));
+            LevelPlayTests.PlaceCube(player + new Vector2(-2, 0));
+            Assert.Equal(2, level.BlockList.Count);
+            // The first block's object is gone while the list still holds it.
+            UnityEngine.Object.Destroy(level.BlockList[0].gameObject);
+            EngineLoop.Frame();
+
+            // Ctrl+Q saves the run's tips: one, at the block that is left.
+            EngineLoop.HoldKey(KeyCode.LeftControl, true);
+            EngineLoop.PressKey(KeyCode.Q);
+            EngineLoop.Frame();
+            EngineLoop.HoldKey(KeyCode.LeftControl, false);
+            Assert.Equal(new[] { player + new Vector2(-2, 0) }, level.LevelData.TipData.Select(t => t.endPos));
         }
 
         [Fact]
