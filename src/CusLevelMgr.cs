@@ -250,8 +250,11 @@ public class CusLevelMgr : Singleton<CusLevelMgr>
     //缩略图存储
     public void SaveTexture2D(CusLevelSaveInfo levelInfo,Texture2D texture2d,Texture2D t2d2,Action callBack)
     {
-        SaveTexture2D(texture2d,levelInfo.levelGUID+TextureType.Big.ToString(),callBack);
-        SaveTexture2D(t2d2,levelInfo.levelGUID+TextureType.Small.ToString(),callBack);
+        // The caller's callback runs once, after both pictures are done.
+        int left = 2;
+        Action done = () => { if (--left == 0) callBack.Invoke(); };
+        SaveTexture2D(texture2d,levelInfo.levelGUID+TextureType.Big.ToString(),done);
+        SaveTexture2D(t2d2,levelInfo.levelGUID+TextureType.Small.ToString(),done);
     }
     private void SaveTexture2D(Texture2D texture2d,string levelGUID,Action callBack)
     {

@@ -93,11 +93,12 @@ public class CusLevelWidgetBasic : MonoBehaviour
 
     protected virtual void LoadTextrue()
     {
-        // The small texture may come back after the card was destroyed; isOnDestroy guards that
-        // case.
+        // The small texture may come back after the card was destroyed or shown with another
+        // level; isOnDestroy and the level it was asked for guard those cases.
+        CusLevelSaveInfo asked = this.data;
         this.data.GetTexture(CusLevelMgr.TextureType.Small, delegate (Texture2D texture)
         {
-            if (isOnDestroy)
+            if (isOnDestroy || asked != this.data)
             {
                 return;
             }

@@ -73,11 +73,13 @@ public class CusLocalLevelDetailed : CusLevelDetailedBasic
         // at once and the change is queued for later sync.
         if (PlayerMgr.Instance.isInternet)
         {
-            NetworkSendManager.Instance.SendAlterLevelName(levelInfo.levelGUID, uiInput.value, delegate (ProtoResponseBasic respon)
+            // The name that was sent, not what the input holds when the answer comes.
+            string name = uiInput.value;
+            NetworkSendManager.Instance.SendAlterLevelName(levelInfo.levelGUID, name, delegate (ProtoResponseBasic respon)
             {
                 if (respon.resultCode == 1)
                 {
-                    AlaterLevelName(uiInput.value);
+                    AlaterLevelName(name);
                     EventManager.Instance.DispatchEvent(EventID.CusLevelInfoAlter, new object[] { levelInfo });
                 }
             });

@@ -55,7 +55,7 @@ public class EditorLevelModePanel : MonoBehaviour
 		if(!isPlayTween)
 			return;
 
-		isPlayTween = true;
+		isPlayTween = false;
 		for (int i = 0; i < uiTweener.Length; i++) {
 			uiTweener[i].ResetToBeginning();
 			uiTweener[i].PlayForward();

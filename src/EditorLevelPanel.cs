@@ -83,8 +83,9 @@ public class EditorLevelPanel : UIPanelDecorator
 	}
 	public MoreLevelInfo currLevelInfo;
 	/// <summary>
-	/// Type 1 is saved levels, any other type is history. The first call for each resets its local
-	/// store and fetches the first page; later calls reuse the cached info without a request.
+	/// Type 1 is saved levels, any other type is history. Until a first page has come for it, a call
+	/// resets its local store and fetches the first page; later calls reuse the cached info without
+	/// a request.
 	/// </summary>
 	public void ClickHistory(Action<MoreLevelInfo> callBack,int type){
 		if(!PlayerMgr.Instance.isInternet){
@@ -95,7 +96,7 @@ public class EditorLevelPanel : UIPanelDecorator
 		MoreLevelInfo levelInfo = null;
 		bool isFind = false;
 		if(type == 1){
-			if (collectLevel == null) {
+			if (collectLevel == null || collectLevel.sendCount == 0) {
 				collectLevel = new MoreLevelInfo();
 				collectLevel.levelType = 1;
 				CusLevelMgr.Instance.allEnshrineLevelSaveInfo = new CusLocalSaveInfo();
@@ -104,7 +105,7 @@ public class EditorLevelPanel : UIPanelDecorator
 			}
 			levelInfo = collectLevel;
 		}else{
-			if (historyLevel == null) {
+			if (historyLevel == null || historyLevel.sendCount == 0) {
 				historyLevel = new MoreLevelInfo();
 				historyLevel.levelType = type;
 				CusLevelMgr.Instance.allHistoryLevelSaveInfo = new CusLocalSaveInfo();
@@ -129,11 +130,11 @@ public class EditorLevelPanel : UIPanelDecorator
 	}
 
 	/// <summary>
-	/// Does nothing when the current list reports no more. currIndex is set from the total stored
+	/// Does nothing before a list has been loaded or when the current list reports no more. currIndex is set from the total stored
 	/// count after the fetch.
 	/// </summary>
 	public void MoreButton(Action<List<CusLevelSaveInfo>> callBack){
-		if(currLevelInfo != null && !currLevelInfo.IsOwnMore()){
+		if(currLevelInfo == null || !currLevelInfo.IsOwnMore()){
 			return;
 		}
 

@@ -26,9 +26,11 @@ public class EditorLevelStateWidget : MonoBehaviour
                     label.text = Singleton<RTDataManager>.Instance.GetLanguageTxtById(1007004);
                     bg.spriteName = "Bg_Share";
                     break;
-                // Pass leaves label and sprite unchanged, so a recycled widget keeps the previous
-                // level's state.
+                // Cleared but not yet published: no state text, on the unpublished background, so a
+                // recycled widget keeps nothing of the previous level's state.
                 case CusLevelSaveInfo.LevelStateType.Pass:
+                    label.text = string.Empty;
+                    bg.spriteName = "Bg_Share_L";
                     break;
             }
         }

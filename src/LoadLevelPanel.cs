@@ -192,9 +192,9 @@ public class LoadLevelPanel : MonoBehaviour
         {
             if (levelWidgets[i].isUse)
             {
-                // Only an exact match is found: the query must equal the full level name or the
-                // full player name, including case.
-                if (!levelWidgets[i].data.levelName.Equals(mateName) && !levelWidgets[i].data.playerName.Equals(mateName))
+                // A level is found when its level name or its player name holds the query, in any
+                // case.
+                if (levelWidgets[i].data.levelName.IndexOf(mateName, StringComparison.OrdinalIgnoreCase) < 0 && levelWidgets[i].data.playerName.IndexOf(mateName, StringComparison.OrdinalIgnoreCase) < 0)
                 {
                     //关卡名不匹对query，且用户名不匹对Query
                     cullWidget.Add(levelWidgets[i]);
@@ -376,12 +376,13 @@ public class LoadLevelPanel : MonoBehaviour
     /// <param name="levelInfos"></param>
     public void AddMoreLevelInfo(List<CusLevelSaveInfo> levelInfos)
     {
-        // Extra pages are added without the type filter or the story flag, so items loaded later
-        // are not filtered by type.
+        // Extra pages keep the type filter and the story flag of the list they extend.
         for (int i = 0; i < levelInfos.Count; i++)
         {
-            CusLevelWidgetBasic saveInfo = GetWidgetBasic();
-            saveInfo.ShowLevelWidget(levelInfos[i]);
+            if (this.levelType != GlobalConfig.LevelType.Null && levelInfos[i].levelData.LevelType != this.levelType)
+                continue;
+            LoadLevelWidget saveInfo = GetWidgetBasic();
+            saveInfo.ShowLevelWidget(levelInfos[i], this, isStoryLocal);
         }
         root.repositionNow = true;
         root.Reposition();

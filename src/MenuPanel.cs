@@ -257,8 +257,9 @@ public class MenuPanel : MonoBehaviour
             {
                 levelSaveInfo.SerializeLeveLevelData();
                 CustomEditorLevelManager.instance.cusLevelInfo.levelData = levelSaveInfo.levelData;
-                // Offline the input name is used as it stands, even when empty.
-                CustomEditorLevelManager.instance.cusLevelInfo.levelName = CustomEditorLevelManager.instance.editorLevelUI.editorLevelPanel.inputName;
+                // As online, an empty input box keeps the current level name.
+                if (CustomEditorLevelManager.instance.editorLevelUI.editorLevelPanel.inputName != string.Empty)
+                    CustomEditorLevelManager.instance.cusLevelInfo.levelName = CustomEditorLevelManager.instance.editorLevelUI.editorLevelPanel.inputName;
                 SaveLeve(t2d, t2d2, CustomEditorLevelManager.instance.cusLevelInfo);
                 isCallBack(null);
             }

@@ -1,3 +1,4 @@
+extern alias ServerStandIn;
 using System;
 using System.IO;
 using System.Linq;
@@ -6,6 +7,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Utility;
 using Xunit;
+using GameServer = ServerStandIn::GameServerStandIn.GameServer;
 
 namespace Game.Tests
 {
@@ -185,6 +187,44 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SavedThumbnailsCallBackOnce()
+        {
+            SceneManager.sceneLoaded += (scene, mode) => Program.AddSceneObjects(scene.name);
+            NewLevel(EnterWorkshop(StartOffline()));
+            int calls = 0;
+            Texture2D picture = new Texture2D(4, 4);
+            Manager.SaveTextrue(picture, picture, () => calls++);
+            Assert.Equal(1, calls);
+        }
+
+        [Fact]
+        public void ClearedLevelCardShowsNothingOfTheCardBefore()
+        {
+            UDPMain main = Login("maker");
+            // Two levels of this player on the server, the first cleared by him.
+            Func<string, string> save = name =>
+            {
+                CusLevelSaveInfo level = new CusLevelSaveInfo();
+                level.levelName = name;
+                level.levelData = ScriptableObject.CreateInstance<LevelData>();
+                level.SerializeLeveLevelData();
+                return ((ESaveLevelResponse)Send(done => NetworkSendManager.Instance.SendSaveLevel(level, done))).levelGUID;
+            };
+            string cleared = save("Cleared");
+            save("Open");
+            Send(done => NetworkSendManager.Instance.SendLevelClearing(cleared, true, 1, done));
+
+            EditorLevelPanel panel = EnterWorkshop(main);
+            // The not cleared filter first, so the cleared level's card was the other level's.
+            panel.editorMainInter.mySpace.LevelStateNoPass();
+            panel.editorMainInter.mySpace.LevelStateAll();
+            CusMyLevelWidget card = panel.editorMainInter.myLevelListPanel.GetComponentsInChildren<CusMyLevelWidget>()
+                .First(w => w.data != null && w.data.levelGUID == cleared);
+            Assert.Equal(CusLevelSaveInfo.LevelStateType.Pass, card.data.levelStateType);
+            Assert.Equal(string.Empty, card.levelStateWidget.label.text);
+        }
+
+        [Fact]
         public void StoryLevelIsLoadedIntoTheEditor()
         {
             EditorLevelPanel panel = EnterWorkshop(Login("maker"));
@@ -198,6 +238,12 @@ namespace Game.Tests
             types.Find("typeLight").gameObject.SendMessage("OnClick");
             Assert.False(card.gameObject.activeSelf);
             types.Find("typeAll").gameObject.SendMessage("OnClick");
+            // A search with part of the level's name finds it.
+            LoadLevelPanel load = panel.editorLevelPanel.loadLevelPanel;
+            load.cullInput.value = card.data.levelName.Substring(1);
+            load.CullWidget();
+            Assert.True(card.gameObject.activeSelf);
+            load.CloseCull();
             card.gameObject.SendMessage("OnClick");
             HintPanel hint = null;
             Until(() => (hint = UIManager.Instance.GetPanelDecorator<HintPanel>()) != null);
@@ -281,6 +327,26 @@ namespace Game.Tests
             Assert.Equal(page / 2 + 1, root.GetComponentsInChildren<CusOtherLevelWidget>().Length);
             mySpace.tagPanel.OnClickTag(CusLevelSaveInfo.LevelTag.All);
             Assert.Equal(page + 1, root.GetComponentsInChildren<CusOtherLevelWidget>().Length);
+        }
+
+        [Fact]
+        public void CollectedListIsAskedAgainAfterAFailedFirstFetch()
+        {
+            EditorLevelPanel panel = EnterWorkshop(Login("fan"));
+            MySpacePanel mySpace = panel.editorMainInter.mySpace;
+            Transform root = panel.editorMainInter.otherLevelListPanel.root.transform;
+            // The server is away at the first look, then back, with a collected level.
+            server.Stop();
+            mySpace.ClickEnshrine();
+            Until(() => UIManager.Instance.netWorkAwaitObj.count == 0);
+            GameServer again = GameServer.Start(new Uri(Singleton<GameConfigManager>.Instance.logicServer).Port, serverFolder,
+                Path.Combine(Application.streamingAssetsPath, "config"));
+            CusLevelSaveInfo level = Publish("other", "Bridge", null, CusLevelSaveInfo.LevelTag.All);
+            Send(done => NetworkSendManager.Instance.SendEnshrineLevel(level.levelGUID, true, done));
+
+            mySpace.ClickEnshrine();
+            Until(() => root.GetComponentsInChildren<CusOtherLevelWidget>().Any(w => w.data.levelGUID == level.levelGUID));
+            again.Stop();
         }
     }
 }
