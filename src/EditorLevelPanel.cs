@@ -130,8 +130,8 @@ public class EditorLevelPanel : UIPanelDecorator
 	}
 
 	/// <summary>
-	/// Does nothing before a list has been loaded or when the current list reports no more. currIndex is set from the total stored
-	/// count after the fetch.
+	/// Does nothing before a list has been loaded or when the current list reports no more.
+	/// currIndex is set from the total stored count after the fetch.
 	/// </summary>
 	public void MoreButton(Action<List<CusLevelSaveInfo>> callBack){
 		if(currLevelInfo == null || !currLevelInfo.IsOwnMore()){
