@@ -45,6 +45,7 @@ public class EraserMode:EditorLevelMode
             else
             {
                 isDown = true;
+                partObj = null;
             }
 
 
@@ -79,6 +80,11 @@ public class EraserMode:EditorLevelMode
                     
                     
                 }
+
+                // A tap deletes and never clicks, so the pressed block is let go before MouseUp
+                // restores the camera.
+                partObj = null;
+                MouseUp();
             }
             else
             {

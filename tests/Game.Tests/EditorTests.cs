@@ -63,6 +63,18 @@ namespace Game.Tests
             EngineLoop.Frames(2);
         }
 
+        /// <summary>A press on a grid cell, moved to another and let go there.</summary>
+        static void Drag(int fromX, int fromY, int toX, int toY)
+        {
+            EngineLoop.SetPointer(Manager.wordCame.WorldToScreenPoint(new Vector3(fromX, fromY, 0f)));
+            EngineLoop.HoldKey(KeyCode.Mouse0, true);
+            EngineLoop.Frame();
+            EngineLoop.SetPointer(Manager.wordCame.WorldToScreenPoint(new Vector3(toX, toY, 0f)));
+            EngineLoop.Frame();
+            EngineLoop.HoldKey(KeyCode.Mouse0, false);
+            EngineLoop.Frames(2);
+        }
+
         static PartObj PartAt(int x, int y)
         {
             return Manager.partCtl.GetPartObj(new Vector2(x, y));
@@ -101,6 +113,25 @@ namespace Game.Tests
             mode.Undo();
             Assert.NotNull(PartAt(3, 2));
             Assert.Equal(2, Manager.GetEditorLevelData().levelData.baseDataList.Count(b => b.skinId == 11));
+        }
+
+        [Fact]
+        public void EraserTapLetsGoOfTheTappedBlockAndTheCamera()
+        {
+            EditorLevelModePanel mode = NewLevel(EnterWorkshop(Login("maker")));
+            Tap(3, 2);
+            mode.EraserMode();
+            Tap(3, 2);
+            Assert.Null(PartAt(3, 2));
+            // The editor view can be dragged again.
+            Assert.True(Manager.followCamera.isStart);
+
+            // The gate is never erased; a drag over empty cells after a tap on it moves nothing.
+            Vector2 gate = Manager.doorPatr.pos;
+            Tap((int)gate.x, (int)gate.y);
+            Drag(6, 5, 8, 5);
+            Assert.Equal(gate, Manager.doorPatr.pos);
+            Assert.Null(PartAt(8, 5));
         }
 
         [Fact]
