@@ -32,9 +32,17 @@ public class BrushMode:EditorLevelMode
             return;
         }
 
-        // A second finger cancels the stroke so a two-finger gesture does not paint or drag.
+        // A second finger cancels the stroke so a two-finger gesture does not paint or drag: a
+        // pressed block goes back to its cell unclicked and drops its top order.
         if (Input.touchCount >= 2)
         {
+            if (partObj != null) {
+                partObj.DeletSortingGroup();
+                partObj.RecoverTop();
+                partObj.MoveRanderPart(partObj.pos);
+                partObj = null;
+            }
+
             if (!isDown) {
                 MouseUp();
             }

@@ -29,10 +29,17 @@ public class SelectMode:EditorLevelMode
             return;
         }
 
-        // A second finger ends any drag through MouseUp before the gesture is handed to the
-        // camera.
+        // A second finger cancels any drag, the block going back to its cell unclicked, and
+        // MouseUp gives the gesture to the camera.
         if (Input.touchCount >= 2)
         {
+            if (partObj != null)
+            {
+                partObj.DeletSortingGroup();
+                partObj.MoveRanderPart(partObj.pos);
+                partObj = null;
+            }
+
             MouseUp();
 
             partObj = null;
