@@ -63,7 +63,7 @@ public class EditorLevelCtrl : LevelCtrl
                 #region 发送成功信息 普通关
                 CusLevelSaveInfo cusLevelInfo = CustomEditorLevelManager.instance.cusLevelInfo;
                 //成功之后  提示词 显示,提示词UI界面反应
-                if (!finalTest)
+                if (finalTest)
                 {
                     levelTip.End(LevelData);
                 }
@@ -165,8 +165,8 @@ public class EditorLevelCtrl : LevelCtrl
 
     public override void LevelLogidInitEnd()
     {
-        // The tip is started only when finalTest is true. SaveTipData ends it in that case, and a
-        // Pass or EditorPass completion ends it when finalTest is false.
+        // The tip is started only when finalTest is true, and only then ended: by SaveTipData or by
+        // a Pass or EditorPass completion.
         if (finalTest)
         {
             levelTip = new MakeLevelTip();

@@ -193,6 +193,45 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void PassRunOfASleepLevelRecordsItsSleepingBlockAsTheHint()
+        {
+            UDPMain main = Login("maker");
+            // Story level 5 (a sleep level) was played, so it can be loaded into the editor.
+            GameSaveManager.Instance.gameData.ulevelList.Add(new ULevel { id = 5 });
+            EditorLevelPanel panel = EnterWorkshop(main);
+            panel.ShowEditorLevelPanel();
+            EditorLevelModePanel mode = panel.editorLevelPanel;
+            mode.newLevelPanel.OnClickLoadClick();
+            LoadLevelWidget card = null;
+            Until(() => (card = mode.loadLevelPanel.GetComponentsInChildren<LoadLevelWidget>()
+                .FirstOrDefault(w => w.data != null && w.data.levelGUID == "5")) != null);
+            card.gameObject.SendMessage("OnClick");
+            HintPanel hint = null;
+            Until(() => (hint = UIManager.Instance.GetPanelDecorator<HintPanel>()) != null);
+            hint.OK();
+            Until(() => Manager.isUpdate && PartAt(10, 7) != null);
+            // Level1_5: the sleeping block at (10,7) is moved off the way to the gate, whose gaps are filled.
+            mode.SelecMode();
+            Drag(10, 7, 10, 3);
+            Assert.NotNull(PartAt(10, 3));
+            mode.BrushMode();
+            mode.brushPanel.partRoot.GetComponentsInChildren<BrushUIWidget>()
+                .First(w => w.useConfig.editirLevelConfig.brushType == 1).gameObject.SendMessage("OnClick");
+            Tap(10, 7);
+            Tap(5, 7);
+
+            mode.menuPanel.PassLevel();
+            Until(() => LevelLifeTime.Instance != null);
+            EngineLoop.Seconds(2f);
+            Tap(Camera.main, 1, 7);
+            Until(() => panel.betaRunPanel.gamePass.gameObject.activeSelf);
+            // The hint: the sleeping block, where it lay and where it ended.
+            BlockTipData tip = Assert.Single(LevelLifeTime.Instance.levelCtrl.LevelData.TipData);
+            Assert.Equal(new Vector2(10, 3), tip.objPos);
+            Assert.Equal(new Vector2(10, 3), tip.endPos);
+        }
+
+        [Fact]
         public void SavedLevelIsKeptLocallyAndOnTheServerAndListedInMySpace()
         {
             EditorLevelPanel panel = EnterWorkshop(Login("maker"));
