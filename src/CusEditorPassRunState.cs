@@ -45,7 +45,7 @@ public class CusEditorPassRunState : CusRunTypeStateBasic
 
     public override void LevelLoadEnd()
     {
-        SingletonMonoBehaviour<Utility.UIManager>.Instance.loadingLevelPanel.ShowLoading();
+        SingletonMonoBehaviour<Utility.UIManager>.Instance.loadingLevelPanel.CloseLoading();
         UPDLevel.instance.pnLevel.ShowTwRitBut();
         CustomEditorLevelManager.instance.editorLevelUI.betaRunPanel.ShowHint();
         var a = SingletonMonoBehaviour<Utility.UIManager>.Instance.GetPanelDecorator<UPDLevel>();

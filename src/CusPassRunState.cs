@@ -39,7 +39,7 @@ public class CusPassRunState : CusRunTypeStateBasic
 
     public override void LevelLoadEnd()
     {
-        SingletonMonoBehaviour<Utility.UIManager>.Instance.loadingLevelPanel.ShowLoading();
+        SingletonMonoBehaviour<Utility.UIManager>.Instance.loadingLevelPanel.CloseLoading();
         UPDLevel.instance.pnLevel.ShowTwRitBut();
         CustomEditorLevelManager.instance.editorLevelUI.betaRunPanel.ShowHint();
         var a = SingletonMonoBehaviour<Utility.UIManager>.Instance.GetPanelDecorator<UPDLevel>();

@@ -144,7 +144,7 @@ public class EditorLevelCtrl : LevelCtrl
                 // Dispatched after passCount and playerPassState change, so listeners get the
                 // updated info.
                 Singleton<EventManager>.Instance.DispatchEvent(EventID.CusLevelInfoAlter, new object[] { CustomEditorLevelManager.instance.cusLevelInfo });
-                if (CustomEditorLevelManager.instance.cusLevelInfo.playerPassState == CusLevelSaveInfo.LevelStateType.Issue)
+                if (UsedCubeNum <= LevelData.GoldNum)
                 {
                     Singleton<TalkingDtatTools>.Instance.PlayELevel("完美", CustomEditorLevelManager.instance.cusLevelInfo.levelGUID);
                 }
