@@ -65,6 +65,18 @@ namespace Game.Tests
             EngineLoop.Frames(2);
         }
 
+        /// <summary>A press on a grid cell, moved to another and let go there.</summary>
+        static void Drag(int fromX, int fromY, int toX, int toY)
+        {
+            EngineLoop.SetPointer(Manager.wordCame.WorldToScreenPoint(new Vector3(fromX, fromY, 0f)));
+            EngineLoop.HoldKey(KeyCode.Mouse0, true);
+            EngineLoop.Frame();
+            EngineLoop.SetPointer(Manager.wordCame.WorldToScreenPoint(new Vector3(toX, toY, 0f)));
+            EngineLoop.Frame();
+            EngineLoop.HoldKey(KeyCode.Mouse0, false);
+            EngineLoop.Frames(2);
+        }
+
         static PartObj PartAt(int x, int y)
         {
             return Manager.partCtl.GetPartObj(new Vector2(x, y));
@@ -138,6 +150,25 @@ namespace Game.Tests
                 Vector3 a = mesh.vertices[mesh.triangles[t]], b = mesh.vertices[mesh.triangles[t + 1]], c = mesh.vertices[mesh.triangles[t + 2]];
                 Assert.True((b.x - a.x) * (c.y - a.y) - (b.y - a.y) * (c.x - a.x) < 0f, "triangle " + t / 3);
             }
+        }
+
+        [Fact]
+        public void EraserTapLetsGoOfTheTappedBlockAndTheCamera()
+        {
+            EditorLevelModePanel mode = NewLevel(EnterWorkshop(Login("maker")));
+            Tap(3, 2);
+            mode.EraserMode();
+            Tap(3, 2);
+            Assert.Null(PartAt(3, 2));
+            // The editor view can be dragged again.
+            Assert.True(Manager.followCamera.isStart);
+
+            // The gate is never erased; a drag over empty cells after a tap on it moves nothing.
+            Vector2 gate = Manager.doorPatr.pos;
+            Tap((int)gate.x, (int)gate.y);
+            Drag(6, 5, 8, 5);
+            Assert.Equal(gate, Manager.doorPatr.pos);
+            Assert.Null(PartAt(8, 5));
         }
 
         [Fact]
@@ -221,6 +252,45 @@ namespace Game.Tests
             Assert.Null(LevelLifeTime.Instance);
             // The local My Space file holds the level as published.
             Assert.Contains("\"levelStateType\":3", File.ReadAllText(Path.Combine(dataDir, "makerCusLocalLevelInf.cl")));
+        }
+
+        [Fact]
+        public void PassRunOfASleepLevelRecordsItsSleepingBlockAsTheHint()
+        {
+            UDPMain main = Login("maker");
+            // Story level 5 (a sleep level) was played, so it can be loaded into the editor.
+            GameSaveManager.Instance.gameData.ulevelList.Add(new ULevel { id = 5 });
+            EditorLevelPanel panel = EnterWorkshop(main);
+            panel.ShowEditorLevelPanel();
+            EditorLevelModePanel mode = panel.editorLevelPanel;
+            mode.newLevelPanel.OnClickLoadClick();
+            LoadLevelWidget card = null;
+            Until(() => (card = mode.loadLevelPanel.GetComponentsInChildren<LoadLevelWidget>()
+                .FirstOrDefault(w => w.data != null && w.data.levelGUID == "5")) != null);
+            card.gameObject.SendMessage("OnClick");
+            HintPanel hint = null;
+            Until(() => (hint = UIManager.Instance.GetPanelDecorator<HintPanel>()) != null);
+            hint.OK();
+            Until(() => Manager.isUpdate && PartAt(10, 7) != null);
+            // Level1_5: the sleeping block at (10,7) is moved off the way to the gate, whose gaps are filled.
+            mode.SelecMode();
+            Drag(10, 7, 10, 3);
+            Assert.NotNull(PartAt(10, 3));
+            mode.BrushMode();
+            mode.brushPanel.partRoot.GetComponentsInChildren<BrushUIWidget>()
+                .First(w => w.useConfig.editirLevelConfig.brushType == 1).gameObject.SendMessage("OnClick");
+            Tap(10, 7);
+            Tap(5, 7);
+
+            mode.menuPanel.PassLevel();
+            Until(() => LevelLifeTime.Instance != null);
+            EngineLoop.Seconds(2f);
+            Tap(Camera.main, 1, 7);
+            Until(() => panel.betaRunPanel.gamePass.gameObject.activeSelf);
+            // The hint: the sleeping block, where it lay and where it ended.
+            BlockTipData tip = Assert.Single(LevelLifeTime.Instance.levelCtrl.LevelData.TipData);
+            Assert.Equal(new Vector2(10, 3), tip.objPos);
+            Assert.Equal(new Vector2(10, 3), tip.endPos);
         }
 
         [Fact]
