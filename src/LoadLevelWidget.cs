@@ -45,12 +45,16 @@ public class LoadLevelWidget : CusLevelWidgetBasic
 
     protected override void LoadTextrue()
     {
+        // As in the base class, a picture that comes back after the card was destroyed or shown
+        // with another level is dropped.
+        CusLevelSaveInfo asked = data;
         if (!isStory)
         {
 
             data.GetTexture(CusLevelMgr.TextureType.Small, (Texture2D texture) =>
             {
-                SetTexture(texture);
+                if (!isOnDestroy && asked == data)
+                    SetTexture(texture);
             });
         }
         else
@@ -60,7 +64,8 @@ public class LoadLevelWidget : CusLevelWidgetBasic
             // texture of their saved level.
             data.GetTexture(string.Format("Story/Story{0}", data.levelGUID), (Texture2D texture) =>
             {
-                SetTexture(texture);
+                if (!isOnDestroy && asked == data)
+                    SetTexture(texture);
             });
         }
     }
