@@ -177,20 +177,16 @@ public class ZipTool : Singleton<ZipTool>
                 // The map is published only after every entry is read, so the callback never sees
                 // a partial map.
                 mapData = map;
-                lock (Singleton<ZipTool>.Instance.callBack)
-                {
-                    Singleton<ZipTool>.Instance.callBack.Add(this);
-                }
             }
             catch (Exception e)
             {
                 Debug.LogError(e);
                 error = e.ToString();
                 mapData = null;
-                lock (Singleton<ZipTool>.Instance.callBack)
-                {
-                    Singleton<ZipTool>.Instance.callBack.Add(this);
-                }
+            }
+            lock (Singleton<ZipTool>.Instance.callBack)
+            {
+                Singleton<ZipTool>.Instance.callBack.Add(this);
             }
         }
         public void CallBack()
