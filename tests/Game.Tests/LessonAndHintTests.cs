@@ -45,13 +45,20 @@ namespace Game.Tests
             Assert.True(UPDLevel.instance.pnStart.btnBegin.activeSelf);
         }
 
-        [Fact]
-        public void HintIsSpentOfflineShowsTheSolutionThenItsLessonOnce()
+        /// <summary>Level 1 begun, with one hint to spend.</summary>
+        static LevelCtrl BeginLevelOneWithAHint()
         {
             GameSaveManager.Instance.gameData.hintCount = 1;
             LevelCtrl level = LevelPlayTests.Load(1);
             UPDLevel.instance.pnStart.BeginGame();
             EngineLoop.Seconds(3f);
+            return level;
+        }
+
+        [Fact]
+        public void HintIsSpentOfflineShowsTheSolutionThenItsLessonOnce()
+        {
+            LevelCtrl level = BeginLevelOneWithAHint();
 
             UPDLevel.instance.OnClickTip();
             EngineLoop.Seconds(2f);
@@ -77,10 +84,7 @@ namespace Game.Tests
         [Fact]
         public void HintTurnedOffBeforeItsCubesLandRaisesNoError()
         {
-            GameSaveManager.Instance.gameData.hintCount = 1;
-            LevelCtrl level = LevelPlayTests.Load(1);
-            UPDLevel.instance.pnStart.BeginGame();
-            EngineLoop.Seconds(3f);
+            LevelCtrl level = BeginLevelOneWithAHint();
             int errors = 0;
             Application.LogCallback count = (text, stack, type) => { if (type == LogType.Exception) errors++; };
             Application.logMessageReceived += count;
