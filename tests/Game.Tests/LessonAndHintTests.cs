@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>In a level: the arrival reward, the hint and its lesson, the lessons the levels name and their messages (jobs 13, 15, 30); panel lookup and tables (jobs 35, 52, 59).</summary>
+    /// <summary>In a level: the arrival reward, the hint and its lesson, the lessons the levels name and their messages; panel lookup and tables.</summary>
     public class LessonAndHintTests : GameTestBase
     {
         public LessonAndHintTests()
@@ -176,7 +176,7 @@ namespace Game.Tests
 
 namespace Game.Tests
 {
-    /// <summary>On the main menu, from the offline start as the host runs it: the chapter lesson (job 14) and the music after a level (job 43).</summary>
+    /// <summary>On the main menu, from the offline start as the host runs it: the chapter lesson and the music after a level.</summary>
     public class MenuLessonAndMusicTests : ServerTestBase
     {
         public MenuLessonAndMusicTests()

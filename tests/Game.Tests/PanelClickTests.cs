@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The jobs played with clicks, as the start's click command sends them, through the shipped prefabs.</summary>
+    /// <summary>What the player does with clicks, as the start's click command sends them, through the shipped prefabs.</summary>
     public class PanelClickTests : ServerTestBase
     {
         const string Main = "UIManager/UI/PN_Main/";

@@ -8,7 +8,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>Pieces that a player presses or reads, offline with clicks on the shipped prefabs: the extra-cube button, the
-    /// editor's trays, its skin cards, its recent levels and the load list's search (jobs 29, 53, 58, 59, 69).</summary>
+    /// editor's trays, its skin cards, its recent levels and the load list's search.</summary>
     public class PlayerPiecesTests : ServerTestBase
     {
         const string Panel = "UIManager/UI/EditorLevelPanel/editorLevelPanel/";

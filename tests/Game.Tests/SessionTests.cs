@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Boot, login and the session around it (jobs 1-8), and the developer hooks (jobs 77-80).</summary>
+    /// <summary>Boot, login and the session around it, and the developer hooks.</summary>
     public class SessionTests : ServerTestBase
     {
         /// <summary>A player past the tutorial: level 1 done perfectly, the given stamina, its last change so long ago.</summary>
