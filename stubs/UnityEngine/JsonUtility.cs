@@ -195,7 +195,7 @@ namespace UnityEngine
                     for (int i = 0; i < l.Count; i++)
                     {
                         object e;
-                        if (!Convert(l[i], et, null, out e)) e = et.IsValueType ? Activator.CreateInstance(et) : (et == typeof(string) ? null : null);
+                        if (!Convert(l[i], et, null, out e)) e = et.IsValueType ? Activator.CreateInstance(et) : null;
                         if (type.IsArray) list[i] = e; else list.Add(e);
                     }
                     result = list;
@@ -221,8 +221,7 @@ namespace UnityEngine
         internal static object Parse(string json)
         {
             int i = 0;
-            object v = ParseValue(json, ref i);
-            return v;
+            return ParseValue(json, ref i);
         }
 
         static void Skip(string s, ref int i) { while (i < s.Length && char.IsWhiteSpace(s[i])) i++; }
