@@ -121,8 +121,8 @@ public static class Program
                 EngineLoop.Frame();
                 break;
             case "send":
-                bool flag;
-                if (w.Length > 3) Find(w[1]).SendMessage(w[2], bool.TryParse(w[3], out flag) ? (object)flag : w[3]); else Find(w[1]).SendMessage(w[2]);
+                bool asBool;
+                if (w.Length > 3) Find(w[1]).SendMessage(w[2], bool.TryParse(w[3], out asBool) ? (object)asBool : w[3]); else Find(w[1]).SendMessage(w[2]);
                 EngineLoop.Frame();
                 break;
             case "key":
@@ -151,7 +151,7 @@ public static class Program
                     s_dragged = true;
                     s_pressed.SendMessage("OnDragStart");
                 }
-                Vector2 delta = (Vector2)(screen - Input.mousePosition);
+                Vector2 delta = screen - Input.mousePosition;
                 EngineLoop.SetPointer(screen);
                 UICamera.hoveredObject = hovered;
                 if (s_dragged) s_pressed.SendMessage("OnDrag", delta);

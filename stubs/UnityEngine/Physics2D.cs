@@ -13,7 +13,7 @@ namespace UnityEngine
         /// <summary>Entry fraction t (0..1) of the segment a-b into this shape; false if missed.</summary>
         internal virtual bool Cast(Vector2 a, Vector2 b, out float t) { t = 0f; return false; }
         internal virtual bool Contains(Vector2 p) { return false; }
-        internal virtual void WorldBox(out Vector2 min, out Vector2 max) { min = max = (Vector2)transform.position; }
+        internal virtual void WorldBox(out Vector2 min, out Vector2 max) { min = max = transform.position; }
 
         public bool OverlapPoint(Vector2 point) { return Contains(point); }
     }

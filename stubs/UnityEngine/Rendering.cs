@@ -91,7 +91,7 @@ namespace UnityEngine
             get
             {
                 Vector2 size = rect.size / pixelsPerUnit;
-                return new Bounds((Vector3)(size / 2f - pivot / pixelsPerUnit), size);
+                return new Bounds(size / 2f - pivot / pixelsPerUnit, size);
             }
         }
 
