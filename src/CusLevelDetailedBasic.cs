@@ -106,7 +106,7 @@ public class CusLevelDetailedBasic : MonoBehaviour
 				if (PlayerMgr.Instance.isInternet) {
                     NetworkSendManager.Instance.SendDeleteLevel(levelInfo.levelGUID, (ProtoResponseBasic respon) =>
                     {
-						if (respon.resultCode == 1) {
+						if (respon.resultCode == (int)ResultCode.Succeed) {
 							DeleteWidget();
 						}
 					});
@@ -148,7 +148,7 @@ public class CusLevelDetailedBasic : MonoBehaviour
 			}
 			//下载api关卡
 			NetworkSendManager.Instance.SendChallengeLevel(levelInfo.levelGUID, (ProtoResponseBasic response) => {
-				if (response.resultCode == 1) {
+				if (response.resultCode == (int)ResultCode.Succeed) {
 					string json = ((EChallengeLevelResponse)response).levelJsonData;//关卡数据
 					// Deserialization rebuilds levelData from the downloaded json, so GoldNum is
 					// kept beforehand and written back afterwards.
@@ -172,7 +172,7 @@ public class CusLevelDetailedBasic : MonoBehaviour
 		if (PlayerMgr.Instance.isInternet) {
 			NetworkSendManager.Instance.SendEPullLevelJson(levelInfo.levelGUID, (ProtoResponseBasic respon) =>
 	        {
-				if (respon.resultCode == 1) {
+				if (respon.resultCode == (int)ResultCode.Succeed) {
 					string json = ((EPullLevelJsonResponse)respon).levelJsonData;
 					DeserializationLevel(json);
 					editorLevel.editorMainInter.CaretLevel(levelInfo);

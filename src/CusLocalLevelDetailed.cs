@@ -77,7 +77,7 @@ public class CusLocalLevelDetailed : CusLevelDetailedBasic
             string name = uiInput.value;
             NetworkSendManager.Instance.SendAlterLevelName(levelInfo.levelGUID, name, delegate (ProtoResponseBasic respon)
             {
-                if (respon.resultCode == 1)
+                if (respon.resultCode == (int)ResultCode.Succeed)
                 {
                     AlaterLevelName(name);
                     EventManager.Instance.DispatchEvent(EventID.CusLevelInfoAlter, new object[] { levelInfo });
@@ -100,7 +100,7 @@ public class CusLocalLevelDetailed : CusLevelDetailedBasic
             // Playing to clear needs the level JSON from the server; offline it only shows a hint.
             NetworkSendManager.Instance.SendEPullLevelJson(levelInfo.levelGUID, delegate (ProtoResponseBasic respon)
                 {
-                    if (respon.resultCode == 1)
+                    if (respon.resultCode == (int)ResultCode.Succeed)
                     {
                         string jsonLevelCode = (respon as EPullLevelJsonResponse).levelJsonData;
                         DeserializationLevel(jsonLevelCode);

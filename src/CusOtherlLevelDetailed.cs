@@ -76,7 +76,7 @@ public class CusOtherlLevelDetailed : CusLevelDetailedBasic
             bool isExist = Singleton<PlayerMgr>.Instance.IsExistCollectLevel(levelInfo.levelGUID);
             System.Action<ProtoResponseBasic> call = (response) =>
             {
-                if (response.resultCode == 1)
+                if (response.resultCode == (int)ResultCode.Succeed)
                 {
                     if (!isExist)
                     {
@@ -120,7 +120,7 @@ public class CusOtherlLevelDetailed : CusLevelDetailedBasic
             {
                 // The pulled JSON is deserialized before the copy is made; a failed response does
                 // nothing.
-                if (respon.resultCode == 1)
+                if (respon.resultCode == (int)ResultCode.Succeed)
                 {
                     string lvlDataJson = ((EPullLevelJsonResponse)respon).levelJsonData;
                     DeserializationLevel(lvlDataJson);
@@ -206,7 +206,7 @@ public class CusOtherlLevelDetailed : CusLevelDetailedBasic
 
             Action<ProtoResponseBasic> call = (response) =>
             {
-                if (response.resultCode == 1)
+                if (response.resultCode == (int)ResultCode.Succeed)
                 {
                     likeSp.spriteName = "icon_good_03";
                     // The count is only raised locally after the server accepts the like;

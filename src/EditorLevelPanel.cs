@@ -150,7 +150,7 @@ public class EditorLevelPanel : UIPanelDecorator
 		// The current local count is sent as the offset. Only result code 1 calls back, so a
 		// failed request never reaches the caller.
 		NetworkSendManager.Instance.SendEFindMySpaceMoreLevel (moreInfo.levelType , moreInfo.cusLocalInfo.levelInfos.Count, (proto) => {
-			if (proto.resultCode == 1) {
+			if (proto.resultCode == (int)ResultCode.Succeed) {
 				EFindMySpaceMoreLevelResponse response = (EFindMySpaceMoreLevelResponse)proto;
 				List<CusLevelSaveInfo> cusLevelInfo = new List<CusLevelSaveInfo>();
 				for(int i = 0 ; i < response.levelData.Count ; i ++){

@@ -140,7 +140,7 @@ public class FindSpaceLevelPanel : LevelSpaceBasic
         if (!IsOwnMore()) return;
         Singleton<NetworkSendManager>.Instance.SendInternetLevel((response) =>
         {
-            if (response.resultCode == 1)
+            if (response.resultCode == (int)ResultCode.Succeed)
             {
                 EInternetLevelResponse intResp = (EInternetLevelResponse)response;
                 List<ELevelData> infos = intResp.levelData;
@@ -170,7 +170,7 @@ public class FindSpaceLevelPanel : LevelSpaceBasic
         Debug.Log((int)levelCusData);
         Singleton<NetworkSendManager>.Instance.SendInternetLevel((response) =>
         {
-            if (response.resultCode == 1)
+            if (response.resultCode == (int)ResultCode.Succeed)
             {
                 EInternetLevelResponse intResp = (EInternetLevelResponse)response;
 

@@ -448,7 +448,7 @@ public class LoadLevelPanel : MonoBehaviour
                     (ProtoResponseBasic respon) =>
                     {
                         // If resultCode is not 1, nothing happens and the panel stays open.
-                        if (respon.resultCode == 1)
+                        if (respon.resultCode == (int)ResultCode.Succeed)
                         {
                             EPullLevelJsonResponse response = (EPullLevelJsonResponse)respon;
                             string levelStr = response.levelJsonData;

@@ -37,7 +37,7 @@ public class PP_LikeButton : MonoBehaviour {
 
             NetworkSendManager.Instance.SendLevelPraise(CustomEditorLevelManager.instance.cusLevelInfo.levelGUID, delegate(Proto.ProtoResponseBasic response)
             {
-                if (response.resultCode == 1)
+                if (response.resultCode == (int)Proto.ResultCode.Succeed)
                 {
                     Debug.Log("赞");
                     // The count and the local like list change only after the server returns 1,
