@@ -44,7 +44,7 @@ public class NewLevelWidget : MonoBehaviour
             }
             else
             {
-                Utility.LoadResourceTask task = SingletonMonoBehaviour<AssetsManagerFor5>.Instance.AddAssetTask(levelConfig.levelData + ".asset", (obj, userData) =>
+                SingletonMonoBehaviour<AssetsManagerFor5>.Instance.AddAssetTask(levelConfig.levelData + ".asset", (obj, userData) =>
                 {
                     CusLevelSaveInfo levelInfo = new CusLevelSaveInfo();
                     levelInfo.playerName = Singleton<RTDataManager>.Instance.GetLanguageTxtById(1007109);
@@ -74,7 +74,7 @@ public class NewLevelWidget : MonoBehaviour
 
         // levelConfig is set only here, so the asset branch of the click handler relies on a type
         // 1 entry.
-        if (info.recentlyType == 1)//代表是剧情关卡
+        if (info.recentlyType == (int)searchType.Level)//代表是剧情关卡
         {
             levelConfig = Singleton<ConfigDataManager>.Instance.GetConfigData<LevelConfig>(int.Parse(info.levelID));
             levelName.text = Singleton<RTDataManager>.Instance.GetLanguageTxtById(levelConfig.levelDescription);
@@ -96,7 +96,7 @@ public class NewLevelWidget : MonoBehaviour
     protected virtual void LoadTextrue()
     {
         string fileName = string.Empty;
-        if (info.recentlyType == 1)//代表是剧情关卡
+        if (info.recentlyType == (int)searchType.Level)//代表是剧情关卡
         {
             fileName = string.Format("Story/Story{0}", info.levelID);
         }
