@@ -33,7 +33,7 @@ public class CusOtherlLevelDetailed : CusLevelDetailedBasic
         {
             // The float multiply avoids integer division: 1 pass of 20 tries gives 5, shown as
             // "1/20(05%)".
-            float passprecent = ((float)(levelInfo.passCount * 1.0f / levelInfo.challengeCount) * 100f);
+            float passprecent = levelInfo.passCount * 1.0f / levelInfo.challengeCount * 100f;
             passRateLabel.text = string.Format("{0}/{1}({2}%)", levelInfo.passCount, levelInfo.challengeCount, passprecent.ToString("00"));
         }
         else
