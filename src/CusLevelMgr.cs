@@ -256,27 +256,27 @@ public class CusLevelMgr : Singleton<CusLevelMgr>
         SaveTexture2D(texture2d,levelInfo.levelGUID+TextureType.Big.ToString(),done);
         SaveTexture2D(t2d2,levelInfo.levelGUID+TextureType.Small.ToString(),done);
     }
-    private void SaveTexture2D(Texture2D texture2d,string levelGUID,Action callBack)
+    private void SaveTexture2D(Texture2D texture2d,string fileName,Action callBack)
     {
         // The PNG is encoded once for the upload and again inside SaveLoaclTexture for the local
         // copy.
         byte[] fileByte = texture2d.EncodeToPNG();
-        SaveLoaclTexture(texture2d,levelGUID);
+        SaveLoaclTexture(texture2d,fileName);
         // Offline, only the local copy is written and the callback runs at once.
         if (!Singleton<PlayerMgr>.Instance.isInternet) {
             callBack.Invoke();
             return;
         }
-        Singleton<ResourceUploadingHttpManager>.Instance.UploadingData(fileByte, levelGUID, callBack);
+        Singleton<ResourceUploadingHttpManager>.Instance.UploadingData(fileByte, fileName, callBack);
     }
-    private void SaveLoaclTexture(Texture2D texture2d,string levelGUID)
+    private void SaveLoaclTexture(Texture2D texture2d,string fileName)
     {
         // A failed local write is only logged, so an upload can still go ahead without a local
         // copy.
         try
         {
             byte[] fileByte = texture2d.EncodeToPNG();
-            string path = texture2dPath + levelGUID+ ".png";
+            string path = texture2dPath + fileName+ ".png";
             File.WriteAllBytes(path,fileByte);
         }
         catch (Exception e)
