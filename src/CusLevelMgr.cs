@@ -359,7 +359,6 @@ public class CusLevelMgr : Singleton<CusLevelMgr>
     {
         LoadResourceTaskGroup group = SingletonMonoBehaviour<AssetsManagerFor5>.Instance.AddAssetsGroup(callBack);
         List<ULevel> ulevelList = GameSaveManager.Instance.gameData.ulevelList;
-        int count = ulevelList.Count;
 
         if (allStoryLevelSaveInfo == null)
         {
@@ -398,7 +397,6 @@ public class CusLevelMgr : Singleton<CusLevelMgr>
             var task = SingletonMonoBehaviour<AssetsManagerFor5>.Instance.AddAssetTask(level.levelData + ".asset",
                 (UnityEngine.Object obj, object userData) =>
                 {
-                    count--;
                     CusLevelSaveInfo cusLevelSaveInfo = new CusLevelSaveInfo();
                     cusLevelSaveInfo.playerName = Singleton<RTDataManager>.Instance.GetLanguageTxtById(1007109);
                     cusLevelSaveInfo.levelName = Singleton<RTDataManager>.Instance.GetLanguageTxtById(level.levelDescription);
