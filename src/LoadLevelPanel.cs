@@ -218,13 +218,13 @@ public class LoadLevelPanel : MonoBehaviour
     /// <returns></returns>
     private static int StorySorting(Transform at, Transform bt)
     {
-        var saveInfoA = at.GetComponent<LoadLevelWidget>();
-        var saveInfoB = bt.GetComponent<LoadLevelWidget>();
-        if (saveInfoA == null || saveInfoB == null) { return 0; }
-        if (saveInfoA.data == null || saveInfoB.data == null) { return 0; }
+        var widgetA = at.GetComponent<LoadLevelWidget>();
+        var widgetB = bt.GetComponent<LoadLevelWidget>();
+        if (widgetA == null || widgetB == null) { return 0; }
+        if (widgetA.data == null || widgetB.data == null) { return 0; }
         // Story GUIDs are parsed as ints. A non-numeric GUID throws here.
-        int id_A = int.Parse(saveInfoA.data.levelGUID);
-        int id_B = int.Parse(saveInfoB.data.levelGUID);
+        int id_A = int.Parse(widgetA.data.levelGUID);
+        int id_B = int.Parse(widgetB.data.levelGUID);
         if (id_A > id_B)
         {
             return 1;
@@ -381,8 +381,8 @@ public class LoadLevelPanel : MonoBehaviour
         {
             if (this.levelType != GlobalConfig.LevelType.Null && levelInfos[i].levelData.LevelType != this.levelType)
                 continue;
-            LoadLevelWidget saveInfo = GetWidgetBasic();
-            saveInfo.ShowLevelWidget(levelInfos[i], this, isStoryLocal);
+            LoadLevelWidget widget = GetWidgetBasic();
+            widget.ShowLevelWidget(levelInfos[i], this, isStoryLocal);
         }
         root.repositionNow = true;
         root.Reposition();
