@@ -192,8 +192,8 @@ public class UDPMain :UIPanelDecorator {
 			{
             // With an invalid device time, the pending sync behaviors are dropped and saved, and
             // login stops here, with no fallback to offline play.
-            bool tt = Singleton<SystemTime>.Instance.GetTimeLegal();
-            if (!tt)
+            bool isTimeLegal = Singleton<SystemTime>.Instance.GetTimeLegal();
+            if (!isTimeLegal)
             {
                 BubblingHintPanel.ShowBubbilingHint(1005067);
                 syncGame.syncBehavior.Clear();
@@ -328,7 +328,7 @@ public class UDPMain :UIPanelDecorator {
         Singleton<CusLevelMgr>.Instance.InitPath();
         for (int i = 0; i < syncData.Count; i++)
         {
-            if (syncData[i].behaviorType == 4)
+            if (syncData[i].behaviorType == (int)BehaviorType.SaveLeve)
             {
                 string lastFileName = syncData[i].param[0];
                 string curFileName = syncData[i].param[1];
