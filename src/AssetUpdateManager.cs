@@ -134,7 +134,7 @@ public class AssetUpdateManager
 	{
 		
 		string urlPath = string.Format("UpdateAsset/{0}/{1}", SingletonMonoBehaviour<AssetsManagerFor5>.Instance.manifestName, dataName);
-        string loacdPath = path + "/BundlAsset/";
+        string loacdPath = path + AssetsManagerFor5.updateFolder;
         
 		if (Directory.Exists(loacdPath) == false)
 		{
@@ -291,8 +291,7 @@ public class AssetUpdateManager
 				return;
 			}
 
-			var txt = Encoding.UTF8.GetString(data);
-			versionMessage = txt;
+			versionMessage = Encoding.UTF8.GetString(data);
 			callBack(true);
 		});
 	}
