@@ -106,8 +106,7 @@ public class ZipTool : Singleton<ZipTool>
     /// </summary>
     public AsyncUnZip UnFileZipData(byte[] data, Action<Map<string, byte[]>> callBack)
     {
-        AsyncUnZip au = new AsyncUnZip(data, callBack);
-        return au;
+        return new AsyncUnZip(data, callBack);
     }
     /// <summary>
     /// One background unzip job. It collects every named entry into a map keyed by entry name and
@@ -155,16 +154,16 @@ public class ZipTool : Singleton<ZipTool>
                     {
                         // For example, after 512 KB of a 2 MB entry, schedule is 0.25. If the
                         // length is 0 the division gives NaN or infinity.
-                        float fz = (float)zipstream.Length;
-                        float fl = 0;
+                        float entryLength = zipstream.Length;
+                        float readLength = 0;
                         System.IO.MemoryStream streamWriter = new System.IO.MemoryStream();
                         int size;
                         byte[] data = new byte[1024 * 1024];
                         while ((size = zipstream.Read(data, 0, data.Length)) > 0)
                         {
                             streamWriter.Write(data, 0, size);
-                            fl += size;
-                            schedule = fl / fz;
+                            readLength += size;
+                            schedule = readLength / entryLength;
                         }
                         streamWriter.Flush();
                         // A duplicate entry name throws here, which sends the whole archive to the
