@@ -12,7 +12,7 @@ using Utility;
 /// </summary>
 public class ZipTool : Singleton<ZipTool>
 {
-    public List<AsyncUnZip> callBack = new List<AsyncUnZip>();
+    public List<AsyncUnZip> finishedUnZips = new List<AsyncUnZip>();
     public ZipTool()
     {
         // Registers the main-thread pump that delivers finished AsyncUnZip results, so callbacks
@@ -90,12 +90,12 @@ public class ZipTool : Singleton<ZipTool>
     /// </summary>
     void UpdateCallBack()
     {
-        lock (Singleton<ZipTool>.Instance.callBack)
+        lock (Singleton<ZipTool>.Instance.finishedUnZips)
         {
-            while (Singleton<ZipTool>.Instance.callBack.Count > 0)
+            while (Singleton<ZipTool>.Instance.finishedUnZips.Count > 0)
             {
-                AsyncUnZip au = Singleton<ZipTool>.Instance.callBack[0];
-                Singleton<ZipTool>.Instance.callBack.RemoveAt(0);
+                AsyncUnZip au = Singleton<ZipTool>.Instance.finishedUnZips[0];
+                Singleton<ZipTool>.Instance.finishedUnZips.RemoveAt(0);
                 au.CallBack();
             }
         }
@@ -183,9 +183,9 @@ public class ZipTool : Singleton<ZipTool>
                 error = e.ToString();
                 mapData = null;
             }
-            lock (Singleton<ZipTool>.Instance.callBack)
+            lock (Singleton<ZipTool>.Instance.finishedUnZips)
             {
-                Singleton<ZipTool>.Instance.callBack.Add(this);
+                Singleton<ZipTool>.Instance.finishedUnZips.Add(this);
             }
         }
         public void CallBack()
