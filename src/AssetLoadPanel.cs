@@ -40,7 +40,7 @@ public class AssetLoadPanel : UIPanelDecorator {
 	}
 
 	void SkipShop() {
-		Application.OpenURL("market://details?id=com.example.puzzlegame");
+		Application.OpenURL(GlobalConfig.androidStoreURL);
 	}
 
 	public void StartUpdateAsset() {
