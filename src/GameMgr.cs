@@ -188,9 +188,9 @@ public class GameMgr : SingletonMonoBehaviour<GameMgr> {
     }
 
     //  加载初始化数据  
-    public void StartGame(System.Action callBack2) {
+    public void StartGame(System.Action callBack) {
         // The steps run in order: asset config, the language asset, setting data, audio, then
-        // default UI. callBack2 is passed to InitDefUI and is never called here directly.
+        // default UI. callBack is passed to InitDefUI and is never called here directly.
         SingletonMonoBehaviour<AssetsManagerFor5>.Instance.LoadAssetConfig(() => {
             SingletonMonoBehaviour<AssetsManagerFor5>.Instance.AddAssetTask("LanguageSettimng.asset", (obj, userData) => {
                 languageSetting = obj as LanguageSettimngConfig;
@@ -206,7 +206,7 @@ public class GameMgr : SingletonMonoBehaviour<GameMgr> {
                     SingletonMonoBehaviour<AudioManager>.Instance.PlayBGM(AudionClipName.MainTitle.ToString(), GamePart.MainScene);
                 });
                 SingletonMonoBehaviour<AudioManager>.Instance.AddAudionSettingConfig("CommonAudio");
-                SingletonMonoBehaviour<UIManager>.Instance.InitDefUI(callBack2);
+                SingletonMonoBehaviour<UIManager>.Instance.InitDefUI(callBack);
             }, null);
         });
     }
