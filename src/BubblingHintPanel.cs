@@ -32,12 +32,12 @@ public class BubblingHintPanel : UIPanelDecorator
         });
     }
 
-    public static void ShowBubbilingHint(string massgeId, params string[] strs)
+    public static void ShowBubbilingHint(string massge, params string[] strs)
     {
         SingletonMonoBehaviour<UIManager>.Instance.OpenPanelFromBundle("BubblingHintPanel", PanelOpenType.PopUp, false, (upd) =>
         {
             BubblingHintPanel BHP = (BubblingHintPanel)upd;
-            BHP.ShowHint(massgeId, strs);
+            BHP.ShowHint(massge, strs);
         });
     }
 
@@ -94,12 +94,12 @@ public class BubblingHintPanel : UIPanelDecorator
         BHWidget.ShowHint(showBuffer.massge);
     }
 
-    public void ShowHint(string massgeId, params string[] strs)
+    public void ShowHint(string massge, params string[] strs)
     {
         ShowBuffer buff = new ShowBuffer();
-        // massgeId is a composite format string filled from strs. Unmatched braces make
+        // massge is a composite format string filled from strs. Unmatched braces make
         // string.Format throw.
-        buff.massge = string.Format(massgeId, strs);
+        buff.massge = string.Format(massge, strs);
         showBuffers.Add(buff);
     }
 }
