@@ -20,10 +20,10 @@ public class UPDChoose : UIPanelDecorator
 
     public TweenPosition chooseTween;
 
-    public static void PanelSwitch(bool _flag, System.Action<UPDChoose> _callBack = null)
+    public static void PanelSwitch(bool isOpen, System.Action<UPDChoose> _callBack = null)
     {
         //启用
-        if (_flag)
+        if (isOpen)
         {
             // The open callback restarts the fade from its first frame, so a reused panel fades in
             // again.
