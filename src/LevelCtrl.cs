@@ -742,16 +742,15 @@ public class LevelCtrl : IController, IUpdater
 
     private void LoadEffect()
     {
-        // Upper bounds are exclusive and value 0 is skipped. Each loop loads enum values 1 to
-        // bound-1, e.g. 13 common effects, so the bounds must track the enum members.
-        for (int i = 1; i < 14; i++)
+        // Each loop loads the effects of its enum, values 1 up to Max (0 is Null).
+        for (int i = 1; i < (int)Effect_Level_Common.Max; i++)
         {
             LoadResourceTask assetTask = Singleton<ObjectPoolManager>.Instance.PreCreate(((Effect_Level_Common)i).ToString(), true);
             groupTask.AddTask(assetTask);
         }
         if (LevelData.LevelType == GlobalConfig.LevelType.Normal)
         {
-            for (int i = 1; i < 7; i++)
+            for (int i = 1; i < (int)Effect_Level_Normal.Max; i++)
             {
                 LoadResourceTask assetTask = Singleton<ObjectPoolManager>.Instance.PreCreate(((Effect_Level_Normal)i).ToString(), true);
                 groupTask.AddTask(assetTask);
@@ -760,7 +759,7 @@ public class LevelCtrl : IController, IUpdater
         }
         else if (LevelData.LevelType == GlobalConfig.LevelType.Sleep)
         {
-            for (int i = 1; i < 11; i++)
+            for (int i = 1; i < (int)Effect_Level_Sleep.Max; i++)
             {
                 LoadResourceTask assetTask = Singleton<ObjectPoolManager>.Instance.PreCreate(((Effect_Level_Sleep)i).ToString(), true);
                 groupTask.AddTask(assetTask);
@@ -769,7 +768,7 @@ public class LevelCtrl : IController, IUpdater
         }
         else if (LevelData.LevelType == GlobalConfig.LevelType.Light)
         {
-            for (int i = 1; i < 7; i++)
+            for (int i = 1; i < (int)Effect_Level_Light.Max; i++)
             {
                 LoadResourceTask assetTask = Singleton<ObjectPoolManager>.Instance.PreCreate(((Effect_Level_Light)i).ToString(), true);
                 groupTask.AddTask(assetTask);
@@ -777,7 +776,7 @@ public class LevelCtrl : IController, IUpdater
         }
         else if (LevelData.LevelType == GlobalConfig.LevelType.Balance)
         {
-            for (int i = 1; i < 5; i++)
+            for (int i = 1; i < (int)Effect_Level_Balance.Max; i++)
             {
                 LoadResourceTask assetTask = Singleton<ObjectPoolManager>.Instance.PreCreate(((Effect_Level_Balance)i).ToString(), true);
                 groupTask.AddTask(assetTask);
@@ -785,7 +784,7 @@ public class LevelCtrl : IController, IUpdater
         }
         else if (LevelData.LevelType == GlobalConfig.LevelType.Gravity)
         {
-            for (int i = 1; i < 8; i++)
+            for (int i = 1; i < (int)Effect_Level_Gravity.Max; i++)
             {
                 LoadResourceTask assetTask = Singleton<ObjectPoolManager>.Instance.PreCreate(((Effect_Level_Gravity)i).ToString(), true);
                 groupTask.AddTask(assetTask);
