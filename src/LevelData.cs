@@ -24,9 +24,7 @@ public class LevelData : ScriptableObject
     /// <returns>Preset Asset</returns>
     public static LevelData CreateAssetLavelData()
     {
-        var _ret = ScriptableObject.CreateInstance<LevelData>();
-
-        return _ret;
+        return ScriptableObject.CreateInstance<LevelData>();
     }
 
     public int GoldNum = 2;
@@ -55,10 +53,9 @@ public class LevelData : ScriptableObject
         _ret.Line = Line;
         _ret.Row = Row;
         _ret.TipData = new List<BlockTipData>();
-        // The cast does nothing; AddRange would take the list itself just as well.
-        _ret.TipData.AddRange((BlockTipData[])TipData.ToArray());
+        _ret.TipData.AddRange(TipData.ToArray());
         _ret.baseDataList = new List<BaseData>();
-        _ret.baseDataList.AddRange((BaseData[])baseDataList.ToArray());
+        _ret.baseDataList.AddRange(baseDataList.ToArray());
         _ret.bgSkinID = bgSkinID;
         _ret.camraSatrtPos = camraSatrtPos;
         _ret.targetSize = targetSize;
