@@ -93,7 +93,7 @@ public class ChooseChapter : MonoBehaviour {
 		var levelcfg = RTDataManager.Instance.GetLevelByLevelId(levelid);
 		LevelItem lvItem = null;
 		if (currDestroyItem.Count <= 0) {
-			GameObject go = Instantiate(item) as GameObject;
+			GameObject go = Instantiate(item);
 			lvItem = go.GetComponent<LevelItem>();
 		} else {
 			lvItem = currDestroyItem[0];

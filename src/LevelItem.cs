@@ -180,8 +180,7 @@ public class LevelItem : MonoBehaviour
     void SetOneLevelBG(string suffix)
     {
         bg.enabled = true;
-        string tempStr = ConvertArtName.GetBlockSprName(ConvertArtName.ArtNameType.OneLevel_BG, curStageID - 1);
-        bg.spriteName = tempStr + suffix;
+        bg.spriteName = ConvertArtName.GetBlockSprName(ConvertArtName.ArtNameType.OneLevel_BG, curStageID - 1) + suffix;
         bg.MakePixelPerfect();
     }
 
