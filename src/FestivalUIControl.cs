@@ -29,7 +29,7 @@ public class FestivalUIControl : MonoBehaviour
         // hints.
         NetworkSendManager.Instance.SendEverydayReward((response) =>
         {
-            if (response.resultCode == 1)
+            if (response.resultCode == (int)GlobalConfig.protocolResult.Success)
             {
                 PlayerMgr.Instance.GoldMgr.AddGold(300);
                 GameSaveManager.Instance.gameData.hintCount += 5;

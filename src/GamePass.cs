@@ -101,7 +101,7 @@ public class GamePass : MonoBehaviour
 			cusLevel.levelName = levelName.value;
 			cusLevel.levelStory = levelIntro.value;
 			NetworkSendManager.Instance.SendIssueLevel (cusLevel, (respon) => {
-				if (respon.resultCode == 1) {
+				if (respon.resultCode == (int)GlobalConfig.protocolResult.Success) {
 					IssueLevelEnd ();
 				} 
 			});

@@ -88,7 +88,7 @@ public class PNStart : MonoBehaviour, IUIState
 		{
 		LevelMgr.Instance.curLevel.ID
 		});
-		GetRewardSucceed(new Proto.ProtoResponseBasic(){resultCode = 1});
+		GetRewardSucceed(new Proto.ProtoResponseBasic(){resultCode = (int)GlobalConfig.protocolResult.Success});
 		}
 
 		
@@ -96,7 +96,7 @@ public class PNStart : MonoBehaviour, IUIState
 
 	void GetRewardSucceed(Proto.ProtoResponseBasic reponse)
 	{
-		if(reponse.resultCode == 1)
+		if(reponse.resultCode == (int)GlobalConfig.protocolResult.Success)
 		{
 			// The gold amount is read back from the label set in SetArrivedRewardInfo, so that
 			// label must hold a plain integer.

@@ -45,7 +45,7 @@ public class Socks : UnityEngine.MonoBehaviour
                 int _getNum =  UnityEngine.Random.Range(1,11);
                 Singleton<NetworkSendManager>.Instance.SendSocksReward(_getNum, response =>
                 {
-                    if (response.resultCode == 1)
+                    if (response.resultCode == (int)GlobalConfig.protocolResult.Success)
                     {
                         //领取成功,派发事件
                         Singleton<EventManager>.Instance.DispatchEvent(EventID.OnGetSocks, _getNum);

@@ -207,7 +207,7 @@ public class UPDLevel : UIPanelDecorator
         {
             NetworkSendManager.Instance.SendStoryLevelHint(levelID, response =>
             {
-                if (response.resultCode == 1)
+                if (response.resultCode == (int)GlobalConfig.protocolResult.Success)
                 {
                     ShowTip(((Proto.StoryLevelHintResponse)response).currHint);
                 }
