@@ -12,7 +12,7 @@ public class Gate : ConfigurableObject
 
     private Timer timer;
     public bool isOpen = false;
-    private float a;
+    private float alpha;
     private List<Vector2> pos=new List<Vector2>(); 
 
     void Start()
@@ -35,8 +35,8 @@ public class Gate : ConfigurableObject
 
     private void StandingCubeAlter(params object[] data)
     {
-        Cube isP = data[0] as Cube;
-        if (isP == null || !IsEnter(isP.baseData.position))
+        Cube cube = data[0] as Cube;
+        if (cube == null || !IsEnter(cube.baseData.position))
             return;
         // In the level editor's edit mode entering the gate never completes the level.
         if (LevelLifeTime.Instance.levelCtrl is EditorLevelCtrl)
@@ -97,7 +97,7 @@ public class Gate : ConfigurableObject
 
     private void ProcessGateLeaf()
     {
-        a += 0.025f;
+        alpha += 0.025f;
         effect1.SetActive(true);
     }
 
