@@ -30,7 +30,7 @@ public class FollowCamera : MonoBehaviour , IUpdater {
 
 	private bool _follow;
 	private Vector3 lastDir;
-	private Vector3 tempV;
+	private Vector3 clampedPos;
     private Vector3 vec;
 	
 	private float smooth;
@@ -159,10 +159,10 @@ public class FollowCamera : MonoBehaviour , IUpdater {
         smooth += 1f / 30;
 	    Vector3 result = Vector3.Lerp(mainCamera.transform.position, startPos , smooth);
         SetOrthographicSize(Mathf.Lerp(mainCamera.orthographicSize , ScreenSize , smooth));
-		Vector3 tempVec = result-transform.position;
+		Vector3 moved = result-transform.position;
 		transform.position = result;
 		if (bgCamera != null)
-		    bgCamera.transform.position +=  tempVec * num;
+		    bgCamera.transform.position +=  moved * num;
 	}
 
 	public void SetMtarget(Transform tran)
@@ -173,8 +173,8 @@ public class FollowCamera : MonoBehaviour , IUpdater {
         float dis = Vector3.Distance(center, target);
         // Aims at the point 60% of the way from the target toward the map centre. Example: centre
         // (5,5), target (5,15) gives (5,9).
-        Vector3 r = target + (center - target).normalized * (dis * 0.6f);
-        StartAnim(r, 1f);
+        Vector3 aimPos = target + (center - target).normalized * (dis * 0.6f);
+        StartAnim(aimPos, 1f);
 	}
 
 	
@@ -225,17 +225,17 @@ public class FollowCamera : MonoBehaviour , IUpdater {
     }
 
     /// <summary> 设置摄像机的缩放大小 </summary>
-    public void SetOrthographicSize(float cameOrthogr)
+    public void SetOrthographicSize(float size)
     {
         Vector3 currPos = transform.position;
-        mainCamera.orthographicSize = cameOrthogr;
-        axis = cameOrthogr;
+        mainCamera.orthographicSize = size;
+        axis = size;
 
         // Re-checks bounds because a new size changes the allowed area.
         bool outBorder = IsOutBorder(currPos);
         if (outBorder)
         {
-            currPos = tempV;
+            currPos = clampedPos;
         }
 
         CameraMove(currPos);
@@ -245,17 +245,17 @@ public class FollowCamera : MonoBehaviour , IUpdater {
     {
 
         RaycastHit hit;
-        UICamera.MouseOrTouch a = UICamera.controller;
-        a.pos = Input.mousePosition;
-        UICamera.Raycast(a);
+        UICamera.MouseOrTouch pointer = UICamera.controller;
+        pointer.pos = Input.mousePosition;
+        UICamera.Raycast(pointer);
 
         // Reports UI only when the physics ray from the UI camera hits within 100 units; the NGUI
-        // raycast just fills a.current.
-        bool b = Physics.Raycast(UICamera.currentCamera.ScreenPointToRay(Input.mousePosition), out hit, 100);
-        if (b)
+        // raycast just fills pointer.current.
+        bool hitUI = Physics.Raycast(UICamera.currentCamera.ScreenPointToRay(Input.mousePosition), out hit, 100);
+        if (hitUI)
         {
             // A hit on this named object is not treated as UI, so dragging can still start there.
-            if (a.current.transform.name == "SkinCloseBack")
+            if (pointer.current.transform.name == "SkinCloseBack")
                 return false;
             return true;
         }
@@ -394,7 +394,6 @@ public class FollowCamera : MonoBehaviour , IUpdater {
 		    inputEnd = endScreen;
 		    endScreen = Input.mousePosition;
 		}
-        RaycastHit up;
 	}
 
     Vector3 inputStart;
@@ -414,7 +413,7 @@ public class FollowCamera : MonoBehaviour , IUpdater {
         bool outBorder = IsOutBorder(newPos);
         if (outBorder)
         {
-            newPos = tempV;
+            newPos = clampedPos;
         }
 
 	    CameraMove(newPos);
@@ -450,7 +449,7 @@ public class FollowCamera : MonoBehaviour , IUpdater {
 	        minBorderX = maxBorderR;
 	    }
 
-        tempV = v;
+        clampedPos = v;
 
         // Vertical margin grows half as fast: size 8 gives -3.5, so y ranges over downY-3.5 ..
         // upY+3.5.
@@ -465,11 +464,11 @@ public class FollowCamera : MonoBehaviour , IUpdater {
 
 
 
-		tempV.x = Mathf.Clamp(v.x,minBorderX,maxBorderR);
-        tempV.y = Mathf.Clamp(v.y, minBorderY, maxBorderD);
+		clampedPos.x = Mathf.Clamp(v.x,minBorderX,maxBorderR);
+        clampedPos.y = Mathf.Clamp(v.y, minBorderY, maxBorderD);
 
-		// tempV holds the clamped position for callers to use when true.
-		return tempV!=v;
+		// When true, callers move to clampedPos.
+		return clampedPos!=v;
 	}
 
     /// <summary> 聚集到目标 </summary>
