@@ -244,7 +244,7 @@ public class LevelCtrl : IController, IUpdater
         if (this.LevelData.LevelType == GlobalConfig.LevelType.Balance)
         {
             BalanceCtrl = new BalanceControl(this.LevelData);
-            LoadResourceTask assetTask = AssetsManagerFor5.Instance.AddAssetTask("UpBorder.prefab", (o, userData) =>
+            LoadResourceTask upBorderTask = AssetsManagerFor5.Instance.AddAssetTask("UpBorder.prefab", (o, userData) =>
             {
                 BalanceCtrl.Upborder = ((GameObject)o).GetComponent<BalanceBorder>();
                 BalanceCtrl.Upborder.transform.parent = LevelLifeTime.Instance.levelCtrl.folCamera.transform;
@@ -252,9 +252,9 @@ public class LevelCtrl : IController, IUpdater
                 // camera. For example, Line = 10 gives x = 4.5. The down border uses -4.8.
                 BalanceCtrl.Upborder.SetOffSet(LevelLifeTime.Instance.levelCtrl.LevelData.Line / 2 - 0.5f, 4.8f);
             });
-            groupTask.AddTask(assetTask);
+            groupTask.AddTask(upBorderTask);
 
-            LoadResourceTask assetTask1 = AssetsManagerFor5.Instance.AddAssetTask("DownBorder.prefab", (o, userData) =>
+            LoadResourceTask downBorderTask = AssetsManagerFor5.Instance.AddAssetTask("DownBorder.prefab", (o, userData) =>
             {
               
                 BalanceCtrl.Downborder = ((GameObject)o).GetComponent<BalanceBorder>();
@@ -263,18 +263,18 @@ public class LevelCtrl : IController, IUpdater
 
 
             });
-            groupTask.AddTask(assetTask1);
+            groupTask.AddTask(downBorderTask);
         }
         // The prefab name depends on the level type, e.g. "BlockGravity.prefab". It is kept
         // inactive as CurrentBlock.
-        LoadResourceTask assetTask2 = AssetsManagerFor5.Instance.AddAssetTask("Block"+this.LevelData.LevelType.ToString()+".prefab", (o, userData) =>
+        LoadResourceTask blockTask = AssetsManagerFor5.Instance.AddAssetTask("Block"+this.LevelData.LevelType.ToString()+".prefab", (o, userData) =>
         {
             GameObject go = o as GameObject;
             go.transform.position = Vector3.one;
             go.SetActive(false);
             CurrentBlock = go.GetComponent<BlockBase>();
         });
-        groupTask.AddTask(assetTask2);
+        groupTask.AddTask(blockTask);
     }
     public void LevelStart()
     {
@@ -911,17 +911,17 @@ public class LevelCtrl : IController, IUpdater
         if (guideObjName == null || guideObjName == string.Empty) {
             return;
         }
-		LoadResourceTask guas1Task=GuideUIPanel.OpenGuidePanel (()=>{
+		LoadResourceTask guidePanelTask=GuideUIPanel.OpenGuidePanel (()=>{
 		});
-		LoadResourceTask guas2Task = AssetsManagerFor5.Instance.AddAssetTask(guideObjName + ".prefab", (o, userData) =>
+		LoadResourceTask guideObjTask = AssetsManagerFor5.Instance.AddAssetTask(guideObjName + ".prefab", (o, userData) =>
 		{
 			guidanceCtrl.curGuideObj = (GameObject)o;
 			guidanceCtrl.curGuideObj.transform.position = Vector3.zero;
 			guidanceCtrl.guideBaisc = guidanceCtrl.curGuideObj.GetComponent<GuideBasic> ();
 			guidanceCtrl.guideBaisc.StartGuide ();
 		});
-		groupTask.AddTask (guas1Task);
-		groupTask.AddTask (guas2Task);
+		groupTask.AddTask (guidePanelTask);
+		groupTask.AddTask (guideObjTask);
 		}
 
     protected void PlayAudio()
