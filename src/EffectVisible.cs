@@ -8,12 +8,12 @@ public class EffectVisible : MonoBehaviour
 {
     Renderer rend;
     Timer timer;
-    Color colora;
+    Color tintColor;
     void Start()
     {
         rend = this.GetComponent<Renderer>();
-        colora = rend.materials[0].GetColor("_TintColor");
-        colora.a = 0;
+        tintColor = rend.materials[0].GetColor("_TintColor");
+        tintColor.a = 0;
         // Fires 60 times at interval 1. Each tick adds 0.0062 to alpha, so it ends at about 0.372,
         // not fully opaque.
         timer = new Timer(1, ProcessGateLeaf, Timer.TimerType.Suspendable, 60);
@@ -22,10 +22,10 @@ public class EffectVisible : MonoBehaviour
 
     void ProcessGateLeaf()
     {
-        colora.a += 0.0062f;
+        tintColor.a += 0.0062f;
         // materials[0] refers to this renderer's own material instance, so other objects sharing
         // the material are not affected.
-        rend.materials[0].SetColor("_TintColor", colora);
+        rend.materials[0].SetColor("_TintColor", tintColor);
     }
 
     void Update()

@@ -101,13 +101,13 @@ public class Item : ConfigurableObject {
 		} else {
 			// Casts assume the current block and every block in the list are BlockLight; any other
 			// block type throws InvalidCastException.
-			float _rang = ((BlockLight)LevelLifeTime.Instance.levelCtrl.CurrentBlock).Range;
+			float range = ((BlockLight)LevelLifeTime.Instance.levelCtrl.CurrentBlock).Range;
 			foreach (BlockBase block in LevelLifeTime.Instance.levelCtrl.BlockList) {
-				BlockLight _block = (BlockLight)block;
-				if (_block.isWake) {
+				BlockLight lightBlock = (BlockLight)block;
+				if (lightBlock.isWake) {
 					// A sleeping coin within range of any awake light keeps its previous look and
 					// stays as it is.
-					if (Vector3.Distance(_block.transform.position, this.transform.position) < _rang) {
+					if (Vector3.Distance(lightBlock.transform.position, this.transform.position) < range) {
 						return;
 					}
 				}

@@ -97,17 +97,17 @@ public class LevelSkinPanel : UIPanelDecorator
             if (levelConfig.brushType == 5 && !PlayerMgr.Instance.playerItemMar.IsOwnSkin(sc.extraValue[1]))
                 continue;  //复制皮肤为擦除，且未拥有，则不显示
 
-            bool islove = false;
+            bool matchesLevelType = false;
             for (int m = 0; m < sc.levelType.Length; m++)
             {
                 if (sc.levelType[m] == (int)levelType)
                 {
-                    islove = true;
+                    matchesLevelType = true;
                     break;
                 }
             }
 
-            if (!islove)
+            if (!matchesLevelType)
                 continue;
 
             //当前关卡类型关联的商品
