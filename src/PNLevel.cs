@@ -105,7 +105,7 @@ public class PNLevel : MonoBehaviour, IUIState
 		if(GameSaveManager.Instance.gameData.guideIndex != 0)
 		{
 			UPDLevel.instance.ShowBaseInfo(()=>{
-				AdsReward();
+				BeginPlay();
 			});
 		}
 		else
@@ -115,7 +115,7 @@ public class PNLevel : MonoBehaviour, IUIState
 		}
 	}
 
-	private void AdsReward()
+	private void BeginPlay()
 	{
 		LevelLifeTime.Instance.levelCtrl.characterControl.canNotMove = false;
 		Singleton<EventManager>.Instance.DispatchEvent (EventID.GameStart);	
