@@ -4,12 +4,12 @@ using Utility;
 
 /// <summary>
 /// Moves the player through a list of points, one straight segment at a time, driven from the
-/// render update. time1 is progress along the current segment in 0..1; time2 is progress along the
+/// render update. segmentProgress runs along the current segment in 0..1; heightProgress along the
 /// jump-height curve.
 /// </summary>
 public class JumpAssistant {
 	int idx;
-	float time1, time2;
+	float segmentProgress, heightProgress;
 	Vector2 sta, end;
 
 	GlobalConfig.MoveType mt;
@@ -30,8 +30,8 @@ public class JumpAssistant {
 	void ResetData() {
 		idx = 0;
 		// Starting at 1 makes the first JumpLogic call fetch the first target point at once.
-		time1 = 1.0f;
-		time2 = 0;
+		segmentProgress = 1.0f;
+		heightProgress = 0;
 		isJumpDone = false;
 		pause = false;
 		isMaxHeight = false;
@@ -69,7 +69,7 @@ public class JumpAssistant {
 		if (isJumpDone || pause)
 			return;
 
-		if (time1 >= 1) {
+		if (segmentProgress >= 1) {
 			if (idx >= pointLst.Count) {
 				StaticUpdater.Instance.RemoveRenderUpdateCallBack(JumpLogic);
 				isJumpDone = true;
@@ -79,49 +79,47 @@ public class JumpAssistant {
 			sta = player.position;
 			end = pointLst[idx];
 			idx++;
-			// A target within 0.01 of the player is skipped and time1 stays at 1, so the next
+			// A target within 0.01 of the player is skipped and segmentProgress stays at 1, so the next
 			// frame moves on to the following point.
 			if (Vector2.Distance(sta, end) <= 0.01f)
 				return;
-			time1 = 0.0f;
+			segmentProgress = 0.0f;
 		}
-		time1 += Time.deltaTime * GetScale(sta, end);
+		segmentProgress += Time.deltaTime * GetScale(sta, end);
 
-		// A downward jump switches to falling once the curve peaks, then runs time2 back down.
-		if (time2 >= 1 && mt == GlobalConfig.MoveType.JumpDown) {
+		// A downward jump switches to falling once the curve peaks, then runs heightProgress back down.
+		if (heightProgress >= 1 && mt == GlobalConfig.MoveType.JumpDown) {
 			isMaxHeight = true;
 			LevelLifeTime.Instance.levelCtrl.characterControl.animator.Play("JumpDownLoop");
 		}
 		if (isMaxHeight)
-			time2 -= Time.deltaTime * GetScale(sta, end) / pointLst.Count * 1.5f / 1.125f;
+			heightProgress -= Time.deltaTime * GetScale(sta, end) / pointLst.Count * 1.5f / 1.125f;
 		else {
 			if (mt == GlobalConfig.MoveType.JumpDown)
-				time2 += Time.deltaTime * GetScale(sta, end) / pointLst.Count * 4;
+				heightProgress += Time.deltaTime * GetScale(sta, end) / pointLst.Count * 4;
 			else {
-				time2 += Time.deltaTime * GetScale(sta, end) / pointLst.Count;
-				if (time2 > 0.5f)
+				heightProgress += Time.deltaTime * GetScale(sta, end) / pointLst.Count;
+				if (heightProgress > 0.5f)
 					LevelLifeTime.Instance.levelCtrl.characterControl.animator.Play("JumpUpLoop");
 			}
 		}
-		Vector2 nPos = Vector2.Lerp(sta, end, time1);
-
-		player.position = nPos;
+		player.position = Vector2.Lerp(sta, end, segmentProgress);
 	}
 
 	/// <summary>
 	/// Returns segment speed divided by distance, i.e. how much of the segment is covered per
-	/// second. Also clamps time2 to 0..1 as a side effect. A zero curve value gives infinite time,
+	/// second. Also clamps heightProgress to 0..1 as a side effect. A zero curve value gives infinite time,
 	/// so the scale becomes 0.
 	/// </summary>
 	float GetScale(Vector2 sta, Vector2 end) {
 		float dis = Vector2.Distance(sta, end);
 
-		if (time2 < 0)
-			time2 = 0;
-		if (time2 > 1)
-			time2 = 1;
+		if (heightProgress < 0)
+			heightProgress = 0;
+		if (heightProgress > 1)
+			heightProgress = 1;
 
-		float speed = (LevelLifeTime.Instance.levelCtrl.characterControl.moveSpeed * 1.3f * curve.Evaluate(time2));
+		float speed = (LevelLifeTime.Instance.levelCtrl.characterControl.moveSpeed * 1.3f * curve.Evaluate(heightProgress));
 		float tim = dis / speed;
 
 		return 1 / tim;
