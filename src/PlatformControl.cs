@@ -251,15 +251,15 @@ public class PlatformControl : IController
     {
         // data[0] is expected to be a List<CubeVisible> whose items are also Cube; any other
         // payload throws on the cast.
-        List<CubeVisible> allCubeList = (List<CubeVisible>)data[0];
-        for (int i = 0; i < allCubeList.Count; i++)
+        List<CubeVisible> visibleCubes = (List<CubeVisible>)data[0];
+        for (int i = 0; i < visibleCubes.Count; i++)
         {
             // The Contains check keeps a cube from being added and placed twice when it is shown
             // again.
-            if (!LevelLifeTime.Instance.levelCtrl.cubeCtrl.allCubeList.Contains((Cube)allCubeList[i]))
+            if (!LevelLifeTime.Instance.levelCtrl.cubeCtrl.allCubeList.Contains(visibleCubes[i]))
             {
-                LevelLifeTime.Instance.levelCtrl.cubeCtrl.allCubeList.Add((Cube)allCubeList[i]);
-                LevelLifeTime.Instance.levelCtrl.cubeCtrl.PlaceCube(allCubeList[i].CubeTrans);
+                LevelLifeTime.Instance.levelCtrl.cubeCtrl.allCubeList.Add(visibleCubes[i]);
+                LevelLifeTime.Instance.levelCtrl.cubeCtrl.PlaceCube(visibleCubes[i].CubeTrans);
             }
         }
         FindPlatformLink();
@@ -267,11 +267,11 @@ public class PlatformControl : IController
 
     private void OnLightCubeInvisible(params object[] data)
     {
-        List<CubeVisible> allCubeList = (List<CubeVisible>)data[0];
-        for (int i = 0; i < allCubeList.Count; i++)
+        List<CubeVisible> visibleCubes = (List<CubeVisible>)data[0];
+        for (int i = 0; i < visibleCubes.Count; i++)
         {
-            LevelLifeTime.Instance.levelCtrl.cubeCtrl.allCubeList.Remove((Cube)allCubeList[i]);
-            LevelLifeTime.Instance.levelCtrl.cubeCtrl.HideCube(allCubeList[i].CubeTrans);
+            LevelLifeTime.Instance.levelCtrl.cubeCtrl.allCubeList.Remove(visibleCubes[i]);
+            LevelLifeTime.Instance.levelCtrl.cubeCtrl.HideCube(visibleCubes[i].CubeTrans);
         }
         FindPlatformLink();
     }
