@@ -124,8 +124,8 @@ public class GravityConvter
         tRightDir = mCurGravityState.RightDir;
         // The cast hits only layers 12 and 13 (mask 0x3000), and a miss gives a hit with a null
         // collider. Directions follow the current gravity, so left may be world up.
-        RaycastHit2D hit1 = Physics2D.Raycast((Vector2)pos, tLeftDir, dis, 1 << 12 | 1 << 13);
-        RaycastHit2D hit2 = Physics2D.Raycast((Vector2)pos, tRightDir, dis, 1 << 12 | 1 << 13);
+        RaycastHit2D hit1 = Physics2D.Raycast(pos, tLeftDir, dis, 1 << 12 | 1 << 13);
+        RaycastHit2D hit2 = Physics2D.Raycast(pos, tRightDir, dis, 1 << 12 | 1 << 13);
         sideCubes[0] = hit1;
         sideCubes[1] = hit2;
         return sideCubes;
@@ -179,7 +179,7 @@ public class GravityConvter
         // relinking, so both run under the new state.
         LevelLifeTime.Instance.levelCtrl.gridInfo.RemoveAllGriad();
         LevelLifeTime.Instance.levelCtrl.plaControl.CleanUpAllPla();
-        CurGravity = (GlobalConfig.Gravity)(byte)gIdx;
+        CurGravity = (GlobalConfig.Gravity)gIdx;
 
 
         PlaceCubes();
