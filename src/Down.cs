@@ -179,11 +179,11 @@ public class Down : GravityState
             ppi = new PlayerPosInfo();
             ppi.isChangeGrid = true;
             Vector2 downPos = new Vector2(playerPos.x, playerPos.y - 1);
-            Cube mCube = (Cube)LevelLifeTime.Instance.levelCtrl.gridInfo.GetGridInfo(downPos);
+            Cube belowCube = (Cube)LevelLifeTime.Instance.levelCtrl.gridInfo.GetGridInfo(downPos);
             // belowCube stays null when nothing is in the cell below.
-            if (mCube != null)
+            if (belowCube != null)
             {
-                ppi.belowCube = mCube;
+                ppi.belowCube = belowCube;
                 ppi.isChangeGrid = true;
             }
             return ppi;
@@ -225,45 +225,45 @@ public class Down : GravityState
 
     public CurveInfo GetCurvePoint(Vector2 start, Vector2 end)
     {
-        CurveInfo cring = new CurveInfo();
-        Vector2 cur;
+        CurveInfo curveInfo = new CurveInfo();
+        Vector2 curvePoint;
         // Distances are truncated to whole grids. Arc height is disX*factor1 + disY*factor2, where
         // a one-column jump uses factor3, or factor4 when the rise exceeds threshold.
         int disX = (int)Mathf.Abs(start.x - end.x);
         int disY = (int)Mathf.Abs(start.y - end.y);
-        float mfac1 = GlobalConfig.factor1;
-        float mfac2 = GlobalConfig.factor2;
+        float facOne = GlobalConfig.factor1;
+        float facTwo = GlobalConfig.factor2;
         if (disX == 1)
         {
-            mfac2 = GlobalConfig.factor3;
+            facTwo = GlobalConfig.factor3;
             if (disY > GlobalConfig.threshold)
             {
-                mfac2 = GlobalConfig.factor4;
+                facTwo = GlobalConfig.factor4;
             }
         }
-        float dis = disX * mfac1 + disY * mfac2;
+        float dis = disX * facOne + disY * facTwo;
         // A near-vertical jump bends over the corner at the higher row: (start.x, end.y) when
         // rising, (end.x, start.y) when falling. Other jumps bend over the midpoint.
         if (Mathf.Abs(start.x - end.x) < 1.1f)
         {
             if (end.y > start.y)
             {
-                cur = new Vector2(start.x, end.y);
+                curvePoint = new Vector2(start.x, end.y);
             }
             else
             {
-                cur = new Vector2(end.x, start.y);
+                curvePoint = new Vector2(end.x, start.y);
             }
         }
         else
         {
-            cur = start + (end - start) * 0.5f;
+            curvePoint = start + (end - start) * 0.5f;
         }
         // The control point is lifted by the arc height.
-        cur = new Vector2(cur.x, cur.y + dis);
-        cring.curvePoint = cur;
-        cring.horDis = disX;
-        return cring;
+        curvePoint = new Vector2(curvePoint.x, curvePoint.y + dis);
+        curveInfo.curvePoint = curvePoint;
+        curveInfo.horDis = disX;
+        return curveInfo;
     }
 
     public Vector2 GetLeftOffsetPoint(Vector2 point1, Vector2 point2)

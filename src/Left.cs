@@ -145,9 +145,9 @@ public class Left : GravityState {
             ppi = new PlayerPosInfo();
             ppi.isChangeGrid = true;
             Vector2 belowPos = new Vector2(playerPos.x - 1, playerPos.y);
-            Cube mCube = (Cube)LevelLifeTime.Instance.levelCtrl.gridInfo.GetGridInfo(belowPos);
-            if (mCube != null) {
-                ppi.belowCube = mCube;
+            Cube belowCube = (Cube)LevelLifeTime.Instance.levelCtrl.gridInfo.GetGridInfo(belowPos);
+            if (belowCube != null) {
+                ppi.belowCube = belowCube;
                 ppi.isChangeGrid = true;
             }
             return ppi;
@@ -179,37 +179,37 @@ public class Left : GravityState {
     }
 
     public CurveInfo GetCurvePoint(Vector2 start, Vector2 end) {
-        CurveInfo cring = new CurveInfo();
-        Vector2 cur;
+        CurveInfo curveInfo = new CurveInfo();
+        Vector2 curvePoint;
         // The roles swap here: disY runs along the platform and disX is the rise. A one-row jump
         // uses factor3, or factor4 when the rise exceeds threshold.
         int disX = (int)Mathf.Abs(start.x - end.x);
         int disY = (int)Mathf.Abs(start.y - end.y);
-        float mfac1 = GlobalConfig.factor1;
-        float mfac2 = GlobalConfig.factor2;
+        float facOne = GlobalConfig.factor1;
+        float facTwo = GlobalConfig.factor2;
         if (disY == 1) {
-            mfac2 = GlobalConfig.factor3;
+            facTwo = GlobalConfig.factor3;
             if (disX > GlobalConfig.threshold) {
-                mfac2 = GlobalConfig.factor4;
+                facTwo = GlobalConfig.factor4;
             }
         }
-        float dis = disY * mfac1 + disX * mfac2;
+        float dis = disY * facOne + disX * facTwo;
         // disY is already whole, so this branch covers differences below 2 grids. Rising uses the
         // corner (end.x, start.y) and falling uses (start.x, end.y), both at the higher column.
         if (disY < 1.1f) {
             if (end.x > start.x) {
-                cur = new Vector2(end.x, start.y);
+                curvePoint = new Vector2(end.x, start.y);
             } else {
-                cur = new Vector2(start.x, end.y);
+                curvePoint = new Vector2(start.x, end.y);
             }
         } else {
-            cur = start + (end - start) * 0.5f;
+            curvePoint = start + (end - start) * 0.5f;
         }
         // The control point is lifted toward +x.
-        cur = new Vector2(cur.x + dis, cur.y);
-        cring.curvePoint = cur;
-        cring.horDis = disX;
-        return cring;
+        curvePoint = new Vector2(curvePoint.x + dis, curvePoint.y);
+        curveInfo.curvePoint = curvePoint;
+        curveInfo.horDis = disX;
+        return curveInfo;
     }
 
     public Vector2 GetLeftOffsetPoint(Vector2 point1, Vector2 point2)
