@@ -77,8 +77,7 @@ public class BlockGravity : BlockBase
         System.Collections.Generic.List<BlockBase> blocks = LevelLifeTime.Instance.levelCtrl.BlockList;
         for (int i = 0; i < blocks.Count; i++)
         {
-            BlockBase block = blocks[i];
-            ((BlockGravity)block).AnimRotate(rotateVal);
+            ((BlockGravity)blocks[i]).AnimRotate(rotateVal);
         }
     }
 

@@ -8,11 +8,10 @@ public class PathingAss : Singleton<PathingAss> {
 	/// that cell holds a non-Cube object.
 	/// </summary>
 	public Cube GetStandingCube() {
-		Vector3 normalizePos = LevelLifeTime.Instance.levelCtrl.characterControl.NormalizingPlayerPos;
+		Vector2 normalizePos = LevelLifeTime.Instance.levelCtrl.characterControl.NormalizingPlayerPos;
 
 		Vector2 curPos = LevelLifeTime.Instance.levelCtrl.gravityConvter.CurGravityState.GetBelowGridPos(normalizePos);
 
-		ConfigurableObject c = LevelLifeTime.Instance.levelCtrl.gridInfo.GetGridInfo(curPos);
-		return (Cube)c;
+		return (Cube)LevelLifeTime.Instance.levelCtrl.gridInfo.GetGridInfo(curPos);
 	}
 }

@@ -83,8 +83,7 @@ public class SleepLevelLogic : LevelLogicBasic
             // Each block goes back to its configured position and is hidden until the next intro
             // shows it again.
             item.transform.position = item.GetComponent<Cube>().baseData.position;
-            BlockSleep tempBS = (BlockSleep)item;
-            tempBS.ResetInfo();
+            item.ResetInfo();
             item.gameObject.SetActive(false);
         }
     }
