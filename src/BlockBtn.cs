@@ -75,7 +75,7 @@ public class BlockBtn : UIDragDropItem
 		
 		// The clone is spawned far to the left so that it stays off-screen until cubeCtrl
 		// positions it.
-		mDragingCube = GameObject.Instantiate(LevelLifeTime.Instance.levelCtrl.CurrentBlock.gameObject,Vector3.left*100,Quaternion.identity) as GameObject;
+		mDragingCube = GameObject.Instantiate(LevelLifeTime.Instance.levelCtrl.CurrentBlock.gameObject,Vector3.left*100,Quaternion.identity);
 		if(LevelLifeTime.Instance.levelCtrl.LevelData.LevelType == GlobalConfig.LevelType.Gravity)
 			mDragingCube.transform.eulerAngles = pnLevel.cubeDrag.transform.eulerAngles;
 		mBlockBase = mDragingCube.GetComponent<BlockBase>();

@@ -8,7 +8,7 @@ using DG.Tweening;
 /// </summary>
 public class Down : GravityState
 {
-    private System.Collections.Generic.List<Platform> mPlatformList = new System.Collections.Generic.List<Platform>();
+    private List<Platform> mPlatformList = new List<Platform>();
 
     PlayerPosInfo ppi;
 

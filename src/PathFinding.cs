@@ -544,7 +544,7 @@ public class PathFinding
             initPos = path[i];
         }
         int tI = (int)(innerDis * 100);
-        innerDis = (float)(tI * 1f) / 100f;
+        innerDis = tI / 100f;
         return innerDis;
     }
     //------------------------------------------------------------
