@@ -210,8 +210,6 @@ public abstract class BlockBase : MonoBehaviour, IBlock, IColliderAble,ICubeBeha
         // pointer.
         pos.z = -2;
         transform.position = pos;
-        Vector3 clampPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-        clampPos.z = 0;
     }
 
     /// <summary>
