@@ -101,8 +101,8 @@ public class PathControl {
             // On success idx only advances; the next step starts from OnMoveEnd when the tween or
             // jump completes.
             if (res) {
-                var nextPoint = LevelLifeTime.Instance.levelCtrl.gravityConvter.CurGravityState.GetRelativeLoc(cc.PlayerPos,optimalPath[idx]);
-                cc.SetOrientation((int)nextPoint.IntV2().x,(int)nextPoint.IntV2().y);
+                var relativeLoc = LevelLifeTime.Instance.levelCtrl.gravityConvter.CurGravityState.GetRelativeLoc(cc.PlayerPos,optimalPath[idx]);
+                cc.SetOrientation((int)relativeLoc.IntV2().x,(int)relativeLoc.IntV2().y);
                 idx++;
             }else if(!isForceDone) {
                 idx++;
