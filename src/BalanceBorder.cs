@@ -44,13 +44,13 @@ public class BalanceBorder : MonoBehaviour {
         tweenP.ResetToBeginning();
         tweenP.PlayForward();
         // This also releases the follow camera, but only when a level lifetime instance exists.
-        Delay();
+        StartFollow();
     }
     public void Stop() {
         begin = false;
     }
 
-    void Delay() {
+    void StartFollow() {
         begin = true;
         if (LevelLifeTime.Instance == null)
         {
