@@ -24,7 +24,7 @@ public class PathFinding
     List<Platform> rejectLst = new List<Platform>();
 
     bool[] twoWaysIgn = new bool[2];       
-    Platform[] nndsp = new Platform[2];
+    Platform[] nextNotDownPair = new Platform[2];
     Vector2[] points = new Vector2[5];
     float[] playerToEndsDis = new float[2];
 
@@ -559,8 +559,8 @@ public class PathFinding
     private Platform[] GetNexNotDowStaPla(List<Platform> pLst, Platform sPla)
     {       
         int ind = pLst.IndexOf(sPla);
-        nndsp[0] = null;
-        nndsp[1] = null;
+        nextNotDownPair[0] = null;
+        nextNotDownPair[1] = null;
         for (int k = ind; k < pLst.Count-1; k++)
         {
             Platform pla = pLst[k];
@@ -568,12 +568,12 @@ public class PathFinding
             ILocationState ils = pla.GetLocState(nextPla);
             if (ils.myState != GlobalConfig.PlatformLocationState.Down)
             {
-                nndsp[0] = pla;
-                nndsp[1] = nextPla;
+                nextNotDownPair[0] = pla;
+                nextNotDownPair[1] = nextPla;
                 break;
             }
         }
-        return nndsp;
+        return nextNotDownPair;
     }
     //------------------------------------------------------------
     /// <summary>

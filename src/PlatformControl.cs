@@ -309,16 +309,16 @@ public class PlatformControl : IController
     public void CreatePlatform(List<Cube> cubeLst)
     {
         GameObject go = GetPlatformObj();
-        Platform tp = go.GetComponent<Platform>();
+        Platform platform = go.GetComponent<Platform>();
         // The platform is anchored at the first cube of the group, so cubeLst must not be empty.
-        tp.slfTra.position = cubeLst[0].Trans.position;
+        platform.slfTra.position = cubeLst[0].Trans.position;
         for (int i = 0; i < cubeLst.Count; i++)
         {
-            cubeLst[i].transform.parent = tp.slfTra;
+            cubeLst[i].transform.parent = platform.slfTra;
         }
-        AddPlatform(tp);
+        AddPlatform(platform);
         // Cubes are reparented before UpdateMyCube, which reads the platform's children.
-        tp.UpdateMyCube();
+        platform.UpdateMyCube();
     }
 
     /// <summary>
