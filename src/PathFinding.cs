@@ -305,23 +305,23 @@ public class PathFinding
         Vector2 endFix = se[1];
 
         // Half-unit downward probes find the collider standing under each gravity-fixed end point.
-        RaycastHit2D f = Physics2D.Linecast(staFix, new Vector2(staFix.x, staFix.y - 0.5f), 1 << 12 | 1 << 13 | 1 << 14);
-        RaycastHit2D f1 = Physics2D.Linecast(endFix, new Vector2(endFix.x, endFix.y - 0.5f), 1 << 12 | 1 << 13 | 1 << 14);
+        RaycastHit2D staHit = Physics2D.Linecast(staFix, new Vector2(staFix.x, staFix.y - 0.5f), 1 << 12 | 1 << 13 | 1 << 14);
+        RaycastHit2D endHit = Physics2D.Linecast(endFix, new Vector2(endFix.x, endFix.y - 0.5f), 1 << 12 | 1 << 13 | 1 << 14);
 
-        Transform fT = null;
-        Transform f1T = null;
-        int fTL = 0;
-        int f1TL = 0;
+        Transform staTrans = null;
+        Transform endTrans = null;
+        int staLayer = 0;
+        int endLayer = 0;
         // If either probe finds nothing, the null access lands here, and any layer already moved
         // to 0 is still restored below.
         try
         {
-            fT = f.transform;
-            f1T = f1.transform;
-            fTL = fT.gameObject.layer;
-            f1TL = f1T.gameObject.layer;
-            fT.gameObject.layer = 0;
-            f1T.gameObject.layer = 0;
+            staTrans = staHit.transform;
+            endTrans = endHit.transform;
+            staLayer = staTrans.gameObject.layer;
+            endLayer = endTrans.gameObject.layer;
+            staTrans.gameObject.layer = 0;
+            endTrans.gameObject.layer = 0;
         }
         catch (NullReferenceException e)
         {
@@ -329,7 +329,7 @@ public class PathFinding
             Debug.LogError(e);
             Debug.LogError("Exception Level ID:" + Singleton<LevelMgr>.Instance.curLevel.ID);             
             Debug.Log("sta: " + sta + "--->end: " + end);
-            Debug.Log("staTras: " + fT + "--->endTras: " + f1T);
+            Debug.Log("staTras: " + staTrans + "--->endTras: " + endTrans);
         }
 
         // Four curve points plus sta make a chain of segments traced one linecast at a time.
@@ -346,13 +346,13 @@ public class PathFinding
 
         // Layers must be restored on every path, or the next raycasts would ignore these
         // platforms.
-        if (fT != null)
+        if (staTrans != null)
         {
-            fT.gameObject.layer = fTL;
+            staTrans.gameObject.layer = staLayer;
         }
-        if (f1T != null)
+        if (endTrans != null)
         {
-            f1T.gameObject.layer = f1TL;
+            endTrans.gameObject.layer = endLayer;
         }
 
         return result;
@@ -392,20 +392,20 @@ public class PathFinding
                 Vector2[] result = ils.GetConnectedPoints(curRes);
                 if (ils.myState == GlobalConfig.PlatformLocationState.Up)
                 {
-                    bool f = ((PlatformControl.Up)(ils)).twoWaysDic[curRes][0];
-                    bool f1 = ((PlatformControl.Up)(ils)).twoWaysDic[curRes][1];
+                    bool leftOpen = ((PlatformControl.Up)(ils)).twoWaysDic[curRes][0];
+                    bool rightOpen = ((PlatformControl.Up)(ils)).twoWaysDic[curRes][1];
 
-                    if (f && !f1)
+                    if (leftOpen && !rightOpen)
                     {
                         //跳到左边
                         JumpToLeft(result, ref playerPos);
                     }
-                    else if (!f && f1)
+                    else if (!leftOpen && rightOpen)
                     {
                         //跳到右边
                         JumpToRight(result, ref playerPos);
                     }
-                    else if (f && f1)
+                    else if (leftOpen && rightOpen)
                     {
                         // Both sides are open: the player's position relative to the target's jump
                         // points picks the side, and in the middle the nearer end wins.
@@ -440,20 +440,20 @@ public class PathFinding
                 }
                 else if (ils.myState == GlobalConfig.PlatformLocationState.Down)
                 {
-                    bool f = ((PlatformControl.Down)(ils)).twoWaysDic[curRes][0];
-                    bool f1 = ((PlatformControl.Down)(ils)).twoWaysDic[curRes][1];
+                    bool leftOpen = ((PlatformControl.Down)(ils)).twoWaysDic[curRes][0];
+                    bool rightOpen = ((PlatformControl.Down)(ils)).twoWaysDic[curRes][1];
 
-                    if (f && !f1)
+                    if (leftOpen && !rightOpen)
                     {
                         //跳到左边
                         JumpToLeft(result, ref playerPos);
                     }
-                    else if (!f && f1)
+                    else if (!leftOpen && rightOpen)
                     {
                         //跳到右边
                         JumpToRight(result, ref playerPos);
                     }
-                    else if (f && f1)
+                    else if (leftOpen && rightOpen)
                     {
                         if (IsJumpToRight(pLst, cur, curRes, playerPos))
                         {
