@@ -133,14 +133,14 @@ public class PathFinding
                 lst4CalDis.Add(points[0]);
                 lst4CalDis.Add(points[1]);
                 lst4CalDis.Add(cc.endPos);
-                float a = CalPathDis(playerPos,lst4CalDis);
+                float leftDis = CalPathDis(playerPos,lst4CalDis);
                 lst4CalDis.Clear();
                 lst4CalDis.Add(points[2]);
                 lst4CalDis.Add(points[3]);
                 lst4CalDis.Add(cc.endPos);
-                float b = CalPathDis(playerPos, lst4CalDis);
+                float rightDis = CalPathDis(playerPos, lst4CalDis);
 
-                if (b <= a)
+                if (rightDis <= leftDis)
                 {
                     return true;
                 }
