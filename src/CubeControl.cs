@@ -148,8 +148,8 @@ public class CubeControl : IController
         placeCube.gameObject.layer = placeCubeLayer;
 
         //防止在射线检测时自己检测到自己
-        Collider2D col_1 = leftHit.collider;
-        Collider2D col_2 = rightHit.collider;
+        Collider2D leftCol = leftHit.collider;
+        Collider2D rightCol = rightHit.collider;
         Cube cube = placeCube.GetComponent<Cube>();
 
         cube.ignoreRaycast = false;//添加之前是可以被射线检测到的
@@ -174,10 +174,10 @@ public class CubeControl : IController
 
         // A hit collider belongs to a neighbouring cube, so its parent transform is taken as that
         // cube's platform.
-        if (col_1)
-            leftTra = col_1.transform.parent;
-        if (col_2)
-            rightTra = col_2.transform.parent;
+        if (leftCol)
+            leftTra = leftCol.transform.parent;
+        if (rightCol)
+            rightTra = rightCol.transform.parent;
 
         //先按照条件分成2步，3种情况
         if (leftTra != null && rightTra == null)
