@@ -120,7 +120,7 @@ public class PathFinding
     //------------------------------------------------------------
     private bool IsJumpToRight(List<Platform> pLst, Platform cur, Platform tar, Vector2 playerPos)
     {
-        Platform[] result = GetNexNotDowStaPla(pLst, tar);
+        Platform[] result = GetNextNotDownPair(pLst, tar);
         lst4CalDis.Clear();
         ILocationState ils = null;
         // Only the last link in the chain takes this branch.
@@ -556,7 +556,7 @@ public class PathFinding
         }
     }
     //------------------------------------------------------------
-    private Platform[] GetNexNotDowStaPla(List<Platform> pLst, Platform sPla)
+    private Platform[] GetNextNotDownPair(List<Platform> pLst, Platform sPla)
     {       
         int ind = pLst.IndexOf(sPla);
         nextNotDownPair[0] = null;
