@@ -48,8 +48,7 @@ public class CusEditorPassRunState : CusRunTypeStateBasic
         SingletonMonoBehaviour<Utility.UIManager>.Instance.loadingLevelPanel.CloseLoading();
         UPDLevel.instance.pnLevel.ShowTwRitBut();
         CustomEditorLevelManager.instance.editorLevelUI.betaRunPanel.ShowHint();
-        var a = SingletonMonoBehaviour<Utility.UIManager>.Instance.GetPanelDecorator<UPDLevel>();
-        a.gameObject.SetActive(false);
+        SingletonMonoBehaviour<Utility.UIManager>.Instance.GetPanelDecorator<UPDLevel>().gameObject.SetActive(false);
         base.LevelLoadEnd();
     }
 }

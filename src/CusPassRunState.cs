@@ -14,8 +14,7 @@ public class CusPassRunState : CusRunTypeStateBasic
         cusLevelManager.editorLevelUI.editorMainInter.gameObject.SetActive(false);
         cusLevelManager.editorLevelUI.betaRunPanel.ShowBetaRunPanel();
         cusLevelManager.editorLevelUI.editorLevelPanel.gameObject.SetActive(false);
-        var levelData = levelSaveInfo.levelData;
-        levelData.GoldNum = 9999;
+        levelSaveInfo.levelData.GoldNum = 9999;
         base.StartRun(levelSaveInfo);
     }
 
@@ -42,8 +41,7 @@ public class CusPassRunState : CusRunTypeStateBasic
         SingletonMonoBehaviour<Utility.UIManager>.Instance.loadingLevelPanel.CloseLoading();
         UPDLevel.instance.pnLevel.ShowTwRitBut();
         CustomEditorLevelManager.instance.editorLevelUI.betaRunPanel.ShowHint();
-        var a = SingletonMonoBehaviour<Utility.UIManager>.Instance.GetPanelDecorator<UPDLevel>();
-        a.gameObject.SetActive(false);
+        SingletonMonoBehaviour<Utility.UIManager>.Instance.GetPanelDecorator<UPDLevel>().gameObject.SetActive(false);
         base.LevelLoadEnd();
     }
 }

@@ -8,8 +8,7 @@ public class CusTestRunState : CusRunTypeStateBasic
     {
         // The given argument is ignored; a test run always plays the current editor contents.
         levelSaveInfo = cusLevelManager.GetEditorLevelData();
-        var levelData = levelSaveInfo.levelData;
-        levelData.GoldNum = 9999;
+        levelSaveInfo.levelData.GoldNum = 9999;
         cusLevelManager.editorLevelUI.betaRunPanel.ShowBetaRunPanel();
         cusLevelManager.editorLevelUI.editorLevelPanel.gameObject.SetActive(false);
         CustomEditorLevelManager.instance.editorLevelUI.gameObject.SetActive(false);
