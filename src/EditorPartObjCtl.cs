@@ -458,13 +458,13 @@ public class EditorPartObjCtl {
                 return null;
             }
 
-            IPoolObject cakePoolObject = Singleton<ObjectPoolManager>.Instance.Acquire(allMyObjcet[configname], null);
-            if (cakePoolObject == null)
+            IPoolObject poolObject = Singleton<ObjectPoolManager>.Instance.Acquire(allMyObjcet[configname], null);
+            if (poolObject == null)
             {
                 Debug.LogError(configname + "这个模型没有绑定IPoolObject");
                 return null;
             }
-            return cakePoolObject.myTran.gameObject;
+            return poolObject.myTran.gameObject;
         }
         catch (Exception e)
         {
@@ -516,13 +516,13 @@ public class EditorPartObjCtl {
     /// <summary>
     /// 存在返回true
     /// </summary>
-    /// <param name="aprtObj"></param>
+    /// <param name="partObj"></param>
     /// <returns></returns>
-    public bool IsExistPart(PartObj aprtObj)
+    public bool IsExistPart(PartObj partObj)
     {
         for (int i = 0; i < allPartObj.Count; i++)
         {
-            if (allPartObj[i].IsChecked(aprtObj))
+            if (allPartObj[i].IsChecked(partObj))
             {
                 return true;
             }
@@ -663,10 +663,8 @@ public class EditorPartObjCtl {
         part.InstanceModel();
         part.CalculatePositions();
 
-        Vector3 tem = part.pos;
-
         // Neighbours rebuild after this block is placed, so their joins take it into account.
-        AlterAroundPart(tem);
+        AlterAroundPart(part.pos);
 
         return part;
     }
@@ -679,9 +677,7 @@ public class EditorPartObjCtl {
         part.InstanceModel(baseData);
         part.CalculatePositions();
 
-        Vector3 tem = part.pos;
-
-        AlterAroundPart(tem);
+        AlterAroundPart(part.pos);
 
         return part;
     }
@@ -693,24 +689,22 @@ public class EditorPartObjCtl {
     public void AlterAroundPart(Vector3 pos)
     {
 
-        Vector3 tem = pos;
-
-        PartObj leftPart = GetPartObj(tem + Vector3.left);
+        PartObj leftPart = GetPartObj(pos + Vector3.left);
         if (leftPart != null) {
             leftPart.InstanceModel();
         }
 
-        PartObj rightPart = GetPartObj(tem + Vector3.right);
+        PartObj rightPart = GetPartObj(pos + Vector3.right);
         if (rightPart != null)
         {
             rightPart.InstanceModel();
         }
-        PartObj downPart = GetPartObj(tem + Vector3.down);
+        PartObj downPart = GetPartObj(pos + Vector3.down);
         if (downPart != null)
         {
             downPart.InstanceModel();
         }
-        PartObj upPart = GetPartObj(tem + Vector3.up);
+        PartObj upPart = GetPartObj(pos + Vector3.up);
         if (upPart != null)
         {
             upPart.InstanceModel();
