@@ -47,7 +47,7 @@ public class EditorShopItemWidget : MonoBehaviour, IPoolObject
         }
 
         //广告
-        if (shopConfig.pricetype == 1)
+        if (shopConfig.pricetype == (int)GlobalConfig.PriceType.Ads)
         {
             shopConfig = AdsItem(shopConfig);
         }
@@ -61,12 +61,12 @@ public class EditorShopItemWidget : MonoBehaviour, IPoolObject
 
         // pricetype 2 shows the coin icon, 3 the money icon, and any other value the ads block in
         // place of the price.
-        if (shopConfig.pricetype == 2)
+        if (shopConfig.pricetype == (int)GlobalConfig.PriceType.Coin)
         {
             rmbIcon.SetActive(false);
             coinIcon.SetActive(true);
         }
-        else if (shopConfig.pricetype == 3)
+        else if (shopConfig.pricetype == (int)GlobalConfig.PriceType.RMB)
         {
             rmbIcon.SetActive(true);
             coinIcon.SetActive(false);
@@ -82,8 +82,8 @@ public class EditorShopItemWidget : MonoBehaviour, IPoolObject
         {//道具皮肤
             // For skins, extraValue[1] holds the skin config id; extraValue must therefore have at
             // least two entries.
-            int skillCfgId = shopConfig.extraValue[1];
-            if (PlayerMgr.Instance.playerItemMar.IsOwnSkin(skillCfgId))
+            int skinCfgId = shopConfig.extraValue[1];
+            if (PlayerMgr.Instance.playerItemMar.IsOwnSkin(skinCfgId))
             {
                 isOwn = true;
                 buttonLabel.text = RTDataManager.Instance.GetLanguageTxtById(1005097);
