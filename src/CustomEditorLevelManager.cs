@@ -257,8 +257,7 @@ public class CustomEditorLevelManager : MonoBehaviour {
                 // GUIDs 1 and 2 are what LoadLevelDataInfo and GetEditorLevelData use to find the
                 // player and gate.
                 playerPatr.partGUID = 1;
-                PartObj _door = partCtl.InstancePartObj(gateSkin, pos + Vector2.right);
-                doorPatr = _door;
+                doorPatr = partCtl.InstancePartObj(gateSkin, pos + Vector2.right);
                 doorPatr.partGUID = 2;
                 // Each of the pair lists the other in excludePartGUID.
                 playerPatr.excludePartGUID.Add(doorPatr.partGUID);

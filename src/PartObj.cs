@@ -535,7 +535,6 @@ public class PartObj : MonoBehaviour
     /// </summary>
     public void MoveUndo()
     {
-        Vector2 pos = transform.GetTransformV2();
         CalculatePositions();
     }
     public List<Vector2> GetPositions()
