@@ -180,7 +180,7 @@ public class BrushMode:EditorLevelMode
 
                     // Refused when the block overlaps another after recalculating or when the
                     // target is off the grid; the block then returns to originalPos.
-                    if (CustomEditorLevelManager.instance.partCtl.IsExistPart(partObj) || !IsBeyond(inputPos))
+                    if (CustomEditorLevelManager.instance.partCtl.IsExistPart(partObj) || !IsInGrid(inputPos))
                     {
 
                         inputPos = originalPos;
@@ -223,7 +223,7 @@ public class BrushMode:EditorLevelMode
 
 	void CreatePart(Vector2 pos)
 	{
-		if (!IsBeyond (pos)) {
+		if (!IsInGrid (pos)) {
 			return;
 		}
 
@@ -239,10 +239,9 @@ public class BrushMode:EditorLevelMode
 	}
 
 	/// <summary>
-	/// True when pos is inside the grid: 0 &lt;= x &lt; wide and 0 &lt;= y &lt; high. Despite the
-	/// name it tests for inside, not outside.
+	/// True when pos is inside the grid: 0 &lt;= x &lt; wide and 0 &lt;= y &lt; high.
 	/// </summary>
-	bool IsBeyond(Vector2 pos){
+	bool IsInGrid(Vector2 pos){
 
 		return CustomEditorLevelManager.instance.wide > pos.x && pos.x >= 0 && CustomEditorLevelManager.instance.high > pos.y && pos.y >= 0;
 

@@ -139,7 +139,7 @@ public class SelectMode:EditorLevelMode
                     partObj.MoveRanderPart(inputPos);
                     partObj.CalculatePositions();
 
-                    if (CustomEditorLevelManager.instance.partCtl.IsExistPart(partObj) || !IsBeyond(inputPos))
+                    if (CustomEditorLevelManager.instance.partCtl.IsExistPart(partObj) || !IsInGrid(inputPos))
                     {
 
                         inputPos = originalPos;
@@ -177,7 +177,7 @@ public class SelectMode:EditorLevelMode
 
     }
 
-    bool IsBeyond(Vector2 pos)
+    bool IsInGrid(Vector2 pos)
     {
 
         return CustomEditorLevelManager.instance.wide > pos.x && pos.x >= 0 && CustomEditorLevelManager.instance.high > pos.y && pos.y >= 0;
