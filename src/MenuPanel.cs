@@ -207,7 +207,7 @@ public class MenuPanel : MonoBehaviour
 
 
     //检查下方是否连接 保存
-    void SendSaveLevel(System.Action<ProtoResponseBasic> isCallBack)
+    void SendSaveLevel(System.Action<ProtoResponseBasic> callBack)
     {
         // The part with GUID 1 must stand on a block that can bear it; empty, coin, gate, player
         // or visible-wall cells below block saving.
@@ -223,7 +223,7 @@ public class MenuPanel : MonoBehaviour
         CustomEditorLevelCamera.Instance.GetCameraTextrue((t2d, t2d2) =>
         {
             CusLevelSaveInfo levelSaveInfo = CustomEditorLevelManager.instance.GetEditorLevelData();
-            // Online, local data is only written after the server accepts the save; isCallBack
+            // Online, local data is only written after the server accepts the save; callBack
             // gets the raw response either way.
             if (Singleton<PlayerMgr>.Instance.isInternet)
             {
@@ -249,7 +249,7 @@ public class MenuPanel : MonoBehaviour
                         Debug.Log(name);
                         SaveLeve(t2d, t2d2, CustomEditorLevelManager.instance.cusLevelInfo);
                     }
-                    isCallBack(response);
+                    callBack(response);
                 });
 
             }
@@ -261,7 +261,7 @@ public class MenuPanel : MonoBehaviour
                 if (CustomEditorLevelManager.instance.editorLevelUI.editorLevelPanel.inputName != string.Empty)
                     CustomEditorLevelManager.instance.cusLevelInfo.levelName = CustomEditorLevelManager.instance.editorLevelUI.editorLevelPanel.inputName;
                 SaveLeve(t2d, t2d2, CustomEditorLevelManager.instance.cusLevelInfo);
-                isCallBack(null);
+                callBack(null);
             }
 
          
