@@ -7,7 +7,7 @@ public class EraserMode:EditorLevelMode
 {
     bool isDown = false;
     bool isTuDong;
-    Vector3 startVer3;
+    Vector3 downStartPos;
     PartObj partObj;
 	public override void Enter ()
 	{
@@ -29,7 +29,7 @@ public class EraserMode:EditorLevelMode
             isDown = true;
 
             isTuDong = false;
-            startVer3 = Input.mousePosition;
+            downStartPos = Input.mousePosition;
 
             Vector2 downPos = GetMouseForWorldPos();
 
@@ -96,7 +96,7 @@ public class EraserMode:EditorLevelMode
         if (Input.GetMouseButton(0))
         {
 
-            if (!isTuDong && Vector3.Distance(startVer3, Input.mousePosition) > 2)
+            if (!isTuDong && Vector3.Distance(downStartPos, Input.mousePosition) > 2)
             {
                 isTuDong = true;
 
