@@ -57,8 +57,7 @@ public class BetaRunPanel : MonoBehaviour
         TweenerTools.Instance.CloseTween(delegate ()
         {
             showHint.SetActive(false);
-            UPDLevel tmpLevell = UIManager.Instance.GetPanelDecorator<UPDLevel>(true);
-            tmpLevell.gameObject.SetActive(true);
+            UIManager.Instance.GetPanelDecorator<UPDLevel>(true).gameObject.SetActive(true);
             // Clears the pause flag that ShowHint set on the return-key controller.
             AndroidReturnKeyCtrl.Instance.isPause = false;
 

@@ -200,12 +200,12 @@ public class MakeLevelTip
                 // last move in the run.
                 if (list[i].onwerPlatform == list[intlist.Count - 1].onwerPlatform && CheckOneSide(list[i], list[intlist.Count - 1]))
                 {
-                    int mm_index = recordList[intlist[intlist.Count - 1]].blockCount;
+                    int lastBlockCount = recordList[intlist[intlist.Count - 1]].blockCount;
 
                     bool change = false;
                     for (int index = i; index < intlist.Count; index++)
                     {
-                        if (mm_index != recordList[intlist[index]].blockCount)
+                        if (lastBlockCount != recordList[intlist[index]].blockCount)
                         {
                             change = true;
                             break;

@@ -159,11 +159,11 @@ public class RotateUndo : IUndoCode
         Rotate(90f);
     }
 
-    void Rotate(float jd)
+    void Rotate(float degrees)
     {
         // Rotates around the centre of the configurable's unit cell, (0.5, 0.5) in local space.
         Vector3 center = partObj.configurable.transform.TransformPoint(new Vector3(0.5f, 0.5f, 0f));
-        partObj.transform.RotateAround(center, Vector3.forward, jd);
+        partObj.transform.RotateAround(center, Vector3.forward, degrees);
         partObj.CalculatePositions();
 
         float angle = partObj.transform.eulerAngles.z;
