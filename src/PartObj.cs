@@ -371,50 +371,50 @@ public class PartObj : MonoBehaviour
     string[] GetDecorateName()
     {
         var reuslt = new List<string>();
-        string grassName = "_Decorate_Up_";
+        string decorateName = "_Decorate_Up_";
         if (CustomEditorLevelManager.instance.LevelType == GlobalConfig.LevelType.Balance)
         {
-            grassName = GetDecorateName(config.balanceUpDecorate, grassName);
+            decorateName = GetDecorateName(config.balanceUpDecorate, decorateName);
         }
         else
         {
-            grassName = GetDecorateName(config.upDecorate, grassName);
+            decorateName = GetDecorateName(config.upDecorate, decorateName);
         }
-        if (grassName != null)
+        if (decorateName != null)
         {
-            reuslt.Add(grassName);
+            reuslt.Add(decorateName);
         }
 
-        grassName = "_Decorate_Down_";
+        decorateName = "_Decorate_Down_";
         if (CustomEditorLevelManager.instance.LevelType == GlobalConfig.LevelType.Balance)
         {
-            grassName = GetDecorateName(config.balanceDownDecorate, grassName);
+            decorateName = GetDecorateName(config.balanceDownDecorate, decorateName);
         }
         else
         {
-            grassName = GetDecorateName(config.downDecorate, grassName);
+            decorateName = GetDecorateName(config.downDecorate, decorateName);
         }
-        if (grassName != null)
+        if (decorateName != null)
         {
-            reuslt.Add(grassName);
+            reuslt.Add(decorateName);
         }
 
-        grassName = "_Decorate_Angle_";
+        decorateName = "_Decorate_Angle_";
         if (CustomEditorLevelManager.instance.LevelType == GlobalConfig.LevelType.Balance)
         {
-            grassName = GetDecorateName(config.balanceAngleDecorate, grassName);
+            decorateName = GetDecorateName(config.balanceAngleDecorate, decorateName);
         }
         else
         {
-            grassName = GetDecorateName(config.angleDecorate, grassName);
+            decorateName = GetDecorateName(config.angleDecorate, decorateName);
         }
-        if (grassName != null)
+        if (decorateName != null)
         {
-            reuslt.Add(grassName);
+            reuslt.Add(decorateName);
         }
         return reuslt.ToArray();
     }
-    string GetDecorateName(int[] decorateId, string grassName)
+    string GetDecorateName(int[] decorateId, string decorateName)
     {
         var index = GetRandomIndex(decorateId);
         if (index >= 0)
@@ -423,14 +423,14 @@ public class PartObj : MonoBehaviour
             {
                 if (pos.x < CustomEditorLevelManager.instance.wide / 2 - .5f)
                 {
-                    grassName = "_Left" + grassName;
+                    decorateName = "_Left" + decorateName;
                 }
                 else
                 {
-                    grassName = "_Right" + grassName;
+                    decorateName = "_Right" + decorateName;
                 }
             }
-            return config.partName + grassName + index;
+            return config.partName + decorateName + index;
         }
         return null;
     }
