@@ -39,7 +39,7 @@ public class DrawGrid : MonoBehaviour
 	        GameObject.Destroy(lastObj);
 	    }
 
-	    List<Vector3> lll=new List<Vector3>();
+	    List<Vector3> vertices=new List<Vector3>();
 	    List<int> trianglesL=new List<int>();
 	    int idL = 0;
 	    // Uses <= so a grid of h cells gets h+1 lines, closing the top edge.
@@ -47,14 +47,14 @@ public class DrawGrid : MonoBehaviour
 	    {
 	        // Two clockwise triangles per line, extending lineW below y, w*interval long so it spans
 	        // the whole grid.
-	        Vector3[] ttt =
+	        Vector3[] lineVertices =
 
 	        {
                 new Vector3(0, j * interval, 0)+worldPos,  new Vector3(w * interval, j * interval, 0) + worldPos,   new Vector3(w * interval, j * interval - lineW, 0) + worldPos ,
 	            new Vector3(0, j * interval, 0)+worldPos,  new Vector3(w * interval, j * interval-lineW, 0) + worldPos,   new Vector3(0, j * interval - lineW, 0) + worldPos 
 	        };
-	        lll.AddRange(ttt);
-	        // Vertices are never shared, so each index equals its vertex's position in lll.
+	        vertices.AddRange(lineVertices);
+	        // Vertices are never shared, so each index equals its vertex's position in vertices.
 	        trianglesL.Add(idL++);
 	        trianglesL.Add (idL++);
 	        trianglesL.Add (idL++);
@@ -68,12 +68,12 @@ public class DrawGrid : MonoBehaviour
 
         for (int j = 0; j <= w; j++)
         {
-            Vector3[] ttt =
+            Vector3[] lineVertices =
             {
                 new Vector3(j * interval, 0, 0)+worldPos,  new Vector3(j * interval - lineW, h * interval, 0) + worldPos,   new Vector3(j * interval, h * interval, 0) + worldPos ,
                 new Vector3(j * interval, 0, 0)+worldPos,  new Vector3(j * interval - lineW, 0, 0) + worldPos,   new Vector3(j * interval-lineW, h * interval, 0) + worldPos 
             };
-            lll.AddRange(ttt);
+            vertices.AddRange(lineVertices);
             trianglesL.Add(idL++);
             trianglesL.Add(idL++);
             trianglesL.Add(idL++);
@@ -89,10 +89,10 @@ public class DrawGrid : MonoBehaviour
         obj.transform.SetParent(transform);
 	    MeshFilter mf = obj.AddComponent<MeshFilter>();
 	    MeshRenderer mr = obj.AddComponent<MeshRenderer>();
-	    Mesh me = new Mesh();
-	    me.vertices = lll.ToArray();
-	    me.triangles = trianglesL.ToArray();
-	    mf.mesh = me;
+	    Mesh mesh = new Mesh();
+	    mesh.vertices = vertices.ToArray();
+	    mesh.triangles = trianglesL.ToArray();
+	    mf.mesh = mesh;
 	    mr.material = mater;
 	}
 }
