@@ -49,10 +49,10 @@ public class MakeLevelTip
         {
             foreach (BlockBase block in LevelLifeTime.Instance.levelCtrl.BlockList)
             {
-                BlockTipData m_TipData;
-                m_TipData = new BlockTipData();
-                m_TipData.objPos = block.transform.position;
-                tipDataList.Add(m_TipData);
+                BlockTipData tipData;
+                tipData = new BlockTipData();
+                tipData.objPos = block.transform.position;
+                tipDataList.Add(tipData);
             }
         }
         if (_data.LevelType == GlobalConfig.LevelType.Balance)
@@ -78,15 +78,15 @@ public class MakeLevelTip
     {
         // This count is only logged; it is worked out again after pruning to show how many moves
         // remain.
-        int _record = 0;
+        int moveCount = 0;
         foreach (TempRecord item in recordList)
         {
             if (item.dirSign != null && item.dirSign.Count > 0)
             {
-                _record++;
+                moveCount++;
             }
         }
-        Debug.Log(_record + "次移动");
+        Debug.Log(moveCount + "次移动");
 
         List<Cube> lstPos = new List<Cube>();
         List<int> lstIndex = new List<int>();
@@ -119,12 +119,12 @@ public class MakeLevelTip
             if (recordList[i].blockTreat || (recordList[i].dirSign != null && recordList[i].dirSign.Count > 0))
             {
 
-                BlockTipData m_TipData;
-                m_TipData = new BlockTipData();
-                m_TipData.dirSign = new List<int>();
+                BlockTipData tipData;
+                tipData = new BlockTipData();
+                tipData.dirSign = new List<int>();
                 if (recordList[i].blockTreat)
                 {
-                    m_TipData.endPos = recordList[i].block.transform.position;
+                    tipData.endPos = recordList[i].block.transform.position;
                 }
 
                 if ((recordList[i].dirSign != null && recordList[i].dirSign.Count > 0))
@@ -137,27 +137,27 @@ public class MakeLevelTip
                         // integer division; for Line 7 the split is at 2.5.
                         if (recordList[i].dirSign[j].x > data.Line / 2 - 0.5f)
                         {
-                            m_TipData.dirSign.Add(2);
+                            tipData.dirSign.Add(2);
                         }
                         else
                         {
-                            m_TipData.dirSign.Add(1);
+                            tipData.dirSign.Add(1);
                         }
                     }
                 }
-                tipDataList.Add(m_TipData);
+                tipDataList.Add(tipData);
             }
         }
 
-        _record = 0;
+        moveCount = 0;
         foreach (TempRecord item in recordList)
         {
             if (item.dirSign != null && item.dirSign.Count > 0)
             {
-                _record++;
+                moveCount++;
             }
         }
-        Debug.Log(tipDataList.Count + "个记录，" + _record + "次移动");
+        Debug.Log(tipDataList.Count + "个记录，" + moveCount + "次移动");
 
         foreach (var item in tipDataList)
         {
