@@ -107,19 +107,19 @@ public class BrushPanel : MonoBehaviour
 
         for (int i = 0; i < configs.Count; i++)
         {
-            Transform tmp = null;
+            Transform parent = null;
 
             // noBrush == 1 goes to partRoot, every other value to fixationRoot.
             if (configs[i].editirLevelConfig.noBrush == 1)
             {
-                tmp =  partRoot.transform;
+                parent =  partRoot.transform;
             }
             else
             {
-                tmp = fixationRoot.transform;
+                parent = fixationRoot.transform;
             }
             
-            BrushUIWidget widget = ObjectPoolManager.Instance.Acquire(partWidget, tmp.transform) as BrushUIWidget;
+            BrushUIWidget widget = ObjectPoolManager.Instance.Acquire(partWidget, parent) as BrushUIWidget;
             widget.ShowWidget(configs[i]);
         }
         // Asks both grids to lay out their new children again.

@@ -275,7 +275,7 @@ public class CreateQRcode
     /// <summary>
     /// Reverses StringSimplify and parses the result as CusLevelSaveInfo.
     /// </summary>
-    public void FS(string json) {
+    public void LogRestoredLevelInfo(string json) {
         for (int i = 0; i < natConfig.Count; i++) {
             json = json.Replace(string.Format("\\\"{0}\\\"", natConfig[i].matcName), string.Format("\\\"{0}\\\"", natConfig[i].unityString));
             json = json.Replace(string.Format("\"{0}\"", natConfig[i].matcName), string.Format("\"{0}\"", natConfig[i].unityString));
