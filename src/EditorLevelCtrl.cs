@@ -111,7 +111,7 @@ public class EditorLevelCtrl : LevelCtrl
         {
             // On any other result code nothing is updated: no panel, no pass count, no state
             // change.
-            if (respnos.resultCode == 1)
+            if (respnos.resultCode == (int)Proto.ResultCode.Succeed)
             {
                 Singleton<LevelMgr>.Instance.adsRewardType = ((Proto.ELevelClearingResponse)respnos).adsRewardType;
                 // The reward fields are filled from the constants before DisplayCompletePanel is
@@ -201,7 +201,7 @@ public class EditorLevelCtrl : LevelCtrl
             // only if the server accepts it.
             Singleton<NetworkSendManager>.Instance.SendLevelClearing(CustomEditorLevelManager.instance.cusLevelInfo.levelGUID, false, 0, (respnos) =>
             {
-                if (respnos.resultCode == 1)
+                if (respnos.resultCode == (int)Proto.ResultCode.Succeed)
                 {
                     Exit();
                 }
@@ -247,7 +247,7 @@ public class EditorLevelCtrl : LevelCtrl
             }
             Singleton<NetworkSendManager>.Instance.SendChallengeLevel(CustomEditorLevelManager.instance.cusLevelInfo.levelGUID, (response) =>
             {
-                if (response.resultCode == 1)
+                if (response.resultCode == (int)Proto.ResultCode.Succeed)
                 {
                     Replay();
                     Singleton<LevelMgr>.Instance.adsRewardType = ((Proto.EChallengeLevelResponse)response).adsRewardType;

@@ -117,7 +117,7 @@ public class EditorMainInterfacePanel : MonoBehaviour
         Singleton<NetworkSendManager>.Instance.SendInternetLevel((response) =>
         {
             // Any result code other than 1 is ignored, leaving the previous space showing.
-            if (response.resultCode == 1)
+            if (response.resultCode == (int)ResultCode.Succeed)
             {
                 spaceState = SpaceState.FindSpace;
                 spaceSelectToggle.SelectTc(3);

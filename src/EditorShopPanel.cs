@@ -186,7 +186,7 @@ public class EditorShopPanel : UIPanelDecorator
             {
                 // SkinType 0 shows every skin category; any other value keeps only skins whose
                 // extraValue[0] matches it.
-                if (shopConfig[i].extraValue[0] !=  (int)skinType && (int)skinType != 0)
+                if (shopConfig[i].extraValue[0] !=  (int)skinType && skinType != GlobalConfig.SkinType.All)
                 {
                     continue;
                 }
