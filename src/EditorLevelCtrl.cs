@@ -345,8 +345,7 @@ public class EditorLevelCtrl : LevelCtrl
                 CreateLevelUnit(model, bd);
                 if (bd.unit == MapUnit.Wall || bd.unit == MapUnit.Wall_DestroyAble)
                 {
-                    Cube model_cube = model.GetComponent<Cube>();
-                    MakeWidget(model_cube);
+                    MakeWidget(model.GetComponent<Cube>());
                 }
             }
             else
