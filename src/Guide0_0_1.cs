@@ -78,7 +78,7 @@ public class Guide0_0_1 : GuideBasic
         UIEventListener.Get(updlevel.pnLevel.tipBtn).onClick += click;
     }
     /// <summary>
-    /// No code shown in these files starts this coroutine.
+    /// Nothing starts this coroutine.
     /// </summary>
     IEnumerator Step2()
     {

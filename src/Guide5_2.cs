@@ -29,7 +29,7 @@ public class Guide5_2 : GuideBasic {
         LevelLifeTime.Instance.pauseGame = false;
         guideUIPanel.ShowMassge(RTDataManager.Instance.GetLanguageTxtById(1007112), new Vector3(0f, 150f));
         guideUIPanel.Set3DCameraInfo();
-        // Moves the tip objects onto the guide camera's layer; line 192 must put them back on
+        // Moves the tip objects onto the guide camera's layer; after the tap they must go back on
         // Default, or they stay out of the normal view.
         UtilTools.SetGameObjctLayer("Guidel3D", LevelLifeTime.Instance.levelCtrl.tipCtrl.tipParent);
         while (true) {

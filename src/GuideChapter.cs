@@ -39,7 +39,7 @@ public class GuideChapter : GuideBasic {
         guideUIPanel.SetNGUIObjDepth(chooseStage.chapterObj);
         guideUIPanel.isOnClickBg = false;
         // UI camera input stays off during the first message so only the tap-to-continue works; it
-        // is turned back on at 358.
+        // is turned back on after that tap.
         UIManager.Instance.CloseUICamareEvent();
         guideUIPanel.ShowMassge(RTDataManager.Instance.GetLanguageTxtById(3001033), new Vector3(0, 298));
         while (true) {

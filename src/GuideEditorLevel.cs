@@ -9,7 +9,7 @@ public class GuideEditorLevel : GuideBasic {
     EditorLevelPanel editorLevel;
     NewLevelPanel newLevelPanel;
     protected override void StartLogic() {
-        // UI input is off during the tap-through highlights; line 446 restores it.
+        // UI input is off during the tap-through highlights; the end of Setp1 restores it.
         UIManager.Instance.CloseUICamareEvent();
         editorLevel = UIManager.Instance.GetPanelDecorator<EditorLevelPanel>(true);
         newLevelPanel = editorLevel.editorLevelPanel.newLevelPanel;

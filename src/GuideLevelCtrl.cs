@@ -79,7 +79,7 @@ public class GuideLevelCtrl : LevelCtrl
         characterControl.canNotMove = true;
         UICamera.ignoreAllEvents = false;
         Debug.Log("引导完成");
-        // Incremented and saved before EnterGuideLevel, which presumably reads guideIndex to pick
+        // Incremented and saved before EnterGuideLevel, which reads guideIndex to pick
         // the next step.
         GameSaveManager.Instance.gameData.guideIndex++;
         GameSaveManager.Instance.SaveGameData();

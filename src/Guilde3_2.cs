@@ -24,7 +24,7 @@ public class Guilde3_2 : GuideBasic {
         LevelLifeTime.Instance.pauseGame = false;
         guideUIPanel.ShowMassge(RTDataManager.Instance.GetLanguageTxtById(1007112), new Vector3(0f, 150f));
         guideUIPanel.Set3DCameraInfo();
-        // Tips move to the guide layer only until the tap; line 489 puts them back on Default.
+        // Tips move to the guide layer only until the tap; they are then put back on Default.
         UtilTools.SetGameObjctLayer("Guidel3D", LevelLifeTime.Instance.levelCtrl.tipCtrl.tipParent);
         while (true) {
             if (Input.GetMouseButtonUp(0)) {
