@@ -41,6 +41,6 @@ public class GuidanceCtrl : IController
     public void MakeAlphaTween(GameObject go)
     {
         // Only ensures a TweenAlpha exists on go; the tween is not configured or played here.
-        TweenAlpha alpha = Helper.AddOrGetComponent<TweenAlpha>(go);
+        Helper.AddOrGetComponent<TweenAlpha>(go);
     }
 }

@@ -308,7 +308,6 @@ public class Guide0_0_0 : GuideBasic
         yield return 0;
         guideFinger = guideUIPanel.GetFinger();
         guideFinger.MoveToPos(dianji5);
-        float endX = dianji5.position.x;
         yield return StartCoroutine(AwaitPlayerMoveToTargetPos((Vector2)dianji5.position));
         // Removed once the player reaches dianji5, so later drags no longer affect the guide.
         Singleton<EventManager>.Instance.RemoveEventListener(EventID.DragRelease, DragRelease2);
@@ -327,7 +326,6 @@ public class Guide0_0_0 : GuideBasic
              guideUIPanel.CloasMassge();
              guideFinger = guideUIPanel.GetFinger();
              guideFinger.MoveToPos(dianji6);
-             endX = dianji6.position.x;
              yield return StartCoroutine(AwaitPlayerMoveToTargetPos((Vector2)dianji6.position));
 
              // Ends the guide after the final move to dianji6.

@@ -204,8 +204,6 @@ public class Guide2_1 : GuideBasic
         yield return 0;
 
         guideFinger = ShowFinger(dianji2.transform);
-
-        float endX = dianji2.transform.position.x;
     }
 
     private void StandingCubeAlter(params object[] data)
@@ -247,11 +245,6 @@ public class Guide2_1 : GuideBasic
                 EventManager.Instance.RemoveEventListener(EventID.StandingCubeAlter, StandingCubeAlter);
 
                 LevelLifeTime.Instance.pauseGame = true;
-
-                // The camera size and position are read here but never passed on.
-                float lasetSize = FollowCamera.Instance.mainCamera.orthographicSize;
-
-                Vector3 lasetPos = FollowCamera.Instance.mainCamera.transform.position;
 
                 int blockLaye = blockObj.layer;
 

@@ -127,7 +127,7 @@ public class Guide3_1 : GuideBasic {
 					isStep3 = false;
 				}
 				guideFinger.StopMove ();
-				guideFinger.MoveTargetTransform (block.transform.transform,tuodong1,false);
+				guideFinger.MoveTargetTransform (block.transform,tuodong1,false);
 			}
 		}
 	}

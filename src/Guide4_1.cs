@@ -47,9 +47,7 @@ public class Guide4_1 : GuideBasic {
 
 	void SlidingScene(params object[] data)
 	{
-		BlockBase block = (BlockBase)data [0];
-
-		BlockBalance bb = (BlockBalance)block;
+		BlockBalance bb = (BlockBalance)data [0];
 
 		if (bb != null) {
 			
@@ -148,9 +146,7 @@ public class Guide4_1 : GuideBasic {
 
 	void DragRelease(params object[] data)
 	{
-		BlockBase block = (BlockBase)data [0];
-
-		BlockBalance bb = (BlockBalance)block;
+		BlockBalance bb = (BlockBalance)data [0];
 
 		if (bb != null) {
 
@@ -262,9 +258,7 @@ public class Guide4_1 : GuideBasic {
 
 	void DragRelease2(params object[] data)
 	{
-		BlockBase block = (BlockBase)data [0];
-
-		BlockBalance bb = (BlockBalance)block;
+		BlockBalance bb = (BlockBalance)data [0];
 
 		if (bb != null) {
 

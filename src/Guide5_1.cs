@@ -76,7 +76,7 @@ public class Guide5_1 : GuideBasic {
                 // On a miss the finger is redrawn from the block's new spot to the target, so the
                 // hint follows the block.
                 guideFinger.StopMove();
-                guideFinger.MoveTargetTransform(block.transform.transform, tuodong1, false);
+                guideFinger.MoveTargetTransform(block.transform, tuodong1, false);
             }
         }
     }

@@ -72,13 +72,12 @@ public class GuideBeforeLevel : MonoBehaviour {
                 // The mask is created once and reused. Each reset only restarts its colour from
                 // transparent black.
                 if (darkMask == null) {
-                    darkMask = Instantiate(LevelLifeTime.Instance.tips.gameObject) as GameObject;
+                    darkMask = Instantiate(LevelLifeTime.Instance.tips.gameObject);
                     darkMask.transform.position = new Vector3(39f, 3f, 0);
                     sprite = darkMask.GetComponent<SpriteRenderer>();
                     sprite.sortingOrder = 100;
                 }
-                Color c = sprite.color;
-                c = Color.black;
+                Color c = Color.black;
                 c.a = 0f;
                 sprite.color = c;
                 // count is the tick index for ResetGame. It must start at 0 because every phase of
@@ -203,7 +202,7 @@ public class GuideBeforeLevel : MonoBehaviour {
 
 		Timer timer = new Timer(0.02f, CameraMove, Timer.TimerType.Suspendable, 60);
 		TimerManager.Instance.AddTimer (timer);
-		Helper.GetGameObjectInChildrenByName(UPDLevel.instance.pnLevel.transform, "pauseAnchors", true).gameObject.SetActive(false);
+		Helper.GetGameObjectInChildrenByName(UPDLevel.instance.pnLevel.transform, "pauseAnchors", true).SetActive(false);
 		// Movement comes back after 1 s, a little before the camera pan ends.
 		yield return new WaitForSeconds(1f);
 

@@ -26,7 +26,6 @@ public class GuideHintMassage : GuideHintMassageBasic
         int spriteW = currW - minLabelW + minSpriteW;
         spriteW = spriteW < minSpriteW ? minSpriteW : spriteW;
 
-        int line = this.line;
         int spriteH = (line - 1) * 24 + minSpriteH;
         spriteH = spriteH < minSpriteH ? minSpriteH : spriteH;
 

@@ -51,7 +51,6 @@ public class GuideHintMassageBasic : MonoBehaviour
         }
         uisprites.Clear();
 
-        char[] chs = id.ToCharArray();
         NGUIText.dynamicFont = massgeLabel.trueTypeFont;
 
 
@@ -166,7 +165,7 @@ public class GuideHintMassageBasic : MonoBehaviour
         // Reuses a pooled sprite, or clones the icon template when the pool is empty.
         if (cIcon == null)
         {
-            GameObject go = UnityEngine.Object.Instantiate(icon.gameObject) as GameObject;
+            GameObject go = UnityEngine.Object.Instantiate(icon.gameObject);
             cIcon = go.GetComponent<UISprite>();
         }
         cIcon.gameObject.SetActive(true);

@@ -74,7 +74,7 @@ public class GuideLevelCtrl : LevelCtrl
         characterControl.DoEndInvisible();
         TweenPosition.Begin(characterControl.gameObject, 0.5f, new Vector3(outGate.effect1.transform.position.x, characterControl.transform.position.y, 0));
         yield return new WaitForSeconds(1.5f);
-        Helper.GetGameObjectInChildrenByName(UPDLevel.instance.pnLevel.transform, "pauseAnchors", true).gameObject.SetActive(true);
+        Helper.GetGameObjectInChildrenByName(UPDLevel.instance.pnLevel.transform, "pauseAnchors", true).SetActive(true);
         Helper.GetGameObjectInChildrenByName(UPDLevel.instance.pnLevel.transform, "DragCubes", true).transform.position = new Vector3(220, 0, 0);
         characterControl.canNotMove = true;
         UICamera.ignoreAllEvents = false;

@@ -27,14 +27,13 @@ public class GuideUIPanel : UIPanelDecorator
     private string fingerObjName;
     public static LoadResourceTask OpenGuidePanel(Action loadCallBack)
     {
-        LoadResourceTask rt = UIManager.Instance.OpenPanelFromBundle("GuideUIPanel", PanelOpenType.PopUp, false, (upd =>
+        return UIManager.Instance.OpenPanelFromBundle("GuideUIPanel", PanelOpenType.PopUp, false, (upd =>
         {
             if (loadCallBack != null)
             {
                 loadCallBack.Invoke();
             }
         }));
-        return rt;
     }
     protected override void Init()
     {

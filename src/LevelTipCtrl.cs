@@ -94,7 +94,6 @@ public class LevelTipCtrl : MonoBehaviour {
                     var tipEnd = GameObject.Instantiate(cube.gameObject);
                     tipEnd.transform.SetParent(tipParent.transform);
                     tipEnd.transform.position = (Vector3) point.endPos; //结束提示图标
-                    var tipScript = tipEnd.GetComponent<TipCube>();
                     var tipE = tipEnd.GetComponent<TipCube>();
                     tipE.SetSpriteIndex(tipDataList.IndexOf(point));
                     tipE.SetColor(Color.green);
