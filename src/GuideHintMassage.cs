@@ -15,9 +15,9 @@ public class GuideHintMassage : GuideHintMassageBasic
     }
 
 
-    public override void ShowMassge(string id)
+    public override void ShowMassge(string massge)
     {
-        base.ShowMassge(id);
+        base.ShowMassge(massge);
 
         int currW = massgeLabel.width;
 

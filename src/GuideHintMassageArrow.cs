@@ -32,20 +32,20 @@ public class GuideHintMassageArrow : GuideHintMassageBasic
         }
     }
 
-    protected override void SetIcon(System.Collections.Generic.List<IconInfo> xs, float maxCount)
+    protected override void SetIcon(System.Collections.Generic.List<IconInfo> icons, float lineWidth)
     {
         // Icon rows here step 24 for each line, and x takes no centring offset.
         float y = 12 + (currIconLine - 1) * 24;
         float x = massgeLabel.transform.localPosition.x;
-        for (int j = 0; j < xs.Count; j++)
+        for (int j = 0; j < icons.Count; j++)
         {
-            CratIcon(xs[j], x, y);
+            CratIcon(icons[j], x, y);
         }
     }
 
-    public override void ShowMassge(string id)
+    public override void ShowMassge(string massge)
     {
-        base.ShowMassge(id);
+        base.ShowMassge(massge);
         int currW = massgeLabel.width;
         Debug.Log(line);
         int spriteW = currW - minLabelW + minSpriteW;

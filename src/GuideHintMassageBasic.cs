@@ -20,7 +20,7 @@ public class GuideHintMassageBasic : MonoBehaviour
     public UISprite bg;
     private StringBuilder buidler;
     public TweenPosition tweenPositon;
-    private Transform myTart;
+    private Transform myTran;
     public struct IconInfo
     {
         public string iconName;
@@ -29,7 +29,7 @@ public class GuideHintMassageBasic : MonoBehaviour
 
     public void Awake()
     {
-        myTart = transform;
+        myTran = transform;
     }
 
     [ContextMenu("asdasda")]
@@ -41,7 +41,7 @@ public class GuideHintMassageBasic : MonoBehaviour
 
     List<UISprite> outUisprites = new List<UISprite>();
     protected int currIconLine;
-    public virtual void ShowMassge(string id)
+    public virtual void ShowMassge(string massge)
     {
         // Sprites from the last message are hidden and pooled in outUisprites.
         for (int i = 0; i < uisprites.Count; i++)
@@ -55,7 +55,7 @@ public class GuideHintMassageBasic : MonoBehaviour
 
 
         buidler = new StringBuilder();
-        string[] strs = id.Split('\n');
+        string[] strs = massge.Split('\n');
 
         line = strs.Length;
         // currIconLine counts down once for each line in UpdateText, so lines get their icons
@@ -63,21 +63,21 @@ public class GuideHintMassageBasic : MonoBehaviour
         currIconLine = line;
 
 
-        string strID = string.Empty;
+        string labelText = string.Empty;
         for (int i = 0; i < strs.Length; i++)
         {
             UpdateText(strs[i]);
             if (i < strs.Length - 1)
             {
-                strID += (buidler.ToString()) + "\n";
+                labelText += (buidler.ToString()) + "\n";
             }
             else
             {
-                strID += buidler.ToString();
+                labelText += buidler.ToString();
             }
             buidler = new StringBuilder();
         }
-        massgeLabel.text = strID;
+        massgeLabel.text = labelText;
         massgeLabel.ProcessText();
         tweenPositon.ResetToBeginning();
         tweenPositon.PlayForward();
@@ -140,14 +140,14 @@ public class GuideHintMassageBasic : MonoBehaviour
         currIconLine--;
     }
 
-    protected virtual void SetIcon(List<IconInfo> xs, float maxCount)
+    protected virtual void SetIcon(List<IconInfo> icons, float lineWidth)
     {
         float y = 12 + (currIconLine - 1) * 12;
         // Lines are taken as centred: x starts half the measured width left of the label centre.
-        float x = massgeLabel.transform.localPosition.x - maxCount / 2;
-        for (int j = 0; j < xs.Count; j++)
+        float x = massgeLabel.transform.localPosition.x - lineWidth / 2;
+        for (int j = 0; j < icons.Count; j++)
         {
-            CratIcon(xs[j], x, y);
+            CratIcon(icons[j], x, y);
 
         }
     }
@@ -191,7 +191,7 @@ public class GuideHintMassageBasic : MonoBehaviour
         if (target != null)
         {
             Vector3 pos = UIManager.Instance.WorldToUIWorld(target.position);
-            myTart.position = pos;
+            myTran.position = pos;
         }
 
     }
