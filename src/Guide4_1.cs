@@ -16,7 +16,7 @@ public class Guide4_1 : GuideBasic {
 
 	public Transform[] uiPos;
 
-	float xjx;
+	float middleX;
 
 	UPDLevel updLevel;
 
@@ -29,7 +29,7 @@ public class Guide4_1 : GuideBasic {
 
 	protected override void StartLogic ()
 	{
-		xjx = (LevelLifeTime.Instance.levelCtrl.LevelData.Line / 2)-0.5f;
+		middleX = (LevelLifeTime.Instance.levelCtrl.LevelData.Line / 2)-0.5f;
 		updLevel = UIManager.Instance.GetPanelDecorator<UPDLevel> (true);
 
 		StartCoroutine (Step1 ());
@@ -155,7 +155,7 @@ public class Guide4_1 : GuideBasic {
 
 			blockObj = bb;
 
-			if (bb.transform.position.x < xjx) {
+			if (bb.transform.position.x < middleX) {
 				StartCoroutine (Step1_1 ());
 			} else {
 				StartCoroutine (Step2 ());
@@ -262,7 +262,7 @@ public class Guide4_1 : GuideBasic {
 
 		if (bb != null) {
 
-			if (bb.transform.position.x < xjx) {
+			if (bb.transform.position.x < middleX) {
 				guideUIPanel.CloasMassge ();
 				guideUIPanel.RecycleFinger (guideFinger);
 				EventManager.Instance.RemoveEventListener (EventID.DragRelease, DragRelease2);

@@ -76,19 +76,19 @@ public class FingerMove
         // Removing before adding keeps a second call from registering RenderUpdate twice.
         Singleton<StaticUpdater>.Instance.RemoveRenderUpdateCallBack(RenderUpdate);
         Singleton<StaticUpdater>.Instance.AddRenderUpdateCallBack(RenderUpdate);
-        isLocd = false;
+        isLocal = false;
         UpdatePos();
     }
-    bool isLocd = false;
-    public void MoveTargetTransform(Vector3 startTra, Vector3 endTra)
+    bool isLocal = false;
+    public void MoveTargetTransform(Vector3 startPos, Vector3 endPos)
     {
         currTime = 0;
         this.startTra = null;
         this.endTra = null;
-        startPos = startTra;
-        endPos = endTra;
+        this.startPos = startPos;
+        this.endPos = endPos;
         // Vector3 endpoints are local positions, while transform endpoints are world positions.
-        isLocd = true;
+        isLocal = true;
 
         Singleton<StaticUpdater>.Instance.RemoveRenderUpdateCallBack(RenderUpdate);
         Singleton<StaticUpdater>.Instance.AddRenderUpdateCallBack(RenderUpdate);
@@ -123,7 +123,7 @@ public class FingerMove
 
     void MoveToPos(Vector3 pos)
     {
-        if (isLocd)
+        if (isLocal)
         {
             target.localPosition = pos;
         }
@@ -230,9 +230,9 @@ public class GuideFinger : MonoBehaviour, IPoolObject
     {
         fingerMove.MoveTargetTransform(startTra, endTra, startNotMove);
     }
-    public void MoveTargetTransform(Vector3 startTra, Vector3 endTra)
+    public void MoveTargetTransform(Vector3 startPos, Vector3 endPos)
     {
-        fingerMove.MoveTargetTransform(startTra, endTra);
+        fingerMove.MoveTargetTransform(startPos, endPos);
     }
 
     public void StopMove()
