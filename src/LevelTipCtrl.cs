@@ -81,7 +81,7 @@ public class LevelTipCtrl : MonoBehaviour {
             foreach (var point in tipDataList) {
                 var tipStart = GameObject.Instantiate(cube.gameObject);
                 tipStart.transform.SetParent(tipParent.transform);
-                tipStart.transform.position = (Vector3)point.objPos ;//开始提示图标
+                tipStart.transform.position = point.objPos ;//开始提示图标
                 var tipS = tipStart.GetComponent<TipCube>();
                 tipS.SetSpriteIndex(tipDataList.IndexOf(point));
                 tipS.isObjTip = true;
@@ -93,7 +93,7 @@ public class LevelTipCtrl : MonoBehaviour {
                 if (!CustomExtension.Equally(point.objPos, point.endPos)) {
                     var tipEnd = GameObject.Instantiate(cube.gameObject);
                     tipEnd.transform.SetParent(tipParent.transform);
-                    tipEnd.transform.position = (Vector3) point.endPos; //结束提示图标
+                    tipEnd.transform.position = point.endPos; //结束提示图标
                     var tipE = tipEnd.GetComponent<TipCube>();
                     tipE.SetSpriteIndex(tipDataList.IndexOf(point));
                     tipE.SetColor(Color.green);
