@@ -29,12 +29,12 @@ public class DragCubeTips : IController
         dragPla.RestPathFindingInfo();
         reachPlas.Clear();
         List<Platform> allPla = LevelLifeTime.Instance.levelCtrl.plaControl.platformList;
-        Platform oldPla = LevelLifeTime.Instance.levelCtrl.characterControl.GetMyCurPla();
+        Platform curPla = LevelLifeTime.Instance.levelCtrl.characterControl.GetMyCurPla();
         for (int i = 0; i < allPla.Count; i++)
         {
             Platform cPla = allPla[i];
             // The character's own platform is skipped here and checked in reverse further down.
-            if (cPla.Equals(oldPla)) continue;
+            if (cPla.Equals(curPla)) continue;
             dragPla.CalLocState(cPla);
         }
         // reachPlas now aliases the dragged platform's list, so removals below change that list
@@ -50,11 +50,11 @@ public class DragCubeTips : IController
                 reachPlas.Remove(cPla);
         }
         // Adds the character's platform if the dragged platform can be reached from it.
-        bool newPlaTips = oldPla.CalLocState(dragPla);
-        if (newPlaTips)
+        bool isConnected = curPla.CalLocState(dragPla);
+        if (isConnected)
         {
-            isReach = LevelLifeTime.Instance.levelCtrl.characterControl.pathFinding.CheckReachable(oldPla, dragPla);
-            if (isReach) reachPlas.Add(oldPla);
+            isReach = LevelLifeTime.Instance.levelCtrl.characterControl.pathFinding.CheckReachable(curPla, dragPla);
+            if (isReach) reachPlas.Add(curPla);
         }
         // 20 raises reachable and dragged cubes above the tips sprite; 0 restores them.
         SetRenderOrder(20);
