@@ -92,7 +92,7 @@ public abstract class GuideBasic : MonoBehaviour {
     /// </summary>
     public void StartSF(GameObject target, Vector3 pos, System.Action callBack, System.Action ztCallBack, System.Action dianjiCallBack, int messageID = 1006043, params string[] data) {
         LevelLifeTime.Instance.pauseGame = true;
-        float laset = FollowCamera.Instance.mainCamera.orthographicSize;
+        float lasetSize = FollowCamera.Instance.mainCamera.orthographicSize;
         Vector3 lasetPos = FollowCamera.Instance.mainCamera.transform.position;
         FollowCamera.Instance.FocalToTarget(target.transform, 3.5f, () => {
             // The zoom ends later; if the guide stopped meanwhile, nothing is shown and the game
@@ -105,7 +105,7 @@ public abstract class GuideBasic : MonoBehaviour {
                 ztCallBack();
             }
             guideUIPanel.ShowMassge(RTDataManager.Instance.GetLanguageTxtById(messageID, data), pos);
-            StartCoroutine(CmaraStep(laset, lasetPos, callBack, dianjiCallBack));
+            StartCoroutine(CmaraStep(lasetSize, lasetPos, callBack, dianjiCallBack));
         });
     }
     public IEnumerator CmaraStep(float lasetSize, Vector3 lasetPos, System.Action callBack, System.Action dianjiCallBack) {
