@@ -15,9 +15,9 @@ public class GuideHintMassage : GuideHintMassageBasic
     }
 
 
-    public override void ShowMassge(string id)
+    public override void ShowMassge(string massge)
     {
-        base.ShowMassge(id);
+        base.ShowMassge(massge);
 
         int currW = massgeLabel.width;
 
@@ -26,7 +26,6 @@ public class GuideHintMassage : GuideHintMassageBasic
         int spriteW = currW - minLabelW + minSpriteW;
         spriteW = spriteW < minSpriteW ? minSpriteW : spriteW;
 
-        int line = this.line;
         int spriteH = (line - 1) * 24 + minSpriteH;
         spriteH = spriteH < minSpriteH ? minSpriteH : spriteH;
 
