@@ -10,8 +10,8 @@ public class ADSManager : Singleton<ADSManager>
 {
     private Map<ADSType, ADSClient> clients = new Map<ADSType, ADSClient>();
 
-    private string perfectID;
-    private ADSClient perfectClientPerfect;
+    private string videoAdUnitId;
+    private ADSClient videoClient;
     /// <summary>
     /// Initializes the Mobile Ads SDK before creating the client, so the client is set up against
     /// an initialized SDK.
@@ -19,9 +19,9 @@ public class ADSManager : Singleton<ADSManager>
     public ADSManager()
     {
         MobileAds.Initialize( "ca-app-pub-0000000000000000~0000000000" );
-        perfectID = "ca-app-pub-0000000000000000/0000000000";
-        perfectClientPerfect = new ADSClient();
-        perfectClientPerfect.Init( perfectID );
+        videoAdUnitId = "ca-app-pub-0000000000000000/0000000000";
+        videoClient = new ADSClient();
+        videoClient.Init( videoAdUnitId );
     }
 
     /// <summary>
@@ -29,16 +29,16 @@ public class ADSManager : Singleton<ADSManager>
     /// </summary>
     public void Init()
     {
-        perfectClientPerfect.RequestVideoAD();
+        videoClient.RequestVideoAD();
     }
     
     public bool AdReady(ADSType adsType)
     {
-        return perfectClientPerfect.AdReady();
+        return videoClient.AdReady();
     }
 
     public void ShowVideoAD( ADSType adsType, Action<bool> callBack)
     {
-        perfectClientPerfect.ShowVideoAD(callBack);
+        videoClient.ShowVideoAD(callBack);
     }
 }
