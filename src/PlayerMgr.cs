@@ -108,7 +108,7 @@ public class PlayerMgr : Utility.Singleton<PlayerMgr>
         }
     }
 
-    DateTime lasetStenTime;
+    DateTime lastStaminaChangeTime;
 
     /// <summary>
     /// The pause handler does nothing until the stamina manager has been made.
@@ -126,8 +126,8 @@ public class PlayerMgr : Utility.Singleton<PlayerMgr>
         {
             // Keeps the last refill time before the timer is dropped, because the timer is not
             // kept running while paused.
-            lasetStenTime = staminaMgr.lastChangeTime;
-            staminaMgr.ClosetTime();
+            lastStaminaChangeTime = staminaMgr.lastChangeTime;
+            staminaMgr.CloseTimer();
             return;
         }
 
@@ -142,7 +142,7 @@ public class PlayerMgr : Utility.Singleton<PlayerMgr>
         // stamina back into the save data so CheckLastOutGame measures from them.
         TimerManager.Instance.AddTimer(1f, delegate()
         {
-            GameSaveManager.Instance.gameData.lastStaminaChangeTime = lasetStenTime;
+            GameSaveManager.Instance.gameData.lastStaminaChangeTime = lastStaminaChangeTime;
             GameSaveManager.Instance.gameData.stamina = staminaMgr.Stamina;
             staminaMgr.CheckLastOutGame(GameSaveManager.Instance.gameData);
         }, Timer.TimerType.Suspendable);

@@ -28,7 +28,7 @@ public class StaminaMgr
     /// True while a refill timer is counting; CheckReplay relies on it to avoid starting a second
     /// timer.
     /// </summary>
-    bool replaing;
+    bool replaying;
     public DateTime lastChangeTime;
     Timer replayTimer;
     public Timer ReplayTimer
@@ -47,10 +47,10 @@ public class StaminaMgr
         Stamina += num;
         if (Stamina >= RTDataManager.Instance.constant.staminaMax)
         {
-            if (replaing)
+            if (replaying)
             {
                 TimerManager.Instance.RemoveTimer(replayTimer);
-                replaing = false;
+                replaying = false;
             }
         }
         else
@@ -58,7 +58,7 @@ public class StaminaMgr
             CheckReplay();
         }
         GameSaveManager.Instance.SaveGameData();
-        UnityEngine.Debug.Log(" replaing" + replaing);
+        UnityEngine.Debug.Log(" replaing" + replaying);
            
       
     }
@@ -101,12 +101,12 @@ public class StaminaMgr
 
     public void CheckReplay()
     {
-        if (replaing)
+        if (replaying)
         {
             if (Stamina >= RTDataManager.Instance.constant.staminaMax)
             {
                 TimerManager.Instance.RemoveTimer(replayTimer);
-                replaing = false;
+                replaying = false;
                 EventManager.Instance.DispatchEvent(EventID.SomethingChanged);
             }
         }
@@ -122,7 +122,7 @@ public class StaminaMgr
                 replayTimer = new Timer(RTDataManager.Instance.constant.staminaRecoverTime, AutoReplay, Timer.TimerType.LifeCycle);
                 TimerManager.Instance.AddTimer(replayTimer);
                 lastChangeTime = SystemTime.Instance.GetNowSystemDateTime();
-                replaing = true;
+                replaying = true;
             }
         }
     }
@@ -206,7 +206,7 @@ public class StaminaMgr
             Stamina++;
             EventManager.Instance.DispatchEvent(EventID.SomethingChanged);
         }
-        replaing = false;
+        replaying = false;
         TimerManager.Instance.RemoveTimer(replayTimer);
         CheckReplay();
     }
@@ -250,7 +250,7 @@ public class StaminaMgr
                 Stamina = RTDataManager.Instance.constant.staminaMax;
                 ClampStamina();
                 // Full, with no timer counting, so the next spend starts a refill again.
-                replaing = false;
+                replaying = false;
                 EventManager.Instance.DispatchEvent(EventID.SomethingChanged);
                 return;
             }
@@ -265,7 +265,7 @@ public class StaminaMgr
                 Timer.TimerType.LifeCycle);
             lastChangeTime = SystemTime.Instance.GetNowSystemDateTime().AddSeconds((-(sec % RTDataManager.Instance.constant.staminaRecoverTime)));
             TimerManager.Instance.AddTimer(replayTimer);
-            replaing = true;
+            replaying = true;
             EventManager.Instance.DispatchEvent(EventID.SomethingChanged);
         }
 
@@ -274,7 +274,7 @@ public class StaminaMgr
     /// <summary>
     /// time is Unix epoch milliseconds in UTC, converted to local time.
     /// </summary>
-    public void SetLastChagneTime(long time)
+    public void SetLastChangeTime(long time)
     {
         TimeSpan t = new TimeSpan(time * TimeSpan.TicksPerMillisecond);
         lastChangeTime = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc) + t;
@@ -305,8 +305,8 @@ public class StaminaMgr
             // what remains of the current refill.
             replayTimer = new Timer(RTDataManager.Instance.constant.staminaRecoverTime - (SystemTime.Instance.systemCurrTime - (time / 1000)), AutoReplay, Timer.TimerType.LifeCycle);
             TimerManager.Instance.AddTimer(replayTimer);
-            SetLastChagneTime(time);
-            replaing = true;
+            SetLastChangeTime(time);
+            replaying = true;
         }
     }
 
@@ -335,7 +335,7 @@ public class StaminaMgr
         {
             TimerManager.Instance.RemoveTimer(replayTimer);
         }
-        replaing = false;
+        replaying = false;
         if (replayTimer != null)
         {
             TimerManager.Instance.RemoveTimer(replayTimer);
@@ -361,18 +361,18 @@ public class StaminaMgr
         {
             TimerManager.Instance.RemoveTimer(replayTimer);
         }
-        replaing = false;
+        replaying = false;
         replayTimer = new Timer(leftTime, SetNoConfine, Timer.TimerType.LifeCycle);
         TimerManager.Instance.AddTimer(replayTimer);
         EventManager.Instance.DispatchEvent(EventID.SomethingChanged);
-        UnityEngine.Debug.Log(" replaing" + replaing);
+        UnityEngine.Debug.Log(" replaing" + replaying);
     }
 
     /// <summary>
-    /// Drops the timer but leaves the replaing flag as it was; the catch-up on resume starts a new
+    /// Drops the timer but leaves the replaying flag as it was; the catch-up on resume starts a new
     /// timer, or clears the flag once stamina is full.
     /// </summary>
-    public void ClosetTime()
+    public void CloseTimer()
     {
         if (replayTimer != null)
         {
