@@ -138,7 +138,7 @@ public class CharacterSkinShopItem : SimplePoolObj
         // Owned skins send a switch request; skins not owned are bought through the item manager.
         if (isOwn)
         {
-            NetworkSendManager.Instance.SendChangePlayerSkin(skinConfig.ID, Swtich);
+            NetworkSendManager.Instance.SendChangePlayerSkin(skinConfig.ID, Switch);
         }
         else
         {
@@ -158,9 +158,9 @@ public class CharacterSkinShopItem : SimplePoolObj
         }
     }
 
-    void Swtich(ProtoResponseBasic reponse)
+    void Switch(ProtoResponseBasic response)
     {
-        if (reponse.resultCode == 1)
+        if (response.resultCode == 1)
         {
             // Before marking this item used, the previously used item is reset to owned with a
             // switch button.
@@ -172,7 +172,7 @@ public class CharacterSkinShopItem : SimplePoolObj
         }
         else
         {
-            Debug.LogError(reponse.resultCode);
+            Debug.LogError(response.resultCode);
         }
     }
 

@@ -181,17 +181,17 @@ public class SimpleShopPlayerItem : SimpleShopItem
         {
             if (Singleton<PlayerMgr>.Instance.playerItemMar.playerSkin.ID != levelSkinConfig.ID)
             {
-                Singleton<NetworkSendManager>.Instance.SendChangePlayerSkin(levelSkinConfig.ID, Swtich);
+                Singleton<NetworkSendManager>.Instance.SendChangePlayerSkin(levelSkinConfig.ID, Switch);
             }
 
         }
     }
 
-    private void Swtich(ProtoResponseBasic reponse)
+    private void Switch(ProtoResponseBasic response)
     {
         // Only result 1 updates the local equipped skin and broadcasts it. Any other code is
         // logged and the button stays as it was.
-        if (reponse.resultCode == 1)
+        if (response.resultCode == 1)
         {
             btnText.text = Singleton<RTDataManager>.Instance.GetLanguageTxtById(1005096);
             Singleton<PlayerMgr>.Instance.playerItemMar.playerSkin = levelSkinConfig;
@@ -199,7 +199,7 @@ public class SimpleShopPlayerItem : SimpleShopItem
         }
         else
         {
-            Debug.LogError(reponse.resultCode);
+            Debug.LogError(response.resultCode);
         }
     }
 }
