@@ -46,13 +46,13 @@ public class GameProgressControl : Singleton<GameProgressControl>
     {
         HandleResult result = HandleResult.UnHandle;
 
-        Singleton<NetworkSendManager>.Instance.SendTransferProgress(code, (Proto.ProtoResponseBasic resposne) =>
+        Singleton<NetworkSendManager>.Instance.SendTransferProgress(code, (Proto.ProtoResponseBasic response) =>
         {
-            if (resposne.resultCode == 1)
+            if (response.resultCode == 1)
             {
                 result = HandleResult.Succeed;
 
-                TransferProgressRespons resp = (TransferProgressRespons)resposne;
+                TransferProgressRespons resp = (TransferProgressRespons)response;
                 List<ELevelData> levelData = resp.levelData;
                 // The new GUID is written to PlayerMgr and the settings before the managers are
                 // disposed, so the re-login below uses the transferred identity.

@@ -230,10 +230,10 @@ public class UIMainSettting : MonoBehaviour {
         playerCodeCountdown.countdown.enabled = true;
         playerCodeCountdown.countdownDesc.text = Singleton<RTDataManager>.Instance.GetLanguageTxtById(3001024);
         UICamera.ignoreAllEvents = true;
-        Singleton<NetworkSendManager>.Instance.SendGetPlayerCode(resposne => {
-            if (resposne.resultCode == (int)ResultCode.Succeed)
+        Singleton<NetworkSendManager>.Instance.SendGetPlayerCode(response => {
+            if (response.resultCode == (int)ResultCode.Succeed)
             {
-                PlayerCodeResponse playerCodeResponse = (PlayerCodeResponse)resposne;
+                PlayerCodeResponse playerCodeResponse = (PlayerCodeResponse)response;
                 progressUIHandler.playerCodeValue.text = playerCodeResponse.playerCode.ToString();
                 SingletonMonoBehaviour<GameMgr>.Instance.curPlayerCode = playerCodeResponse.playerCode;
                 playerCodeCountdown.BeginCountdown(300);
@@ -244,7 +244,7 @@ public class UIMainSettting : MonoBehaviour {
                     progressUIHandler.OpenPlayerCodeUI();
                 }
             }
-            else if (resposne.errorCode == (int)ErrorCode.ServerBusy)
+            else if (response.errorCode == (int)ErrorCode.ServerBusy)
             {
                 Debug.LogWarning("ServerBusy");
                 BubblingHintPanel.ShowBubbilingHint(Singleton<RTDataManager>.Instance.GetLanguageTxtById(1007142));
@@ -256,13 +256,13 @@ public class UIMainSettting : MonoBehaviour {
 
     public void OnClickBind()
     {
-        Singleton<GameProgressControl>.Instance.ForceBindFacebook(statu => {
-            if (statu == GameProgressControl.HandleResult.Succeed)
+        Singleton<GameProgressControl>.Instance.ForceBindFacebook(result => {
+            if (result == GameProgressControl.HandleResult.Succeed)
             {
                 Debug.Log("绑定成功..");
                 BubblingHintPanel.ShowBubbilingHint(1007141);
             }
-            else if (statu == GameProgressControl.HandleResult.Failure)
+            else if (result == GameProgressControl.HandleResult.Failure)
             {
 
             }
