@@ -56,12 +56,12 @@ public class ShoppingCartPanel : UIPanelDecorator
     {
         UIManager.Instance.OpenPanelFromBundle("ShoppingCartPanel", PanelOpenType.PopUp, false, (UIPanelDecorator upd) =>
         {
-            ShoppingCartPanel upa = upd as ShoppingCartPanel;
-            upa.ShowShoppingCart(shopConfigs, finishCallBack);
+            ShoppingCartPanel panel = upd as ShoppingCartPanel;
+            panel.ShowShoppingCart(shopConfigs, finishCallBack);
             // panelCallBack may be null; the panel still opens and fills without it.
-            if (EqualityComparer<System.Action<ShoppingCartPanel>>.Default.Equals(panelCallBack, default(System.Action<ShoppingCartPanel>)) == false)
+            if (panelCallBack != null)
             {
-                panelCallBack(upa);
+                panelCallBack(panel);
             }
         });
     }
@@ -125,7 +125,7 @@ public class ShoppingCartPanel : UIPanelDecorator
     {
         // UniquePush keeps a single back-key entry for this panel even when the cart is refilled
         // after a partial purchase.
-        AndroidReturnKeyCtrl.Instance.UniquePush(AndroidRetun);
+        AndroidReturnKeyCtrl.Instance.UniquePush(AndroidReturn);
         this.finishCallBack = finishCallBack;
         currCoinLabel.text = PlayerMgr.Instance.GoldMgr.GetGoldCount().ToString();
         // buyItem is the selected set and currBuyItem is everything shown; both start as the full
@@ -143,22 +143,22 @@ public class ShoppingCartPanel : UIPanelDecorator
         {
             // The total is rebuilt from zero; for prices 30, 50 and 20 it starts at 100.
             totalCoin += shopConfigs[i].price;
-            ShoppingCartItemWidget widgte = ObjectPoolManager.Instance.Acquire(widgetObj, rootGrid.transform) as ShoppingCartItemWidget;
-            widgte.ShowWidget(shopConfigs[i]);
-            allWidget.Add(widgte);
+            ShoppingCartItemWidget widget = ObjectPoolManager.Instance.Acquire(widgetObj, rootGrid.transform) as ShoppingCartItemWidget;
+            widget.ShowWidget(shopConfigs[i]);
+            allWidget.Add(widget);
         }
         rootGrid.repositionNow = true;
         ShowLabel();
     }
-    void AndroidRetun()
+    void AndroidReturn()
     {
-        CloasShop(false);
+        CloseShop(false);
     }
 
-    void CloasShop(bool isBuy)
+    void CloseShop(bool isBuy)
     {
         // finishCallBack may be null; the close tween and hide still run.
-        if (EqualityComparer<System.Action<bool>>.Default.Equals(finishCallBack, default(System.Action<bool>)) == false)
+        if (finishCallBack != null)
         {
             finishCallBack(isBuy);
         }
@@ -179,7 +179,7 @@ public class ShoppingCartPanel : UIPanelDecorator
     }
 
     /// <summary>
-    /// Closing by button also pops the back-key entry; the back key itself goes through CloasShop
+    /// Closing by button also pops the back-key entry; the back key itself goes through CloseShop
     /// only.
     /// </summary>
     public void CloasPanel()
@@ -189,7 +189,7 @@ public class ShoppingCartPanel : UIPanelDecorator
 
     void CallBackPanel(bool isBuy)
     {
-        CloasShop(isBuy);
+        CloseShop(isBuy);
         AndroidReturnKeyCtrl.Instance.OnlyPop();
     }
 
