@@ -51,7 +51,7 @@ public class SimpleShopPanel : UIPanelDecorator
 
     List<ShopConfig> shoppingCartItems = new List<ShopConfig>();
 
-    List<GameObject> allPlayerfSkinObjs = new List<GameObject>();
+    List<GameObject> allPlayerSkinObjs = new List<GameObject>();
     bool isInitData = false;
 
     private UDPMain mainPanel;
@@ -242,9 +242,9 @@ public class SimpleShopPanel : UIPanelDecorator
         Singleton<ObjectPoolManager>.Instance.DormantPool(orginItemPrefab.name);
         if (tab != Tab.PlayerSkin)
         {
-            for (int i = 0; i < allPlayerfSkinObjs.Count; i++)
+            for (int i = 0; i < allPlayerSkinObjs.Count; i++)
             {
-                allPlayerfSkinObjs[i].SetActive(false);
+                allPlayerSkinObjs[i].SetActive(false);
             }
         }
         if (tab != Tab.LevelSkin)
@@ -296,7 +296,7 @@ public class SimpleShopPanel : UIPanelDecorator
         {
             // A filter of 0 (the enum default) shows every level skin; otherwise only rows whose
             // extraValue[0] matches.
-            if (levelSkinConfig[i].extraValue[0] == (int)currShowLevelSkinType || (int)currShowLevelSkinType == 0)
+            if (levelSkinConfig[i].extraValue[0] == (int)currShowLevelSkinType || currShowLevelSkinType == GlobalConfig.SkinType.All)
             {
                 datas.Add(levelSkinConfig[i]);
             }
@@ -309,12 +309,12 @@ public class SimpleShopPanel : UIPanelDecorator
     {
         // Items already built are only re-shown and refreshed, so owned and equipped states
         // reflect the current player.
-        if (allPlayerfSkinObjs.Count > 0)
+        if (allPlayerSkinObjs.Count > 0)
         {
-            for (int i = 0; i < allPlayerfSkinObjs.Count; i++)
+            for (int i = 0; i < allPlayerSkinObjs.Count; i++)
             {
-                allPlayerfSkinObjs[i].SetActive(true);
-                SimpleShopPlayerItem simpleShopPlayerItem = allPlayerfSkinObjs[i].GetComponent<SimpleShopPlayerItem>();
+                allPlayerSkinObjs[i].SetActive(true);
+                SimpleShopPlayerItem simpleShopPlayerItem = allPlayerSkinObjs[i].GetComponent<SimpleShopPlayerItem>();
                 simpleShopPlayerItem.ShowItem(simpleShopPlayerItem.shopConfig);
             }
             return;
@@ -323,10 +323,10 @@ public class SimpleShopPanel : UIPanelDecorator
         for (int i = 0; i < playerSkinConfig.Count; i++)
         {
             // Instantiated rather than pooled, so DormantPool never hides these.
-            GameObject soliderItemObj = UtilTools.Instantiate(playerSkinObj, grids, true);
-            SimpleShopPlayerItem simpleShopPlayerItem = soliderItemObj.GetComponent<SimpleShopPlayerItem>();
+            GameObject playerSkinItemObj = UtilTools.Instantiate(playerSkinObj, grids, true);
+            SimpleShopPlayerItem simpleShopPlayerItem = playerSkinItemObj.GetComponent<SimpleShopPlayerItem>();
             simpleShopPlayerItem.ShowItem(playerSkinConfig[i]);
-            allPlayerfSkinObjs.Add(simpleShopPlayerItem.gameObject);
+            allPlayerSkinObjs.Add(simpleShopPlayerItem.gameObject);
         }
     }
 
