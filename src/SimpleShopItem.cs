@@ -84,17 +84,17 @@ public class SimpleShopItem : SimplePoolObj
 			ShowIcon();
 			itemName.text = RTDataManager.Instance.GetLanguageTxtById(shopConfig.text);
 
-			if (shopConfig.pricetype == 1)//免费获取
+			if (shopConfig.pricetype == (int)GlobalConfig.PriceType.Ads)//免费获取
 			{
 				SetFreeInfo();
 			}
-			else if (shopConfig.pricetype == 2)//金币
+			else if (shopConfig.pricetype == (int)GlobalConfig.PriceType.Coin)//金币
 			{
 				SetPayInfo();
 				priceTypeIcon.gameObject.SetActive(true);
 				rmbObj.SetActive(false);
 			}
-			else if (shopConfig.pricetype == 3)//充值
+			else if (shopConfig.pricetype == (int)GlobalConfig.PriceType.RMB)//充值
 			{
 				SetPayInfo();
 				priceTypeIcon.gameObject.SetActive(false);

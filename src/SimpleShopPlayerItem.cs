@@ -112,7 +112,7 @@ public class SimpleShopPlayerItem : SimpleShopItem
         levelSkinConfig = Singleton<ConfigDataManager>.Instance.GetConfigData<LevelSkinConfig>(shopConfig.extraValue[1]);
         ShowIcon();
         itemName.text = Singleton<RTDataManager>.Instance.GetLanguageTxtById(shopConfig.text);
-        if (shopConfig.pricetype == 3)
+        if (shopConfig.pricetype == (int)GlobalConfig.PriceType.RMB)
         {
             priceTypeIcon.gameObject.SetActive(false);
             rmbObj.SetActive(true);

@@ -69,11 +69,11 @@ public class StoreItem : MonoBehaviour
         switch (payType)
         {
             //ADS
-            case 1:
+            case (int)GlobalConfig.PriceType.Ads:
                 SetReplayBtn();
                 break;
             //金币
-            case 2:
+            case (int)GlobalConfig.PriceType.Coin:
                 //隐藏money标志
                 btntxt.GetComponent<UILanguageTxt>().LanguageID = (1005046);
                 payIcon.enabled = true;
@@ -81,7 +81,7 @@ public class StoreItem : MonoBehaviour
                 payIcon.spriteName = "title_coin";
                 break;
             //人民币
-            case 3:
+            case (int)GlobalConfig.PriceType.RMB:
                 btntxt.GetComponent<UILanguageTxt>().LanguageID = (1005046);
                 payIcon.enabled = false;
                 lblMoney.SetActive(true);
