@@ -76,7 +76,7 @@ public class AdsRewardPanel : UIPanelDecorator
 					if (isOk) {
 						isReward = true;
 						Singleton<NetworkSendManager>.Instance.SendAdsReward(levelId, delegate(ProtoResponseBasic pro) {
-							if (pro.resultCode == 1) {
+							if (pro.resultCode == (int)ResultCode.Succeed) {
 								Reward();
 							}
 							
@@ -96,7 +96,7 @@ public class AdsRewardPanel : UIPanelDecorator
 		{
 			// Players without ads skip the video and go straight to the server confirmation.
 			Singleton<NetworkSendManager>.Instance.SendAdsReward(levelId, delegate(ProtoResponseBasic pro) {
-				if (pro.resultCode == 1)
+				if (pro.resultCode == (int)ResultCode.Succeed)
 				{
 					Reward();
 				}

@@ -160,7 +160,7 @@ public class CharacterSkinShopItem : SimplePoolObj
 
     void Switch(ProtoResponseBasic response)
     {
-        if (response.resultCode == 1)
+        if (response.resultCode == (int)ResultCode.Succeed)
         {
             // Before marking this item used, the previously used item is reset to owned with a
             // switch button.

@@ -48,7 +48,7 @@ public class GameProgressControl : Singleton<GameProgressControl>
 
         Singleton<NetworkSendManager>.Instance.SendTransferProgress(code, (Proto.ProtoResponseBasic response) =>
         {
-            if (response.resultCode == 1)
+            if (response.resultCode == (int)ResultCode.Succeed)
             {
                 result = HandleResult.Succeed;
 
@@ -259,7 +259,7 @@ public class GameProgressControl : Singleton<GameProgressControl>
     {
         HandleResult result = HandleResult.UnHandle;
 
-        if (response.resultCode == 1)
+        if (response.resultCode == (int)ResultCode.Succeed)
         {
             result = HandleResult.Succeed;
         }
@@ -267,7 +267,7 @@ public class GameProgressControl : Singleton<GameProgressControl>
         {
             result = HandleResult.Failure;
 
-            if (response.errorCode == 8)
+            if (response.errorCode == (int)ErrorCode.AlreadyBindOtherAccount)
             {
                 UDPMain panel = SingletonMonoBehaviour<UIManager>.Instance.GetPanelDecorator<UDPMain>();
                 panel.settingFrame.bindNewOrLoadOld.OpenUI();
@@ -282,7 +282,7 @@ public class GameProgressControl : Singleton<GameProgressControl>
         HandleResult result = HandleResult.UnHandle;
         // A failed transfer is reported as Failure only for resultCode 2 with errorCode 10. Every
         // other failure stays UnHandle.
-        if (response.resultCode == 1)
+        if (response.resultCode == (int)ResultCode.Succeed)
         {
             BubblingHintPanel.ShowBubbilingHint(1007141);
             result = HandleResult.Succeed;
@@ -357,9 +357,9 @@ public class GameProgressControl : Singleton<GameProgressControl>
 
             ReLoginLogic(resp.newGuid);
         }
-        else if (response.resultCode == 2)
+        else if (response.resultCode == (int)ResultCode.Failure)
         {
-            if (response.errorCode == 10)
+            if (response.errorCode == (int)ErrorCode.FacebookUnBind)
             {
                 result = HandleResult.Failure;
                 BubblingHintPanel.ShowBubbilingHint(3001032);

@@ -221,7 +221,7 @@ public class ShoppingCartPanel : UIPanelDecorator
         }
         NetworkSendManager.Instance.SendShopBuy(buyIdList, delegate (ProtoResponseBasic proto)
         {
-            if (proto.resultCode == 1)
+            if (proto.resultCode == (int)ResultCode.Succeed)
             {
                 // Coins are deducted locally only after the server returns result code 1; other
                 // codes leave coins and the cart unchanged.

@@ -191,7 +191,7 @@ public class SimpleShopPlayerItem : SimpleShopItem
     {
         // Only result 1 updates the local equipped skin and broadcasts it. Any other code is
         // logged and the button stays as it was.
-        if (response.resultCode == 1)
+        if (response.resultCode == (int)ResultCode.Succeed)
         {
             btnText.text = Singleton<RTDataManager>.Instance.GetLanguageTxtById(1005096);
             Singleton<PlayerMgr>.Instance.playerItemMar.playerSkin = levelSkinConfig;

@@ -163,7 +163,7 @@ public class StaminaMgr
                     callBack();
                     return;
                 }
-                else if (obj.errorCode == 0)
+                else if (obj.errorCode == (int)ErrorCode.None)
                 {
                     StaticUpdater.Instance.StartCoroutine(DelayOpenStaminaStore(0.1f));
 
