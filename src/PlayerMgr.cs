@@ -113,16 +113,16 @@ public class PlayerMgr : Utility.Singleton<PlayerMgr>
     /// <summary>
     /// The pause handler does nothing until the stamina manager has been made.
     /// </summary>
-    void ApplicationPause(params object[] isPause)
+    void ApplicationPause(params object[] data)
     {
-        bool isPauseB = (bool)isPause[0];
+        bool isPause = (bool)data[0];
         if (staminaMgr == null)
         {
             return;
         }
 
         //退出
-        if (isPauseB)
+        if (isPause)
         {
             // Keeps the last refill time before the timer is dropped, because the timer is not
             // kept running while paused.
