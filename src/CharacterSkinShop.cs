@@ -27,7 +27,7 @@ public class CharacterSkinShop : MonoBehaviour
         // Config lists are built once per instance; reopening only redraws the items.
         if (isInitData == false)
         {
-            InitSimpleShopData();
+            InitSkinShopData();
         }
         OnOpen();
     }
@@ -69,7 +69,7 @@ public class CharacterSkinShop : MonoBehaviour
         grids.GetComponent<UIGrid>().Reposition();
     }
 
-    public void InitSimpleShopData()
+    public void InitSkinShopData()
     {
         if (isInitData == false)
         {
