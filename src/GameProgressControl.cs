@@ -46,7 +46,7 @@ public class GameProgressControl : Singleton<GameProgressControl>
     {
         HandleResult result = HandleResult.UnHandle;
 
-        Singleton<NetworkSendManager>.Instance.SendTransferProgress(code, (Proto.ProtoResponseBasic response) =>
+        Singleton<NetworkSendManager>.Instance.SendTransferProgress(code, (ProtoResponseBasic response) =>
         {
             if (response.resultCode == (int)ResultCode.Succeed)
             {
