@@ -450,12 +450,12 @@ public abstract class BlockBase : MonoBehaviour, IBlock, IColliderAble,ICubeBeha
     /// <summary>
     /// 设置方块渲染层级
     /// </summary>
-    public virtual void SetRendererSortingLayer(int stLayerId) 
+    public virtual void SetRendererSortingLayer(int sortingOrder) 
     {
         // allRenderer is filled in OnStart, including inactive children, so calling this before
         // Start would find it null.
         foreach (var item in allRenderer) {
-            item.sortingOrder = stLayerId;
+            item.sortingOrder = sortingOrder;
         }
     }
 

@@ -12,12 +12,11 @@ public class CubeBehaviour : MonoBehaviour,ICubeBehaviour
         GetComponent<ConfigurableObject>().cubeBehaviour = this;
     }
 
-    public virtual void SetRendererSortingLayer(int stLayerId)
+    public virtual void SetRendererSortingLayer(int sortingOrder)
     {
         foreach (var item in allRenderer)
         {
-            // This sets sortingOrder, not the sorting layer, despite the parameter name.
-            item.sortingOrder = stLayerId;
+            item.sortingOrder = sortingOrder;
         }
     }
 }

@@ -9,6 +9,6 @@ public interface ICubeBehaviour
 
 {
 
-	void SetRendererSortingLayer(int stLayerId);
+	void SetRendererSortingLayer(int sortingOrder);
 
 }
