@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Facebook.MiniJSON;
 using Facebook.Unity;
 using Proto;
 using UnityEngine;
@@ -235,7 +234,6 @@ public class GameProgressControl : Singleton<GameProgressControl>
     /// </summary>
     private void FBLoginResult(ILoginResult result)
     {
-        Dictionary<string, object> resultDic = Json.Deserialize(result.RawResult) as Dictionary<string, object>;
         if (result.Cancelled || !string.IsNullOrEmpty(result.Error) || !FB.IsLoggedIn)
         {
             fbLogin(false, null);
@@ -244,8 +242,7 @@ public class GameProgressControl : Singleton<GameProgressControl>
         {
             if (FB.IsLoggedIn)
             {
-                AccessToken aToken = AccessToken.CurrentAccessToken;
-                Singleton<PlayerMgr>.Instance.fbUserId = aToken.UserId;
+                Singleton<PlayerMgr>.Instance.fbUserId = AccessToken.CurrentAccessToken.UserId;
                 fbLogin(true, null);
             }
         }        
