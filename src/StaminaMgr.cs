@@ -276,8 +276,8 @@ public class StaminaMgr
     /// </summary>
     public void SetLastChangeTime(long time)
     {
-        TimeSpan t = new TimeSpan(time * TimeSpan.TicksPerMillisecond);
-        lastChangeTime = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc) + t;
+        TimeSpan sinceEpoch = new TimeSpan(time * TimeSpan.TicksPerMillisecond);
+        lastChangeTime = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc) + sinceEpoch;
         lastChangeTime = lastChangeTime.ToLocalTime();
     }
 
