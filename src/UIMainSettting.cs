@@ -108,7 +108,7 @@ public class UIMainSettting : MonoBehaviour {
     }
 
     /// <summary>
-    /// Reads the current flag to decide the action; the flag itself is assumed to change inside the
+    /// Reads the current flag to decide the action; the flag itself is changed inside the
     /// audio manager before SetSoundStatus reads it.
     /// </summary>
     public void OnClickSwitchBGM()
@@ -179,9 +179,9 @@ public class UIMainSettting : MonoBehaviour {
     /// Accepts exactly six digits, e.g. "012345"; "12345" or "1234567" fail. Because of this,
     /// int.Parse below cannot throw.
     /// </summary>
-    protected bool IsNumeric(string message)
+    protected bool IsNumeric(string code)
     {
-        if (message != string.Empty && Regex.IsMatch(message, @"^[0-9]{6}$"))
+        if (code != string.Empty && Regex.IsMatch(code, @"^[0-9]{6}$"))
         {
             Debug.Log("匹配通过！确实是6位的整数字符串");
             return true;
