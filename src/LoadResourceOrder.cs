@@ -38,10 +38,10 @@ public class LoadResourceOrder : MonoBehaviour {
 				go.transform.localScale = scale;
 			}else if (_type == TargetType.Sprite) {
 				Helper.AddOrGetComponent<SpriteRenderer>(gameObject).sprite = (Sprite)o;
-				CorrectSpriteSize r;
+				CorrectSpriteSize correctSize;
 				// Re-fits the sprite after the swap when a CorrectSpriteSize is present.
-				if ((r = GetComponent<CorrectSpriteSize>()) != null) {
-					r.ExuteCorrect();
+				if ((correctSize = GetComponent<CorrectSpriteSize>()) != null) {
+					correctSize.ExuteCorrect();
 				}
 			} else {
 				transform.GetComponent<UITexture>().mainTexture = (Texture)o;
