@@ -27,8 +27,7 @@ public class BubblingHintPanel : UIPanelDecorator
         // The panel is opened on every call. The hint is only queued once the open callback runs.
         SingletonMonoBehaviour<UIManager>.Instance.OpenPanelFromBundle("BubblingHintPanel", PanelOpenType.PopUp,false, (upd) =>
         {
-            BubblingHintPanel BHP =(BubblingHintPanel)upd;
-            BHP.ShowHint(massgeId, strs);
+            ((BubblingHintPanel)upd).ShowHint(massgeId, strs);
         });
     }
 
@@ -36,8 +35,7 @@ public class BubblingHintPanel : UIPanelDecorator
     {
         SingletonMonoBehaviour<UIManager>.Instance.OpenPanelFromBundle("BubblingHintPanel", PanelOpenType.PopUp, false, (upd) =>
         {
-            BubblingHintPanel BHP = (BubblingHintPanel)upd;
-            BHP.ShowHint(massge, strs);
+            ((BubblingHintPanel)upd).ShowHint(massge, strs);
         });
     }
 
