@@ -16,8 +16,7 @@ public class InputSetting : MonoBehaviour
     private void Awake()
     {
         input = GetComponent<UIInput>();
-        EventDelegate eventDel = new EventDelegate(GaiBian);
-        input.onChange.Add(eventDel);
+        input.onChange.Add(new EventDelegate(GaiBian));
 
     }
 
