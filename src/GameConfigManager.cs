@@ -56,20 +56,20 @@ public class GameConfigManager : Utility.Singleton<GameConfigManager>
 		}
 		// Lines are split on '\n' only, and the '\r' is stripped per line below so CRLF files
 		// parse too.
-		string[] line = loader.text.Split('\n');
+		string[] lines = loader.text.Split('\n');
 
-		for (int i = 0; i < line.Length; i++)
+		for (int i = 0; i < lines.Length; i++)
 		{
-			if (line[i] == null || line[i] == string.Empty)
+			if (lines[i] == null || lines[i] == string.Empty)
 				continue;
 
 			// Lines starting with "//" are comments.
-			if (line[i].IndexOf("//") == 0)
+			if (lines[i].IndexOf("//") == 0)
 				continue;
-			line[i] = line[i].Replace("\r", string.Empty);
+			lines[i] = lines[i].Replace("\r", string.Empty);
 			// A value containing '=' keeps only the text before its second '='. bool.Parse throws
 			// on anything but true or false.
-			string[] keyValue = line[i].Split('=');
+			string[] keyValue = lines[i].Split('=');
 			if(keyValue[0].Equals("isOnline"))
             {
                 m_isOnline = bool.Parse(keyValue[1]);
