@@ -23,7 +23,7 @@ public class AssetLoadPanel : UIPanelDecorator {
 
 	public void StartUpdate() {
 		assetUpdateManager = new AssetUpdateManager();
-		assetUpdateManager.callBackMassge = AlaterName;
+		assetUpdateManager.callBackMassge = ShowMassge;
 
 		// Offline, the update is skipped and the game starts with the assets it already has.
 		if (Application.internetReachability != NetworkReachability.NotReachable) {
@@ -87,7 +87,7 @@ public class AssetLoadPanel : UIPanelDecorator {
 		}
 	}
 
-	public void AlaterName(string message) {
+	public void ShowMassge(string message) {
 		massgeLabel.text = message;
 	}
 }
