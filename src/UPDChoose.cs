@@ -20,7 +20,7 @@ public class UPDChoose : UIPanelDecorator
 
     public TweenPosition chooseTween;
 
-    public static void PanelSwitch(bool isOpen, System.Action<UPDChoose> _callBack = null)
+    public static void PanelSwitch(bool isOpen, System.Action<UPDChoose> callBack = null)
     {
         //启用
         if (isOpen)
@@ -31,9 +31,9 @@ public class UPDChoose : UIPanelDecorator
             {
                 pd.gameObject.GetComponent<TweenAlpha>().ResetToBeginning();
                 pd.gameObject.GetComponent<TweenAlpha>().PlayForward();
-                if (_callBack != null)
+                if (callBack != null)
                 {
-                    _callBack(pd as UPDChoose);
+                    callBack(pd as UPDChoose);
                 }
             });
         }
