@@ -250,16 +250,16 @@ public class UDPMain :UIPanelDecorator {
                         // The server is the only source of level progress: local records are
                         // cleared first and then rebuilt from passStoryLevel.
                         Singleton<RTDataManager>.Instance.UD_Level.Clear();
-                        foreach (StoryLevelData d in playerData.passStoryLevel)
+                        foreach (StoryLevelData storyLevel in playerData.passStoryLevel)
                         {
-                            ULevel u = new ULevel();
-                            u.id = d.levelID;
+                            ULevel ulevel = new ULevel();
+                            ulevel.id = storyLevel.levelID;
                             // The server level state is one higher than the trophy enum, e.g.
                             // state 1 maps to trophy value 0.
-                            u.curTrophy = (GlobalConfig.TrophyType)d.levelState - 1;
-                            u.useBlock = d.passGrade;
-                            u.isGetArrivedReward = d.isGetArrivedReward;
-                            Singleton<RTDataManager>.Instance.UD_Level.Add(u.id, u);
+                            ulevel.curTrophy = (GlobalConfig.TrophyType)storyLevel.levelState - 1;
+                            ulevel.useBlock = storyLevel.passGrade;
+                            ulevel.isGetArrivedReward = storyLevel.isGetArrivedReward;
+                            Singleton<RTDataManager>.Instance.UD_Level.Add(ulevel.id, ulevel);
                         }
                         Singleton<PlayerMgr>.Instance.recentlyLevelInfo.AddRange(playerData.recentlyLevel);
                         // A remaining infinite-stamina time (in ms) overrides normal stamina; e.g.
