@@ -220,8 +220,7 @@ public class UDPMain :UIPanelDecorator {
                         Singleton<SystemTime>.Instance.OpenTime();
                         GameSaveManager.Instance.localSettingData.playerGUID = response.playerGUID;
                         GameSaveManager.Instance.SaveSetting();
-                        LoginResponse data = (LoginResponse)response;
-                        PlayerData playerData = data.playerData;
+                        PlayerData playerData = ((LoginResponse)response).playerData;
 
                         //测试消息
                         Singleton<PlayerMgr>.Instance.fbUserId = playerData.fbId;
