@@ -23,26 +23,26 @@ public class TextMeshLanguage : MonoBehaviour
     private void GetTxtById(object[] obj) {
         GetComponent<TextMesh>().font = Utility.SingletonMonoBehaviour<GameMgr>.Instance.curFont;
         GetComponent<MeshRenderer>().material = Utility.SingletonMonoBehaviour<GameMgr>.Instance.curFont.material;
-        string _txt = Utility.Singleton<RTDataManager>.Instance.GetLanguageTxtById(languageID);
+        string txt = Utility.Singleton<RTDataManager>.Instance.GetLanguageTxtById(languageID);
 
         // Language texts store line breaks as a literal backslash-n, which is turned into a real
         // newline here.
-        if (_txt.Contains("\\n"))
+        if (txt.Contains("\\n"))
         {
-            _txt = _txt.Replace("\\n", "\n");
+            txt = txt.Replace("\\n", "\n");
         }
 
         // A size tag "[s=N" is read as the number after the last '=', so it must end the text; for
         // example "Hi[s=5" shows "Hi" at fontSize 50. Text after the number makes int.Parse throw.
-        if (_txt.Contains("[s="))
+        if (txt.Contains("[s="))
         {
-            int fontsize = int.Parse(_txt.Substring(_txt.LastIndexOf('=') + 1));
-            _txt = _txt.Replace("[s=" + fontsize, string.Empty);
+            int fontsize = int.Parse(txt.Substring(txt.LastIndexOf('=') + 1));
+            txt = txt.Replace("[s=" + fontsize, string.Empty);
 
             GetComponent<TextMesh>().fontSize = fontsize * 10;
         }
 
-        GetComponent<TextMesh>().text = _txt;
+        GetComponent<TextMesh>().text = txt;
     }
     private void OnDestroy()
     {

@@ -61,18 +61,18 @@ public class UILanguageTxt : MonoBehaviour
         }
         lbl.trueTypeFont = SingletonMonoBehaviour<GameMgr>.Instance.curFont;
 
-        string _txt = Utility.Singleton<RTDataManager>.Instance.GetLanguageTxtById(LanguageID);
+        string txt = Singleton<RTDataManager>.Instance.GetLanguageTxtById(LanguageID);
 
         if (splits == null || splits.Length == 0)
         {
-            lbl.text = _txt;
+            lbl.text = txt;
         }
         else
         {
             // splits fill the {0}, {1} placeholders; a placeholder index beyond splits.Length
             // throws FormatException.
-            _txt = string.Format(_txt, splits);
-            lbl.text = _txt;
+            txt = string.Format(txt, splits);
+            lbl.text = txt;
         }
     }
 
