@@ -62,10 +62,10 @@ public class BrushMode:EditorLevelMode
 
             Vector2 downPos=GetMouseForWorldPos();
 
-			PartObj tem=CustomEditorLevelManager.instance.partCtl.GetPartObj(downPos);
+			PartObj pressedPart=CustomEditorLevelManager.instance.partCtl.GetPartObj(downPos);
 
-			if (tem!=null) {
-				partObj = tem;
+			if (pressedPart!=null) {
+				partObj = pressedPart;
 				
 				CustomEditorLevelManager.instance.followCamera.isStart=false;
 
@@ -74,9 +74,9 @@ public class BrushMode:EditorLevelMode
     
 			}
 
-            if (tem != null) {
+            if (pressedPart != null) {
 
-                tem.ShowTop();
+                pressedPart.ShowTop();
             }
 
         }

@@ -34,8 +34,8 @@ public class EditorLevelMode
 		} else {
 			mouseScrPos = Input.mousePosition;
 		}
-		Vector3 vP = CustomEditorLevelManager.instance.wordCame.ScreenToWorldPoint (mouseScrPos);
-		Vector2 inputPos = new Vector2 (vP.x, vP.y);
+		Vector3 worldPos = CustomEditorLevelManager.instance.wordCame.ScreenToWorldPoint (mouseScrPos);
+		Vector2 inputPos = new Vector2 (worldPos.x, worldPos.y);
 
 
 		return CustomExtension.IntV2 (inputPos);

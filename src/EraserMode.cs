@@ -33,11 +33,11 @@ public class EraserMode:EditorLevelMode
 
             Vector2 downPos = GetMouseForWorldPos();
 
-            PartObj tem = CustomEditorLevelManager.instance.partCtl.GetPartObj(downPos);
+            PartObj pressedPart = CustomEditorLevelManager.instance.partCtl.GetPartObj(downPos);
 
-            if (tem != null)
+            if (pressedPart != null)
             {
-                partObj = tem;
+                partObj = pressedPart;
 
                 CustomEditorLevelManager.instance.followCamera.isStart = false;
 
@@ -49,10 +49,10 @@ public class EraserMode:EditorLevelMode
             }
 
 
-            if (tem != null)
+            if (pressedPart != null)
             {
 
-                tem.ShowTop();
+                pressedPart.ShowTop();
             }
 
            
@@ -70,12 +70,12 @@ public class EraserMode:EditorLevelMode
             {
                 Vector2 inputPos = GetMouseForWorldPos();
 
-                PartObj tem = CustomEditorLevelManager.instance.partCtl.GetPartObj(inputPos);
+                PartObj tappedPart = CustomEditorLevelManager.instance.partCtl.GetPartObj(inputPos);
 
                 //最下方的那一排不能删
-                if (tem != null&&tem.partGUID>2)
+                if (tappedPart != null&&tappedPart.partGUID>2)
                 {
-                    CustomEditorLevelManager.instance.undoManager.RegisterDelectPart(tem);
+                    CustomEditorLevelManager.instance.undoManager.RegisterDelectPart(tappedPart);
 
                     
                     

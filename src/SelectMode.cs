@@ -57,11 +57,11 @@ public class SelectMode:EditorLevelMode
 
             Vector2 downPos = GetMouseForWorldPos();
 
-            PartObj tem = CustomEditorLevelManager.instance.partCtl.GetPartObj(downPos);
+            PartObj pressedPart = CustomEditorLevelManager.instance.partCtl.GetPartObj(downPos);
 
-            if (tem != null)
+            if (pressedPart != null)
             {
-                partObj = tem;
+                partObj = pressedPart;
 
                 CustomEditorLevelManager.instance.followCamera.isStart = false;
 
