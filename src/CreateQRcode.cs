@@ -62,8 +62,7 @@ public class CreateQRcode
             // Size must match the 2048 by 2048 matrix encoded below, or SetPixels gets the wrong
             // pixel count.
             Texture2D texture = new Texture2D(2048, 2048);
-            Color[] colors = bufS[i].colorBuffer;
-            texture.SetPixels(colors);
+            texture.SetPixels(bufS[i].colorBuffer);
             texture.Apply();
             bufS[i].callBack(texture);
         }
@@ -163,7 +162,6 @@ public class CreateQRcode
         byte baseByte = data[0];
         int baseIndex = 1;
 
-        int index = 0;
         for (int i = 1; i < data.Length; i++)
         {
             if (data[i] == baseByte)
@@ -172,7 +170,6 @@ public class CreateQRcode
             }
             else
             {
-                index += baseIndex;
                 if (baseIndex > 1)
                 {
                     strs = strs + "," + baseIndex + "_" + baseByte;
@@ -185,7 +182,6 @@ public class CreateQRcode
                 baseIndex = 1;
             }
         }
-        index += baseIndex;
         strs = strs + "," + baseIndex + "_" + baseByte;
         return strs;
     }
@@ -200,9 +196,7 @@ public class CreateQRcode
         json = StringSimplify(json);
 
         BitMatrix bit;
-        MemoryStream ms = new MemoryStream();
-        byte[] bs = Encoding.ASCII.GetBytes(json);
-        byte[] zipdata = GZipData(bs, 7);
+        byte[] zipdata = GZipData(Encoding.ASCII.GetBytes(json), 7);
         Debug.Log(zipdata.Length);
         json = GetStringForByte(zipdata);
         
@@ -248,8 +242,7 @@ public class CreateQRcode
     {
         CreateBuffer createBuff = new CreateBuffer();
         // Only queues the request; callBack fires later from Update on the main thread.
-        string json = JsonUtility.ToJson(levelData);
-        createBuff.levelDataJson = json;
+        createBuff.levelDataJson = JsonUtility.ToJson(levelData);
         createBuff.callBack= callBack;
         lock (createBuffer)
         {
