@@ -295,8 +295,7 @@ public class CustomEditorLevelManager : MonoBehaviour {
     public void SetBGOBJ()
     {
         cusLevelInfo.levelData.bgSkinID = bgSkinConfig.ID;
-        var obj = partCtl.GetPatrModel(bgSkinConfig.partName);
-        backGround.SetBackGround(obj);
+        backGround.SetBackGround(partCtl.GetPatrModel(bgSkinConfig.partName));
     }
 
     /// <summary>
@@ -369,9 +368,9 @@ public class CustomEditorLevelManager : MonoBehaviour {
         EventManager.Instance.DispatchEvent(EventID.CusLevelInfoAlter, new object[] { saveInfo });
 
     }
-    public void SaveTextrue(Texture2D texe2d,Texture2D t2d2, Action callBack)
+    public void SaveTextrue(Texture2D bigTexture,Texture2D smallTexture, Action callBack)
     {
-        Singleton<CusLevelMgr>.Instance.SaveTexture2D(cusLevelInfo,texe2d,t2d2, callBack);
+        Singleton<CusLevelMgr>.Instance.SaveTexture2D(cusLevelInfo,bigTexture,smallTexture, callBack);
     }
     /// <summary>
     /// Opening an existing level gives it a new local GUID and the current player as owner, so
@@ -432,11 +431,10 @@ public static class CustomExtension
     /// </summary>
     public static Vector2 IntV3To2(this Vector3 v3)
     {
-        Vector2 v2 = new Vector2(
+        return new Vector2(
              Mathf.RoundToInt(v3.x),
              Mathf.RoundToInt(v3.y)
           );
-        return v2;
     }
     public static Vector2 IntV2(this Vector2 myV)
     {
@@ -446,11 +444,10 @@ public static class CustomExtension
     }
     public static Vector2 GetTransformV2(this Transform tran)
     {
-        Vector2 v2 = new Vector2(
+        return new Vector2(
 
             Mathf.RoundToInt(tran.position.x),
             Mathf.RoundToInt(tran.position.y)
             );
-        return v2;
     }
 }

@@ -85,13 +85,13 @@ public class MenuPanel : MonoBehaviour
     /// Finishes a save locally: level data, thumbnails, analytics and, offline, a queued sync
     /// behaviour; it also clears the saving flag and marks the info saved.
     /// </summary>
-    public void SaveLeve(Texture2D t2d, Texture2D t2d2, CusLevelSaveInfo saveInfo)
+    public void SaveLeve(Texture2D bigTexture, Texture2D smallTexture, CusLevelSaveInfo saveInfo)
     {
         CustomEditorLevelManager.instance.SaveLevelData(saveInfo);
 
-        saveInfo.SetTexture(t2d2);
+        saveInfo.SetTexture(smallTexture);
 
-        CustomEditorLevelManager.instance.SaveTextrue(t2d, t2d2, () => { });
+        CustomEditorLevelManager.instance.SaveTextrue(bigTexture, smallTexture, () => { });
 
         Singleton<TalkingDtatTools>.Instance.ESaveLevel();
 
@@ -220,7 +220,7 @@ public class MenuPanel : MonoBehaviour
             return;
         }
 
-        CustomEditorLevelCamera.Instance.GetCameraTextrue((t2d, t2d2) =>
+        CustomEditorLevelCamera.Instance.GetCameraTextrue((bigTexture, smallTexture) =>
         {
             CusLevelSaveInfo levelSaveInfo = CustomEditorLevelManager.instance.GetEditorLevelData();
             // Online, local data is only written after the server accepts the save; callBack
@@ -247,7 +247,7 @@ public class MenuPanel : MonoBehaviour
                         CustomEditorLevelManager.instance.cusLevelInfo.levelData = levelSaveInfo.levelData;
                         CustomEditorLevelManager.instance.cusLevelInfo.levelName = name;
                         Debug.Log(name);
-                        SaveLeve(t2d, t2d2, CustomEditorLevelManager.instance.cusLevelInfo);
+                        SaveLeve(bigTexture, smallTexture, CustomEditorLevelManager.instance.cusLevelInfo);
                     }
                     callBack(response);
                 });
@@ -260,7 +260,7 @@ public class MenuPanel : MonoBehaviour
                 // As online, an empty input box keeps the current level name.
                 if (CustomEditorLevelManager.instance.editorLevelUI.editorLevelPanel.inputName != string.Empty)
                     CustomEditorLevelManager.instance.cusLevelInfo.levelName = CustomEditorLevelManager.instance.editorLevelUI.editorLevelPanel.inputName;
-                SaveLeve(t2d, t2d2, CustomEditorLevelManager.instance.cusLevelInfo);
+                SaveLeve(bigTexture, smallTexture, CustomEditorLevelManager.instance.cusLevelInfo);
                 callBack(null);
             }
 
