@@ -266,17 +266,17 @@ public class PartObj : MonoBehaviour
             {
                 GameObject decorateObject = InitObject(decorateName[i]);
                 if (decorateObject == null) { continue; }
-                WallDecorate WD = decorateObject.GetComponent<WallDecorate>();
-                if (WD.IsAstrict(myPos, new WallDecorate.IsOwnPart(DecorateDetection)))
+                WallDecorate wallDecorate = decorateObject.GetComponent<WallDecorate>();
+                if (wallDecorate.IsAstrict(myPos, new WallDecorate.IsOwnPart(DecorateDetection)))
                 {
                     // A decoration that fails its neighbour check goes back to the pool right away
                     // instead of being attached.
-                    Singleton<ObjectPoolManager>.Instance.Recycle(decorateName[i], WD.gameObject.GetHashCode());
+                    Singleton<ObjectPoolManager>.Instance.Recycle(decorateName[i], wallDecorate.gameObject.GetHashCode());
                 }
                 else
                 {
-                    WD.SetParent(transform);
-                    decorateObjects.Add(WD);
+                    wallDecorate.SetParent(transform);
+                    decorateObjects.Add(wallDecorate);
                 }
             }
         }
@@ -327,14 +327,14 @@ public class PartObj : MonoBehaviour
             return -1;
         }
         var weightValue = UnityEngine.Random.Range(0, 100);
-        var tmpIndex = 0;
+        var weightSum = 0;
         var resultIndex = 0;
 
         for (int i = 0; i < data.Length; i++)
         {
             resultIndex = resultIndex + 1;
-            tmpIndex = tmpIndex + data[i];
-            if (tmpIndex >= weightValue)
+            weightSum = weightSum + data[i];
+            if (weightSum >= weightValue)
             {
                 return resultIndex;
             }
