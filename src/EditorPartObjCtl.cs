@@ -109,9 +109,9 @@ public class EditorPartObjCtl {
 			for(int k=0;k< cusLevelManager.configs.Count;k++){
 				if (cusLevelManager.configs [k].editirLevelConfig.brushType == config.brushType) {
 					
-					CustomEditorLevelManager.UseSkinConfig tem = cusLevelManager.configs [k];
-					tem.skinConfig = config;
-					cusLevelManager.configs [k] = tem;
+					CustomEditorLevelManager.UseSkinConfig useConfig = cusLevelManager.configs [k];
+					useConfig.skinConfig = config;
+					cusLevelManager.configs [k] = useConfig;
 					
 					
 				}
@@ -373,8 +373,6 @@ public class EditorPartObjCtl {
         {
             return;
         }
-        int count = names.Length;
-
         LoadResourceTaskGroup taskGroup = new LoadResourceTaskGroup(callBack);
 
         for (int i = 0; i < names.Length; i++)
@@ -392,8 +390,6 @@ public class EditorPartObjCtl {
             LoadResourceTask task = AssetsManagerFor5.Instance.AddAssetTask(resPath,
                         delegate (UnityEngine.Object obj, System.Object data)
                         {
-                            count--;
-
                             //加载成功的东西需要存储起来
                             GameObject item = obj as GameObject;
                             item.name = modelName;
