@@ -210,9 +210,9 @@ public class BrushPanel : MonoBehaviour
     {
         for (int i = 0; i < shopping.Count; i++)
         {
-            int s = shopping[i].extraValue[1];
+            int skinId = shopping[i].extraValue[1];
 
-            if (PlayerMgr.Instance.playerItemMar.IsOwnSkin(s))
+            if (PlayerMgr.Instance.playerItemMar.IsOwnSkin(skinId))
             {
                 continue;
             }
