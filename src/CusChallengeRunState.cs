@@ -34,8 +34,7 @@ public class CusChallengeRunState : CusRunTypeStateBasic
     }
     public override void LevelLoadEnd()
     {
-        UPDLevel ppl = SingletonMonoBehaviour<UIManager>.Instance.GetPanelDecorator<UPDLevel>();
-        ppl.StartDispalyLoadEnd();
+        SingletonMonoBehaviour<UIManager>.Instance.GetPanelDecorator<UPDLevel>().StartDispalyLoadEnd();
         // Each challenge costs one stamina point when the level finishes loading.
         Singleton<PlayerMgr>.Instance.StaminaMgr.ExpendStamina(1);
     }

@@ -356,8 +356,7 @@ public class EditorLevelCtrl : LevelCtrl
                     CreateLevelUnit(o, bd);
                     if (bd.unit == MapUnit.Wall || bd.unit == MapUnit.Wall_DestroyAble)
                     {
-                        var cube = ((GameObject)o).GetComponent<Cube>();
-                        MakeWidget(cube);
+                        MakeWidget(((GameObject)o).GetComponent<Cube>());
                     }
                 }, null);
                 // Several blocks can share one prefab name, so the task must allow more than one

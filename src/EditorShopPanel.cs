@@ -108,8 +108,7 @@ public class EditorShopPanel : UIPanelDecorator
     /// <returns></returns>
     EditorShopItemWidget GetItemWidget()
     {
-        EditorShopItemWidget itemWidget = ObjectPoolManager.Instance.Acquire(widgetObj, itemRoot.transform) as EditorShopItemWidget;
-        return itemWidget;
+        return ObjectPoolManager.Instance.Acquire(widgetObj, itemRoot.transform) as EditorShopItemWidget;
     }
     /// <summary>
     /// 回收所有显示的物体
