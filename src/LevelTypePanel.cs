@@ -40,7 +40,7 @@ public class LevelTypePanel : Entity
 
     private bool isNextShow;
 
-    private EventDelegate alEd;
+    private EventDelegate fadeOutHandler;
 
     private int currLevelId;
 
@@ -156,7 +156,7 @@ public class LevelTypePanel : Entity
 
             // Removes the close callback left over from the last collapse, so it won't fire when
             // the fade-in finishes.
-            tweenAlpha.RemoveOnFinished(alEd);
+            tweenAlpha.RemoveOnFinished(fadeOutHandler);
 
             typeGrid.repositionNow = true;
             typeGrid.Reposition();
@@ -180,8 +180,8 @@ public class LevelTypePanel : Entity
             }
             tweenAlpha.PlayReverse();
             // A one-shot callback: it removes itself when the fade-out finishes.
-            alEd = tweenAlpha.AddOnFinished(() => {
-                tweenAlpha.RemoveOnFinished(alEd);
+            fadeOutHandler = tweenAlpha.AddOnFinished(() => {
+                tweenAlpha.RemoveOnFinished(fadeOutHandler);
             });
         }
     }

@@ -16,7 +16,7 @@ public class MenuPanel : MonoBehaviour
     public TweenRotation startRunTween;
     public TweenAlpha helpObj;
     private bool isShowhelp = false;
-    private EventDelegate ed;
+    private EventDelegate hideHelpHandler;
 
     bool isShowSubMenu = false;
     bool isSaveing = false;
@@ -330,15 +330,15 @@ public class MenuPanel : MonoBehaviour
         {
             // Removes a pending hide handler so a quick reopen is not switched off by the earlier
             // fade-out.
-            helpObj.RemoveOnFinished(ed);
+            helpObj.RemoveOnFinished(hideHelpHandler);
             helpObj.gameObject.SetActive(isShowhelp);
             helpObj.PlayForward();
         }
         else
         {
             helpObj.PlayReverse();
-            ed = helpObj.AddOnFinished(()=> {
-                helpObj.RemoveOnFinished(ed);
+            hideHelpHandler = helpObj.AddOnFinished(()=> {
+                helpObj.RemoveOnFinished(hideHelpHandler);
                 helpObj.gameObject.SetActive(false);
             });
         }
