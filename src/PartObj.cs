@@ -344,11 +344,11 @@ public class PartObj : MonoBehaviour
     string GetGrassName(PartState state)
     {
         if (state == PartState.bald) { return null; }
-        var decorateId = config.grass;
+        var weights = config.grass;
         string grassName = "_Grass_";
         if (CustomEditorLevelManager.instance.LevelType == GlobalConfig.LevelType.Balance)
         {
-            decorateId = config.balanceGrass;
+            weights = config.balanceGrass;
             // In Balance levels, cells left of the middle column use left variants. For example,
             // with wide 10 the threshold is 4.5, so x 0 to 4 is left.
             if (pos.x < CustomEditorLevelManager.instance.wide / 2 - .5f)
@@ -360,7 +360,7 @@ public class PartObj : MonoBehaviour
                 grassName = "_Right_Grass_";
             }
         }
-        int index = GetRandomIndex(decorateId);
+        int index = GetRandomIndex(weights);
         // An index of 0 or below means no grass for this roll.
         if (index <= 0)
         {
@@ -414,9 +414,9 @@ public class PartObj : MonoBehaviour
         }
         return reuslt.ToArray();
     }
-    string GetDecorateName(int[] decorateId, string decorateName)
+    string GetDecorateName(int[] weights, string decorateName)
     {
-        var index = GetRandomIndex(decorateId);
+        var index = GetRandomIndex(weights);
         if (index >= 0)
         {
             if (CustomEditorLevelManager.instance.LevelType == GlobalConfig.LevelType.Balance)
@@ -443,7 +443,7 @@ public class PartObj : MonoBehaviour
         // Only a part of the same brush type directly above counts as covering; the parts with
         // GUID 2 or below are ignored.
         tPart = tPart == null || tPart.partGUID <= 2 || tPart.config.brushType != config.brushType ? null : tPart;
-        int[] index = null;
+        int[] weights = null;
         string wallName = "_Wall_";
         if (CustomEditorLevelManager.instance.LevelType == GlobalConfig.LevelType.Balance)
         {
@@ -455,11 +455,11 @@ public class PartObj : MonoBehaviour
             {
                 wallName = "_Right_Wall_";
             }
-            index = config.balanceWall;
+            weights = config.balanceWall;
         }
         else
         {
-            index = config.wall;
+            weights = config.wall;
         }
         bool tHave = tPart != null && tPart != this && tPart.config.brushType == config.brushType;
 
@@ -469,7 +469,7 @@ public class PartObj : MonoBehaviour
             state = PartState.bald;
             if (CustomEditorLevelManager.instance.LevelType == GlobalConfig.LevelType.Balance && config.balanceBald != null)
             {
-                index = config.balanceBald;
+                weights = config.balanceBald;
                 if (pos.x < CustomEditorLevelManager.instance.wide / 2 - .5f)
                 {
                     wallName = "_Left_Bald_";
@@ -482,11 +482,11 @@ public class PartObj : MonoBehaviour
             else if (config.bald != null)
             {
                 wallName = "_Bald_";
-                index = config.bald;
+                weights = config.bald;
             }
             if (config.wall != null)
             {
-                int resultIndex = GetRandomIndex(index);
+                int resultIndex = GetRandomIndex(weights);
                 if (resultIndex >= 0)
                 {
                     return config.partName + wallName + resultIndex;
@@ -498,9 +498,9 @@ public class PartObj : MonoBehaviour
         {
             state = PartState.normal;
         }
-        if (index != null)
+        if (weights != null)
         {
-            int resultIndex = GetRandomIndex(index);
+            int resultIndex = GetRandomIndex(weights);
             if (resultIndex >= 0)
             {
                 return config.partName + wallName + resultIndex;
