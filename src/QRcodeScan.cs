@@ -101,10 +101,9 @@ public class QRcodeScan : MonoBehaviour
                 bytes.Add(b);
             }
         }
-        byte[] bs = bytes.ToArray();
         // Rebuilt bytes are inflated, then short names are mapped back before the JSON fills a new
         // LevelData.
-        string zipS = JYZip(bs);
+        string zipS = JYZip(bytes.ToArray());
         zipS = StringQR(zipS);
         Debug.Log(zipS);
         LevelData levelData = ScriptableObject.CreateInstance<LevelData>();
