@@ -320,7 +320,7 @@ public class PNLevel : MonoBehaviour, IUIState
 		}
 	}
 
-	public void ShowButtonAnim(bool isHide,Action callBack = null)
+	public void ShowButtonAnim(bool isShow,Action callBack = null)
 	{
         // With isNotShowTween set, the callback is never invoked.
         if (isNotShowTween)
@@ -337,10 +337,10 @@ public class PNLevel : MonoBehaviour, IUIState
 			twennGroup.AddTween(passCountObj);
         }
 
-        twLftBut.Play(isHide);
-        twRitBut.Play(isHide);
-        otherBtn.Play(isHide);
-		passCountObj.Play(isHide);
+        twLftBut.Play(isShow);
+        twRitBut.Play(isShow);
+        otherBtn.Play(isShow);
+		passCountObj.Play(isShow);
 
         if (callBack != null)
         {
