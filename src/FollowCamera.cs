@@ -232,8 +232,7 @@ public class FollowCamera : MonoBehaviour , IUpdater {
         axis = size;
 
         // Re-checks bounds because a new size changes the allowed area.
-        bool outBorder = IsOutBorder(currPos);
-        if (outBorder)
+        if (IsOutBorder(currPos))
         {
             currPos = clampedPos;
         }
@@ -368,7 +367,6 @@ public class FollowCamera : MonoBehaviour , IUpdater {
 		    }
 
 
-            r = UICamera.currentCamera.ScreenPointToRay(Input.mousePosition);
 		    if (TouchOnUI())
 		    {
 		        return;
@@ -410,8 +408,7 @@ public class FollowCamera : MonoBehaviour , IUpdater {
         // passes 1/MoveSmooth.
         Vector3 newPos = Vector3.Lerp(transform.position, transform.position + lastDir, MoveSmooth * Time.deltaTime);
 
-        bool outBorder = IsOutBorder(newPos);
-        if (outBorder)
+        if (IsOutBorder(newPos))
         {
             newPos = clampedPos;
         }
@@ -439,9 +436,9 @@ public class FollowCamera : MonoBehaviour , IUpdater {
 
         // Margin from the centre: size 8 gives -2, so x is allowed within width/2 ± 2; larger
         // sizes narrow the band.
-        float maxBorderX = (_mainCamera.orthographicSize - 5)*1.0f-5;
-        float minBorderX = width / 2 + maxBorderX;
-        float maxBorderR = width / 2 - maxBorderX;
+        float marginX = (_mainCamera.orthographicSize - 5)*1.0f-5;
+        float minBorderX = width / 2 + marginX;
+        float maxBorderR = width / 2 - marginX;
 
 	    // If the range inverts, both bounds collapse to the right bound.
 	    if (minBorderX > maxBorderR)
@@ -453,9 +450,9 @@ public class FollowCamera : MonoBehaviour , IUpdater {
 
         // Vertical margin grows half as fast: size 8 gives -3.5, so y ranges over downY-3.5 ..
         // upY+3.5.
-        float maxBorderY = (_mainCamera.orthographicSize - 5) * 0.5f - 5;
-        float minBorderY = downY + maxBorderY;
-        float maxBorderD = upY - maxBorderY;
+        float marginY = (_mainCamera.orthographicSize - 5) * 0.5f - 5;
+        float minBorderY = downY + marginY;
+        float maxBorderD = upY - marginY;
 
 	    if (minBorderY > maxBorderD)
 	    {
@@ -484,14 +481,14 @@ public class FollowCamera : MonoBehaviour , IUpdater {
 	private IEnumerator FocalCamaer(Vector3 movePos , float focalSize , System.Action callBack)
 	{
 		float _time = 0f;
-		Vector3 startPos = transform.position;
+		Vector3 fromPos = transform.position;
 		float startFocal = _mainCamera.orthographicSize;
 		while (_time < 1f)
 		{   
 			// Takes about a third of a second. The final step can overshoot 1; Vector3.Lerp and
 			// Mathf.Lerp clamp it, so the end is exact.
 			_time += Time.deltaTime * 3;
-			transform.position = Vector3.Lerp(startPos , movePos , _time);
+			transform.position = Vector3.Lerp(fromPos , movePos , _time);
 			SetOrthographicSize(Mathf.Lerp(startFocal , focalSize , _time));
             yield return null;
 		}
