@@ -39,9 +39,9 @@ public class FestivalUIControl : MonoBehaviour
                 rewardObj.SetActive(true);
                 presientBox.SetActive(false);
                 ObjectPoolManager.Instance.Acquire("eff_open_Present" ,(poolObject)=> {
-                    var ball = poolObject.myTran;
+                    var effect = poolObject.myTran;
                     // Places the opening effect where the box was, just after the box is hidden.
-                    ball.position = presientBox.transform.position;
+                    effect.position = presientBox.transform.position;
                 },transform);
                 return;
             }

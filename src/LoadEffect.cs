@@ -24,8 +24,8 @@ public class LoadEffect : MonoBehaviour {
 						Debug.LogError("这个特效有问题1" + effectName);
 						return;
 					}
-					eft.transform.localPosition = Vector3.zero;
-					eft.transform.localScale = Vector3.one;
+					eft.localPosition = Vector3.zero;
+					eft.localScale = Vector3.one;
 				}
 				catch (Exception e) {
 					Debug.LogError("这个特效有问题2" + effectName + e.StackTrace);

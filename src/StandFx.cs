@@ -32,7 +32,7 @@ public class StandFx : FXBehavior
     public void PlayFx(Transform parent, bool needRecycle = true)
     {
         // Reparents to the given transform and centres the effect on it.
-        myTran.transform.parent = parent;
+        myTran.parent = parent;
         myTran.localPosition = Vector3.zero;
         myTran.gameObject.SetActive(true);
         if (particles == null)
