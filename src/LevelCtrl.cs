@@ -323,15 +323,15 @@ public class LevelCtrl : IController, IUpdater
     void MakePlayerDirection()
     {
         Vector3 eulerAngles = Vector3.zero;
-        Vector3 temp = Vector3.zero;
+        Vector3 gatePoint = Vector3.zero;
         characterControl.transform.localScale = Vector3.one;
         if (this.LevelData.LevelType == GlobalConfig.LevelType.Gravity && this.LevelData.gateGravity != GlobalConfig.Gravity.Down)
         {
             switch (this.LevelData.gateGravity)
             {
                 case GlobalConfig.Gravity.Up:
-                    temp = new Vector3(outGate.effect1.transform.position.x, this.characterControl.transform.position.y, 0f);
-                    if (temp.x > this.characterControl.transform.position.x)
+                    gatePoint = new Vector3(outGate.effect1.transform.position.x, this.characterControl.transform.position.y, 0f);
+                    if (gatePoint.x > this.characterControl.transform.position.x)
                     {
                         eulerAngles = new Vector3(0, 0, 180);
                     }
@@ -341,8 +341,8 @@ public class LevelCtrl : IController, IUpdater
                     }
                     break;
                 case GlobalConfig.Gravity.Left:
-                    temp = new Vector3(this.characterControl.transform.position.x, outGate.effect1.transform.position.y, 0f);
-                    if (temp.y > this.characterControl.transform.position.y)
+                    gatePoint = new Vector3(this.characterControl.transform.position.x, outGate.effect1.transform.position.y, 0f);
+                    if (gatePoint.y > this.characterControl.transform.position.y)
                     {
                         eulerAngles = new Vector3(0, 180, 90);
                     }
@@ -353,8 +353,8 @@ public class LevelCtrl : IController, IUpdater
 
                     break;
                 case GlobalConfig.Gravity.Right:
-                    temp = new Vector3(this.characterControl.transform.position.x, outGate.effect1.transform.position.y, 0f);
-                    if (temp.y > this.characterControl.transform.position.y)
+                    gatePoint = new Vector3(this.characterControl.transform.position.x, outGate.effect1.transform.position.y, 0f);
+                    if (gatePoint.y > this.characterControl.transform.position.y)
                     {
                         eulerAngles = new Vector3(0, 0, 90);
                     }
@@ -367,8 +367,8 @@ public class LevelCtrl : IController, IUpdater
         }
         else
         {
-            temp = new Vector3(outGate.effect1.transform.position.x, this.characterControl.transform.position.y, 0f);
-            if (temp.x > this.characterControl.transform.position.x)
+            gatePoint = new Vector3(outGate.effect1.transform.position.x, this.characterControl.transform.position.y, 0f);
+            if (gatePoint.x > this.characterControl.transform.position.x)
             {
                 eulerAngles = Vector3.zero;
             }
@@ -1069,8 +1069,7 @@ public class LevelCtrl : IController, IUpdater
         // they are not reset twice next time.
         foreach (Cube item in cubeCtrl.destroiedDestroiableCube)
         {
-            CubeDestroyable cubeDes = (CubeDestroyable)item;
-            cubeDes.ResetInfo();
+            ((CubeDestroyable)item).ResetInfo();
         }
         foreach (Cube item in cubeCtrl.allCubeList)
         {
