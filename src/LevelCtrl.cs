@@ -63,7 +63,7 @@ public class LevelCtrl : IController, IUpdater
 
     public CharacterControl characterControl;
     public GlobalConfig.TrophyType curTropyh;
-    ULevel curLevel;
+    ULevel curUlevel;
     BuglyAgent.LogCallbackDelegate logCallback;
 
     public LevelCtrl(LevelData _data)
@@ -484,9 +484,9 @@ public class LevelCtrl : IController, IUpdater
     }
     void PreProcess()
     {
-        curLevel = Singleton<LevelMgr>.Instance.curUlevel;
+        curUlevel = Singleton<LevelMgr>.Instance.curUlevel;
         firstReward = false;
-        if (curLevel.useBlock == 0)
+        if (curUlevel.useBlock == 0)
         {
             if (curTropyh == GlobalConfig.TrophyType.Prefect)
             {
@@ -494,9 +494,9 @@ public class LevelCtrl : IController, IUpdater
             }
             Singleton<LevelMgr>.Instance.curUlevel.curTrophy = curTropyh;
         }
-        else if (curLevel.useBlock > UsedCubeNum)
+        else if (curUlevel.useBlock > UsedCubeNum)
         {
-            curLevel.useBlock = UsedCubeNum;
+            curUlevel.useBlock = UsedCubeNum;
             if (Singleton<LevelMgr>.Instance.curUlevel.curTrophy <= GlobalConfig.TrophyType.Pass && curTropyh == GlobalConfig.TrophyType.Prefect)
             {
                 firstReward = true;
@@ -514,7 +514,7 @@ public class LevelCtrl : IController, IUpdater
             Singleton<RTDataManager>.Instance.AddULevel(Singleton<LevelMgr>.Instance.curLevel.ID);
         }
 
-        curLevel = Singleton<LevelMgr>.Instance.curUlevel;
+        curUlevel = Singleton<LevelMgr>.Instance.curUlevel;
         firstReward = false;
 
         #region 领取奖励，如果不优，则使用方块需要更新
@@ -526,18 +526,18 @@ public class LevelCtrl : IController, IUpdater
         // fewest cubes used so far. Example: stored useBlock 7 with Pass, GoldNum 5, and this run
         // uses 5. The trophy becomes Prefect, useBlock becomes 5 and firstReward is set. A run
         // that uses 7 or more cubes leaves useBlock and curTrophy unchanged.
-        if (curLevel.useBlock == 0)
+        if (curUlevel.useBlock == 0)
         {
-            curLevel.useBlock = UsedCubeNum;
+            curUlevel.useBlock = UsedCubeNum;
             if (curTropyh == GlobalConfig.TrophyType.Prefect)
             {
                 firstReward = true;
             }
             Singleton<LevelMgr>.Instance.curUlevel.curTrophy = curTropyh;
         }
-        else if (curLevel.useBlock > UsedCubeNum)
+        else if (curUlevel.useBlock > UsedCubeNum)
         {
-            curLevel.useBlock = UsedCubeNum;
+            curUlevel.useBlock = UsedCubeNum;
             if (Singleton<LevelMgr>.Instance.curUlevel.curTrophy <= GlobalConfig.TrophyType.Pass && curTropyh == GlobalConfig.TrophyType.Prefect)
             {
                 Singleton<LevelMgr>.Instance.curUlevel.curTrophy = GlobalConfig.TrophyType.Prefect;
@@ -557,7 +557,7 @@ public class LevelCtrl : IController, IUpdater
         }
 
         // nextLevel == -1 marks a level with no successor; nothing is unlocked.
-        LevelConfig config = Singleton<RTDataManager>.Instance.GD_Level[curLevel.id];
+        LevelConfig config = Singleton<RTDataManager>.Instance.GD_Level[curUlevel.id];
         if (config.nextLevel == -1)
         {
         }
