@@ -421,12 +421,12 @@ public class FollowCamera : MonoBehaviour , IUpdater {
     /// </summary>
     void CameraMove(Vector3 target)
     {
-        Vector3 result = target - transform.position;
+        Vector3 moved = target - transform.position;
         transform.position = target;
         if (bgCamera != null)
         {
             // The background camera moves num times as far, for parallax.
-            bgCamera.transform.position += result*num;
+            bgCamera.transform.position += moved*num;
         }
     }
 
