@@ -58,10 +58,8 @@ public class PathFinding
             return false;
         }
 
-        List<Vector2> r = null;
         // Only reached when at least one chain exists, so the result is never null here.
-        r = GetOptimalPath();
-        pathControl.InitPathInfo(r);
+        pathControl.InitPathInfo(GetOptimalPath());
         pathControl.PathMove();
         return true;
     }
@@ -155,9 +153,8 @@ public class PathFinding
         {
             ils = result[0].GetLocState(result[1]);
             points = ils.GetConnectedPoints(result[1]);
-            Vector2 c1d = points[1];
 
-            if (playerPos.x <= c1d.x)
+            if (playerPos.x <= points[1].x)
             {
                 return true;
             }
@@ -254,13 +251,13 @@ public class PathFinding
                 //存输入过去的路对象缓存， 下次判断可以直接取这个对象缓存拼接对象路
                 if (tmpLst != null)
                 {
-                    List<Platform> p = GetPath(cur);
+                    List<Platform> path = GetPath(cur);
                     int ind = tmpLst.IndexOf(aimPla);
                     for (int j = ind; j < tmpLst.Count; j++)
                     {
-                        p.Add(tmpLst[j]);
+                        path.Add(tmpLst[j]);
                     }
-                    ablePathDic.Add(pathCount++, p);
+                    ablePathDic.Add(pathCount++, path);
                     continue;
                 }
                 else
@@ -543,8 +540,7 @@ public class PathFinding
             innerDis += Vector2.Distance(initPos, path[i]);
             initPos = path[i];
         }
-        int tI = (int)(innerDis * 100);
-        innerDis = tI / 100f;
+        innerDis = (int)(innerDis * 100) / 100f;
         return innerDis;
     }
     //------------------------------------------------------------
