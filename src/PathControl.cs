@@ -97,10 +97,9 @@ public class PathControl {
             lastPlt = cc.GetMyCurPla();
         }
         if (idx < optimalPath.Count ) {
-            var res = MoveToNext(optimalPath[idx]);
             // On success idx only advances; the next step starts from OnMoveEnd when the tween or
             // jump completes.
-            if (res) {
+            if (MoveToNext(optimalPath[idx])) {
                 var relativeLoc = LevelLifeTime.Instance.levelCtrl.gravityConvter.CurGravityState.GetRelativeLoc(cc.PlayerPos,optimalPath[idx]);
                 cc.SetOrientation((int)relativeLoc.IntV2().x,(int)relativeLoc.IntV2().y);
                 idx++;
@@ -138,8 +137,7 @@ public class PathControl {
         timer = Utility.Singleton<TimerManager>.Instance.AddTimer(1.0f, () => {
             if (!isForceDone) {
                 LevelCtrl lvl = LevelLifeTime.Instance.levelCtrl;
-                var res = lvl.gridInfo.IsCubeOccupy(new Vector2(playerPos.x,  playerPos.y));
-                if (res) {
+                if (lvl.gridInfo.IsCubeOccupy(playerPos)) {
                     UPDLevel.instance.ShowPassless();
                 }
                 timer = null;
