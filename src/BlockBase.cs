@@ -436,9 +436,9 @@ public abstract class BlockBase : MonoBehaviour, IBlock, IColliderAble,ICubeBeha
     protected void UpdateCube()
     {
         UPDLevel.instance.canNotDragBlock = false;
-        Cube item = GetComponent<Cube>();
+        Cube cube = GetComponent<Cube>();
         // Dropping the block back on the cell it left skips placement and the platform relink.
-        if (item.lstPos.Equals(transform.position.IntV3To2())) {
+        if (cube.lstPos.Equals(transform.position.IntV3To2())) {
             Debug.Log("原地拖放不做任何后续逻辑..");
             return;
         }
@@ -498,7 +498,7 @@ public abstract class BlockBase : MonoBehaviour, IBlock, IColliderAble,ICubeBeha
             Debug.Log("删除移动事件."); 
         }
     }
-    #region ICubeBehaviour
+    #region IColliderAble
 
     void IColliderAble.OnPlayerEnterCube()
     {
