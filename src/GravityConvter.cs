@@ -119,15 +119,10 @@ public class GravityConvter
     /// <returns></returns>
     public RaycastHit2D[] GetMySideCube(Vector3 pos, float dis = 1f)
     {
-        Vector2 tLeftDir, tRightDir;
-        tLeftDir = mCurGravityState.LeftDir;
-        tRightDir = mCurGravityState.RightDir;
         // The cast hits only layers 12 and 13 (mask 0x3000), and a miss gives a hit with a null
         // collider. Directions follow the current gravity, so left may be world up.
-        RaycastHit2D hit1 = Physics2D.Raycast(pos, tLeftDir, dis, 1 << 12 | 1 << 13);
-        RaycastHit2D hit2 = Physics2D.Raycast(pos, tRightDir, dis, 1 << 12 | 1 << 13);
-        sideCubes[0] = hit1;
-        sideCubes[1] = hit2;
+        sideCubes[0] = Physics2D.Raycast(pos, mCurGravityState.LeftDir, dis, 1 << 12 | 1 << 13);
+        sideCubes[1] = Physics2D.Raycast(pos, mCurGravityState.RightDir, dis, 1 << 12 | 1 << 13);
         return sideCubes;
     }
 
