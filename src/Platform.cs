@@ -68,45 +68,45 @@ public class Platform : MonoBehaviour
         bool findAnchor = false;
         for (int i = myCubes.Count - 1; i >= 0; i--)
         {
-            Cube temp = myCubes[i];
-            Vector2 p = LevelLifeTime.Instance.levelCtrl.gravityConvter.CurGravityState.GetAboveGridPos(temp.CubePos);
-            bool isCubeOccupy = LevelLifeTime.Instance.levelCtrl.gridInfo.IsCubeOccupy(p);
+            Cube cube = myCubes[i];
+            Vector2 abovePos = LevelLifeTime.Instance.levelCtrl.gravityConvter.CurGravityState.GetAboveGridPos(cube.CubePos);
+            bool isCubeOccupy = LevelLifeTime.Instance.levelCtrl.gridInfo.IsCubeOccupy(abovePos);
             if (isCubeOccupy)
             {
-                if (temp.Equals(start) || temp.Equals(end))
+                if (cube.Equals(start) || cube.Equals(end))
                 {
-                    temp.ignoreRaycast = true;
+                    cube.ignoreRaycast = true;
                 }
-                else if (!temp.Equals(start) && !temp.Equals(end))
+                else if (!cube.Equals(start) && !cube.Equals(end))
                 {
-                    RejectCube(temp);
+                    RejectCube(cube);
                     findAnchor = true;
-                    temp.ignoreRaycast = true;
+                    cube.ignoreRaycast = true;
                 }
 
             }
             else
             {
-                temp.ignoreRaycast = false;
+                cube.ignoreRaycast = false;
             }
 
 
         }
-        List<List<Cube>> tmpL = null;
+        List<List<Cube>> groups = null;
         if (findAnchor)
         {
             // Groups after the first become new platforms, yet this platform keeps them as
             // rejected so RecallCubes can take them back.
-            tmpL = LevelLifeTime.Instance.levelCtrl.plaControl.ReGroupAndCreatePla(this);
+            groups = LevelLifeTime.Instance.levelCtrl.plaControl.ReGroupAndCreatePla(this);
         }
-        if (tmpL != null)
+        if (groups != null)
         {
-            for (int i = 1; i < tmpL.Count; i++)
+            for (int i = 1; i < groups.Count; i++)
             {
-                List<Cube> l = tmpL[i];
-                for (int j = 0; j < l.Count; j++)
+                List<Cube> group = groups[i];
+                for (int j = 0; j < group.Count; j++)
                 {
-                    Cube c = l[j];
+                    Cube c = group[j];
                     c.myMonther = this;
                     myRejectCubes.Add(c);
                 }
