@@ -52,8 +52,7 @@ public class SleepLevelLogic : LevelLogicBasic
         // positions.
         for (int i = 0; i < levelCtrl.BlockList.Count; i++)
         {
-            ConfigurableObject co = levelCtrl.BlockList[i].GetComponent<ConfigurableObject>();
-            levelCtrl.cubeCtrl.allCubeList.Add((Cube)co);
+            levelCtrl.cubeCtrl.allCubeList.Add((Cube)levelCtrl.BlockList[i].GetComponent<ConfigurableObject>());
             levelCtrl.cubeCtrl.PlaceCube(levelCtrl.BlockList[i].gameObject.transform);
         }
         levelCtrl.plaControl.FindPlatformLink();
@@ -70,9 +69,9 @@ public class SleepLevelLogic : LevelLogicBasic
         public Vector3 startPos;
         public Vector3 endPos;
 
-        public void Update(float delTime)
+        public void Update(float time)
         {
-            go.transform.position = Vector3.Lerp(startPos, endPos, delTime);
+            go.transform.position = Vector3.Lerp(startPos, endPos, time);
         }
     }
 
