@@ -512,10 +512,9 @@ public class PlatformControl : IController
                 ProcessPlasConnectLogic(oth);
                 if (isReach)
                 {
-                    bool[] tp = new bool[] { true, true };
                     if (!twoWaysDic.ContainsKey(oth))
                     {
-                        twoWaysDic.Add(oth, tp);
+                        twoWaysDic.Add(oth, new bool[] { true, true });
                     }
                 }
             }
@@ -561,10 +560,9 @@ public class PlatformControl : IController
                 ProcessPlasConnectLogic(oth);
                 if (isReach)
                 {
-                    bool[] tp = new bool[] { true, true };
                     if (!twoWaysDic.ContainsKey(oth))
                     {
-                        twoWaysDic.Add(oth, tp);
+                        twoWaysDic.Add(oth, new bool[] { true, true });
                     }
 
                 }
