@@ -314,8 +314,7 @@ public class Down : GravityState
     {
         // This is the midpoint of the jump, raised half a grid.
         Vector2 extraPoint = (end - sta) * 0.5f + sta;
-        Vector2 extraPoint2 = new Vector2(extraPoint.x, extraPoint.y + 0.5f);
-        return extraPoint2;
+        return new Vector2(extraPoint.x, extraPoint.y + 0.5f);
     }
 
     // 查询是否是同一直线上的点临近点

@@ -252,8 +252,7 @@ public class Left : GravityState {
     public Vector2 GetExtraPoint4Jump(Vector2 sta, Vector2 end) {
         Vector2 extraPoint = (end - sta) * 0.5f + sta;
         // This is the midpoint raised half a grid toward +x.
-        Vector2 extraPoint2 = new Vector2(extraPoint.x + 0.5f, extraPoint.y);
-        return extraPoint2;
+        return new Vector2(extraPoint.x + 0.5f, extraPoint.y);
     }
 
     // 查询是否是同一直线上的点临近点

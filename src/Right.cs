@@ -443,10 +443,8 @@ public class Right: GravityState
     {
         // Both distances are positive while the player is between start and end; a negative value
         // means the player is past that end. The array is reused across calls.
-        float dis1 = playerPos.y-startPoint.y;
-        float dis2 = endPoint.y-playerPos.y;
-        toEndsDis[0] = dis1;
-        toEndsDis[1] = dis2;
+        toEndsDis[0] = playerPos.y-startPoint.y;
+        toEndsDis[1] = endPoint.y-playerPos.y;
         return toEndsDis;
     }
 
@@ -461,9 +459,7 @@ public class Right: GravityState
         Vector2 exPoint = (end - sta) * 0.5f + sta;
 
         // The point is the midpoint shifted half a cell to -x, which is upward under this gravity.
-        Vector2 derivePoint = new Vector2(exPoint.x-0.5f, exPoint.y);
-
-        return derivePoint;
+        return new Vector2(exPoint.x-0.5f, exPoint.y);
     }
 
     public bool IsOneLine(Vector2 sta,Vector2 end)

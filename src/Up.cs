@@ -428,10 +428,8 @@ public class Up: GravityState
     {
         // Both distances are positive between the ends, and each is measured toward that end's
         // side.
-        float dis1 = startPoint.x - playerPos.x;
-        float dis2 = playerPos.x-endPoint.x;
-        toEndsDis[0] = dis1;
-        toEndsDis[1] = dis2;
+        toEndsDis[0] = startPoint.x - playerPos.x;
+        toEndsDis[1] = playerPos.x-endPoint.x;
         return toEndsDis;
     }
 
@@ -446,9 +444,7 @@ public class Up: GravityState
         Vector2 exPoint = (end - sta) * 0.5f + sta;
 
         // Half a cell toward -y, which is upward under this gravity.
-        Vector2 derivePoint = new Vector2(exPoint.x, exPoint.y - 0.5f);
-
-        return derivePoint;
+        return new Vector2(exPoint.x, exPoint.y - 0.5f);
     }
 
     public bool IsOneLine(Vector2 sta, Vector2 end)
