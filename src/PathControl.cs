@@ -236,11 +236,11 @@ public class PathControl {
                 twe = cc.playerTrans.DOMove(next, cc.moveSpeed*1.3f).SetSpeedBased().SetEase(Ease.InQuad);
             }
             else {
-                var nextP = LevelLifeTime.Instance.levelCtrl.characterControl.pathFinding.CalAss
+                var curvePoints = LevelLifeTime.Instance.levelCtrl.characterControl.pathFinding.CalAss
                     .GetNextPointCurve(next);
 
                 // The curved jump calls OnMoveEnd itself, so twe stays null in this branch.
-                jumpAss.DoJump(nextP, cc.playerTrans,mt,OnMoveEnd);
+                jumpAss.DoJump(curvePoints, cc.playerTrans,mt,OnMoveEnd);
             }
             cc.playerBehaviour = GlobalConfig.PlayerBehaviour.JumpDown;
             cc.animator.Play("ReadJumpDown");
@@ -254,9 +254,9 @@ public class PathControl {
                 twe = cc.playerTrans.DOMove(next, cc.moveSpeed*1.3f).SetSpeedBased().SetEase(Ease.OutQuad);
             }
             else {
-                var nextP = LevelLifeTime.Instance.levelCtrl.characterControl.pathFinding.CalAss
+                var curvePoints = LevelLifeTime.Instance.levelCtrl.characterControl.pathFinding.CalAss
                     .GetNextPointCurve(next);
-                jumpAss.DoJump(nextP, cc.playerTrans, mt, OnMoveEnd);
+                jumpAss.DoJump(curvePoints, cc.playerTrans, mt, OnMoveEnd);
             }
             
             Utility.SingletonMonoBehaviour<AudioManager>.Instance.StopAudion(AudionClipName.Step_1.ToString());
