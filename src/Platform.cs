@@ -184,7 +184,7 @@ public class Platform : MonoBehaviour
     {
         myCubes.Sort();
         groupCubeLst.Clear();
-        List<Cube> l = new List<Cube>();
+        List<Cube> group = new List<Cube>();
         for (int i = 0; i < myCubes.Count; i++)
         {
             Cube c = myCubes[i];
@@ -196,20 +196,20 @@ public class Platform : MonoBehaviour
 
             if (next == null)
             {
-                l.Add(c);
-                groupCubeLst.Add(l);
+                group.Add(c);
+                groupCubeLst.Add(group);
                 break;
             }
 
             if (LevelLifeTime.Instance.levelCtrl.gravityConvter.CurGravityState.IsCloseCubes(c.CubeTrans.position, next.CubeTrans.position))
             {
-                l.Add(c);
+                group.Add(c);
             }
             else
             {
-                l.Add(c);
-                groupCubeLst.Add(l);
-                l = new List<Cube>();
+                group.Add(c);
+                groupCubeLst.Add(group);
+                group = new List<Cube>();
             }
 
         }
