@@ -370,8 +370,7 @@ public class Up: GravityState
     {
         // This offsets by LeftDir (+x) from point1 and keeps point2's y.
         Vector2 lPos = point1 + LeftDir;
-        Vector2 point3 = new Vector2(lPos.x, point2.y);
-        return point3;
+        return new Vector2(lPos.x, point2.y);
     }
 
     /// <summary>
