@@ -97,10 +97,9 @@ public class PathControl {
             lastPlt = cc.GetMyCurPla();
         }
         if (idx < optimalPath.Count ) {
-            var res = MoveToNext(optimalPath[idx]);
             // On success idx only advances; the next step starts from OnMoveEnd when the tween or
             // jump completes.
-            if (res) {
+            if (MoveToNext(optimalPath[idx])) {
                 var relativeLoc = LevelLifeTime.Instance.levelCtrl.gravityConvter.CurGravityState.GetRelativeLoc(cc.PlayerPos,optimalPath[idx]);
                 cc.SetOrientation((int)relativeLoc.IntV2().x,(int)relativeLoc.IntV2().y);
                 idx++;
@@ -138,8 +137,7 @@ public class PathControl {
         timer = Utility.Singleton<TimerManager>.Instance.AddTimer(1.0f, () => {
             if (!isForceDone) {
                 LevelCtrl lvl = LevelLifeTime.Instance.levelCtrl;
-                var res = lvl.gridInfo.IsCubeOccupy(new Vector2(playerPos.x,  playerPos.y));
-                if (res) {
+                if (lvl.gridInfo.IsCubeOccupy(playerPos)) {
                     UPDLevel.instance.ShowPassless();
                 }
                 timer = null;
@@ -238,11 +236,11 @@ public class PathControl {
                 twe = cc.playerTrans.DOMove(next, cc.moveSpeed*1.3f).SetSpeedBased().SetEase(Ease.InQuad);
             }
             else {
-                var nextP = LevelLifeTime.Instance.levelCtrl.characterControl.pathFinding.CalAss
+                var curvePoints = LevelLifeTime.Instance.levelCtrl.characterControl.pathFinding.CalAss
                     .GetNextPointCurve(next);
 
                 // The curved jump calls OnMoveEnd itself, so twe stays null in this branch.
-                jumpAss.DoJump(nextP, cc.playerTrans,mt,OnMoveEnd);
+                jumpAss.DoJump(curvePoints, cc.playerTrans,mt,OnMoveEnd);
             }
             cc.playerBehaviour = GlobalConfig.PlayerBehaviour.JumpDown;
             cc.animator.Play("ReadJumpDown");
@@ -256,9 +254,9 @@ public class PathControl {
                 twe = cc.playerTrans.DOMove(next, cc.moveSpeed*1.3f).SetSpeedBased().SetEase(Ease.OutQuad);
             }
             else {
-                var nextP = LevelLifeTime.Instance.levelCtrl.characterControl.pathFinding.CalAss
+                var curvePoints = LevelLifeTime.Instance.levelCtrl.characterControl.pathFinding.CalAss
                     .GetNextPointCurve(next);
-                jumpAss.DoJump(nextP, cc.playerTrans, mt, OnMoveEnd);
+                jumpAss.DoJump(curvePoints, cc.playerTrans, mt, OnMoveEnd);
             }
             
             Utility.SingletonMonoBehaviour<AudioManager>.Instance.StopAudion(AudionClipName.Step_1.ToString());
