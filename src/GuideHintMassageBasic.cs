@@ -95,7 +95,7 @@ public class GuideHintMassageBasic : MonoBehaviour
         massgeLabel.text = massge;
         massgeLabel.MakePixelPerfect();
         NGUIText.dynamicFont = massgeLabel.trueTypeFont;
-        List<IconInfo> iconNames = new List<IconInfo>();
+        List<IconInfo> icons = new List<IconInfo>();
         for (int i = 0; i < chs.Length; i++)
         {
             char c = chs[i];
@@ -125,7 +125,7 @@ public class GuideHintMassageBasic : MonoBehaviour
                 // measured width. The space char is then passed as the previous glyph for kerning.
                 buidler.Append("    ");
                 currXlenth += 32;
-                iconNames.Add(info);
+                icons.Add(info);
             }
             else
             {
@@ -136,7 +136,7 @@ public class GuideHintMassageBasic : MonoBehaviour
             lasetChar = c;
         }
 
-        SetIcon(iconNames, currXlenth);
+        SetIcon(icons, currXlenth);
         currIconLine--;
     }
 

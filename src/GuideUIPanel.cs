@@ -80,11 +80,11 @@ public class GuideUIPanel : UIPanelDecorator
         massageHint.ShowMassge(massge);
         massageHint.transform.localPosition = pos;
     }
-    public void ShowMassge(string massge, Transform pos)
+    public void ShowMassge(string massge, Transform target)
     {
         massageHint.gameObject.SetActive(true);
         massageHint.ShowMassge(massge);
-        massageHint.SetTarget(pos);
+        massageHint.SetTarget(target);
     }
 
 
