@@ -73,11 +73,11 @@ public class Guide4_2 : GuideBasic {
 	{
 		guideUIPanel.backPanel.gameObject.SetActive (true);
 		UIPanel[] panels = updLevel.leveltip.gameObject.transform.GetComponentsInChildren<UIPanel> ();
-		List<int> currD = new List<int> ();
+		List<int> savedDepths = new List<int> ();
 
 		for(int i=0;i<panels.Length;i++)
 		{
-			currD.Add (panels [i].depth);
+			savedDepths.Add (panels [i].depth);
 			panels [i].depth = guideUIPanel.backPanel.depth + (i + 1);
 		}
 
@@ -104,7 +104,7 @@ public class Guide4_2 : GuideBasic {
 
 		for(int i=0;i<panels.Length;i++)
 		{
-			panels [i].depth = currD [i];
+			panels [i].depth = savedDepths [i];
 		}
 
 		LevelMgr.Instance.guideHint.Add ((int)LevelLifeTime.Instance.levelCtrl.LevelData.LevelType);

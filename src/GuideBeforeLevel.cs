@@ -106,12 +106,12 @@ public class GuideBeforeLevel : MonoBehaviour {
             // Each placed block is removed from the cube list and the grid, then moved off to
             // (1000, 1000) before BlockList is cleared.
             for (int i = 0; i < LevelLifeTime.Instance.levelCtrl.BlockList.Count; i++) {
-                GameObject _block = LevelLifeTime.Instance.levelCtrl.BlockList[i].gameObject;
-                if (LevelLifeTime.Instance.levelCtrl.cubeCtrl.allCubeList.Contains(_block.GetComponent<Cube>())) {
-                    LevelLifeTime.Instance.levelCtrl.cubeCtrl.allCubeList.Remove(_block.GetComponent<Cube>());
+                GameObject block = LevelLifeTime.Instance.levelCtrl.BlockList[i].gameObject;
+                if (LevelLifeTime.Instance.levelCtrl.cubeCtrl.allCubeList.Contains(block.GetComponent<Cube>())) {
+                    LevelLifeTime.Instance.levelCtrl.cubeCtrl.allCubeList.Remove(block.GetComponent<Cube>());
                 }
-                LevelLifeTime.Instance.levelCtrl.gridInfo.RemoveObj(_block.GetComponent<ConfigurableObject>());
-                _block.transform.position = new Vector3(1000, 1000);
+                LevelLifeTime.Instance.levelCtrl.gridInfo.RemoveObj(block.GetComponent<ConfigurableObject>());
+                block.transform.position = new Vector3(1000, 1000);
             }
             tip.SetActive(false);
             ingate.gameObject.SetActive(false);
