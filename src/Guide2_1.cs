@@ -72,11 +72,9 @@ public class Guide2_1 : GuideBasic
         updLevel.pnLevel.tipBtn.SetActive(false);
         guideUIPanel.ShowMassge(RTDataManager.Instance.GetLanguageTxtById(1006040), uiPos[0]);
 
-        BlockBase block = LevelLifeTime.Instance.levelCtrl.BlockList[0];
-
         // Every block is assumed to share the layer of the first block, and they are all restored
         // to it. An empty BlockList throws here.
-        int blockLaye = block.gameObject.layer;
+        int blockLaye = LevelLifeTime.Instance.levelCtrl.BlockList[0].gameObject.layer;
 
         for (int i = 0; i < LevelLifeTime.Instance.levelCtrl.BlockList.Count; i++)
         {

@@ -23,8 +23,7 @@ public class FingerClick
         Singleton<StaticUpdater>.Instance.AddRenderUpdateCallBack(RenderUpdate);
         clickTarget = tran;
         // World position is converted to UI space because the finger lives under an NGUI panel.
-        Vector3 pos = UIManager.Instance.WorldToUIWorld(clickTarget.position);
-        MoveToPos(pos);
+        MoveToPos(UIManager.Instance.WorldToUIWorld(clickTarget.position));
     }
     public void StopClick()
     {
@@ -35,8 +34,7 @@ public class FingerClick
     {
         if (clickTarget != null)
         {
-            Vector3 pos = UIManager.Instance.WorldToUIWorld(clickTarget.position);
-            MoveToPos(pos);
+            MoveToPos(UIManager.Instance.WorldToUIWorld(clickTarget.position));
         }
     }
 }

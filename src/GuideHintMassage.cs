@@ -19,11 +19,9 @@ public class GuideHintMassage : GuideHintMassageBasic
     {
         base.ShowMassge(massge);
 
-        int currW = massgeLabel.width;
-
         // The background grows by as much as the label passes minLabelW, never below 130 by 135.
         // For example, a 126-wide label gives 230, and each line after the first adds 24 height.
-        int spriteW = currW - minLabelW + minSpriteW;
+        int spriteW = massgeLabel.width - minLabelW + minSpriteW;
         spriteW = spriteW < minSpriteW ? minSpriteW : spriteW;
 
         int spriteH = (line - 1) * 24 + minSpriteH;
@@ -32,9 +30,7 @@ public class GuideHintMassage : GuideHintMassageBasic
         bg.height = spriteH;
         bg.width = spriteW;
 
-        float x = uipanel.finalClipRegion.x;
-
         // Only the clip width follows the background; the centre and height stay as they are.
-        uipanel.baseClipRegion = new Vector4(x, uipanel.finalClipRegion.y, spriteW, uipanel.finalClipRegion.w);
+        uipanel.baseClipRegion = new Vector4(uipanel.finalClipRegion.x, uipanel.finalClipRegion.y, spriteW, uipanel.finalClipRegion.w);
     }
 }

@@ -46,9 +46,8 @@ public class GuideHintMassageArrow : GuideHintMassageBasic
     public override void ShowMassge(string massge)
     {
         base.ShowMassge(massge);
-        int currW = massgeLabel.width;
         Debug.Log(line);
-        int spriteW = currW - minLabelW + minSpriteW;
+        int spriteW = massgeLabel.width - minLabelW + minSpriteW;
         spriteW = spriteW < minSpriteW ? minSpriteW : spriteW;
 
         // Each line after the first adds 18 height; for example, 3 lines give 137 + 36 = 173.

@@ -190,8 +190,7 @@ public class GuideHintMassageBasic : MonoBehaviour
     {
         if (target != null)
         {
-            Vector3 pos = UIManager.Instance.WorldToUIWorld(target.position);
-            myTran.position = pos;
+            myTran.position = UIManager.Instance.WorldToUIWorld(target.position);
         }
 
     }
