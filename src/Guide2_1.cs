@@ -109,10 +109,8 @@ public class Guide2_1 : GuideBasic
 
         guideFinger = ShowFinger(dianji1.transform);
 
-        float endX = dianji1.transform.position.x;
-
         // Waits until the player has walked to the x position of dianji1.
-        yield return StartCoroutine(AwaitPlayerMoveToTargetPos(endX));
+        yield return StartCoroutine(AwaitPlayerMoveToTargetPos(dianji1.transform.position.x));
 
         StartCoroutine(Step1_2());
 
@@ -371,9 +369,7 @@ public class Guide2_1 : GuideBasic
 
         guideFinger = ShowFinger(dianji5.transform);
 
-        float endX = dianji5.transform.position.x;
-
-        yield return StartCoroutine(AwaitPlayerMoveToTargetPos(endX));
+        yield return StartCoroutine(AwaitPlayerMoveToTargetPos(dianji5.transform.position.x));
 
         guideUIPanel.RecycleFinger(guideFinger);
 

@@ -246,8 +246,7 @@ public class Guide3_1 : GuideBasic {
 
 		guideFinger = ShowFinger (dianji2);
 
-		float endX = dianji2.transform.position.x;
-		yield return StartCoroutine (AwaitPlayerMoveToTargetPos (endX));
+		yield return StartCoroutine (AwaitPlayerMoveToTargetPos (dianji2.position.x));
 
 		EventManager.Instance.AddEventListener (EventID.StandingCubeAlter, StandingCubeAlter2);
 
@@ -315,8 +314,7 @@ public class Guide3_1 : GuideBasic {
 
 		guideFinger = ShowFinger (dianji3);
 
-		float endX = dianji3.transform.position.x;
-		yield return StartCoroutine (AwaitPlayerMoveToTargetPos (endX));
+		yield return StartCoroutine (AwaitPlayerMoveToTargetPos (dianji3.position.x));
 
 		guideUIPanel.RecycleFinger (guideFinger);
 

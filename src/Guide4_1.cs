@@ -278,8 +278,7 @@ public class Guide4_1 : GuideBasic {
 
 		guideFinger = ShowFinger (dianji2);
 
-		float endX = dianji2.transform.position.x;
-		yield return StartCoroutine (AwaitPlayerMoveToTargetPos (endX));
+		yield return StartCoroutine (AwaitPlayerMoveToTargetPos (dianji2.position.x));
 
 		ljt.gameObject.SetActive (false);
 		rjt.gameObject.SetActive (false);

@@ -161,8 +161,7 @@ public class Guide5_1 : GuideBasic {
         guideUIPanel.CloasMassge();
         guideUIPanel.RecycleFinger(guideFinger);
         guideFinger = ShowFinger(dianji2);
-        float endX = dianji2.transform.position.x;
-        yield return StartCoroutine(AwaitPlayerMoveToTargetPos(endX));
+        yield return StartCoroutine(AwaitPlayerMoveToTargetPos(dianji2.position.x));
     }
     /// <summary>
     /// Each leg waits until the player's x is within 0.5 of the marker's x, ignoring height.
