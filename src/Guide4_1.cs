@@ -62,14 +62,14 @@ public class Guide4_1 : GuideBasic {
 			dianji1.position += Vector3.up*end;
 			dianji2.position -= Vector3.up*end;
 
-			ljt.transform.position = new Vector3(FollowCamera.Instance.transform.position.x - FollowCamera.Instance.mainCamera.orthographicSize,FollowCamera.Instance.transform.position.y,0);
-			ljt.transform.localScale = Vector3.one*FollowCamera.Instance.mainCamera.orthographicSize;
-			rjt.transform.position = new Vector3(FollowCamera.Instance.transform.position.x + FollowCamera.Instance.mainCamera.orthographicSize,FollowCamera.Instance.transform.position.y,0);
-			rjt.transform.localScale = Vector3.one*FollowCamera.Instance.mainCamera.orthographicSize;
+			ljt.position = new Vector3(FollowCamera.Instance.transform.position.x - FollowCamera.Instance.mainCamera.orthographicSize,FollowCamera.Instance.transform.position.y,0);
+			ljt.localScale = Vector3.one*FollowCamera.Instance.mainCamera.orthographicSize;
+			rjt.position = new Vector3(FollowCamera.Instance.transform.position.x + FollowCamera.Instance.mainCamera.orthographicSize,FollowCamera.Instance.transform.position.y,0);
+			rjt.localScale = Vector3.one*FollowCamera.Instance.mainCamera.orthographicSize;
 
 
-			rjt.transform.eulerAngles = new Vector3 (0, 0, end < 0 ? 180:0);
-			ljt.transform.eulerAngles = new Vector3 (0, 0, end > 0 ? 180:0);
+			rjt.eulerAngles = new Vector3 (0, 0, end < 0 ? 180:0);
+			ljt.eulerAngles = new Vector3 (0, 0, end > 0 ? 180:0);
 
 			blockObj = bb;
 
@@ -193,7 +193,7 @@ public class Guide4_1 : GuideBasic {
 	{
 		yield return 0;
 		guideFinger.StopMove ();
-		guideFinger.MoveTargetTransform (blockObj.transform,tuodong1.transform,false);
+		guideFinger.MoveTargetTransform (blockObj.transform,tuodong1,false);
 	}
 
 	IEnumerator Step2()
@@ -250,7 +250,7 @@ public class Guide4_1 : GuideBasic {
 
 		guideFinger = guideUIPanel.GetFinger ();
 		guideFinger.StopMove ();
-		guideFinger.MoveTargetTransform (blockObj.transform,tuodong2.transform,false);
+		guideFinger.MoveTargetTransform (blockObj.transform,tuodong2,false);
 
 		EventManager.Instance.AddEventListener (EventID.DragRelease, DragRelease2);
 

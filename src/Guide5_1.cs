@@ -167,11 +167,11 @@ public class Guide5_1 : GuideBasic {
     /// Each leg waits until the player's x is within 0.5 of the marker's x, ignoring height.
     /// </summary>
     IEnumerator Step5() {
-        float endX = dianji2.transform.position.x;
+        float endX = dianji2.position.x;
         yield return StartCoroutine(AwaitPlayerMoveToTargetPos(endX));
         guideUIPanel.ShowMassge(RTDataManager.Instance.GetLanguageTxtById(1006077), uiPos[0]);
         guideFinger.MoveToPos(dianji3);
-        endX = dianji3.transform.position.x;
+        endX = dianji3.position.x;
         yield return StartCoroutine(AwaitPlayerMoveToTargetPos(endX));
         guideFinger.MoveToPos(dianji1);
 
@@ -180,7 +180,7 @@ public class Guide5_1 : GuideBasic {
         }
         guideUIPanel.CloasMassge();
         guideFinger.MoveToPos(dianji4);
-        endX = dianji4.transform.position.x;
+        endX = dianji4.position.x;
         yield return StartCoroutine(AwaitPlayerMoveToTargetPos(endX));
         guideUIPanel.RecycleFinger(guideFinger);
         StopGuide();

@@ -24,11 +24,11 @@ public class GuideHintMassageArrow : GuideHintMassageBasic
         {
             // When the bubble is turned, the arrow pivot moves up 15 for each line after the
             // first.
-            xuanZhuan.transform.localPosition = new Vector3(xuanZhuan.transform.localPosition.x, 15 * (line - 1), 0);
+            xuanZhuan.localPosition = new Vector3(xuanZhuan.localPosition.x, 15 * (line - 1), 0);
         }
         else
         {
-            xuanZhuan.transform.localPosition = new Vector3(xuanZhuan.transform.localPosition.x, 0, 0);
+            xuanZhuan.localPosition = new Vector3(xuanZhuan.localPosition.x, 0, 0);
         }
     }
 
