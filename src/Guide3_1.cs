@@ -22,7 +22,7 @@ public class Guide3_1 : GuideBasic {
 
 	GuideFinger guideFinger;
 
-	EventManager.OnEventCallBack dele;
+	EventManager.OnEventCallBack blockTreadCheck;
 
 	bool isStep3 = false;
 
@@ -41,7 +41,7 @@ public class Guide3_1 : GuideBasic {
 		EventManager.Instance.RemoveEventListener (EventID.DragRelease, DragRelease);
 		EventManager.Instance.RemoveEventListener (EventID.StandingCubeAlter, StandingCubeAlter);
 
-		EventManager.Instance.RemoveEventListener (EventID.StandingCubeAlter, dele);
+		EventManager.Instance.RemoveEventListener (EventID.StandingCubeAlter, blockTreadCheck);
 	}
 
 	public IEnumerator Step1()
@@ -136,9 +136,9 @@ public class Guide3_1 : GuideBasic {
 	{
 		yield return 0;
 
-		EventManager.Instance.RemoveEventListener (EventID.StandingCubeAlter, dele);
+		EventManager.Instance.RemoveEventListener (EventID.StandingCubeAlter, blockTreadCheck);
 
-		dele = (data) => {
+		blockTreadCheck = (data) => {
 
 			Cube tred = (Cube)data[0];
 			if(blockObj.gameObject == tred.gameObject && Vector3.Distance (tred.transform.position, fangkuangPos.position) > 0.5f)
@@ -152,7 +152,7 @@ public class Guide3_1 : GuideBasic {
 			}
 		};
 
-		EventManager.Instance.AddEventListener (EventID.StandingCubeAlter, dele);
+		EventManager.Instance.AddEventListener (EventID.StandingCubeAlter, blockTreadCheck);
 	}
 
 	public IEnumerator Step3()

@@ -25,7 +25,7 @@ public class Guide4_1 : GuideBasic {
 	BlockBalance blockObj;
 
 	Timer awateClose;
-	EventManager.OnEventCallBack dele;
+	EventManager.OnEventCallBack blockTreadCheck;
 
 	protected override void StartLogic ()
 	{
@@ -102,7 +102,7 @@ public class Guide4_1 : GuideBasic {
 
 		EventManager.Instance.RemoveEventListener (EventID.DragRelease, DragRelease);
 		EventManager.Instance.RemoveEventListener (EventID.DragRelease, DragRelease2);
-		EventManager.Instance.RemoveEventListener (EventID.StandingCubeAlter, dele);
+		EventManager.Instance.RemoveEventListener (EventID.StandingCubeAlter, blockTreadCheck);
 	}
 
 	IEnumerator Step1()
@@ -169,9 +169,9 @@ public class Guide4_1 : GuideBasic {
 	{
 		yield return 0;
 
-		EventManager.Instance.RemoveEventListener (EventID.StandingCubeAlter, dele);
+		EventManager.Instance.RemoveEventListener (EventID.StandingCubeAlter, blockTreadCheck);
 
-		dele = (data) => {
+		blockTreadCheck = (data) => {
 
 			Cube tred = (Cube)data [0];
 
@@ -186,7 +186,7 @@ public class Guide4_1 : GuideBasic {
 			}
 		};
 
-		EventManager.Instance.AddEventListener (EventID.StandingCubeAlter, dele);
+		EventManager.Instance.AddEventListener (EventID.StandingCubeAlter, blockTreadCheck);
 	}
 
 	IEnumerator Step1_1()

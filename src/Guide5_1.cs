@@ -20,7 +20,7 @@ public class Guide5_1 : GuideBasic {
     public GameObject fangkuai;
 
     GuideFinger guideFinger;
-    EventManager.OnEventCallBack dele;
+    EventManager.OnEventCallBack blockTreadCheck;
     /// <summary>
     /// Waits one frame inside Step2 before taking a finger, so the level panel obtained here is
     /// already set up.
@@ -30,13 +30,13 @@ public class Guide5_1 : GuideBasic {
         StartCoroutine(Step1());
     }
     /// <summary>
-    /// Removes all three listeners, including the lambda in dele, because StopGuide can fire from
-    /// any step.
+    /// Removes all three listeners, including the lambda in blockTreadCheck, because StopGuide can
+    /// fire from any step.
     /// </summary>
     protected override void StopLogic() {
         EventManager.Instance.RemoveEventListener(EventID.StandingCubeAlter, StandingCubeAlter);
         EventManager.Instance.RemoveEventListener(EventID.DragRelease, DragRelease);
-        EventManager.Instance.RemoveEventListener(EventID.StandingCubeAlter, dele);
+        EventManager.Instance.RemoveEventListener(EventID.StandingCubeAlter, blockTreadCheck);
     }
     public IEnumerator Step1() {
         updLevel.pnLevel.showLineBtn.SetActive(false);
@@ -59,7 +59,7 @@ public class Guide5_1 : GuideBasic {
 
 
             // StopCoroutine with a new enumerator stops nothing, so each release starts another
-            // HintBlock; HintBlock removes the old dele first, so only one lambda stays
+            // HintBlock; HintBlock removes the old blockTreadCheck first, so only one lambda stays
             // registered.
             StopCoroutine(HintBlock());
             StartCoroutine(HintBlock());
@@ -129,8 +129,8 @@ public class Guide5_1 : GuideBasic {
     /// </summary>
     IEnumerator HintBlock() {
         yield return 0;
-        EventManager.Instance.RemoveEventListener(EventID.StandingCubeAlter, dele);
-        dele = (data1) => {
+        EventManager.Instance.RemoveEventListener(EventID.StandingCubeAlter, blockTreadCheck);
+        blockTreadCheck = (data1) => {
             Cube cube = (Cube)data1[0];
             if (blockObj.gameObject == cube.gameObject && Vector3.Distance(blockObj.transform.position, tuodong1.position) > 0.5f) {
                 guideUIPanel.RecycleFinger(guideFinger);
@@ -143,13 +143,13 @@ public class Guide5_1 : GuideBasic {
                     StopGuide();
                 }
                 else {
-                    EventManager.Instance.RemoveEventListener(EventID.StandingCubeAlter, dele);
+                    EventManager.Instance.RemoveEventListener(EventID.StandingCubeAlter, blockTreadCheck);
                     StartCoroutine(Step5());
                 }
             }
         };
 
-        EventManager.Instance.AddEventListener(EventID.StandingCubeAlter, dele);
+        EventManager.Instance.AddEventListener(EventID.StandingCubeAlter, blockTreadCheck);
     }
     public IEnumerator Step4() {
         yield return 0;
