@@ -165,9 +165,9 @@ public class LevelTipCtrl : MonoBehaviour {
             // Keeps the cube itself, so each finish handler reveals its own cube, and none once
             // DisplayTipOff has destroyed it.
             GameObject tipCube = tipCubes[i];
-            var pool = Singleton<ObjectPoolManager>.Instance.Acquire(FX_tips_loop, null);
-            pool.myTran.position = hiontObj.transform.position;
-            var move = TweenPosition.Begin(pool.myTran.gameObject, 1, realTarPos ,false);
+            var loopFx = Singleton<ObjectPoolManager>.Instance.Acquire(FX_tips_loop, null);
+            loopFx.myTran.position = hiontObj.transform.position;
+            var move = TweenPosition.Begin(loopFx.myTran.gameObject, 1, realTarPos ,false);
             move.AddOnFinished(()=> {
                 if (tipCube == null) {
                     return;
