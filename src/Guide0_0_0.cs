@@ -184,7 +184,7 @@ public class Guide0_0_0 : GuideBasic
         guideUIPanel.ShowMassge(Singleton<RTDataManager>.Instance.GetLanguageTxtById(1006032), uiPos[2]);
 
         // The layer is saved so the block can be restored after the 3D highlight camera is closed.
-        int ly = blockBase.gameObject.layer;
+        int blockLayer = blockBase.gameObject.layer;
         UtilTools.SetGameObjctLayer("Guidel3D", blockBase.gameObject, true);
         guideUIPanel.Set3DCameraInfo();
         LevelLifeTime.Instance.pauseGame = true;
@@ -198,7 +198,7 @@ public class Guide0_0_0 : GuideBasic
             yield return 0;
         }
         guideUIPanel.CloasMassge();
-        UtilTools.SetGameObjctLayer(ly, blockBase.gameObject, true);
+        UtilTools.SetGameObjctLayer(blockLayer, blockBase.gameObject, true);
         guideUIPanel.Cloas3DCamera();
         LevelLifeTime.Instance.pauseGame = false;
         gridAmin3.ShowAmin();
