@@ -72,11 +72,9 @@ public class Guide2_1 : GuideBasic
         updLevel.pnLevel.tipBtn.SetActive(false);
         guideUIPanel.ShowMassge(RTDataManager.Instance.GetLanguageTxtById(1006040), uiPos[0]);
 
-        BlockBase block = LevelLifeTime.Instance.levelCtrl.BlockList[0];
-
         // Every block is assumed to share the layer of the first block, and they are all restored
         // to it. An empty BlockList throws here.
-        int blockLaye = block.gameObject.layer;
+        int blockLaye = LevelLifeTime.Instance.levelCtrl.BlockList[0].gameObject.layer;
 
         for (int i = 0; i < LevelLifeTime.Instance.levelCtrl.BlockList.Count; i++)
         {
@@ -111,10 +109,8 @@ public class Guide2_1 : GuideBasic
 
         guideFinger = ShowFinger(dianji1.transform);
 
-        float endX = dianji1.transform.position.x;
-
         // Waits until the player has walked to the x position of dianji1.
-        yield return StartCoroutine(AwaitPlayerMoveToTargetPos(endX));
+        yield return StartCoroutine(AwaitPlayerMoveToTargetPos(dianji1.transform.position.x));
 
         StartCoroutine(Step1_2());
 
@@ -373,9 +369,7 @@ public class Guide2_1 : GuideBasic
 
         guideFinger = ShowFinger(dianji5.transform);
 
-        float endX = dianji5.transform.position.x;
-
-        yield return StartCoroutine(AwaitPlayerMoveToTargetPos(endX));
+        yield return StartCoroutine(AwaitPlayerMoveToTargetPos(dianji5.transform.position.x));
 
         guideUIPanel.RecycleFinger(guideFinger);
 

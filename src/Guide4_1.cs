@@ -25,7 +25,7 @@ public class Guide4_1 : GuideBasic {
 	BlockBalance blockObj;
 
 	Timer awateClose;
-	EventManager.OnEventCallBack dele;
+	EventManager.OnEventCallBack blockTreadCheck;
 
 	protected override void StartLogic ()
 	{
@@ -62,14 +62,14 @@ public class Guide4_1 : GuideBasic {
 			dianji1.position += Vector3.up*end;
 			dianji2.position -= Vector3.up*end;
 
-			ljt.transform.position = new Vector3(FollowCamera.Instance.transform.position.x - FollowCamera.Instance.mainCamera.orthographicSize,FollowCamera.Instance.transform.position.y,0);
-			ljt.transform.localScale = Vector3.one*FollowCamera.Instance.mainCamera.orthographicSize;
-			rjt.transform.position = new Vector3(FollowCamera.Instance.transform.position.x + FollowCamera.Instance.mainCamera.orthographicSize,FollowCamera.Instance.transform.position.y,0);
-			rjt.transform.localScale = Vector3.one*FollowCamera.Instance.mainCamera.orthographicSize;
+			ljt.position = new Vector3(FollowCamera.Instance.transform.position.x - FollowCamera.Instance.mainCamera.orthographicSize,FollowCamera.Instance.transform.position.y,0);
+			ljt.localScale = Vector3.one*FollowCamera.Instance.mainCamera.orthographicSize;
+			rjt.position = new Vector3(FollowCamera.Instance.transform.position.x + FollowCamera.Instance.mainCamera.orthographicSize,FollowCamera.Instance.transform.position.y,0);
+			rjt.localScale = Vector3.one*FollowCamera.Instance.mainCamera.orthographicSize;
 
 
-			rjt.transform.eulerAngles = new Vector3 (0, 0, end < 0 ? 180:0);
-			ljt.transform.eulerAngles = new Vector3 (0, 0, end > 0 ? 180:0);
+			rjt.eulerAngles = new Vector3 (0, 0, end < 0 ? 180:0);
+			ljt.eulerAngles = new Vector3 (0, 0, end > 0 ? 180:0);
 
 			blockObj = bb;
 
@@ -102,7 +102,7 @@ public class Guide4_1 : GuideBasic {
 
 		EventManager.Instance.RemoveEventListener (EventID.DragRelease, DragRelease);
 		EventManager.Instance.RemoveEventListener (EventID.DragRelease, DragRelease2);
-		EventManager.Instance.RemoveEventListener (EventID.StandingCubeAlter, dele);
+		EventManager.Instance.RemoveEventListener (EventID.StandingCubeAlter, blockTreadCheck);
 	}
 
 	IEnumerator Step1()
@@ -169,9 +169,9 @@ public class Guide4_1 : GuideBasic {
 	{
 		yield return 0;
 
-		EventManager.Instance.RemoveEventListener (EventID.StandingCubeAlter, dele);
+		EventManager.Instance.RemoveEventListener (EventID.StandingCubeAlter, blockTreadCheck);
 
-		dele = (data) => {
+		blockTreadCheck = (data) => {
 
 			Cube tred = (Cube)data [0];
 
@@ -186,14 +186,14 @@ public class Guide4_1 : GuideBasic {
 			}
 		};
 
-		EventManager.Instance.AddEventListener (EventID.StandingCubeAlter, dele);
+		EventManager.Instance.AddEventListener (EventID.StandingCubeAlter, blockTreadCheck);
 	}
 
 	IEnumerator Step1_1()
 	{
 		yield return 0;
 		guideFinger.StopMove ();
-		guideFinger.MoveTargetTransform (blockObj.transform,tuodong1.transform,false);
+		guideFinger.MoveTargetTransform (blockObj.transform,tuodong1,false);
 	}
 
 	IEnumerator Step2()
@@ -250,7 +250,7 @@ public class Guide4_1 : GuideBasic {
 
 		guideFinger = guideUIPanel.GetFinger ();
 		guideFinger.StopMove ();
-		guideFinger.MoveTargetTransform (blockObj.transform,tuodong2.transform,false);
+		guideFinger.MoveTargetTransform (blockObj.transform,tuodong2,false);
 
 		EventManager.Instance.AddEventListener (EventID.DragRelease, DragRelease2);
 
@@ -278,8 +278,7 @@ public class Guide4_1 : GuideBasic {
 
 		guideFinger = ShowFinger (dianji2);
 
-		float endX = dianji2.transform.position.x;
-		yield return StartCoroutine (AwaitPlayerMoveToTargetPos (endX));
+		yield return StartCoroutine (AwaitPlayerMoveToTargetPos (dianji2.position.x));
 
 		ljt.gameObject.SetActive (false);
 		rjt.gameObject.SetActive (false);
