@@ -158,7 +158,7 @@ namespace Game.Tests
             Until(() => Shown(Editor + "editorMainInter/myLevelListPanel/root/create"));
             EngineLoop.Seconds(1f);
             // A level played lately: its card is among those that the guide raises and puts back.
-            Singleton<PlayerMgr>.Instance.AddRecentlyLevel("1", 1, "", "");
+            Singleton<PlayerMgr>.Instance.AddRecentlyLevel("1", (int)GlobalConfig.searchType.Level, "", "");
 
             Click(Editor + "editorMainInter/myLevelListPanel/root/create");
             Click("UIManager/UI/EditorLevelGuidePanel/hintObj/btnStart");

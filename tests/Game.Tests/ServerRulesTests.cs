@@ -79,7 +79,7 @@ namespace Game.Tests
             Login();
             for (int i = 0; i < Constant.staminaMax / Constant.staminaCon; i++)
             {
-                Assert.Equal(1, Enter(1).resultCode);
+                Assert.Equal((int)ResultCode.Succeed, Enter(1).resultCode);
             }
             bool entered = false;
             Singleton<PlayerMgr>.Instance.StaminaMgr.CheckStaminaEnterLevel(1, () => entered = true);
@@ -87,9 +87,9 @@ namespace Game.Tests
             Assert.False(entered);
 
             // The free stamina item of the shop (paid by an ad).
-            ShopConfig item = Singleton<RTDataManager>.Instance.GD_StoreConfig.Values.First(c => c.type == 1 && c.pricetype == 1);
+            ShopConfig item = Singleton<RTDataManager>.Instance.GD_StoreConfig.Values.First(c => c.type == 1 && c.pricetype == (int)GlobalConfig.PriceType.Ads);
             Send(done => Singleton<NetworkSendManager>.Instance.SendShopBuy(new List<int> { item.ID }, done));
-            Assert.Equal(1, Enter(1).resultCode);
+            Assert.Equal((int)ResultCode.Succeed, Enter(1).resultCode);
             Assert.Equal(item.num - Constant.staminaCon, ServerData().vit);
         }
 
