@@ -290,14 +290,14 @@ namespace GameServerStandIn
         /// <summary>A copy of the level's summary as the asking player sees it.</summary>
         ELevelData View(Level level, string playerGUID, bool withJson)
         {
-            ELevelData d = JsonMapper.ToObject<ELevelData>(JsonMapper.ToJson(level.data));
+            ELevelData copy = JsonMapper.ToObject<ELevelData>(JsonMapper.ToJson(level.data));
             int state;
-            d.playerPassState = level.passState.TryGetValue(playerGUID ?? string.Empty, out state) ? state : StateNoPass;
+            copy.playerPassState = level.passState.TryGetValue(playerGUID ?? string.Empty, out state) ? state : StateNoPass;
             if (!withJson)
             {
-                d.levelDataJson = null;
+                copy.levelDataJson = null;
             }
-            return d;
+            return copy;
         }
 
         List<ELevelData> Page(IEnumerable<Level> list, string playerGUID, int skip)
@@ -494,7 +494,7 @@ namespace GameServerStandIn
         /// <summary>One action the client did offline (SyncDataManager.SendBehavior).</summary>
         void ApplyBehavior(Player player, SyncDataResponse behavior)
         {
-            List<string> p = behavior.param;
+            List<string> param = behavior.param;
             switch ((BehaviorType)behavior.behaviorType)
             {
                 case BehaviorType.EnterLevel:
@@ -504,36 +504,36 @@ namespace GameServerStandIn
                     player.data.hintCount = Math.Max(0, player.data.hintCount - 1);
                     break;
                 case BehaviorType.AlterName:
-                    player.data.playerName = p[0];
+                    player.data.playerName = param[0];
                     break;
                 case BehaviorType.ClearingLevel:
-                    PassStory(player, int.Parse(p[0]), bool.Parse(p[1]), int.Parse(p[2]));
+                    PassStory(player, int.Parse(param[0]), bool.Parse(param[1]), int.Parse(param[2]));
                     break;
                 case BehaviorType.GetLevelAward:
-                    ArrivedReward(player, int.Parse(p[0]));
+                    ArrivedReward(player, int.Parse(param[0]));
                     break;
                 case BehaviorType.SaveLeve:
                     // The level JSON comes gzipped and base64-encoded (the client reads both forms);
                     // the answer maps the local GUID to the new one.
-                    Level level = Save(player, p[0], p[1], p[2], int.Parse(p[3]), 0);
+                    Level level = Save(player, param[0], param[1], param[2], int.Parse(param[3]), 0);
                     SyncDataResponse mapped = new SyncDataResponse();
                     mapped.behaviorType = behavior.behaviorType;
-                    mapped.param.Add(p[0]);
+                    mapped.param.Add(param[0]);
                     mapped.param.Add(level.data.levelGUID);
                     player.data.syncData.Add(mapped);
                     break;
                 case BehaviorType.AlaterLevelName:
-                    Level named = GetLevel(p[0]);
+                    Level named = GetLevel(param[0]);
                     if (named != null && named.data.playerGUID == player.guid)
                     {
-                        named.data.levelName = p[1];
+                        named.data.levelName = param[1];
                     }
                     break;
                 case BehaviorType.DeleteCusLevel:
-                    Level deleted = GetLevel(p[0]);
+                    Level deleted = GetLevel(param[0]);
                     if (deleted != null && deleted.data.playerGUID == player.guid)
                     {
-                        levels.Remove(p[0]);
+                        levels.Remove(param[0]);
                     }
                     break;
             }
