@@ -45,9 +45,9 @@ namespace UnityEngine
             }
             else if (GetMouseButtonUp(0) && s_mouseTarget != null)
             {
-                GameObject t = s_mouseTarget;
+                GameObject target = s_mouseTarget;
                 s_mouseTarget = null;
-                if (t) Messages.Send(t, "OnMouseUp", null, false, SendMessageOptions.DontRequireReceiver);
+                if (target) Messages.Send(target, "OnMouseUp", null, false, SendMessageOptions.DontRequireReceiver);
             }
         }
 

@@ -117,7 +117,7 @@ namespace Facebook.MiniJSON
                     return d;
                 case JsonValueKind.Array:
                     List<object> l = new List<object>();
-                    foreach (JsonElement i in e.EnumerateArray()) l.Add(ToObject(i));
+                    foreach (JsonElement item in e.EnumerateArray()) l.Add(ToObject(item));
                     return l;
                 case JsonValueKind.String: return e.GetString();
                 case JsonValueKind.Number:
