@@ -1,4 +1,4 @@
-// Stand-in for the Facebook SDK for Unity (Facebook.Unity, Facebook.MiniJSON). Init and the login answer
+// Stand-in for the Facebook SDK for Unity (Facebook.Unity). Init and the login answer
 // at once, the login as one test user; a share answers done; app events and purchases are logged and
 // nothing more. Nothing is sent anywhere.
 using System;
@@ -85,49 +85,5 @@ namespace Facebook.Unity
         public const string ContentType = "fb_content_type";
         public const string Currency = "fb_currency";
         public const string NumItems = "fb_num_items";
-    }
-}
-
-namespace Facebook.MiniJSON
-{
-    public static class Json
-    {
-        /// <summary>JSON text to Dictionary&lt;string, object&gt;, List&lt;object&gt;, string, long, double, bool or null;
-        /// null when the text is not JSON.</summary>
-        public static object Deserialize(string json)
-        {
-            if (json == null) return null;
-            try
-            {
-                using (JsonDocument doc = JsonDocument.Parse(json)) return ToObject(doc.RootElement);
-            }
-            catch (JsonException)
-            {
-                return null;
-            }
-        }
-
-        static object ToObject(JsonElement e)
-        {
-            switch (e.ValueKind)
-            {
-                case JsonValueKind.Object:
-                    Dictionary<string, object> d = new Dictionary<string, object>();
-                    foreach (JsonProperty p in e.EnumerateObject()) d[p.Name] = ToObject(p.Value);
-                    return d;
-                case JsonValueKind.Array:
-                    List<object> l = new List<object>();
-                    foreach (JsonElement item in e.EnumerateArray()) l.Add(ToObject(item));
-                    return l;
-                case JsonValueKind.String: return e.GetString();
-                case JsonValueKind.Number:
-                    long n;
-                    if (e.TryGetInt64(out n)) return n;
-                    return e.GetDouble();
-                case JsonValueKind.True: return true;
-                case JsonValueKind.False: return false;
-                default: return null;
-            }
-        }
     }
 }
