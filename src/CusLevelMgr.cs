@@ -231,7 +231,7 @@ public class CusLevelMgr : Singleton<CusLevelMgr>
     /// state. The MD5 of that JSON is stored in PlayerPrefs under the given key, then the file is
     /// written.
     /// </summary>
-    private void SaveLevel(string path, CusLocalSaveInfo levelInfo,string mySpaceLevel)
+    private void SaveLevel(string path, CusLocalSaveInfo levelInfo,string key)
     {
         if (levelInfo == null)
         {
@@ -241,7 +241,7 @@ public class CusLevelMgr : Singleton<CusLevelMgr>
         levelInfo.SaveData();
         string json = JsonUtility.ToJson( levelInfo );
         string md5 = Utility.UtilTools.GetMD5(json);
-        PlayerPrefs.SetString(mySpaceLevel, md5);
+        PlayerPrefs.SetString(key, md5);
         File.WriteAllText(path, json);
     }
 
