@@ -248,13 +248,13 @@ public class CusLevelMgr : Singleton<CusLevelMgr>
     private string texture2dPath;
     
     //缩略图存储
-    public void SaveTexture2D(CusLevelSaveInfo levelInfo,Texture2D texture2d,Texture2D t2d2,Action callBack)
+    public void SaveTexture2D(CusLevelSaveInfo levelInfo,Texture2D bigTexture,Texture2D smallTexture,Action callBack)
     {
         // The caller's callback runs once, after both pictures are done.
         int left = 2;
         Action done = () => { if (--left == 0) callBack.Invoke(); };
-        SaveTexture2D(texture2d,levelInfo.levelGUID+TextureType.Big.ToString(),done);
-        SaveTexture2D(t2d2,levelInfo.levelGUID+TextureType.Small.ToString(),done);
+        SaveTexture2D(bigTexture,levelInfo.levelGUID+TextureType.Big.ToString(),done);
+        SaveTexture2D(smallTexture,levelInfo.levelGUID+TextureType.Small.ToString(),done);
     }
     private void SaveTexture2D(Texture2D texture2d,string fileName,Action callBack)
     {
