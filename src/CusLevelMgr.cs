@@ -296,9 +296,8 @@ public class CusLevelMgr : Singleton<CusLevelMgr>
     {
         // Builds assetServer + "/LevelTextrue/" + name + ".png", for example name "abcBig" gives
         // ".../LevelTextrue/abcBig.png".
-        string url = Singleton<GameConfigManager>.Instance.assetServer +  "/LevelTextrue/" + fileName
+        return Singleton<GameConfigManager>.Instance.assetServer +  "/LevelTextrue/" + fileName
                      +".png";
-        return url;
     }
 
     public void GetLocalText2d(string fileName, Action<Texture2D> callBack)
