@@ -142,8 +142,7 @@ public class FindSpaceLevelPanel : LevelSpaceBasic
         {
             if (response.resultCode == (int)ResultCode.Succeed)
             {
-                EInternetLevelResponse intResp = (EInternetLevelResponse)response;
-                List<ELevelData> infos = intResp.levelData;
+                List<ELevelData> infos = ((EInternetLevelResponse)response).levelData;
                 List<CusLevelSaveInfo> addSaveInfo = new List<CusLevelSaveInfo>();
                 for (int i = 0; i < infos.Count; i++)
                 {
@@ -172,9 +171,7 @@ public class FindSpaceLevelPanel : LevelSpaceBasic
         {
             if (response.resultCode == (int)ResultCode.Succeed)
             {
-                EInternetLevelResponse intResp = (EInternetLevelResponse)response;
-
-                InitWidget(intResp);
+                InitWidget((EInternetLevelResponse)response);
             }
         }, 
         levelTag, levelType, levelCusData, filtrateName, 0);
