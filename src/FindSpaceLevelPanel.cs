@@ -72,10 +72,10 @@ public class FindSpaceLevelPanel : LevelSpaceBasic
     /// Replaces the whole list with a fresh first page and resets paging, e.g. 20 results gives
     /// currIndex 20 and sendCount 1.
     /// </summary>
-    public void InitWidget(EInternetLevelResponse internet)
+    public void InitWidget(EInternetLevelResponse response)
     {
         levelSaveInfo.Clear();
-        List<ELevelData> infos = internet.levelData;
+        List<ELevelData> infos = response.levelData;
 
         // levelSaveInfo is handed to the list panel by reference, so later appends in MoreButton
         // also reach it.
