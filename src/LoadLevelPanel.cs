@@ -450,9 +450,7 @@ public class LoadLevelPanel : MonoBehaviour
                         // If resultCode is not 1, nothing happens and the panel stays open.
                         if (respon.resultCode == (int)ResultCode.Succeed)
                         {
-                            EPullLevelJsonResponse response = (EPullLevelJsonResponse)respon;
-                            string levelStr = response.levelJsonData;
-                            levelSaveInfo.levelDataJson = levelStr;
+                            levelSaveInfo.levelDataJson = ((EPullLevelJsonResponse)respon).levelJsonData;
                             levelSaveInfo.Deserialization();
                             LoadCusLevelSaveInfo(levelSaveInfo);
                         }
