@@ -262,8 +262,7 @@ public class LoadLevelPanel : MonoBehaviour
     {
         root.onCustomSort = null;
         isStoryLocal = false;
-        CusLocalSaveInfo saveInfo = CusLevelMgr.Instance.allMySpaceLevelSaveInfo;
-        LoadWidget(saveInfo);
+        LoadWidget(CusLevelMgr.Instance.allMySpaceLevelSaveInfo);
     }
 
     //加载widget
@@ -353,8 +352,7 @@ public class LoadLevelPanel : MonoBehaviour
     {
         isStoryLocal = false;
         root.onCustomSort = null;
-        var saveInfo = CusLevelMgr.Instance.allEnshrineLevelSaveInfo;
-        LoadWidget(saveInfo);
+        LoadWidget(CusLevelMgr.Instance.allEnshrineLevelSaveInfo);
     }
 
     /// <summary>
