@@ -31,15 +31,15 @@ public class MyLevelListPanel : LevelListPanelBasic
     /// The create widget opens the new-level editor instead of a detail view and leaves currWidget
     /// unchanged.
     /// </summary>
-    public void SelectWidget(CusMyLevelWidget cusLevel)
+    public void SelectWidget(CusMyLevelWidget widget)
     {
-		if(cusLevel.isCreate){
+		if(widget.isCreate){
 			CaretLevel ();
 			return;
 		}
-        currWidget = cusLevel;
+        currWidget = widget;
 
-		CusLevelSaveInfo.LevelStateType type = cusLevel.data.levelStateType;
+		CusLevelSaveInfo.LevelStateType type = widget.data.levelStateType;
 
 		// Issued levels use the other-level detail panel; every other state uses the own-level
 		// detail panel.

@@ -26,9 +26,9 @@ public class OtherLevelListPanel : LevelListPanelBasic
 		return cusLevelInfo;
 	}
 
-	public void SelectWidget (CusOtherLevelWidget cusLevel)
+	public void SelectWidget (CusOtherLevelWidget widget)
 	{
-		currWidget = cusLevel;
+		currWidget = widget;
 		detaPanel.ShowDeta (currWidget.data);
 	}
 
