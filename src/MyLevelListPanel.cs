@@ -39,11 +39,9 @@ public class MyLevelListPanel : LevelListPanelBasic
 		}
         currWidget = widget;
 
-		CusLevelSaveInfo.LevelStateType type = widget.data.levelStateType;
-
 		// Issued levels use the other-level detail panel; every other state uses the own-level
 		// detail panel.
-		switch(type){
+		switch(widget.data.levelStateType){
 		case(CusLevelSaveInfo.LevelStateType.Issue):
 			cusOtherLevelDetailde.ShowDeta(currWidget.data);
 			break;
