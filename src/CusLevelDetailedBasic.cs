@@ -68,7 +68,7 @@ public class CusLevelDetailedBasic : MonoBehaviour
 		{
             AndroidReturnKeyCtrl.Instance.UniquePush(CloseUI);
             
-			CusLevelMgr.Instance.GetLocalText2d(levelInfo.levelGUID + CusLevelMgr.TextureType.Big.ToString(), (Texture2D text) =>
+			CusLevelMgr.Instance.GetLocalText2d(levelInfo.levelGUID + CusLevelMgr.TextureType.Big.ToString(), (Texture2D texture) =>
             {
                 //等待资源异步加载完，如果加载完成发现UI已经销毁的情况下就不处理
                 if (isOnDestroy)
@@ -76,8 +76,8 @@ public class CusLevelDetailedBasic : MonoBehaviour
                     return;
                 }
 
-                t2d = text;
-                if (text == null)
+                t2d = texture;
+                if (texture == null)
                 {
                     icon.gameObject.SetActive(false);
                     isTexEnable = false;
@@ -85,7 +85,7 @@ public class CusLevelDetailedBasic : MonoBehaviour
                 else
                 {
                     icon.gameObject.SetActive(true);
-                    icon.mainTexture = text;
+                    icon.mainTexture = texture;
                 Resources.UnloadUnusedAssets();
                     isTexEnable = true;
                 }
