@@ -22,11 +22,11 @@ public class CusOtherLevelWidget : CusLevelWidgetBasic
         dianZhan.text = data.linkCount.ToString();
         playerName.text = data.playerName;
 
-        EditorMainInterfacePanel.SpaceState type = otherLevelPanel.editorLevelPanel.editorMainInter.spaceState;
+        EditorMainInterfacePanel.SpaceState spaceState = otherLevelPanel.editorLevelPanel.editorMainInter.spaceState;
 
         // The clear icon shows only in My Space (played and collected levels); NoPass hides it, Issue and Pass each
         // set their own star sprite.
-        if (type == EditorMainInterfacePanel.SpaceState.MySpace)
+        if (spaceState == EditorMainInterfacePanel.SpaceState.MySpace)
         {
             passIcon.gameObject.SetActive(true);
 
