@@ -131,8 +131,8 @@ public class CusLevelMgr : Singleton<CusLevelMgr>
     {
         CloasData();
         //个人空间
-        string mySpaceLevel = "CusLocalLevelInf"+Singleton<PlayerMgr>.Instance.playerGUID;
-        string md5 = PlayerPrefs.GetString(mySpaceLevel);
+        string key = "CusLocalLevelInf"+Singleton<PlayerMgr>.Instance.playerGUID;
+        string md5 = PlayerPrefs.GetString(key);
         LoadSaveLevel(levelMySpacePath, ref allMySpaceLevelSaveInfo, md5);
 
         ///本地数据
