@@ -131,8 +131,8 @@ public class CusLevelMgr : Singleton<CusLevelMgr>
     {
         CloasData();
         //个人空间
-        string mySpaceLevel = "CusLocalLevelInf"+Singleton<PlayerMgr>.Instance.playerGUID;
-        string md5 = PlayerPrefs.GetString(mySpaceLevel);
+        string key = "CusLocalLevelInf"+Singleton<PlayerMgr>.Instance.playerGUID;
+        string md5 = PlayerPrefs.GetString(key);
         LoadSaveLevel(levelMySpacePath, ref allMySpaceLevelSaveInfo, md5);
 
         ///本地数据
@@ -231,7 +231,7 @@ public class CusLevelMgr : Singleton<CusLevelMgr>
     /// state. The MD5 of that JSON is stored in PlayerPrefs under the given key, then the file is
     /// written.
     /// </summary>
-    private void SaveLevel(string path, CusLocalSaveInfo levelInfo,string mySpaceLevel)
+    private void SaveLevel(string path, CusLocalSaveInfo levelInfo,string key)
     {
         if (levelInfo == null)
         {
@@ -241,20 +241,20 @@ public class CusLevelMgr : Singleton<CusLevelMgr>
         levelInfo.SaveData();
         string json = JsonUtility.ToJson( levelInfo );
         string md5 = Utility.UtilTools.GetMD5(json);
-        PlayerPrefs.SetString(mySpaceLevel, md5);
+        PlayerPrefs.SetString(key, md5);
         File.WriteAllText(path, json);
     }
 
     private string texture2dPath;
     
     //缩略图存储
-    public void SaveTexture2D(CusLevelSaveInfo levelInfo,Texture2D texture2d,Texture2D t2d2,Action callBack)
+    public void SaveTexture2D(CusLevelSaveInfo levelInfo,Texture2D bigTexture,Texture2D smallTexture,Action callBack)
     {
         // The caller's callback runs once, after both pictures are done.
         int left = 2;
         Action done = () => { if (--left == 0) callBack.Invoke(); };
-        SaveTexture2D(texture2d,levelInfo.levelGUID+TextureType.Big.ToString(),done);
-        SaveTexture2D(t2d2,levelInfo.levelGUID+TextureType.Small.ToString(),done);
+        SaveTexture2D(bigTexture,levelInfo.levelGUID+TextureType.Big.ToString(),done);
+        SaveTexture2D(smallTexture,levelInfo.levelGUID+TextureType.Small.ToString(),done);
     }
     private void SaveTexture2D(Texture2D texture2d,string fileName,Action callBack)
     {
@@ -296,9 +296,8 @@ public class CusLevelMgr : Singleton<CusLevelMgr>
     {
         // Builds assetServer + "/LevelTextrue/" + name + ".png", for example name "abcBig" gives
         // ".../LevelTextrue/abcBig.png".
-        string url = Singleton<GameConfigManager>.Instance.assetServer +  "/LevelTextrue/" + fileName
+        return Singleton<GameConfigManager>.Instance.assetServer +  "/LevelTextrue/" + fileName
                      +".png";
-        return url;
     }
 
     public void GetLocalText2d(string fileName, Action<Texture2D> callBack)

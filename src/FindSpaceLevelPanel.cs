@@ -72,10 +72,10 @@ public class FindSpaceLevelPanel : LevelSpaceBasic
     /// Replaces the whole list with a fresh first page and resets paging, e.g. 20 results gives
     /// currIndex 20 and sendCount 1.
     /// </summary>
-    public void InitWidget(EInternetLevelResponse internet)
+    public void InitWidget(EInternetLevelResponse response)
     {
         levelSaveInfo.Clear();
-        List<ELevelData> infos = internet.levelData;
+        List<ELevelData> infos = response.levelData;
 
         // levelSaveInfo is handed to the list panel by reference, so later appends in MoreButton
         // also reach it.
@@ -142,8 +142,7 @@ public class FindSpaceLevelPanel : LevelSpaceBasic
         {
             if (response.resultCode == (int)ResultCode.Succeed)
             {
-                EInternetLevelResponse intResp = (EInternetLevelResponse)response;
-                List<ELevelData> infos = intResp.levelData;
+                List<ELevelData> infos = ((EInternetLevelResponse)response).levelData;
                 List<CusLevelSaveInfo> addSaveInfo = new List<CusLevelSaveInfo>();
                 for (int i = 0; i < infos.Count; i++)
                 {
@@ -172,9 +171,7 @@ public class FindSpaceLevelPanel : LevelSpaceBasic
         {
             if (response.resultCode == (int)ResultCode.Succeed)
             {
-                EInternetLevelResponse intResp = (EInternetLevelResponse)response;
-
-                InitWidget(intResp);
+                InitWidget((EInternetLevelResponse)response);
             }
         }, 
         levelTag, levelType, levelCusData, filtrateName, 0);

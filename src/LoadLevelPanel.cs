@@ -262,8 +262,7 @@ public class LoadLevelPanel : MonoBehaviour
     {
         root.onCustomSort = null;
         isStoryLocal = false;
-        CusLocalSaveInfo saveInfo = CusLevelMgr.Instance.allMySpaceLevelSaveInfo;
-        LoadWidget(saveInfo);
+        LoadWidget(CusLevelMgr.Instance.allMySpaceLevelSaveInfo);
     }
 
     //加载widget
@@ -353,8 +352,7 @@ public class LoadLevelPanel : MonoBehaviour
     {
         isStoryLocal = false;
         root.onCustomSort = null;
-        var saveInfo = CusLevelMgr.Instance.allEnshrineLevelSaveInfo;
-        LoadWidget(saveInfo);
+        LoadWidget(CusLevelMgr.Instance.allEnshrineLevelSaveInfo);
     }
 
     /// <summary>
@@ -450,9 +448,7 @@ public class LoadLevelPanel : MonoBehaviour
                         // If resultCode is not 1, nothing happens and the panel stays open.
                         if (respon.resultCode == (int)ResultCode.Succeed)
                         {
-                            EPullLevelJsonResponse response = (EPullLevelJsonResponse)respon;
-                            string levelStr = response.levelJsonData;
-                            levelSaveInfo.levelDataJson = levelStr;
+                            levelSaveInfo.levelDataJson = ((EPullLevelJsonResponse)respon).levelJsonData;
                             levelSaveInfo.Deserialization();
                             LoadCusLevelSaveInfo(levelSaveInfo);
                         }

@@ -31,19 +31,17 @@ public class MyLevelListPanel : LevelListPanelBasic
     /// The create widget opens the new-level editor instead of a detail view and leaves currWidget
     /// unchanged.
     /// </summary>
-    public void SelectWidget(CusMyLevelWidget cusLevel)
+    public void SelectWidget(CusMyLevelWidget widget)
     {
-		if(cusLevel.isCreate){
+		if(widget.isCreate){
 			CaretLevel ();
 			return;
 		}
-        currWidget = cusLevel;
-
-		CusLevelSaveInfo.LevelStateType type = cusLevel.data.levelStateType;
+        currWidget = widget;
 
 		// Issued levels use the other-level detail panel; every other state uses the own-level
 		// detail panel.
-		switch(type){
+		switch(widget.data.levelStateType){
 		case(CusLevelSaveInfo.LevelStateType.Issue):
 			cusOtherLevelDetailde.ShowDeta(currWidget.data);
 			break;
