@@ -315,7 +315,7 @@ public class LoadLevelPanel : MonoBehaviour
         {
             HistoryLevel(mroeLevelInfo);
             // 2 asks the editor panel for recent levels and 1 for favourites, as passed from
-            // EnshrineLevel. The "more" label follows whether more pages remain.
+            // ClickEnshrine. The "more" label follows whether more pages remain.
             SetMoreLabel(editorLevelPanel.currLevelInfo.IsOwnMore());
         },2);
     }
