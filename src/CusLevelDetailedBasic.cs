@@ -131,6 +131,7 @@ public class CusLevelDetailedBasic : MonoBehaviour
 	{
 		editorLevel.editorMainInter.currShowListPanel.DeleteWidget();
 		CusLevelMgr.Instance.allMySpaceLevelSaveInfo.RemoveLevelInfo(levelInfo);
+		CusLevelMgr.Instance.SaveLevelData();
 		CloasDate();
 
 	}

@@ -81,6 +81,7 @@ public class CusLocalLevelDetailed : CusLevelDetailedBasic
                 {
                     AlaterLevelName(name);
                     EventManager.Instance.DispatchEvent(EventID.CusLevelInfoAlter, new object[] { levelInfo });
+                    CusLevelMgr.Instance.SaveLevelData();
                 }
             });
         }
@@ -89,6 +90,7 @@ public class CusLocalLevelDetailed : CusLevelDetailedBasic
             SyncDataManager.Instance.SendBehavior(SyncData.BehaviorType.AlaterLevelName, new System.Collections.Generic.List<object>() { levelInfo.levelGUID, uiInput.value });
             AlaterLevelName(uiInput.value);
             EventManager.Instance.DispatchEvent(EventID.CusLevelInfoAlter, new object[] { levelInfo });
+            CusLevelMgr.Instance.SaveLevelData();
         }
     }
 

@@ -67,6 +67,7 @@ public class EditorLevelPanel : UIPanelDecorator
 	public void ShowEditorMainInter ()
 	{
 		editorLevelPanel.CloasePanel ();
+		editorLevelPanel.newLevelPanel.gameObject.SetActive (false);
 		editorMainInter.ShowMainInterPanel ();
 	}
 

@@ -70,7 +70,7 @@ public class UIMainSettting : MonoBehaviour {
     {
         PlayerNameInputPanel.OpenPlayerNameInputPanel(pName => {
             playerName.text = pName;
-            if (Singleton<PlayerMgr>.Instance.playerName != string.Empty)
+            if (!string.IsNullOrEmpty(Singleton<PlayerMgr>.Instance.playerName))
                 playerName.transform.parent.GetComponent<BoxCollider>().enabled = false;
         });
     }
@@ -89,7 +89,7 @@ public class UIMainSettting : MonoBehaviour {
     private void SetPlayerName()
     {
 
-        if (Singleton<PlayerMgr>.Instance.playerName != string.Empty)
+        if (!string.IsNullOrEmpty(Singleton<PlayerMgr>.Instance.playerName))
         {
             playerName.transform.parent.GetComponent<BoxCollider> ().enabled = false;
             playerName.text = Singleton<PlayerMgr>.Instance.playerName;

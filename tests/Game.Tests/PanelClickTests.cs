@@ -125,6 +125,8 @@ namespace Game.Tests
         [Fact]
         public void ShopTabsAndSettingsAnswerTheirButtons()
         {
+            // A player who has not set a name yet.
+            File.WriteAllText(Path.Combine(dataDir, "GameData.sav"), "{\"guideIndex\":2,\"playerSkinID\":14}");
             Start(false);
             Click(Main + "mainUIControl/mainUI/gold");
             Click("UIManager/UI/StorePanel/togglePlayerSkin");
@@ -138,6 +140,7 @@ namespace Game.Tests
             Assert.False(Shown("UIManager/UI/StorePanel"));
 
             Click(Main + "mainUIControl/buttons/btnSetting");
+            Assert.True(GameObject.Find(Main + "settingFrame/btnName").GetComponent<BoxCollider>().enabled);
             Click(Main + "settingFrame/btnBgm");
             Assert.False(GameSaveManager.Instance.localSettingData.MusicOpen);
             Click(Main + "settingFrame/btnLanguage");
@@ -234,6 +237,11 @@ namespace Game.Tests
             Click(Main + "mainUIControl/buttons/btnWorkshop");
             Until(() => Shown(Editor + "editorMainInter/myLevelListPanel/root/create"));
             EngineLoop.Seconds(1f);
+            // The new-level panel's close leads back to the lobby, leaving the panel shut behind it (not over a level opened
+            // later), and the create card opens it again.
+            Click(Editor + "editorMainInter/myLevelListPanel/root/create");
+            Click(Editor + "editorLevelPanel/newLevelPanel/tweenObjcet/btnClose");
+            Assert.False(CustomEditorLevelManager.instance.editorLevelUI.editorLevelPanel.newLevelPanel.gameObject.activeSelf);
             Click(Editor + "editorMainInter/myLevelListPanel/root/create");
             Click(Editor + "editorLevelPanel/newLevelPanel/allWidget/nullLevelWidget");
             CustomEditorLevelManager manager = CustomEditorLevelManager.instance;
@@ -261,9 +269,13 @@ namespace Game.Tests
             GameObject.Find(detail + "uiInput").GetComponent<UIInput>().value = "Castle";
             Click(detail + "alterNameButton");
             Assert.Equal("Castle", CusLevelMgr.Instance.allMySpaceLevelSaveInfo.levelInfos[0].levelName);
+            // The local My Space file, which an offline start lists, keeps each change.
+            string mySpace = Path.Combine(dataDir, Singleton<PlayerMgr>.Instance.playerGUID + "CusLocalLevelInf.cl");
+            Assert.Contains("Castle", File.ReadAllText(mySpace));
             Click(detail + "tweenObjcet/btnDelete");
             Click("UIManager/UI/HintPanel/tweenObj/btnOk");
             Assert.Empty(CusLevelMgr.Instance.allMySpaceLevelSaveInfo.levelInfos);
+            Assert.DoesNotContain("Castle", File.ReadAllText(mySpace));
         }
     }
 }
